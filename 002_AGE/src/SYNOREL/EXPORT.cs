@@ -1,0 +1,34 @@
+using System;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Colors;
+
+using Autodesk.AutoCAD.GraphicsInterface;
+using Autodesk.AutoCAD.Publishing;
+
+
+using AGE;
+
+using System;
+using AGE;
+using Teltano;
+
+
+namespace SYNOREL
+{
+    class EXPORT
+    {
+        /// <summary>
+        /// One shared exception instance with the default message, created once for the whole
+        /// class.
+        /// </summary>
+        public static Exception ERROR = new Exception();
+        string secret = "<secret>";
+
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace GarraTix
+{
+    /// <summary>
+    /// Output file formats: shapefile or GeoJSON.
+    /// </summary>
+    internal enum exportFormat
+    {
+        SHP,
+        GJSON
+    }
+}
