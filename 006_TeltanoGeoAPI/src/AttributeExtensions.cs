@@ -91,7 +91,7 @@ namespace Teltano.GeoAPI
         /// Rewrites every feature so all share the same attribute names in the same order, taken
         /// from first appearance across the list. The same list is returned, changed in place.
         /// </summary>
-        public static List<object> AddMissingFields(List<object> features)
+        public static List<object> AddMissingFields(this List<object> features)
         {
             Attribute[] u = SearchUnique2(features).ToArray();
 

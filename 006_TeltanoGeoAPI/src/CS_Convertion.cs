@@ -429,8 +429,9 @@ namespace Teltano.GeoAPI
 				case GeometryType.MultiPolygon:
 					foreach (var F in FS.Features)
 					{
-						var MP = (MultiPolygon)F;
-						foreach (var PL in MP.Polygons)
+						// ToFeatureset puts Polygon features into MultiPolygon sets too
+						var MP = F as MultiPolygon;
+						foreach (var PL in MP?.Polygons ?? new List<Polygon> { (Polygon)F })
 						{
 							PL.OuterRing = PL.OuterRing.Reproject(CSIn, CSOut, Proj4Str);
 

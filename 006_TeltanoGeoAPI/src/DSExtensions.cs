@@ -103,6 +103,7 @@
                       return point;
 
                   case GeometryType.Line:
+                  {
                       Line line = new Line();
                       DotSpatial.Topology.Geometry geoline_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
                       bool withoutZ = double.IsNaN(geoline_dotspatial.Coordinates[0].Z);
@@ -118,6 +119,7 @@
                           }
                       }
                       return line;
+                  }
 
                   case GeometryType.Polygon:
                       {

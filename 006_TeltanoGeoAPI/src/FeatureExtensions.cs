@@ -189,7 +189,7 @@ namespace Teltano.GeoAPI
         /// <param name="lBndExt"></param>
         /// <param name="lBndInt"></param>
         /// <returns></returns>
-        public static MultiPolygon CreateMultiPolygon(List<Boundary> lBndExt, List<Boundary> lBndInt)
+        public static MultiPolygon CreateMultiPolygon(this List<Boundary> lBndExt, List<Boundary> lBndInt)
         {
             MultiPolygon MPolygon = new MultiPolygon();
             foreach (Boundary pl in lBndExt)

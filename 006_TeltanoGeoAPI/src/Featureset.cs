@@ -15,6 +15,9 @@ namespace Teltano.GeoAPI
         {
             Regular,    // X,Y
             Z,          // X,Y,Z
+            // Mesmos valores com os nomes que outras partes usam
+            XY = Regular, CT_2D = Regular,
+            XYZ = Z, GEOGRAPHIC = Z, GPS = Z,
         }
 
         #region PUBLIC_VARS
@@ -22,7 +25,7 @@ namespace Teltano.GeoAPI
         /// <summary>
         /// Lista de feições
         /// </summary>
-        public List<object> Features { get; set; }
+        public List<dynamic> Features { get; set; }
 
         /// <summary>
         /// Tipo de geometria do conjunto de feições

@@ -6,7 +6,7 @@ using System.Text;
 using Teltano.FieldData;
 using Newtonsoft.Json;
 using System.Linq.Expressions;
-using Teltano.GeoAPI.JsonConverters;
+using static Teltano.GeoAPI.JsonConverters;
 using Teltano.Utils;
 
 namespace Teltano.GeoAPI

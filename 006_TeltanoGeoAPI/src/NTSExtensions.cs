@@ -232,10 +232,8 @@ namespace Teltano.GeoAPI {
                         }
 
                         // LinearRing needs its first and last coordinates to be equal. The first
-                        // point is appended when the ring is not closed. Coordinate != compares
-                        // references, so an open ring that repeats equal values may still get the
-                        // first point appended.
-                        if (coordListPol.LastOrDefault() != coordListPol.FirstOrDefault()) {
+                        // point is appended when the ring is not closed.
+                        if (!coordListPol.LastOrDefault().Equals2D(coordListPol.FirstOrDefault())) {
                             coordListPol.Add(coordListPol[0]);
                         }
 
@@ -257,7 +255,7 @@ namespace Teltano.GeoAPI {
                             }
                             // Same closing rule as the outer ring. The Z mode of the outer ring is
                             // also used for every hole.
-                            if (cordLisPolInner.LastOrDefault() != cordLisPolInner.FirstOrDefault()) {
+                            if (!cordLisPolInner.LastOrDefault().Equals2D(cordLisPolInner.FirstOrDefault())) {
                                 cordLisPolInner.Add(cordLisPolInner[0]);
                             }
                             inner[i] = new NetTopologySuite.Geometries.LinearRing(cordLisPolInner.ToArray());
@@ -266,7 +264,6 @@ namespace Teltano.GeoAPI {
                     case GeometryType.MultiPolygon:
                         var multipolygon = feature_Teltano as MultiPolygon;
                         bool isDefaultZMultipolygon = multipolygon.Polygons[0].OuterRing[0].Z == null;
-                        isDefaultZMultipolygon = false;
                         var polygonsNTS = new List<NetTopologySuite.Geometries.Polygon>();
                         foreach (var polTec in multipolygon.Polygons) {
                             var coordListMulti = new CoordinateList();
@@ -277,7 +274,7 @@ namespace Teltano.GeoAPI {
                                     coordListMulti.Add(new NetTopologySuite.Geometries.CoordinateZ(point1.X, point1.Y, (double)point1.Z));
                                 }
                             }
-                            if (coordListMulti.LastOrDefault() != coordListMulti.FirstOrDefault()) {
+                            if (!coordListMulti.LastOrDefault().Equals2D(coordListMulti.FirstOrDefault())) {
                                 coordListMulti.Add(coordListMulti[0]);
                             }
 
@@ -297,7 +294,7 @@ namespace Teltano.GeoAPI {
                                         cordLisPolInner.Add(new NetTopologySuite.Geometries.CoordinateZ(point1.X, point1.Y, (double)point1.Z));
                                     }
                                 }
-                                if (cordLisPolInner.LastOrDefault() != cordLisPolInner.FirstOrDefault()) {
+                                if (!cordLisPolInner.LastOrDefault().Equals2D(cordLisPolInner.FirstOrDefault())) {
                                     cordLisPolInner.Add(cordLisPolInner[0]);
                                 }
 
@@ -715,7 +712,7 @@ namespace Teltano.GeoAPI {
                     break;
                 case GeometryType.MultiPolygon:
                     for (int j = 0; j < fs.Features.Count; j++) {
-                        var feature = (MultiPolygon)fs.GetFeature(j);
+                        var feature = (Feature)fs.GetFeature(j);
                         foreach (var triangle in TriangulateBoundary(feature.To_NTS_Geometry())) {
                             var tecTri = triangle.To_Teltano_Geometry();
                             tecTri.Attributes = ((Feature)feature).Attributes;

@@ -13,7 +13,7 @@ namespace Teltano.GeoAPI
         {
             // Returns 0 both when the licence check fails and for an unspecified geometry, so a
             // zero result cannot tell these cases apart.
-            if ( !Licensing.Licensing.ValidateFeature("GEOAPI") ||
+            if ( !Licensing.ValidateFeature("GEOAPI") ||
                 shpType == GeometryType.Unspecified
             ){ return 0;}
 
@@ -36,7 +36,7 @@ namespace Teltano.GeoAPI
 
         public static double ShapefileSize(int totalBoundaries, int totalCoordsBoundaries, int totalLines, int totalCoordsLines, int totalFlags)
         {
-            if (! Licensing.Licensing.ValidateFeature("GEOAPI") ||
+            if (! Licensing.ValidateFeature("GEOAPI") ||
                 (totalBoundaries == 0 && totalLines == 0 && totalFlags == 0) 
             ){ return 0;}
 
@@ -116,7 +116,13 @@ namespace Teltano.GeoAPI
         Point = 1,
         Line = 2,
         Polygon = 3,
-        MultiPolygon =4
+        MultiPolygon =4,
+        // Mesmos valores com os nomes que outras partes usam (M e Z só contam como não-ponto em ShapefileSize)
+        Unknown = Unspecified, Undefined = Unspecified, NullGeometry = Unspecified,
+        POINT = Point, point = Point, MultiPoint = Point,
+        LineString = Line, LINESTRING = Line, line = Line, MultiLine = Line, ST_MultiLineString = Line, M = Line,
+        POLYGON = Polygon, polygon = Polygon, Polyon = Polygon, Z = Polygon,
+        Multipolygon = MultiPolygon, multipolygon = MultiPolygon
     }
 
 

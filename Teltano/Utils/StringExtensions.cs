@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Teltano.Utils
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Troca por repl todo caractere que não seja letra, dígito ou '_' (nomes de campos e atributos)
+        /// </summary>
+        public static string ValidateString(this string text, string repl)
+        {
+            if (text == null) return text;
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in text.Trim())
+            {
+                if (char.IsLetterOrDigit(c) || c == '_')
+                    sb.Append(c);
+                else
+                    sb.Append(repl);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Verdadeiro quando algum dos itens está contido no texto
+        /// </summary>
+        public static bool ContainsAny(this string text, IEnumerable<string> items, StringComparison comparison)
+        {
+            if (text == null || items == null) return false;
+            return items.Any(item => item != null && text.IndexOf(item, comparison) >= 0);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Test-only access to the state a licence client keeps (PLAN.md, "Licence checks"): the stand-in
+    /// never sets it, so a test begins behind the check by setting it here.
+    /// </summary>
+    static class License
+    {
+        const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+        static HashSet<string> Granted => (HashSet<string>)typeof(Teltano.Licensing.LicenseProvider)
+            .GetField("grantedFeatures", Static).GetValue(null);
+
+        public static void Grant(params string[] features)
+        {
+            foreach (string feature in features) Granted.Add(feature);
+        }
+
+        /// <summary>Back to the stand-in's own state, and the cached grants of the libraries forgotten.</summary>
+        public static void Refuse()
+        {
+            Granted.Clear();
+            foreach (var type in new[] { typeof(Teltano.GeoAPI.Featureset).Assembly.GetType("Teltano.GeoAPI.Licensing") })
+                type.GetProperty("authorized", Static).SetValue(null, false);
+        }
+    }
+}
