@@ -26,7 +26,8 @@ namespace Tests
         public static void Refuse()
         {
             Granted.Clear();
-            foreach (var type in new[] { typeof(Teltano.GeoAPI.Featureset).Assembly.GetType("Teltano.GeoAPI.Licensing") })
+            foreach (var type in new[] { typeof(Teltano.GeoAPI.Featureset).Assembly.GetType("Teltano.GeoAPI.Licensing"),
+                                      typeof(Teltano.Shapefile.Reader).Assembly.GetType("Teltano.Shapefile.Licensing") })
                 type.GetProperty("authorized", Static).SetValue(null, false);
         }
     }

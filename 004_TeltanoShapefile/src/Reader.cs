@@ -10,6 +10,8 @@ using Teltano.GeoAPI;
 using Teltano.Licensing;
 using DotSpatial.Topology;
 using Polygon = DotSpatial.Topology.Polygon;
+using MultiPolygon = DotSpatial.Topology.MultiPolygon;
+using Point = DotSpatial.Topology.Point;
 
 
 namespace Teltano.Shapefile
@@ -158,9 +160,8 @@ namespace Teltano.Shapefile
                                 }
                             case FeatureType.Line:
                                 {
-                                    // With more shapes than rows, all lines are merged into one
-                                    // MultiLineString that carries row 0. Because TOT is the row
-                                    // count, 5 shapes with 1 row merge only the parts of shape 0.
+                                    // With more shapes than rows, all lines of every shape are
+                                    // merged into one MultiLineString that carries row 0.
                                     bool SPR = true;
                                     if (featureSet.ShapeIndices.Count > featureSet.DataTable.Rows.Count)
                                     {
@@ -173,7 +174,7 @@ namespace Teltano.Shapefile
 
                                     List<LineString> allFeatures = new List<LineString>();
 
-                                    for (int i = 0; i < TOT; i++)
+                                    for (int i = 0; i < (SPR ? featureSet.ShapeIndices.Count : TOT); i++)
                                     {
                                         foreach (PartRange part in  featureSet.ShapeIndices[i].Parts)
                                         {
@@ -248,10 +249,11 @@ namespace Teltano.Shapefile
                                                 {
                                                     if (part.Vertices?.Length >= 2)
                                                     {
-                                                        // Vertices hold interleaved X,Y values. Each pair
-                                                        // becomes its own point feature, and all of them
-                                                        // share row i.
-                                                        for (int j = 0; j < part.Vertices.Length; j = j + 2) // pede as coordenadas pares (X, Y)
+                                                        // Vertices hold the whole file's interleaved X,Y
+                                                        // values; the part's own pairs start at StartIndex.
+                                                        // Each pair becomes its own point feature, and all
+                                                        // of them share row i.
+                                                        for (int j = 2 * part.StartIndex; j < 2 * (part.StartIndex + part.NumVertices); j = j + 2) // pede as coordenadas pares (X, Y)
                                                         {
                                                             Coordinate cord = new Coordinate();
                                                             if (featureSet.CoordinateType == CoordinateType.Regular)

@@ -43,7 +43,7 @@ namespace Teltano.Shapefile
 
             fs_Teltano.Features.AddMissingFields();
 
-            FeatureType GeoType = fs_Teltano.GeometryType.GetGeoType();
+            FeatureType GeoType = DSExtensions.GetGeoType(fs_Teltano.GeometryType);
 
             if (GeoType == FeatureType.Unspecified) return false;
 
@@ -111,7 +111,8 @@ namespace Teltano.Shapefile
                         if (EPSG != fs_Teltano.EPSG)
                         {
                             // A failure to build either projection or to reproject is swallowed.
-                            // The file is then saved with unconverted coordinates.
+                            // The file is then saved with unconverted coordinates and the source
+                            // system's .prj.
                             try
                             {
                                 Proj_4326 = ProjectionInfo.FromEpsgCode(EPSG);
@@ -120,7 +121,7 @@ namespace Teltano.Shapefile
                                 fs_DotSpatial.Reproject(Proj_4326);
                             }
                             catch
-                            { }
+                            { EPSG = fs_Teltano.EPSG; }
                         }
 
                         if (EPSG == 4326)
@@ -129,11 +130,10 @@ namespace Teltano.Shapefile
                         }
                         else
                         {
-                            fs_DotSpatial.Projection = ProjectionInfo.FromEpsgCode(fs_Teltano.EPSG);
+                            fs_DotSpatial.Projection = ProjectionInfo.FromEpsgCode(EPSG);
                         }
 
-                        // Both codes are stamped with the requested EPSG, whichever ProjectionInfo
-                        // was assigned above.
+                        // Both codes are stamped with the EPSG the coordinates are in.
                         fs_DotSpatial.Projection.AuthorityCode = fs_DotSpatial.Projection.EpsgCode = EPSG;
                     }
 
@@ -176,7 +176,7 @@ namespace Teltano.Shapefile
 
             fs_Teltano.Features.AddMissingFields();
 
-            FeatureType GeoType = fs_Teltano.GeometryType.GetGeoType();
+            FeatureType GeoType = DSExtensions.GetGeoType(fs_Teltano.GeometryType);
 
             if (GeoType == FeatureType.Unspecified) return false;
 
@@ -280,11 +280,9 @@ namespace Teltano.Shapefile
                 {
                     shpFile = FixSHPName(shpFile);
 
-                    // The DBF header is built from the first feature, so all records are written
-                    // with that feature's attribute layout.
-                    DbaseFileHeader header = ShapefileDataWriter.GetHeader(fs_NTS[0], fs_NTS.Count, Encoding.UTF8);
-                    var shapefileDataWriter = new ShapefileDataWriter(shpFile, new NetTopologySuite.Geometries.GeometryFactory(), Encoding.UTF8) { Header = header };
-                    shapefileDataWriter.Write(fs_NTS);
+                    // The DBF fields are built from the first feature, so all records are written
+                    // with that feature's attribute layout, in the code page the .cpg declares.
+                    NetTopologySuite.IO.Esri.Shapefile.WriteAllFeatures(fs_NTS, shpFile, null, Encoding.Default);
 
                     // The .prj is always WGS84, whatever the source coordinates are.
                     using (var writer = new StreamWriter(System.IO.Path.ChangeExtension(shpFile, ".prj")))

@@ -110,7 +110,7 @@ namespace Teltano.Shapefile
                 RETURN = 1
             };
 
-            this.DialogResult = DialogResult.Cancel;
+            this.DialogResult = DialogResult.OK;
             this.Close();
         }
 

@@ -468,6 +468,14 @@ namespace Teltano.GeoAPI
 		}
 
 		/// <summary>
+		/// Altera os conjuntos de feições de CSIn para WGS84 (4326); cada conjunto é alterado no lugar.
+		/// </summary>
+		public static List<Featureset> Reproject(this List<Featureset> LFS, int CSIn)
+		{
+			return LFS.Reproject(CSIn, 4326);
+		}
+
+		/// <summary>
 		/// The field's geometry is replaced item by item on the same instance, which is also
 		/// returned; guidance lines, boundaries and flags all use the CSIn code with no Proj4
 		/// override.
@@ -530,6 +538,14 @@ namespace Teltano.GeoAPI
 			}
 
 			return LFieldOut;
+		}
+
+		/// <summary>
+		/// Altera os talhões de CSIn para WGS84 (4326); cada talhão é alterado no lugar.
+		/// </summary>
+		public static List<Teltano.FieldData.Field> Reproject(this List<Teltano.FieldData.Field> LFields, int CSIn)
+		{
+			return LFields.Reproject(CSIn, 4326);
 		}
 	}
 }

@@ -34,6 +34,17 @@ namespace Teltano.GeoAPI
             return (kbyte+(totalEntities*bytesEntity)+(totalCoords*bytesCoord)) / 1024.0;
         }
 
+        public static double ShapefileSize(long totalEntities, long totalCoords, GeometryType shpType)
+        {
+            if ( !Licensing.ValidateFeature("GEOAPI") ||
+                shpType == GeometryType.Unspecified
+            ){ return 0;}
+
+            // Same estimate as above, for counts past the int range.
+            double bytesEntity = shpType == GeometryType.Point ? 12.0 : 56.0;
+            return (100.0 + (totalEntities * bytesEntity) + (totalCoords * 16.0)) / 1024.0;
+        }
+
         public static double ShapefileSize(int totalBoundaries, int totalCoordsBoundaries, int totalLines, int totalCoordsLines, int totalFlags)
         {
             if (! Licensing.ValidateFeature("GEOAPI") ||

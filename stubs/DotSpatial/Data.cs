@@ -65,7 +65,7 @@ namespace DotSpatial.Data
     {
         public double[] Vertices { get; }
         public int StartIndex { get; }
-        internal int NumVertices { get; }
+        public int NumVertices { get; }
 
         internal PartRange(double[] vertices, int startIndex, int numVertices)
         {
