@@ -29,6 +29,6 @@ for p in "${plugins[@]}"; do
 done
 [ -n "$script" ] && args+=("$script")
 
-. "$root/stubs/AutoCAD/prepare-run.sh"
+. "$root/stubs/AutoCAD/prepare-run.sh" "$root/run"
 cd "$WINPATH_ROOT"
 if [ -z "$DISPLAY" ]; then exec xvfb-run -a mono "$acad" "${args[@]}"; else exec mono "$acad" "${args[@]}"; fi

@@ -284,10 +284,11 @@ namespace AGE
             if (chkCruzamentos.Checked) strCruzamento = "1";
 
             string strInfo = "";
-            strInfo = strInfo + nrLargura.Value.ToString("0.00") + ";";
-            strInfo = strInfo + nrArea.Value.ToString("0.00") + ";";
-            strInfo = strInfo + nrDistancia.Value.ToString("0.00") + ";";
-            strInfo = strInfo + strCruzamento;
+            strInfo = strInfo + nrLargura.Value.ToString("0.00", INVARIANT) + ";";
+            strInfo = strInfo + nrArea.Value.ToString("0.00", INVARIANT) + ";";
+            strInfo = strInfo + nrDistancia.Value.ToString("0.00", INVARIANT) + ";";
+            strInfo = strInfo + strCruzamento + ";";
+            strInfo = strInfo + nrAntecipa.Value.ToString("0.00", INVARIANT);
 
             using (System.IO.StreamWriter file = new System.IO.StreamWriter(@"c:\teltano\synorel\config\ref\DEFAULT.REF"))
             {
@@ -528,7 +529,7 @@ namespace AGE
             // 
             // pictureBox1
             // 
-            pictureBox1.Image = SYNOREL_DISTRIBUTION.Properties.Resources.GOREF;
+            pictureBox1.Image = global::SYNOREL.Properties.Resources.GOREF;
             pictureBox1.Location = new System.Drawing.Point(12, 11);
             pictureBox1.Name = "pictureBox1";
             pictureBox1.Size = new System.Drawing.Size(493, 329);

@@ -18,6 +18,9 @@ using NetTopologySuite.Algorithm;
 using NetTopologySuite.Algorithm.Hull;
 using Amazon;
 using Coord = NetTopologySuite.Geometries.Coordinate;
+using Point = NetTopologySuite.Geometries.Point;
+using Polygon = NetTopologySuite.Geometries.Polygon;
+using MultiPolygon = NetTopologySuite.Geometries.MultiPolygon;
 
 namespace AGE
 {

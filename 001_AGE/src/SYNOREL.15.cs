@@ -8,19 +8,17 @@ namespace AGE
     using NetTopologySuite.Geometries;
     using Teltano.FieldData;
     using Newtonsoft.Json;
-    using Nomes;
     using System.Drawing.Imaging;
     using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
     using NetTopologySuite.IO;
     using System.Drawing.Text;
     using System.Windows.Forms;
     using Teltano.Licensing;
-    using AGE.Properties;
     using NetTopologySuite.Triangulate;
     using NetTopologySuite.Operation.Union;
     using NetTopologySuite.Algorithm;
-    using AGK;
     using NetTopologySuite.LinearReferencing;
+    using Point = NetTopologySuite.Geometries.Point;
 
     public partial class SYNOREL
     {

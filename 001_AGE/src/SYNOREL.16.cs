@@ -1,11 +1,4 @@
 using AGE;
-using AGK.Georeferencing;
-using AGK.Georeferencing.Decoder.Grid;
-using AGK.Georeferencing.Decoder.Grid.Exceptions;
-using AGK.Georeferencing.Decoder.Grid.Importer;
-using AGK.Georeferencing.Decoder.Grid.Importer.Exceptions;
-using AGP;
-using AGP.Exceptions;
 using Amazon.S3;
 using Amazon.S3.Model;
 using NetTopologySuite;
@@ -27,20 +20,9 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using static AGE.Declarations;
-using static AGE.FUNCTIONS;
-using static DAO.DataBase;
-using static DAO.DataBase.COORDINATES;
-using static DAU.dataconvert.geo2kml;
-using static DAU.dataconvert.PublicadorShpAgn;
-using static DAU.dataconvert.PublicadorShpAgn.Funcoes;
-using static FIELDDATA.DataBaseFD;
-using static FIELDDATA.DataBaseM3G;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using GlobalBackdrops = AGE.Declarations.GlobalBackdrops;
 using Image = System.Drawing.Image;
 using Point = NetTopologySuite.Geometries.Point;
-using VersionsPRODUCTION = Teltano.AUTHORIZATION.VersionsPRODUCTION;
 namespace AGE
 {
     public partial class SYNOREL
@@ -203,7 +185,7 @@ namespace AGE
 
             return RESULT;
         }
-        public static (List<List<Coordinate>>, double, double) AGE_OVERLAP_APP(List<List<Coordinate>> AREAS)
+        public static (List<List<Coordinate>> NFEAR, double VALPP, double VAL) AGE_OVERLAP_APP(List<List<Coordinate>> AREAS)
         {
             List<List<Coordinate>> RESULT = new List<List<Coordinate>>();
             double AREA = 0.0;
@@ -227,7 +209,7 @@ namespace AGE
                 }
 
             }
-            for (int i = 0; i < PT_AREAS.Count - 1; i++)
+            for (int i = 0; i < PT_AREAS.Count; i++)
             {
                 AREA = AREA + PT_AREAS[i].Area;
                 for (int j = i + 1; j < PT_AREAS.Count; j++)
@@ -245,9 +227,9 @@ namespace AGE
                                 // pairs that only share an edge or a vertex.
                                 if (GEOINTERSET.Area > 0.1)
                                 {
+                                    AREAINTER = AREAINTER + GEOINTERSET.Area;
                                     for (int cv = 0; cv < GEOINTERSET.NumGeometries; cv++)
                                     {
-                                        AREAINTER = AREAINTER + GEOINTERSET.Area;
 
                                         Geometry poly = GEOINTERSET.GetGeometryN(cv);
                                         RESULT.Add(poly.Coordinates.ToList());
@@ -266,7 +248,7 @@ namespace AGE
             }
             return (RESULT, AREA, AREAINTER);
         }
-        public static (List<List<Coordinate>>, List<List<Coordinate>>, List<List<string>>, List<List<string>>) AGE_GRID_COORDS(Coordinate C1, Coordinate C2, double ESPX, double ESPY, int PRECPROJ, int PRECLL)
+        public static (List<List<Coordinate>> LINGRIDV, List<List<Coordinate>> LINGRIDH, List<List<string>> LABGRIDV, List<List<string>> LABGRIDH) AGE_GRID_COORDS(Coordinate C1, Coordinate C2, double ESPX, double ESPY, int PRECPROJ, int PRECLL)
         {
             //CREATE LINES
             List<List<Coordinate>> VERTICE = new List<List<Coordinate>>();
@@ -569,16 +551,16 @@ namespace AGE
 
                 default:
                     {
-                        // From the east-based angle, 30 gives N 60 E, 120 gives N 60 W, 210 gives
-                        // S 60 W and 300 gives S 60 E, with the angle in degrees-minutes-seconds.
+                        // From the east-based angle, 30 gives N 60 E, 120 gives N 30 W, 210 gives
+                        // S 60 W and 300 gives S 30 E, with the angle in degrees-minutes-seconds.
                         if (qudr > 0 && qudr < 1)
                             bear = "N " + AGE_DECIMAL_DMS((90 - azimuth)) + " E";
                         if (qudr > 1 && qudr < 2)
-                            bear = "N " + AGE_DECIMAL_DMS((180 - azimuth)) + " W";
+                            bear = "N " + AGE_DECIMAL_DMS((azimuth - 90)) + " W";
                         if (qudr > 2 && qudr < 3)
                             bear = "S " + AGE_DECIMAL_DMS((270 - azimuth)) + " W";
                         if (qudr > 3 && qudr < 4)
-                            bear = "S " + AGE_DECIMAL_DMS((360 - azimuth)) + " E";
+                            bear = "S " + AGE_DECIMAL_DMS((azimuth - 270)) + " E";
                         break;
                     }
             }

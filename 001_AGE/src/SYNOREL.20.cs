@@ -249,7 +249,7 @@ namespace AGE
                                     gmf = new GeometryFactory();
                                     DistanceOp distn = new DistanceOp(nptnlead, ls2);
 
-                                    pronto_enc_ls2 = distn.NearestPoints()[2];
+                                    pronto_enc_ls2 = distn.NearestPoints()[1];
                                 }
 
                                 int cntv = 0;

@@ -6,21 +6,11 @@ using NetTopologySuite.Operation.Union;
 using System.IO;
 using System.Drawing;
 using NetTopologySuite.LinearReferencing;
-using Teltano.FieldData.Map;
-using Teltano.FieldData.Map.Dice.Import;
-using Teltano.FieldData.Map.Dice.Export;
-using Teltano.FieldData.Map.Dice.Client;
-using Teltano.FieldData.Map.Dice.Model.Config;
-using Teltano.FieldData.Map.Dice.Model.Session;
 using System.Drawing.Drawing2D;
 using Newtonsoft.Json;
-using Teltano.FieldData.Map.MultiPart;
 using System.IO.Compression;
 using Console = System.Console;
 using System.Linq;
-using librarys.Proximity.Neighborhoods;
-using librarys.Proximity;
-using librarys.SpatialAnalysis;
 using AGK_Translation_Loader;
 
 namespace AGE
@@ -239,17 +229,17 @@ namespace AGE
 
             // The file format is one line of eleven semicolon-separated values, two decimals each,
             // in exactly this order. The loader reads them by position.
-            sLINE = sLINE + nrTempoManobra.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrVelocidadeMedia.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrConsumoMedio.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrLarguraTerracos.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrLargMaximaCar.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrDensidadeDesejada.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrPoderGerminativo.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrEntreLinhas.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrCapMaquina.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrPesoPor1000.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrTempoRecarga.Value.ToString("0.00");
+            sLINE = sLINE + nrTempoManobra.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrVelocidadeMedia.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrConsumoMedio.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrLarguraTerracos.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrLargMaximaCar.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrDensidadeDesejada.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrPoderGerminativo.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrEntreLinhas.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrCapMaquina.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrPesoPor1000.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrTempoRecarga.Value.ToString("0.00", INVARIANT);
 
             // StreamWriter overwrites an existing file. It throws if the folder does not exist,
             // and the message box is then never shown.
@@ -278,17 +268,17 @@ namespace AGE
             openFileDialog1.InitialDirectory = "c:\\teltano\\synorel\\config\\STS\\";
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                sLINE = sLINE + nrTempoManobra.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrVelocidadeMedia.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrConsumoMedio.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrLarguraTerracos.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrLargMaximaCar.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrDensidadeDesejada.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrPoderGerminativo.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrEntreLinhas.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrCapMaquina.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrPesoPor1000.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrTempoRecarga.Value.ToString("0.00");
+                sLINE = sLINE + nrTempoManobra.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrVelocidadeMedia.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrConsumoMedio.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrLarguraTerracos.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrLargMaximaCar.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrDensidadeDesejada.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrPoderGerminativo.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrEntreLinhas.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrCapMaquina.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrPesoPor1000.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrTempoRecarga.Value.ToString("0.00", INVARIANT);
                 using (StreamWriter SW = new StreamWriter(openFileDialog1.FileName))
                 {
                     SW.WriteLine(sLINE);
@@ -348,11 +338,11 @@ namespace AGE
         {
             string sLINE = "";
 
-            sLINE = sLINE + nrSpcSamples.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrEspMin.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrEspMax.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrAngInc.Value.ToString("0.00") + ";";
-            sLINE = sLINE + nrRaio.Value.ToString("0.00") + ";";
+            sLINE = sLINE + nrSpcSamples.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrEspMin.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrEspMax.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrAngInc.Value.ToString("0.00", INVARIANT) + ";";
+            sLINE = sLINE + nrRaio.Value.ToString("0.00", INVARIANT) + ";";
             // The sixth field stores the check box as 1 or 0.
             if (chkApagar.Checked)
                 sLINE = sLINE + "1";
@@ -383,11 +373,11 @@ namespace AGE
             openFileDialog1.InitialDirectory = "c:\\teltano\\synorel\\config\\SMO\\";
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                sLINE = sLINE + nrSpcSamples.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrEspMin.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrEspMax.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrAngInc.Value.ToString("0.00") + ";";
-                sLINE = sLINE + nrRaio.Value.ToString("0.00") + ";";
+                sLINE = sLINE + nrSpcSamples.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrEspMin.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrEspMax.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrAngInc.Value.ToString("0.00", INVARIANT) + ";";
+                sLINE = sLINE + nrRaio.Value.ToString("0.00", INVARIANT) + ";";
                 if (chkApagar.Checked)
                     sLINE = sLINE + "1";
                 else

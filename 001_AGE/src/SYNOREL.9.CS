@@ -103,15 +103,15 @@ namespace AGE
                 strtext += strg + ";";
                 strtext += strgc + ";";
                 strtext += strc + ";";
-                strtext += nrEspCurvas.Value.ToString("0.0000") + ";";
-                strtext += nrLinhas.Value.ToString("0.00") + ";";
-                strtext += nrEspac.Value.ToString("0.0000") + ";";
-                strtext += nrPassadas.Value.ToString("0.00") + ";";
-                strtext += nrVertices.Value.ToString("0.00") + ";";
+                strtext += nrEspCurvas.Value.ToString("0.0000", INVARIANT) + ";";
+                strtext += nrLinhas.Value.ToString("0.00", INVARIANT) + ";";
+                strtext += nrEspac.Value.ToString("0.0000", INVARIANT) + ";";
+                strtext += nrPassadas.Value.ToString("0.00", INVARIANT) + ";";
+                strtext += nrVertices.Value.ToString("0.00", INVARIANT) + ";";
                 strtext += strspin + ";";
                 strtext += strround + ";";
                 strtext += strcarr + ";";
-                strtext += nrCarreadores.Value.ToString("0.00");
+                strtext += nrCarreadores.Value.ToString("0.00", INVARIANT);
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(dlgi.FileName))
                 {
                     sw.WriteLine(strtext);
@@ -138,15 +138,15 @@ namespace AGE
             strtext += strg + ";";
             strtext += strgc + ";";
             strtext += strc + ";";
-            strtext += nrEspCurvas.Value.ToString("0.0000") + ";";
-            strtext += nrLinhas.Value.ToString("0.00") + ";";
-            strtext += nrEspac.Value.ToString("0.0000") + ";";
-            strtext += nrPassadas.Value.ToString("0.00") + ";";
-            strtext += nrVertices.Value.ToString("0.00") + ";";
+            strtext += nrEspCurvas.Value.ToString("0.0000", INVARIANT) + ";";
+            strtext += nrLinhas.Value.ToString("0.00", INVARIANT) + ";";
+            strtext += nrEspac.Value.ToString("0.0000", INVARIANT) + ";";
+            strtext += nrPassadas.Value.ToString("0.00", INVARIANT) + ";";
+            strtext += nrVertices.Value.ToString("0.00", INVARIANT) + ";";
             strtext += strspin + ";";
             strtext += strround + ";";
             strtext += strcarr + ";";
-            strtext += nrCarreadores.Value.ToString("0.00");
+            strtext += nrCarreadores.Value.ToString("0.00", INVARIANT);
             using (System.IO.StreamWriter sw = new System.IO.StreamWriter(@"c:\teltano\synorel\config\lin\DEFAULT.LIN"))
             {
                 sw.WriteLine(strtext);
@@ -438,7 +438,7 @@ namespace AGE
                     if (xmlReader.Name.ToString().Trim().ToUpper() == "COORDINATES")
                     {
                         List<string> LSTR = new List<string>();
-                        foreach (string s in xmlReader.ReadString().Split(' ')) if (s != " " && s != "") LSTR.Add(s);
+                        foreach (string s in xmlReader.ReadString().Split(new[] { ' ', '\n', '\r', '\t' })) if (s != " " && s != "") LSTR.Add(s);
                         List<string> LSTR2 = new List<string>();
                         for (int i = 0; i < LSTR.Count; i++)
                             LSTR2.AddRange(LSTR[i].Split(',').ToList<string>());

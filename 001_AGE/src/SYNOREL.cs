@@ -1,4 +1,3 @@
-using AGE.ENGINE.SHAPE;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -12,11 +11,11 @@ using Teltano.GeoAPI;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 using System.Xml.Serialization;
-using Teltano.FieldData.Services;
-using Teltano.FieldData.Entities;
 using Newtonsoft.Json;
 using AGK_Translation_Loader;
-using static AGE.ENGINE.COORDINATES;
+using GarraTix.Models;
+using static GarraTix.Models.CLASSIFICATION_DATA;
+using static AGE.COORDINATES;
 using Point = Teltano.FieldData.Point;
 
 namespace AGE

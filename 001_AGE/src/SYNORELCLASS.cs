@@ -1,22 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Teltano.FieldData;
-using Teltano.FieldData.Eng;
 using NetTopologySuite.IO;
 using NetTopologySuite.Geometries;
 using System.IO;
 using System.Windows.Forms;
-using System.Windows;
-using Teltano.GeoAPI.Geometries;
 using Teltano.Utils;
 
 using System.IO.Compression;
 using Path = System.IO.Path;
-using Teltano.NtsGeometry;
-using Teltano.Agk;
-using Teltano.Agk.Agricult;
 using NetTopologySuite.GeometriesGraph;
-using Teltano.GeoAPI.Operation.Buffer;
 using System.Linq.Expressions;
 using Amazon.S3;
 using Amazon.S3.Model;

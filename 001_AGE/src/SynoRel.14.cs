@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Teltano.CoreLib;
 
 using NetTopologySuite.Geometries;
 using NetTopologySuite;

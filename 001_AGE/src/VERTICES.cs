@@ -231,7 +231,7 @@ namespace AGE
             // 
             // pctVertices
             // 
-            this.pctVertices.Image = SYNOREL_DISTRIBUTION.Properties.Resources.VERTICES;
+            this.pctVertices.Image = global::SYNOREL.Properties.Resources.VERTICES;
             this.pctVertices.Location = new Point(10, 10);
             this.pctVertices.Margin = new Padding(2, 2, 2, 2);
             this.pctVertices.Name = "pctVertices";

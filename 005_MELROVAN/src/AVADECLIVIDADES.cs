@@ -12,7 +12,6 @@ using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 
-using static MELROVAN.LIB_HATCH;
 using System.Windows.Forms;
 using DotSpatial.Topology;
 

@@ -264,12 +264,12 @@ namespace MELROVAN
         {
             if (chkLimQtd.Checked)
             {
-                SYNOREL.AGE_SETKEY("KLA_04", "1");
+                AGE.SYNOREL.AGE_SETKEY("KLA_04", "1");
                 nrLimQtd.Enabled = true;
             }
             else
             {
-                SYNOREL.AGE_SETKEY("KLA_04", "0");
+                AGE.SYNOREL.AGE_SETKEY("KLA_04", "0");
                 nrLimQtd.Enabled = false;
             }
             if(chkLimQtd.Checked || chkLimTam.Checked || chkLimVer.Checked)
@@ -286,12 +286,12 @@ namespace MELROVAN
         {
             if (chkLimTam.Checked)
             {
-                SYNOREL.AGE_SETKEY("KLA_05", "1");
+                AGE.SYNOREL.AGE_SETKEY("KLA_05", "1");
                 nrLimTam.Enabled = true;
             }
             else
             {
-                SYNOREL.AGE_SETKEY("KLA_05", "0");
+                AGE.SYNOREL.AGE_SETKEY("KLA_05", "0");
                 nrLimTam.Enabled = false;
             }
             if (chkLimQtd.Checked || chkLimTam.Checked || chkLimVer.Checked)
@@ -308,12 +308,12 @@ namespace MELROVAN
         {
             if (chkLimVer.Checked)
             {
-                SYNOREL.AGE_SETKEY("KLA_06", "1");
+                AGE.SYNOREL.AGE_SETKEY("KLA_06", "1");
                 nrLimVer.Enabled = true;
             }
             else
             {
-                SYNOREL.AGE_SETKEY("KLA_06", "0");
+                AGE.SYNOREL.AGE_SETKEY("KLA_06", "0");
                 nrLimVer.Enabled = false;
             }
             if (chkLimQtd.Checked || chkLimTam.Checked || chkLimVer.Checked)
@@ -330,7 +330,7 @@ namespace MELROVAN
         {
             try
             {
-                SYNOREL.AGE_SETKEY("KLA_01", nrLimQtd.Value.ToString("0"));
+                AGE.SYNOREL.AGE_SETKEY("KLA_01", nrLimQtd.Value.ToString("0"));
             }
             catch
             {
@@ -342,7 +342,7 @@ namespace MELROVAN
         {
             try
             {
-                SYNOREL.AGE_SETKEY("KLA_02", nrLimTam.Value.ToString("0"));
+                AGE.SYNOREL.AGE_SETKEY("KLA_02", nrLimTam.Value.ToString("0"));
             }
             catch
             {
@@ -354,7 +354,7 @@ namespace MELROVAN
         {
             try
             {
-                SYNOREL.AGE_SETKEY("KLA_03", nrLimVer.Value.ToString("0"));
+                AGE.SYNOREL.AGE_SETKEY("KLA_03", nrLimVer.Value.ToString("0"));
             }
             catch
             {
@@ -377,13 +377,5 @@ namespace MELROVAN
 
         }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
 }

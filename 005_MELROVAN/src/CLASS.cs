@@ -12,8 +12,6 @@ using System.Linq;
 using AGE;
 using AGK_Translation_Loader;
 using DotSpatial.Projections;
-using DotSpatial.Projections.GeographicCategories;
-using DotSpatial.Projections.ProjectedCategories;
 using Autodesk.AutoCAD.Runtime;
 
 namespace MELROVAN
@@ -112,11 +110,11 @@ namespace MELROVAN
             // NumericUpDown throws when Value falls outside Minimum and Maximum. Stored values
             // must fit 256 to 32700 for both counts and 500 to 90000 for vertices. They must also
             // be numeric text, or Convert.ToDecimal throws.
-            nrLimQtd.Value = Convert.ToDecimal(SYNOREL.AGE_GETKEY("KLA_01", "2000"));
-            nrLimTam.Value = Convert.ToDecimal(SYNOREL.AGE_GETKEY("KLA_02", "1024"));
-            nrLimVer.Value = Convert.ToDecimal(SYNOREL.AGE_GETKEY("KLA_03", "10000"));
+            nrLimQtd.Value = Convert.ToDecimal(AGE.SYNOREL.AGE_GETKEY("KLA_01", "2000"));
+            nrLimTam.Value = Convert.ToDecimal(AGE.SYNOREL.AGE_GETKEY("KLA_02", "1024"));
+            nrLimVer.Value = Convert.ToDecimal(AGE.SYNOREL.AGE_GETKEY("KLA_03", "10000"));
             // Only the stored text "1" turns a limit on; any other value leaves it off.
-            if (SYNOREL.AGE_GETKEY("KLA_04", "0") == "1")
+            if (AGE.SYNOREL.AGE_GETKEY("KLA_04", "0") == "1")
             {
                 chkLimQtd.Checked = true;
             }
@@ -124,7 +122,7 @@ namespace MELROVAN
             {
                 chkLimQtd.Checked = false;
             }
-            if (SYNOREL.AGE_GETKEY("KLA_05", "0") == "1")
+            if (AGE.SYNOREL.AGE_GETKEY("KLA_05", "0") == "1")
             {
                 chkLimTam.Checked = true;
             }
@@ -132,7 +130,7 @@ namespace MELROVAN
             {
                 chkLimTam.Checked = false;
             }
-            if (SYNOREL.AGE_GETKEY("KLA_06", "0") == "1")
+            if (AGE.SYNOREL.AGE_GETKEY("KLA_06", "0") == "1")
             {
                 chkLimVer.Checked = true;
             }

@@ -19,7 +19,6 @@ using DotSpatial.Data;
 using DotSpatial.Projections;
 using DotSpatial.Topology;
 
-using MELROVAN.utm2ll;
 
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 

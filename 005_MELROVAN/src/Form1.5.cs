@@ -1,4 +1,3 @@
-using _ZTMZ;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -7,7 +6,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
 using System.Windows.Forms;
-using GALLERIA;
 using System.Collections.Generic;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Algorithm;
@@ -15,7 +13,6 @@ using NetTopologySuite.Index.KdTree;
 using System.Linq;
 using Npgsql;
 using System;
-using _ZOsgeoPastas;
 using Autodesk.AutoCAD.Internal;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 
@@ -498,7 +495,9 @@ namespace MELROVAN
         public void manobras_manuais() 
         {
             // The modal dialog blocks the command until it is closed.
+#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             Application.ShowModalDialog(new MANOBRAS());
+#endif
         }
         #endregion
 

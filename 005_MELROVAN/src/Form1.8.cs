@@ -7,14 +7,12 @@ using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.ApplicationServices;
 
 using acApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using DotSpatial.Data;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
-using MELROVAN.Leitura;
 using AGK_Translation_Loader;
 
 namespace MELROVAN
@@ -74,19 +72,29 @@ namespace MELROVAN
                         switch (Globais.METODO)
                         {
                             case 0:
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_faixas_iguais();
+#endif
                                 break;
                             case 1:
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_quebras_naturais();
+#endif
                                 break;
                             case 2:
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_faixas_discretas();
+#endif
                                 break;
                             case 3:
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_por_desvios();
+#endif
                                 break;
                             default:
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_customizadas();
+#endif
                                 break;
                         }
                     }
@@ -178,7 +186,9 @@ namespace MELROVAN
 
             }
 
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_customizadas();
+#endif
             this.btnCarregar.Enabled = true;
             lcampos.Enabled = true;
             OUT_MIN.Enabled = true;
@@ -345,7 +355,9 @@ namespace MELROVAN
                 Globais.FATAJU = Convert.ToInt16(Math.Truncate(Convert.ToDouble(Globais.EstaPaleta.Count() / Convert.ToInt16(this.numQuebras.Value))));
 
             }
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_por_desvios();
+#endif
 
             passoLei.Enabled = true;
             this.btnCarregar.Enabled = true;
@@ -467,7 +479,9 @@ namespace MELROVAN
             // method.
             lv.Clear();
             lv.Columns.Clear();
+#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_faixas_discretas();
+#endif
             chkInverter.Enabled = false;
             chkAjustar.Enabled = false;
             lv.Enabled = false;

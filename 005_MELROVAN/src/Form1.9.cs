@@ -8,15 +8,10 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Windows.Data;
-using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.DynamicBlockAuthoringPE;
-using Autodesk.Civil.Settings;
 
 using System.ComponentModel;
 
@@ -162,11 +157,6 @@ namespace MELROVAN
 
         private static List<string> _layerNames = null;
 
-        public Form1()
-        {
-            // PT: Carregar Traduções do Arquivo para o Cache do AGK
-            AGK_Translation_Loader.Loader.LoadWithCache(System.Windows.Forms.Application.StartupPath);
-        }
 
 
 

@@ -9,7 +9,6 @@ using DotSpatial.Data;
 using DotSpatial.Topology;
 using Npgsql;
 using System.IO.Compression;
-using static TeltanoLicense;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;

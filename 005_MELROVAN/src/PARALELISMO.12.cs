@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ACAD = Autodesk.AutoCAD.ApplicationServices.Application;
 using TF = Autodesk.AutoCAD.DatabaseServices.TypedValue;
+using Constants = Autodesk.Gis.Map.Constants;
 
 namespace MELROVAN
 {

@@ -20,7 +20,6 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ACAD;
 using System.IO;
 using DotSpatial.Data;
 using DotSpatial.Topology;

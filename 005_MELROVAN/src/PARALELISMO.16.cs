@@ -25,12 +25,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.Gis.Map.Utilities;
 using Autodesk.Gis.Map.ObjectData;
 using Autodesk.Gis.Map.Constants;
-using Autodesk.Gis.Map.ImportExport;
-using Autodesk.Gis.Map.ElementsData;
-using Autodesk.Gis.Map.HatchPatterns;
-using Autodesk.Gis.Map.GeoCoordinates;
-using Autodesk.Gis.Map.PolylineTopology;
-using Autodesk.Gis.Map.ElementsData.Annotations;
 using Autodesk.Gis.Map.Project;
 
 //RAIZ
@@ -40,8 +34,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 
-using AcAp;
-using AGO.Core;
 
 using Autodesk.Civil;
 using Autodesk.Civil.DatabaseServices;
@@ -49,17 +41,12 @@ using Autodesk.Civil.ApplicationServices;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Internal.PlottingServices;
-using Autodesk.AutoCAD.PlottingServices;
-using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
-using AcME= Autodesk.Gis.Map.ImportExport;
 
 using Color = Autodesk.AutoCAD.Colors.Color;
 using Exception = System.Exception;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 using AGK_Translation_Loader;
-using TeltanoLicense;
+using ObjectData = Autodesk.Gis.Map.ObjectData;
 
 namespace MELROVAN {
 	public partial class PARALELISMO : Form {

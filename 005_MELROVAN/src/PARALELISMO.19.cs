@@ -23,7 +23,6 @@ using Autodesk.Civil.ApplicationServices;
 using AcCor = Autodesk.AutoCAD.Colors;
 using AcGe = Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Geometry;
-using static MELROVAN.MyCommands;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 using Surface = Autodesk.Civil.DatabaseServices.Surface;
@@ -92,7 +91,9 @@ namespace MELROVAN
         [CommandMethod("k967")]
         public static void tela_raiogirotrsnsbordo()
         {
+#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new TRANSBORDO());
+#endif
         }
         /// <summary>
         /// Slides a three-point window along each selected polyline in steps of INCREMENTO. P1 is
@@ -303,7 +304,9 @@ namespace MELROVAN
         public static void colpv()
         {
             AcCoor.Document doc = AcCoor.Application.DocumentManager.MdiActiveDocument;
+#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new COLPV());
+#endif
         }
 
         /// <summary>
@@ -312,7 +315,9 @@ namespace MELROVAN
         [CommandMethod("k46373")]
         public static void AnaliseAderencia()
         {
+#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new ADERENCIA());
+#endif
         }
 
         /// <summary>
@@ -704,7 +709,9 @@ namespace MELROVAN
         {
             if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.GetSurfaceIds().Count > 0)
             {
+#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
                 AcCoor.Application.ShowModalDialog(new SAVERESTORE());
+#endif
             }
             else
                 System.Windows.Forms.MessageBox.Show("Não há superfícies neste projeto.");

@@ -11,7 +11,6 @@ using System.Text;
 using System.Windows.Forms;
 using Npgsql;
 using DotSpatial.Topology;
-using MapGuideTest;
 using MELROVAN;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices.Core;

@@ -18,17 +18,13 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using System.Windows.Forms;
 using System.Collections;
 using Autodesk.Gis.Map.ObjectData;
 using Autodesk.Gis.Map.Project;
 using Autodesk.Gis.Map.Platform;
-using Autodesk.Gis.Map.HostMapApplicationServices;
 using Autodesk.AutoCAD.Colors;
 using DotSpatial.Topology;
-using Autodesk.Gis.Map.Geometry;
 
 
 namespace MELROVAN
@@ -38,17 +34,14 @@ namespace MELROVAN
     public partial class PARALELISMO : Form
     {
 
-        /// <summary>
-        /// Holds the last selection result of whichever command ran most recently; every command
-        /// overwrites it before use, so no state carries between commands.
-        /// </summary>
-        public static Autodesk.AutoCAD.EditorInput.PromptSelectionResult acSSPrompt;
+
         /// <summary>
         /// Builds an open or closed lightweight polyline in model space from 2D points with zero
         /// bulge and width, and returns its id. It returns ObjectId.Null for fewer than two points
         /// or when anything throws.
         /// </summary>
-        public static ObjectId CriaPlineLayer(Point2dCollection Lpts, string LAYER, bool fechada, LineWeight LW = LineWeight.LineWeight000)
+        public static ObjectId CriaPlineLayer(Point2dCollection Lpts, string LAYER, bool fechada = false, LineWeight LW = LineWeight.LineWeight000)
+
         {
             Document Dwg = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = Dwg.Database;

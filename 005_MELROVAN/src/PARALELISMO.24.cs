@@ -23,6 +23,15 @@ using System.Windows.Forms;
 
 // This line is not mandatory, but improves loading performances
 [assembly: CommandClass(typeof(MELROVAN.PARALELISMO))]
+[assembly: CommandClass(typeof(MELROVAN.SYNOREL))]
+[assembly: CommandClass(typeof(MELROVAN.Form1))]
+[assembly: CommandClass(typeof(MELROVAN.Form1.PointMonitorTooltips))]
+[assembly: CommandClass(typeof(MELROVAN.CLASS))]
+[assembly: CommandClass(typeof(MELROVAN.AVADECLIVIDADES))]
+[assembly: CommandClass(typeof(MELROVAN.DIVIDIR))]
+[assembly: CommandClass(typeof(MELROVAN.TAXASVAR))]
+[assembly: CommandClass(typeof(TERRACOS.TERRACOS))]
+
 
 namespace MELROVAN
 {
@@ -30,13 +39,8 @@ namespace MELROVAN
     /// Holds only static AutoCAD commands, and the attribute above registers it as the command
     /// class; none of them creates an instance of the form.
     /// </summary>
-    public class PARALELISMO : System.Windows.Forms.Form
+    public partial class PARALELISMO : System.Windows.Forms.Form
     {
-        /// <summary>
-        /// Keeps the last selection result from k9125 for the whole session, so each new run of
-        /// that command overwrites it.
-        /// </summary>
-        public static PromptSelectionResult acSSPrompt;
 
         /// <summary>
         /// Erases everything except one group, saves the drawing under the group name, and repeats

@@ -19,7 +19,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using System.Linq;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.Runtime;
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Gis.Map.ObjectData;

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Npgsql;
 using DotSpatial.Topology;
-using MapGuideTest;
 using MELROVAN;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices.Core;

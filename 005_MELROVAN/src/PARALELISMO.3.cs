@@ -356,12 +356,12 @@ namespace MELROVAN
                                                                 ptNext.Y.ToString("0.0") +
                                                                 pp.X.ToString("0.0") +
                                                                 pp.Y.ToString("0.0");
-                                                            string str2 = pp.X.ToString("0.0") +
+                                                            string str2b = pp.X.ToString("0.0") +
                                                                 pp.Y.ToString("0.0") +
                                                                 ptNext.X.ToString("0.0") +
                                                                 ptNext.Y.ToString("0.0");
 
-                                                            if (!lstBlcs.Contains(str1) && !lstBlcs.Contains(str2))
+                                                            if (!lstBlcs.Contains(str1) && !lstBlcs.Contains(str2b))
                                                             {
                                                                 Color col = Color.FromRgb(255, 0, 0);
                                                                 // The red line runs from the sample to the crossing

@@ -19,9 +19,6 @@ using System.Windows.Forms;
 using System.Linq;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using System.Drawing;
-using AadtTools;
-using Autodesk.AutoCAD.Publishing;
-using Teltano.LicenseSystem;
 using AGK_Translation_Loader;
 
 

@@ -18,7 +18,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Npgsql;
 using DotSpatial.Topology;
-using MapGuideTest;
 using MELROVAN;
 
 namespace MELROVAN

@@ -16,26 +16,22 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using Autodesk.Map.Platform;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Internal.Windows;
 
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Gis.Map.Project;
 using Autodesk.Gis.Map.Constants;
+using OpenMode = Autodesk.AutoCAD.DatabaseServices.OpenMode;
 
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Windows;
 
 using Exception = Autodesk.AutoCAD.Runtime.Exception;
 
-using AgkDrawJig;
-using AgkUtilitarios;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -50,24 +46,9 @@ namespace MELROVAN
     /// creates its own instance, shows it non-modally, updates andamento and txtAndamento once per
     /// feature and closes it when done.
     /// </summary>
-    public class PARALELISMO : Form
+    public partial class PARALELISMO : Form
     {
-        /// <summary>
-        /// Holds the last selection made by kpis; being static, it is shared by every document and
-        /// replaced on each run.
-        /// </summary>
-        public static PromptSelectionResult acSSPrompt;
 
-        /// <summary>
-        /// Maximum is set to the feature count and Value to the index of the feature being
-        /// processed, so during a run Value goes from 0 to Maximum minus one.
-        /// </summary>
-        public ProgressBar andamento;
-        /// <summary>
-        /// Shows the same zero-based index as text; Refresh is called after each change so the form
-        /// repaints while the loop keeps the UI thread busy.
-        /// </summary>
-        public Label txtAndamento;
 
         /// <summary>
         /// Works on one polygon shapefile. For each polygon it finds the others whose envelopes

@@ -101,12 +101,14 @@ namespace MELROVAN
                             try
                             {
                                 int NumVertex = (int)Poline.NumberOfVertices;
+                                Point2d P1, P2;
                                 switch (NumVertex)
                                 {
                                     case 2:
                                         Point2d P0 = Poline.GetPoint2dAt(0);
-                                        Point2d P1 = Poline.GetPoint2dAt(1);
-                                        Point2d P2 = new Point2d((P0.X + P1.X) / 2, (P0.Y + P1.Y) / 2);
+                                        P1 = Poline.GetPoint2dAt(1);
+                                        P2 = new Point2d((P0.X + P1.X) / 2, (P0.Y + P1.Y) / 2);
+
                                         break;
                                     case 3:
                                         P1 = Poline.GetPoint2dAt(1);

@@ -21,10 +21,9 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.GraphicsSystem;
 using Autodesk.AutoCAD.Colors;
 using OSGeo.MapGuide;
+using static MELROVAN.TMZAD;
 
 namespace MELROVAN
 {

@@ -15,9 +15,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 
-using AutoCAD;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Interop;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;

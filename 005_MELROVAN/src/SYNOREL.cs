@@ -58,8 +58,8 @@ namespace MELROVAN
         {
             try
             {
-                TesteConvert();
             }
+
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
                 MessageBox.Show(ex.ToString());
@@ -2434,7 +2434,8 @@ namespace MELROVAN
 
             for (int i = 0; i < GEO.NumGeometries; i++)
             {
-                foreach (Coordinate COO in GEO.GetGeometryN(i).Coordinates.Reverse())
+                foreach (Coordinate COO in Enumerable.Reverse(GEO.GetGeometryN(i).Coordinates))
+
                 {
                     if (!LPTS.Contains(COO) && !WGOOR.Contains(COO))
                     {

@@ -42,6 +42,7 @@ namespace Teltano.FieldData
         public BoundaryType Type { get; set; }
         public string Name { get; set; }
         public List<Point> Points { get; set; } = new List<Point>();
+        public double Area { get; set; }
         public double? Rate { get; set; }
         public bool Passable { get; set; }
     }
@@ -51,6 +52,7 @@ namespace Teltano.FieldData
         public Boundary.BoundaryType Type { get; set; }
         public string Name { get; set; }
         public List<Point> Points { get; set; } = new List<Point>();
+        public double? Rate { get; set; }
     }
 
     public class ABLine
@@ -58,12 +60,16 @@ namespace Teltano.FieldData
         public string Name { get; set; }
         public Point A { get; set; }
         public Point B { get; set; }
+        public double Length { get; set; }
+        public double Heading { get; set; }
     }
 
     public class ABCurve
     {
         public string Name { get; set; }
         public List<Point> Points { get; set; } = new List<Point>();
+        public double Length { get; set; }
+        public double Heading { get; set; }
     }
 
     public class AdaptiveCurve
@@ -71,6 +77,7 @@ namespace Teltano.FieldData
         public string Name { get; set; }
         public string Group { get; set; }
         public List<Point> Points { get; set; } = new List<Point>();
+        public double Length { get; set; }
     }
 
     public class Flag

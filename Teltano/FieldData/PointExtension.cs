@@ -30,6 +30,40 @@ namespace Teltano.FieldData
             return new Point(origin.X + dist * Math.Cos(angle), origin.Y + dist * Math.Sin(angle), origin.Z);
         }
 
+        /// <summary>
+        /// Rumo (graus de 0 a 360, horário a partir do norte) de p1 para p2
+        /// </summary>
+        public static double Heading(Point p1, Point p2)
+        {
+            double heading = Math.Atan2(p2.X - p1.X, p2.Y - p1.Y) * 180.0 / Math.PI;
+            return heading < 0 ? heading + 360.0 : heading;
+        }
+
+        /// <summary>
+        /// Área plana do polígono formado pelos pontos (fórmula de Gauss; fechado ou não)
+        /// </summary>
+        public static double Area(this List<Point> points)
+        {
+            double sum = 0;
+            for (int i = 0; i < points.Count; i++)
+            {
+                Point p1 = points[i];
+                Point p2 = points[(i + 1) % points.Count];
+                sum += p1.X * p2.Y - p2.X * p1.Y;
+            }
+            return Math.Abs(sum) / 2.0;
+        }
+
+        /// <summary>
+        /// Comprimento da linha formada pelos pontos
+        /// </summary>
+        public static double Length(this List<Point> points)
+        {
+            double length = 0;
+            for (int i = 1; i < points.Count; i++) length += points[i - 1].Distance(points[i]);
+            return length;
+        }
+
         public static bool IsLatLong(this Point point)
         {
             return CoordinateSystemConversion.IsLatLong(point.X, point.Y);

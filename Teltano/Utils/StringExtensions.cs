@@ -32,5 +32,15 @@ namespace Teltano.Utils
             if (text == null || items == null) return false;
             return items.Any(item => item != null && text.IndexOf(item, comparison) >= 0);
         }
+
+        /// <summary>
+        /// Filtro de teclas: letras, dígitos, espaço, teclas de controle e os caracteres permitidos passam; os demais viram '\0'
+        /// </summary>
+        public static char ValidateChar(this char c, List<string> allowed)
+        {
+            if (char.IsLetterOrDigit(c) || c == ' ' || char.IsControl(c)) return c;
+            if (allowed != null && allowed.Contains(c.ToString())) return c;
+            return '\0';
+        }
     }
 }

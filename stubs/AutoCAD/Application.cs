@@ -62,6 +62,8 @@ namespace Autodesk.AutoCAD.Colors
     {
         readonly byte r, g, b;
         Color(ColorMethod m, short index, byte r, byte g, byte b) { ColorMethod = m; ColorIndex = index; this.r = r; this.g = g; this.b = b; }
+        /// <summary>A new colour is ByLayer.</summary>
+        public Color() : this(ColorMethod.ByLayer, 256, 0, 0, 0) { }
         public ColorMethod ColorMethod { get; }
         public short ColorIndex { get; }
         public bool IsByLayer => ColorMethod == ColorMethod.ByLayer;
@@ -88,6 +90,8 @@ namespace Autodesk.AutoCAD.Colors
     {
         readonly Color c;
         internal EntityColor(Color color) { c = color; }
+        /// <summary>The RGB value (0x00RRGGBB) of an ACI colour index.</summary>
+        public static int LookUpRgb(byte colorIndex) => Color.FromColorIndex(ColorMethod.ByAci, colorIndex).ColorValue.ToArgb() & 0xFFFFFF;
         public byte Red => c.Red;
         public byte Green => c.Green;
         public byte Blue => c.Blue;
@@ -143,11 +147,30 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static void SetSystemVariable(string name, object value) => Session.Current.SetVar(name, value);
         public static void UpdateScreen() { }
         public static void ShowAlertDialog(string message) => Session.Current.Alert(message);
+        public static event BeginQuitEventHandler BeginQuit;
     }
 }
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
+    public delegate void BeginQuitEventHandler(object sender, EventArgs e);
+
+    /// <summary>The COM application object reached through dynamic: zooms the active drawing.</summary>
+    public class AcadApplicationObject
+    {
+        public void ZoomExtents()
+        {
+            var doc = Application.DocumentManager.MdiActiveDocument; if (doc == null) return;
+            doc.Database.UpdateExt(true);
+            Autodesk.AutoCAD.Geometry.Point3d a = doc.Database.Extmin, b = doc.Database.Extmax;
+            if (a.X > b.X) return;
+            var v = doc.Editor.GetCurrentView();
+            v.CenterPoint = new Autodesk.AutoCAD.Geometry.Point2d((a.X + b.X) / 2, (a.Y + b.Y) / 2); v.Width = Math.Max(b.X - a.X, 1e-6); v.Height = Math.Max(b.Y - a.Y, 1e-6);
+            doc.Editor.SetCurrentView(v);
+        }
+        public void ZoomPrevious() { }
+    }
+
     public static class Application
     {
         public static DocumentCollection DocumentManager => Session.Current.Documents;
@@ -160,6 +183,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static DialogResult ShowModalDialog(IWin32Window owner, Form formToShow, bool persistSizeAndPosition) => Session.Current.Dialogs.ShowModal(formToShow);
         public static void ShowModelessDialog(Form formToShow) => Session.Current.Dialogs.ShowModeless(formToShow);
         public static void ShowModelessDialog(IWin32Window owner, Form formToShow) => Session.Current.Dialogs.ShowModeless(formToShow);
+        public static event BeginQuitEventHandler BeginQuit;
+        public static object AcadApplication { get; } = new AcadApplicationObject();
+        public static Autodesk.AutoCAD.Windows.Data.UIBindings UIBindings { get; } = new Autodesk.AutoCAD.Windows.Data.UIBindings();
     }
 
     public class DocumentCollection : IEnumerable

@@ -12,7 +12,7 @@ using AcException = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public enum Intersect { OnBothOperands = 0, ExtendThis = 1, ExtendArgument = 2, ExtendBoth = 3 }
+    public enum Intersect { OnBothOperands = 0, ExtendThis = 1, ExtendArgument = 2, ExtendBoth = 3, ExtendNone = OnBothOperands }
 
     /// <summary>A piece of a curve: a straight line or, with a bulge, a circular arc in the XY plane.</summary>
     internal struct Seg
@@ -398,6 +398,35 @@ namespace Autodesk.AutoCAD.DatabaseServices
             verts.Insert(index, new Vertex { P = pt, Bulge = bulge, Sw = startWidth, Ew = endWidth });
         }
         public Point2d GetPoint2dAt(int index) => V(index).P;
+        /// <summary>Runs the polyline the other way: vertices in reverse order, bulges negated, widths swapped.</summary>
+        public void ReverseCurve()
+        {
+            int n = verts.Count; if (n < 2) return;
+            var r = new List<Vertex>();
+            for (int k = 0; k < n; k++)
+            {
+                int seg = k < n - 1 ? n - 2 - k : n - 1; // original segment now run backwards
+                var v = verts[n - 1 - k]; var s = verts[seg];
+                r.Add(new Vertex { P = v.P, Bulge = -s.Bulge, Sw = s.Ew, Ew = s.Sw });
+            }
+            verts = r;
+        }
+        public SegmentType GetSegmentType(int index)
+        {
+            if (verts.Count == 1) return SegmentType.Point;
+            if (index >= verts.Count - 1 && !closed) return SegmentType.Empty;
+            Vertex a = V(index), b = verts[(index + 1) % verts.Count];
+            if (a.P.GetDistanceTo(b.P) < 1e-12) return SegmentType.Coincident;
+            return Math.Abs(a.Bulge) > 1e-12 ? SegmentType.Arc : SegmentType.Line;
+        }
+        public CircularArc2d GetArcSegment2dAt(int index)
+        {
+            if (GetSegmentType(index) != SegmentType.Arc) throw new AcException(ErrorStatus.InvalidInput);
+            var s = new Seg(new Point3d(V(index).P.X, V(index).P.Y, 0), new Point3d(verts[(index + 1) % verts.Count].P.X, verts[(index + 1) % verts.Count].P.Y, 0), V(index).Bulge);
+            s.Arc(out Point2d c, out double r, out double a0);
+            double sweep = s.Sweep;
+            return new CircularArc2d(c, r, sweep > 0 ? a0 : a0 + sweep, sweep > 0 ? a0 + sweep : a0, sweep < 0);
+        }
         public Point3d GetPoint3dAt(int index) { var p = V(index).P; return new Point3d(p.X, p.Y, elevation); }
 
         internal override List<Seg> Segs()
@@ -440,6 +469,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override Point3d EndPoint { get => b; set => b = value; }
         public double Length => a.DistanceTo(b);
         public double Angle { get { double x = Math.Atan2(b.Y - a.Y, b.X - a.X); return x < 0 ? x + 2 * Math.PI : x; } }
+        public LineSegment3d GetGeCurve() => new LineSegment3d(a, b);
         internal override List<Seg> Segs() => new List<Seg> { new Seg(a, b) };
         internal override double ParamAt(int seg, double f) => f * Length;
         internal override (int, double) SegOfParam(double p) => (0, Length == 0 ? 0 : p / Length);

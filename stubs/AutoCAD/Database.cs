@@ -40,7 +40,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal RXClass(Type t, string dxf) { Name = "AcDb" + t.Name; DxfName = dxf; }
         public string Name { get; }
         public string DxfName { get; }
-        public static RXClass GetClass(Type t) => new RXClass(t, DBObject.DxfNameOf(t));
+        public static RXClass GetClass(Type t) => new RXClass(t, DBObject.DxfNameOf(t)) { type = t };
+        internal Type type;
+        public bool IsDerivedFrom(RXClass other) => type != null && other?.type != null && other.type.IsAssignableFrom(type);
         public override bool Equals(object o) => o is RXClass c && c.Name == Name;
         public override int GetHashCode() => Name.GetHashCode();
     }
@@ -57,6 +59,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database Database => Obj?.db;
         public RXClass ObjectClass => Obj == null ? null : RXClass.GetClass(Obj.GetType());
         public DBObject GetObject(OpenMode mode) => GetObject(mode, false);
+        /// <summary>Opens the object outside any transaction, as ObjectId.Open does.</summary>
+        public DBObject Open(OpenMode mode)
+        {
+            if (Obj == null) throw new AcException(ErrorStatus.NullObjectId);
+            if (mode == OpenMode.ForWrite) Obj.writeOpen = true;
+            return Obj;
+        }
         public DBObject GetObject(OpenMode mode, bool openErased)
         {
             if (Obj == null) throw new AcException(ErrorStatus.NullObjectId);
@@ -92,7 +101,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override string ToString() => "(" + TypeCode + "," + Convert.ToString(Value, CultureInfo.InvariantCulture) + ")";
     }
 
-    public class ResultBuffer : IEnumerable, IDisposable
+    public class ResultBuffer : Autodesk.AutoCAD.Runtime.DisposableWrapper, IEnumerable, IDisposable
     {
         internal readonly List<TypedValue> Values = new List<TypedValue>();
         public ResultBuffer() { }
@@ -116,7 +125,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     /// <summary>Every database-resident object. Fields marked NonSerialized are bookkeeping and survive an undo.</summary>
-    public abstract class DBObject : IDisposable
+    public abstract class DBObject : Autodesk.AutoCAD.Runtime.DisposableWrapper, IDisposable
     {
         [NonSerialized] internal Database db;
         [NonSerialized] internal Handle handle;
@@ -146,7 +155,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             writeOpen = true;
         }
         public void DowngradeOpen() { if (db != null) writeOpen = false; }
-        public virtual void Dispose() { }
+        public override void Dispose() { }
 
         public ResultBuffer XData
         {
@@ -408,6 +417,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsOff { get => off; set => off = value; }
         public bool IsLocked { get => locked; set => locked = value; }
         public LineWeight LineWeight { get => lineWeight; set => lineWeight = value; }
+        internal string description = "";
+        public string Description { get => description; set => description = value ?? ""; }
+        /// <summary>The layer's linetype (Continuous, made on first use).</summary>
+        public ObjectId LinetypeObjectId
+        {
+            get
+            {
+                if (db == null) return ObjectId.Null;
+                ObjectId id = db.LinetypeTableObj.Find("Continuous");
+                if (id.IsNull) { var r = new LinetypeTableRecord { name = "Continuous" }; id = db.LinetypeTableObj.Add(r); r.writeOpen = false; }
+                return id;
+            }
+        }
     }
 
     public class BlockTableRecord : SymbolTableRecord, IEnumerable

@@ -89,6 +89,7 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptDoubleOptions : PromptOptions
     {
         public PromptDoubleOptions(string message) : base(message) { }
+        public bool AllowArbitraryInput { get; set; }
         public bool AllowNone { get; set; }
         public bool AllowZero { get; set; } = true;
         public bool AllowNegative { get; set; } = true;
@@ -99,6 +100,7 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptIntegerOptions : PromptOptions
     {
         public PromptIntegerOptions(string message) : base(message) { }
+        public bool AllowArbitraryInput { get; set; }
         public bool AllowNone { get; set; }
         public bool AllowZero { get; set; } = true;
         public bool AllowNegative { get; set; } = true;
@@ -135,7 +137,11 @@ namespace Autodesk.AutoCAD.EditorInput
         public string MessageForAdding { get; set; }
         public bool SingleOnly { get; set; }
         public bool AllowDuplicates { get; set; }
+        /// <summary>With it a single pick ends the selection, as SingleOnly does.</summary>
+        public bool SinglePickInSpace { get; set; }
         public KeywordCollection Keywords { get; } = new KeywordCollection();
+        /// <summary>Asks for pick details with the selection; the stand-in's selections carry none.</summary>
+        public bool PrepareOptionalDetails { get; set; }
     }
 
     public class PromptResult
@@ -173,10 +179,34 @@ namespace Autodesk.AutoCAD.EditorInput
         public SelectionSet Value { get; }
     }
 
+    public enum SelectionMethod { NonGraphical = 0, PickPoint = 1, Window = 2, Crossing = 3, Fence = 4, SubEntity = 5, Unavailable = 6 }
+    public class PickPointDescriptor
+    {
+        internal PickPointDescriptor(Point3d p) { PointOnLine = p; }
+        public Point3d PointOnLine { get; }
+    }
     public class SelectedObject
     {
         internal SelectedObject(ObjectId id) { ObjectId = id; }
         public ObjectId ObjectId { get; }
+        public virtual SelectionMethod SelectionMethod => SelectionMethod.NonGraphical;
+    }
+    /// <summary>The objects of a selection set, as a collection of SelectedObject.</summary>
+    public class SelectedObjectCollection : IEnumerable
+    {
+        readonly SelectionSet set;
+        SelectedObjectCollection(SelectionSet s) { set = s; }
+        public int Count => set.Count;
+        public SelectedObject this[int index] => set[index];
+        public IEnumerator GetEnumerator() => set.GetEnumerator();
+        public static implicit operator SelectedObjectCollection(SelectionSet s) => s == null ? null : new SelectedObjectCollection(s);
+    }
+    /// <summary>An object picked at a point.</summary>
+    public class PickPointSelectedObject : SelectedObject
+    {
+        internal PickPointSelectedObject(ObjectId id, Point3d p) : base(id) { PickPoint = new PickPointDescriptor(p); }
+        public override SelectionMethod SelectionMethod => SelectionMethod.PickPoint;
+        public PickPointDescriptor PickPoint { get; }
     }
 
     public class SelectionSet : IEnumerable
@@ -364,6 +394,10 @@ namespace Autodesk.AutoCAD.EditorInput
         ViewTableRecord view = new ViewTableRecord();
         public ViewTableRecord GetCurrentView() => (ViewTableRecord)view.Snapshot();
         public void SetCurrentView(ViewTableRecord value) { view = (ViewTableRecord)value.Snapshot(); }
+        /// <summary>The active viewport record of the drawing's single tiled viewport.</summary>
+        public ObjectId ActiveViewportId => ViewportTable.Active(doc.Database);
+        public void SwitchToModelSpace() { doc.Database.TileMode = true; }
+        public void SwitchToPaperSpace() { doc.Database.TileMode = false; }
 
         // ---------- reading answers ----------
 

@@ -57,6 +57,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Colors.EntityColor EntityColor => new Colors.EntityColor(color);
         public LineWeight LineWeight { get => lineWeight; set => lineWeight = value; }
         public bool Visible { get => visible; set => visible = value; }
+        internal double linetypeScale = 1; internal byte alpha = 255;
+        public double LinetypeScale { get => linetypeScale; set => linetypeScale = value; }
+        public Colors.Transparency Transparency { get => new Colors.Transparency(alpha); set => alpha = value.Alpha; }
+        public Extents3d? Bounds => TryExtents();
+
+        /// <summary>Joins a polyline or line that touches this polyline's start or end onto it.</summary>
+        public void JoinEntity(Entity secondaryEntity)
+        {
+            if (!(this is Polyline pl) || !(secondaryEntity is Curve other)) throw new AcException(ErrorStatus.NotApplicable);
+            if (!writeOpen) throw new AcException(ErrorStatus.NotOpenForWrite);
+            var pts = other is Polyline op ? Enumerable.Range(0, op.NumberOfVertices).Select(i => op.GetPoint2dAt(i)).ToList()
+                : new List<Point2d> { new Point2d(other.StartPoint.X, other.StartPoint.Y), new Point2d(other.EndPoint.X, other.EndPoint.Y) };
+            if (pts.Count < 2 || pl.NumberOfVertices < 1 || pl.Closed) throw new AcException(ErrorStatus.InvalidInput);
+            Point2d s = pl.GetPoint2dAt(0), e = pl.GetPoint2dAt(pl.NumberOfVertices - 1);
+            const double tol = 1e-8;
+            if (e.GetDistanceTo(pts[0]) < tol) { }
+            else if (e.GetDistanceTo(pts[pts.Count - 1]) < tol) pts.Reverse();
+            else if (s.GetDistanceTo(pts[pts.Count - 1]) < tol) { for (int i = pts.Count - 2; i >= 0; i--) pl.AddVertexAt(0, pts[i], 0, 0, 0); return; }
+            else if (s.GetDistanceTo(pts[0]) < tol) { for (int i = 1; i < pts.Count; i++) pl.AddVertexAt(0, pts[i], 0, 0, 0); return; }
+            else throw new AcException(ErrorStatus.InvalidInput);
+            for (int i = 1; i < pts.Count; i++) pl.AddVertexAt(pl.NumberOfVertices, pts[i], 0, 0, 0);
+        }
 
         /// <summary>Takes the current layer when the entity joins a database with no layer of its own.</summary>
         internal void SetDefaultsFrom(Database d)

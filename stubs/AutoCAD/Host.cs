@@ -546,6 +546,7 @@ namespace Autodesk.AutoCAD.Host
             {
                 case "_PLINE": case "_LINE": case "_POINT": case "_TEXT": case "_CIRCLE": Draw(s, doc, word, rest); return true;
                 case "_LAYER": Layer(s, doc, rest); return true;
+                case "_SURFACE": Surface(s, doc, rest); return true;
                 case "_LIST": s.Write(DrawingFile.List(doc.Database)); return true;
                 case "_SAVE":
                     DrawingFile.Save(doc.Database, rest);
@@ -628,6 +629,24 @@ namespace Autodesk.AutoCAD.Host
                 tr.Commit();
             }
             s.Write("\n" + e.Handle);
+        }
+
+        /// <summary>_SURFACE name x,y,z ...: a Civil TIN surface in model space made from the points.</summary>
+        static void Surface(Session s, Document doc, string rest)
+        {
+            var tokens = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (tokens.Count == 0) { s.Write("\n*Invalid* _SURFACE name x,y,z ..."); return; }
+            var db = doc.Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var id = Autodesk.Civil.DatabaseServices.TinSurface.Create(db, tokens[0]);
+                var surf = (Autodesk.Civil.DatabaseServices.TinSurface)tr.GetObject(id, OpenMode.ForWrite);
+                var pts = new Point3dCollection();
+                foreach (var t in tokens.Skip(1)) pts.Add(P(t));
+                surf.AddVertices(pts);
+                tr.Commit();
+                s.Write("\n" + surf.Handle);
+            }
         }
     }
 }

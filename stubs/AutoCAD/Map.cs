@@ -27,6 +27,7 @@ namespace Autodesk.Gis.Map
 
     public class MapApplication
     {
+        public ProjectModel GetProjectForDB(Database db) => db == null ? null : new ProjectModel(db);
         /// <summary>The project of the active drawing.</summary>
         public ProjectModel ActiveProject
         {
@@ -96,6 +97,8 @@ namespace Autodesk.Gis.Map.ObjectData
         internal readonly List<FieldDefinition> items = new List<FieldDefinition>();
         public int Count => items.Count;
         public FieldDefinition this[int index] => items[index];
+        /// <summary>Index of the field with that name, -1 when none has it.</summary>
+        public int GetColumnIndex(string name) => items.FindIndex(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
         public FieldDefinition Add(string name, string description, DataType type, int index)
         {
             if (items.Any(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase))) throw new MapException(2, "duplicate field " + name);
@@ -136,8 +139,9 @@ namespace Autodesk.Gis.Map.ObjectData
         public override string ToString() => Type == DataType.Point ? Point.ToString() : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    public class Record : IEnumerable
+    public class Record : IEnumerable, IDisposable
     {
+        public void Dispose() { }
         internal List<MapValue> values = new List<MapValue>();
         internal int stored = -1;
         internal Record() { }
@@ -157,7 +161,17 @@ namespace Autodesk.Gis.Map.ObjectData
             list = indexes.Select(i => new Record { TableName = s.records[i].table, values = s.records[i].values.Select(v => v.Copy()).ToList(), stored = i }).ToList();
         }
         public int Count => list.Count;
-        public IEnumerator GetEnumerator() => list.GetEnumerator();
+        public Record this[int index] => list[index];
+        int current = -1;
+        public IEnumerator GetEnumerator() { for (current = 0; current < list.Count; current++) yield return list[current]; }
+        /// <summary>Detaches the record the enumeration stands on from its object; the records must have been opened for write.</summary>
+        public void RemoveRecord()
+        {
+            if (!write) throw new MapException(3, "records opened for read");
+            if (current < 0 || current >= list.Count) throw new MapException(4, "no current record");
+            var r = store.records[list[current].stored];
+            store.records[list[current].stored] = (r.table, ObjectId.Null, r.values);
+        }
         /// <summary>Writes a changed record back; the records must have been opened for write.</summary>
         public void UpdateRecord(Record record)
         {
@@ -223,7 +237,48 @@ namespace Autodesk.Gis.Map.Platform
 namespace OSGeo.MapGuide
 {
     public class MgCoordinate { }
-    public class MgCoordinateSystemDictionary { }
+    /// <summary>The coordinate-system dictionary: the catalogue file c:\teltano\synorel\config\coordinate_systems.txt ("code;name" lines), by name.</summary>
+    public class MgCoordinateSystemDictionary
+    {
+        readonly List<(string name, string code)> items = new List<(string, string)>();
+        internal MgCoordinateSystemDictionary()
+        {
+            const string file = @"c:\teltano\synorel\config\coordinate_systems.txt";
+            if (!System.IO.File.Exists(file)) return;
+            foreach (var line in System.IO.File.ReadAllLines(file))
+            {
+                int i = line.IndexOf(';');
+                if (i > 0) items.Add((line.Substring(i + 1).Trim(), line.Substring(0, i).Trim()));
+            }
+        }
+        public int GetSize() => items.Count;
+        public MgCoordinateSystemEnum GetEnum() => new MgCoordinateSystemEnum(items.Select(i => i.name).ToList());
+        public MgCoordinateSystem GetCoordinateSystem(string csName)
+        {
+            var it = items.FirstOrDefault(i => i.name == csName);
+            if (it.name == null) throw new ArgumentException("unknown coordinate system " + csName);
+            return new MgCoordinateSystem(it.code, int.TryParse(it.code, out int e) ? e : 0);
+        }
+    }
+    public class MgCoordinateSystemEnum
+    {
+        readonly List<string> names; int pos;
+        internal MgCoordinateSystemEnum(List<string> n) { names = n; }
+        public MgStringCollection NextName(int nMaxCount)
+        {
+            var r = new MgStringCollection(names.Skip(pos).Take(Math.Max(0, nMaxCount)).ToList());
+            pos += r.GetCount();
+            return r;
+        }
+        public void Reset() { pos = 0; }
+    }
+    public class MgStringCollection
+    {
+        readonly List<string> items;
+        internal MgStringCollection(List<string> i) { items = i; }
+        public int GetCount() => items.Count;
+        public string GetItem(int index) => items[index];
+    }
     public class MgCoordinateSystemCatalog
     {
         public MgCoordinateSystemDictionary GetCoordinateSystemDictionary() => new MgCoordinateSystemDictionary();
@@ -250,7 +305,7 @@ namespace OSGeo.MapGuide
 
 namespace Autodesk.Internal.Windows
 {
-    public enum RibbonPanelAnimationMode { None = 0, Auto = 1, ExplodeOnHover = 2 }
+    public enum RibbonPanelAnimationMode { None = 0, Auto = 1, ExplodeOnHover = 2, Custom = 3 }
 }
 
 namespace Autodesk.Windows

@@ -71,7 +71,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Table : Entity
     {
         internal const string Dxf = "ACAD_TABLE";
-        internal class CellData { public string Text = ""; public double TextHeight = 0.18; public CellAlignment Alignment = CellAlignment.TopLeft; public Colors.Color Background; public double[] Margins = new double[4]; }
+        internal class CellData { public string Text = ""; public double TextHeight = 0.18; public CellAlignment Alignment = CellAlignment.TopLeft; public Colors.Color Background; public double[] Margins = new double[4]; public ObjectId Block; public bool AutoScale = true; }
         internal List<List<CellData>> cells = new List<List<CellData>>();
         internal List<double> rowHeights = new List<double>(), colWidths = new List<double>();
         internal List<(int, int, int, int)> merged = new List<(int, int, int, int)>();
@@ -150,6 +150,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double? TextHeight { get => t.At(r, c).TextHeight; set { if (value.HasValue) t.At(r, c).TextHeight = value.Value; } }
         public CellAlignment? Alignment { get => t.At(r, c).Alignment; set { if (value.HasValue) t.At(r, c).Alignment = value.Value; } }
         public Colors.Color BackgroundColor { get => t.At(r, c).Background; set => t.At(r, c).Background = value; }
+        /// <summary>The block shown in the cell (a legend swatch).</summary>
+        public ObjectId BlockTableRecordId { get => t.At(r, c).Block; set => t.At(r, c).Block = value; }
+        public CellContentsCollection Contents => new CellContentsCollection(t.At(r, c));
     }
     public class Row
     {
@@ -176,5 +179,22 @@ namespace Autodesk.AutoCAD.DatabaseServices
         readonly Table t; internal ColumnsCollection(Table t) { this.t = t; }
         public Column this[int index] => new Column(t, index);
         public int Count => t.NumColumns;
+    }
+}
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class CellContent
+    {
+        readonly Table.CellData d;
+        internal CellContent(Table.CellData data) { d = data; }
+        public bool IsAutoScale { get => d.AutoScale; set => d.AutoScale = value; }
+    }
+    public class CellContentsCollection
+    {
+        readonly Table.CellData d;
+        internal CellContentsCollection(Table.CellData data) { d = data; }
+        public int Count => 1;
+        public CellContent this[int index] => index == 0 ? new CellContent(d) : throw new ArgumentOutOfRangeException(nameof(index));
     }
 }

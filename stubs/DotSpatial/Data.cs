@@ -100,6 +100,7 @@ namespace DotSpatial.Data
         IBasicGeometry GetBasicGeometryN(int index);
         IEnvelope Envelope { get; }
         void CopyAttributes(IFeature source);
+        IFeature Buffer(double distance);
     }
 
     internal class Feature : IFeature
@@ -116,6 +117,7 @@ namespace DotSpatial.Data
         public int NumGeometries => BasicGeometry.NumGeometries;
         public IBasicGeometry GetBasicGeometryN(int index) => BasicGeometry.GetBasicGeometryN(index);
         public IEnvelope Envelope => BasicGeometry.Envelope;
+        public IFeature Buffer(double distance) => FeatureExt.Buffer(this, distance);
 
         /// <summary>Copies the values of the source's columns that this feature's table also has.</summary>
         public void CopyAttributes(IFeature source)

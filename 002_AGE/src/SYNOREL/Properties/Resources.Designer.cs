@@ -68,6 +68,13 @@ namespace SYNOREL.Properties {
             }
         }
         
+        internal static global::System.Drawing.Bitmap GOREF {
+            get {
+                object obj = ResourceManager.GetObject("GOREF", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static global::System.Drawing.Bitmap HEADLANDS {
             get {
                 object obj = ResourceManager.GetObject("HEADLANDS", resourceCulture);
@@ -134,6 +141,13 @@ namespace SYNOREL.Properties {
         internal static global::System.Drawing.Bitmap TGCAD_LOGO_FINAL {
             get {
                 object obj = ResourceManager.GetObject("TGCAD LOGO FINAL", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static global::System.Drawing.Bitmap VERTICES {
+            get {
+                object obj = ResourceManager.GetObject("VERTICES", resourceCulture);
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }

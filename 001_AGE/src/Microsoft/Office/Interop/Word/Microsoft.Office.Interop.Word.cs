@@ -77,4 +77,24 @@ namespace Microsoft.Office.Interop.Word
         [DispId(0x106)]
         Find Find { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0x106)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
+
+    /// <summary>
+    /// The creatable Word application: new Application() makes an ApplicationClass (Word's CLSID).
+    /// </summary>
+    [ComImport, Guid("00020970-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
+    public interface Application : _Application
+    {
+    }
+
+    [ComImport, Guid("000209FF-0000-0000-C000-000000000046"), ClassInterface(ClassInterfaceType.None)]
+    public class ApplicationClass
+    {
+    }
+
+    [ComImport, Guid("0002096B-0000-0000-C000-000000000046")]
+    public interface Document
+    {
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0x178)]
+        void SaveAs([In, Optional, MarshalAs(UnmanagedType.Struct)] ref object FileName);
+    }
 }
