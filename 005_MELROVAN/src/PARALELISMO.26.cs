@@ -403,6 +403,14 @@ namespace MELROVAN
                 UNIDADE = "1";
                 STRCONEXAO_WELTETRA = "Server=192.168.1.5;User Id=<db_user>;Password=<db_password>;Database=castilho;";
             }
+            // Servidor, porta, usuário e senha (linhas chave=valor) vêm de weltetra_conexao.txt, ao lado de weltetra.txt
+            if (STRCONEXAO_WELTETRA != "" && File.Exists("c:\\teltano\\agrocad\\config\\weltetra_conexao.txt"))
+            {
+                NpgsqlConnectionStringBuilder csb = new NpgsqlConnectionStringBuilder(STRCONEXAO_WELTETRA);
+                foreach (string l in File.ReadAllLines("c:\\teltano\\agrocad\\config\\weltetra_conexao.txt"))
+                    if (l.Contains("=")) csb[l.Substring(0, l.IndexOf('=')).Trim()] = l.Substring(l.IndexOf('=') + 1).Trim();
+                STRCONEXAO_WELTETRA = csb.ConnectionString;
+            }
             return UNIDADE;
         }
 

@@ -14,6 +14,7 @@ using Teltano.FieldData;
 using System.Windows.Forms;
 using System.IO;
 using Color = Autodesk.AutoCAD.Colors.Color;
+using APObject = GarraTix.Models.CLASSIFICATION_DATA.APObject;
 
 namespace AGE
 {
@@ -431,8 +432,10 @@ namespace AGE
                 }
                 ed.UpdateScreen();
 
+#if AGE_DIALOGS
                 LEGENDA legForm = new LEGENDA();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(legForm);
+#endif
                 // The legend dialog reports through _legendaRet. A value of 1 places the table and
                 // -1 returns to classification. Any other value keeps the colours without a
                 // legend.
@@ -443,13 +446,17 @@ namespace AGE
                 }
                 else if (res == -1)
                 {
+#if AGE_DIALOGS
                     aeClassification();
+#endif
                 }
             }
             catch
             {
                 MessageBox.Show(I18n.TXT("@GOFARM_string11"));
+#if AGE_DIALOGS
                 aeClassification();
+#endif
             }
 
         }

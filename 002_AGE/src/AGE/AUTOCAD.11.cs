@@ -8,15 +8,18 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Windows;
 using System.Drawing;
-using static AGE.ADRV;
 using static AGE.COORDINATES;
+#if AGE_DIALOGS
 using static AGE.NUMBERING;
 using static AGE.ABOUT;
+#endif
 using static AGE.SYNOREL;
 using System.Diagnostics;
 using static AGE.AUTOCAD;
 using AGL = AGK_Translation_Loader.I18n;
+#if AGE_DIALOGS
 using static AGE.CONNECT;
+#endif
 using static AGE.REFUEL;
 using System.Windows.Forms;
 using NetTopologySuite.Geometries;
@@ -36,8 +39,10 @@ namespace AGE
             if (!CheckLogin()) return;
             try
             {
+#if AGE_DIALOGS
                 CONNECT modoconnect = new CONNECT();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(modoconnect);
+#endif
                 // The result is read after the modal dialog closes; only 1 runs the link.
                 int OPTRET = _connectRet.RETURN;
                 if (OPTRET == 1) lig_agk(_connectRet.ConnectEsp, _connectRet.ConnectAng, _connectRet.Apagar);
@@ -55,9 +60,11 @@ namespace AGE
             try
             {
                 // Set before the dialog is created, so the value is in place when it opens.
+#if AGE_DIALOGS
                 NUMBERING.PROXNUM = proximo_numero_talhao();
                 NUMBERING numbering = new NUMBERING();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(numbering);
+#endif
                 int OPTRET = _numberingRet.RETURN;
                 // 1 numbers the fields, 2 inserts the area table, and any other value does
                 // nothing.
@@ -388,8 +395,11 @@ namespace AGE
             // The symbol is set and then read back, so the About label reflects the value now held
             // in the drawing's LISP environment.
             acDoc.SetLispSymbol("#EZK_RELEASE_DATE", "24/04/2024");
+#if AGE_DIALOGS
             ABOUT.EZK_RELEASE = "AGROCAD EZ [" + acDoc.GetLispSymbol("#EZK_RELEASE_DATE").ToString() + "]";
+#endif
 
+#if AGE_DIALOGS
             ABOUT About = new ABOUT();            
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(About);
             
@@ -399,6 +409,7 @@ namespace AGE
                 // the dialog differs from the current one.
                 acDoc.SendStringToExecute("(troca_menu_ez \"" + ABOUT.IDIOMAEZ + "\") ", false, false, false);
             }
+#endif
             // Always queued, after any menu switch, so it runs after that switch.
             acDoc.SendStringToExecute("(c:checkupdez) ", false, false, false);
         }

@@ -133,8 +133,10 @@ namespace AGE
 				
 				try{
 					
+#if AGE_DIALOGS
 					ROADS FRMRODIN = new ROADS();	
 					Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMRODIN);
+#endif
 					// The dialog reports its choice through SYNOREL._roadsRet rather than a
 					// dialog result. 1 builds roads, 2 merges fields, and any other value changes
 					// nothing here.
@@ -168,8 +170,10 @@ namespace AGE
             {
 			
 				Congelar_Layer(SYNOREL.LAY_COVERED,true);
+#if AGE_DIALOGS
                 FURROWS FRMFur = new FURROWS();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMFur);
+#endif
 				
 			// Values 1, 2 and 3 run furrows, crop lines or headlands. Any other value runs none of
 			// them.
@@ -211,8 +215,10 @@ namespace AGE
 				try
 				{
 
+#if AGE_DIALOGS
                     SMOOTHING FRMSMO = new SMOOTHING();
                     Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMSMO);
+#endif
 					int Ret=SYNOREL._smoothingRet.RETURN;
 				switch (Ret)
 				{
@@ -227,12 +233,16 @@ namespace AGE
 						break;
 						
 					case 2:
+#if AGE_DIALOGS
 						analisar_curvas_piloto(SYNOREL._smoothingRet.MinSpace,SYNOREL._smoothingRet.MaxSpace,SYNOREL._smoothingRet.IncludedAng,SYNOREL._smoothingRet.TurningRadius);
+#endif
 						FRMON=true;
 						break;
 					
 					case 3:
+#if AGE_DIALOGS
 						clear_temp();
+#endif
 						FRMON=true;
 						break;
 				}
@@ -414,6 +424,18 @@ namespace AGE
             {
                 return ObjectId.Null;
             }
+        }
+
+        // Open polyline, no width, on the given layer.
+        public static ObjectId CriaPlineLayer(List<Coordinate> Lpts, string LAYER)
+        {
+            return CriaPlineLayer(Lpts, LAYER, 0, false);
+        }
+
+        // Open polyline, no width, on the current layer.
+        public static ObjectId CriaPlineLayer(List<Coordinate> Lpts)
+        {
+            return CriaPlineLayer(Lpts, Application.GetSystemVariable("CLAYER").ToString());
         }
 
         public static ObjectId CriaPlineLayerLWT(List<Coordinate> Lpts, string LAYER, double WIDTH, bool fechada,bool LWT,bool MATA, double ELEV = 0)

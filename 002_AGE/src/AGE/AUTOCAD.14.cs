@@ -18,7 +18,9 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
+#if AGE_DIALOGS
 using AGAreaManager;
+#endif
 
 
 
@@ -129,6 +131,7 @@ namespace AGE
         {
             try
             {
+#if AGE_DIALOGS
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(TELA_REG);
                 int RETORNO = TELA_REG._areaRet.RETURN;
 
@@ -145,6 +148,7 @@ namespace AGE
                     SYNOREL.AGE_ALLOWED_DESCRIPTIONS = TELA_REG._areaRet.LDescriptions;
                     adiciona_limites();
                 }
+#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
@@ -233,7 +237,9 @@ namespace AGE
                                 string LABEL = pResult.StringResult;
                                 // A non-numeric EPSG value makes Convert.ToInt32 throw a
                                 // FormatException. The catch below does not handle it.
+#if AGE_DIALOGS
                                 AREAS.AddNewArea(geoParent, LABEL, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
+#endif
                             }
 
                            
@@ -271,8 +277,10 @@ namespace AGE
         public void working_limits()
         {
             // Reloads the server areas first so the check runs against the current allowed limits.
+#if AGE_DIALOGS
             TELA_REG.GetAreasFromServer();
             SYNOREL.AGE_ALLOWED_LIMITS = TELA_REG._areaRet.LBoundaries;
+#endif
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor;
@@ -511,8 +519,10 @@ namespace AGE
 
             try
             {   COORDS_A2G();
+#if AGE_DIALOGS
                 PUBLISH publish_form = new PUBLISH();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(publish_form);
+#endif
                 // The choice is read from SYNOREL after the dialog closes, not from the form
                 // object.
                 int RETORNO = SYNOREL._publishRet.RETURN;
@@ -644,13 +654,17 @@ namespace AGE
                         if (RETORNO)
                         {
                             // The link window closes by itself after five seconds.
+#if AGE_DIALOGS
                             COPYCLIP COPYLINK = new COPYCLIP();
                             COPYLINK.Show();
+#endif
                             // The transaction is disposed only when the using block ends, so it
                             // stays open through this five-second wait. It is never committed, so
                             // disposal aborts it, which is harmless because nothing was modified.
                             await Task.Delay(5000);
+#if AGE_DIALOGS
                             COPYLINK.Close();
+#endif
                         }
                         
 

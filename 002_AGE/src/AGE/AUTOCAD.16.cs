@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using Autodesk.Map.Platform;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.PlottingServices;
 
 using gfx2DSystem = NetTopologySuite.Geometries.Coordinate;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
@@ -190,8 +188,10 @@ namespace AGE
 
             try
             {
+#if AGE_DIALOGS
                 TRIM dialog = new TRIM();
                 Application.ShowModalDialog(dialog);
+#endif
                 // The dialog reports its outcome through shared state on SYNOREL rather than a
                 // return value. Only 1 or 2 lets the command go on.
                 int _ret = SYNOREL._trimRet.RETURN;

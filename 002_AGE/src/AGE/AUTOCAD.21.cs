@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 
-using OSGeo.MapGuide.Geometry;
 using NetTopologySuite.Geometries;
 
 using Teltano;
@@ -32,8 +31,10 @@ namespace AGE
             Editor ed = doc.Editor;
             Database db = doc.Database;
 
+#if AGE_DIALOGS
             MIDLINES dlgProcessa = new MIDLINES();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
+#endif
 
             // The dialog leaves its result in a static field, and 1 means the user confirmed. Any
             // other value ends the command without prompting.
@@ -119,9 +120,11 @@ namespace AGE
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor;
             Database db = doc.Database;
+#if AGE_DIALOGS
             SOBREP dlgProcessa = new SOBREP();
 
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
+#endif
             // Only a dialog result of 1 goes on to the selection prompt.
             int aeRet = SYNOREL._sobrepRet.RETURN;
             if (aeRet == 1)
@@ -304,9 +307,11 @@ namespace AGE
             Editor ed = doc.Editor;
             Database db = doc.Database;
 
+#if AGE_DIALOGS
             MAPGRID dlgProcessa = new MAPGRID();
 
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
+#endif
             // Only a dialog result of 1 goes on to the grid prompts. The spacing and text height
             // come from the same static result.
             int aeRet = SYNOREL._mapgridRet.RETURN;

@@ -34,8 +34,10 @@ namespace AGE
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = acDoc.Database;
 
             //CHAMADA DA FORM BUFFER
+#if AGE_DIALOGS
             BUFFER frmBUFFER = new BUFFER();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmBUFFER);
+#endif
 
             // Only a RETURN of 1 from the dialog continues; any other value ends the command
             // without prompting.
@@ -164,8 +166,10 @@ namespace AGE
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = acDoc.Database;
 
             // CHAMADA DA FORM PARA ENTRADA DE DADOS
+#if AGE_DIALOGS
             TEMACONT frmTEMACONT = new TEMACONT();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmTEMACONT);
+#endif
 
             int iRETURN = _temacontRet.RETURN;
             if (iRETURN == 1)
@@ -583,8 +587,10 @@ namespace AGE
             if (!Teltano.LicenseSystem.CheckLogin()) return;
 
             // CHAMADA DA FORM
+#if AGE_DIALOGS
             PARALLELISM frmPARALLELISM = new PARALLELISM();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmPARALLELISM);
+#endif
 
             int iRETURN = _parallelismRet.RETURN;
             if (iRETURN == 1)
@@ -697,8 +703,10 @@ namespace AGE
             Editor acDocEd = acDoc.Editor;
 
             // CHAMADA DA FORM
+#if AGE_DIALOGS
             PIVOT frmPIVOT = new PIVOT();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmPIVOT);
+#endif
 
             int iRETURN = _pivotRet.RETURN;
             if (iRETURN == 1)

@@ -492,8 +492,10 @@ namespace AGE
 
             try
             {
+#if AGE_DIALOGS
                 TURNS aeTURN = new TURNS();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(aeTURN);
+#endif
 
                 // The choice is read from the shared SYNOREL._turnsRet after the modal dialog
                 // closes. A value of 1 generates turns, 2 cuts lines, and any other value does

@@ -11,6 +11,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Gis.Map;
 using Autodesk.Gis.Map.ObjectData;
 using Autodesk.Gis.Map.Constants;
+using OpenMode = Autodesk.AutoCAD.DatabaseServices.OpenMode;
 using Autodesk.Gis.Map.Platform;
 using NetTopologySuite;
 using NetTopologySuite.Geometries;
@@ -605,10 +606,12 @@ namespace AGE
         }
 
         #region ADDED_ON_13_03_2024
+#if AGE_DIALOGS
         private FURROWS tela_furrows = new FURROWS();
         private ROADS tela_roads = new ROADS();
 
         private AGAreaManager.AREAS TELA_REG = new AGAreaManager.AREAS(AUTOCAD.secret, "ha");
+#endif
         #endregion
 
         #region ALL_AUXILIART_FUNTIONS

@@ -15,7 +15,6 @@ using NetTopologySuite.Operation.Overlay;
 using NetTopologySuite.Operation.Union;
 using NetTopologySuite.Algorithm;
 using System.Data;
-using Autodesk.AutoCAD.PlottingServices;
 using NetTopologySuite.Operation.Linemerge;
 using System.Timers;
 using NetTopologySuite.Operation.Valid;

@@ -1,7 +1,3 @@
-using AGE.Geometria;
-using AGE.Models;
-using AGE.Views;
-using AGE.Topologia;
 using AGE;
 using GarraTix.Models;
 using NetTopologySuite.Algorithm;
@@ -14,11 +10,8 @@ using System.IO;
 using System.Security.Principal;
 using System.Windows.Forms;
 using RuntimeAutoCAD = Autodesk.AutoCAD.Runtime;
-using AG_ENGINE_PROJ;
 using Teltano.GeoAPI;
 using AGK_Translation_Loader;
-using AGM.GML.Data;
-using AGM.GML.Data.GML;
 using System.Windows.Media.Animation;
 using Point = NetTopologySuite.Geometries.Point;
 using Autodesk.Gis.Map;
@@ -29,7 +22,6 @@ namespace AGE
 {
     public partial class AUTOCAD
     {
-        internal static string secret;
 
         // Comando: ARAIO
         // Descrição: Comando responsável por unir áreas adjacentes
@@ -302,8 +294,10 @@ namespace AGE
             if (!Teltano.LicenseSystem.CheckLogin()) return;
             try
             {
+#if AGE_DIALOGS
                 SURFACE aesurface = new SURFACE();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(aesurface);
+#endif
 
                 // The dialog leaves its choice in SYNOREL._surfaceRet. Only RETURN values 1 and 2
                 // lead anywhere; any other value ends the command with nothing further run.
@@ -342,6 +336,7 @@ namespace AGE
 
             if (doc.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString() != "AGKEZ")
             {
+#if AGE_DIALOGS
                 if (GerarAGM())
                 {
                     MgCoordinateSystemFactory mgCoordFactory = null;
@@ -389,6 +384,7 @@ namespace AGE
                         }
                     }
                 }
+#endif
             }
         }
 
@@ -456,7 +452,9 @@ namespace AGE
                     COORDS_A2G();
                 }
                     
+#if AGE_DIALOGS
                 AGK2AGM();
+#endif
 
                 // An unsaved drawing keeps the previous AGE_CLA_FILENAME and only its extension
                 // changes. Example: plan.dwg becomes plan.AGM.
@@ -478,8 +476,10 @@ namespace AGE
                         // The EPSG code must be a numeric string here. Convert.ToInt32 throws
                         // FormatException otherwise, and the catch below only handles AutoCAD
                         // runtime exceptions.
+#if AGE_DIALOGS
                         GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                         at_export.ShowDialog();
+#endif
                     }
                     else if (dr == DialogResult.No)
                     {
@@ -500,8 +500,10 @@ namespace AGE
                         {
                             Autodesk.AutoCAD.EditorInput.SelectionSet objSet = selection.Value;
                             List<Teltano.GeoAPI.Featureset> lf = ToFeatureset(objSet, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
+#if AGE_DIALOGS
                             GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                             at_export.ShowDialog();
+#endif
                         }
                         else
                         {
@@ -526,8 +528,10 @@ namespace AGE
                     {
                         Autodesk.AutoCAD.EditorInput.SelectionSet objSet = selection.Value;
                         List<Teltano.GeoAPI.Featureset> lf = ToFeatureset(objSet, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
+#if AGE_DIALOGS
                         GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                         at_export.ShowDialog();
+#endif
                     }
                     else
                     {

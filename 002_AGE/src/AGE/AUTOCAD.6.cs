@@ -15,13 +15,12 @@ using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Gis.Map;
 using Autodesk.Gis.Map.Constants;
-using Autodesk.Gis.Map.ImportExport;
 using Autodesk.Gis.Map.ObjectData;
+using Table = Autodesk.Gis.Map.ObjectData.Table;
 using Autodesk.Gis.Map.Platform;
 using Autodesk.Gis.Map.Project;
 using Autodesk.Gis.Map.Utilities;
 using OSGeo.MapGuide;
-using Autodesk.AutoCAD.BoundaryRepresentation;
 using Teltano.GeoAPI;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 using Attribute = Teltano.GeoAPI.Attribute;
@@ -36,7 +35,6 @@ namespace AGE
         /// <summary>
         /// Passed to the import dialog's constructor.
         /// </summary>
-        internal static string secret;
 
         /// <summary>
         /// Converts every object data field attached to the entity into an Attribute, across all
@@ -134,6 +132,7 @@ namespace AGE
             if (mdiActiveDocument.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString() != "AGKEZ")
             {
                 string oo = "";
+#if AGE_DIALOGS
                 if (GerarAGM())
                 {
                     MgCoordinateSystemFactory coordinateSystemFactory = null;
@@ -170,6 +169,7 @@ namespace AGE
                         activeProject.Projection = oo;
                     }
                 }
+#endif
             }
         }
 
@@ -228,6 +228,7 @@ namespace AGE
             {
                 COORDS_A2G();
                 // The stored code must parse as an integer for the dialog to be created.
+#if AGE_DIALOGS
                 IMPORT import = new IMPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(import);
                 IMPORT_RET pk = import._importRet;
@@ -286,6 +287,7 @@ namespace AGE
                         }
                     }
                 }
+#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {

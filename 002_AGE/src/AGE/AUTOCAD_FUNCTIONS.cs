@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
-using System.Windows.Forms.Integration;
 using Autodesk.AutoCAD.EditorInput;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Geometry;

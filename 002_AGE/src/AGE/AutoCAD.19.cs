@@ -309,12 +309,16 @@ namespace AGE
             }
             try
             {
+#if AGE_DIALOGS
                 TURNS FORM = new TURNS();
                 Application.ShowModalDialog(FORM);
+#endif
                 // The dialog leaves its result in SYNOREL. Only a RETURN of 1 runs the operation
                 // with the values the user entered.
                 int ret = SYNOREL._turnsRet.RETURN;
+#if AGE_DIALOGS
                 if (ret == 1) aeManobras(SYNOREL._turnsRet.RG, SYNOREL._turnsRet.AFA, SYNOREL._turnsRet.ESPV, SYNOREL._turnsRet.STEP, SYNOREL._turnsRet.JOIN, SYNOREL._turnsRet.DEL);
+#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
@@ -332,8 +336,10 @@ namespace AGE
             }
             try
             {
+#if AGE_DIALOGS
                 OBSTACLES FORM = new OBSTACLES();
                 Application.ShowModalDialog(FORM);
+#endif
                 // A RETURN of 1 means the dialog was confirmed, and only then are the obstacle
                 // values used.
                 int ret = SYNOREL._obstaclesRet.RETURN;
@@ -356,11 +362,15 @@ namespace AGE
             }
             try
             {
+#if AGE_DIALOGS
                 TRAMPLING FORM = new TRAMPLING();
                 Application.ShowModalDialog(FORM);
+#endif
                 // The three measurements are taken from the dialog result only when RETURN is 1.
                 int ret = SYNOREL._tramplingRet.RETURN;
+#if AGE_DIALOGS
                 if (ret == 1) aePisoteio(SYNOREL._tramplingRet.MedEixo, SYNOREL._tramplingRet.MedPneu, SYNOREL._tramplingRet.MedPlanta);
+#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {

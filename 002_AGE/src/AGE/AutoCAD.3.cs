@@ -7,11 +7,9 @@ using Autodesk.AutoCAD.Runtime;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Exception = Autodesk.AutoCAD.Runtime.Exception;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
-using GeoAPI.Geometries;
 using System.ComponentModel;
 using NetTopologySuite.Geometries;
 
@@ -21,10 +19,7 @@ using NetTopologySuite.Geometries;
 using Autodesk.Gis.Map;
 
 using OSGeo.MapGuide; 
-using MapGuideHelper;
-using Autodesk.Map.Platform;
 
-using MDA;
 
 
 namespace AGE

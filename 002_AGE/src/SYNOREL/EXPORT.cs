@@ -1,4 +1,5 @@
 using System;
+using Exception = System.Exception;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -8,7 +9,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;
 
 using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.Publishing;
 
 
 using AGE;
