@@ -22,10 +22,16 @@ namespace Tests
             foreach (string feature in features) Granted.Add(feature);
         }
 
+        static FieldInfo Logged => typeof(Teltano.LicenseSystem).GetField("logged", Static);
+
+        /// <summary>The login state a granted CheckLogin would leave.</summary>
+        public static void Login() => Logged.SetValue(null, true);
+
         /// <summary>Back to the stand-in's own state, and the cached grants of the libraries forgotten.</summary>
         public static void Refuse()
         {
             Granted.Clear();
+            Logged.SetValue(null, false);
             foreach (var type in new[] { typeof(Teltano.GeoAPI.Featureset).Assembly.GetType("Teltano.GeoAPI.Licensing"),
                                       typeof(Teltano.Shapefile.Reader).Assembly.GetType("Teltano.Shapefile.Licensing") })
                 type.GetProperty("authorized", Static).SetValue(null, false);

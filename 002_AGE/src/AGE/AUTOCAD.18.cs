@@ -82,7 +82,7 @@ namespace AGE
                 };
             SelectionFilter filter = new SelectionFilter(filList);
             // Pedir para o usuário selecionar os talhões
-            PromptSelectionResult res_poly = ed.GetSelection();
+            PromptSelectionResult res_poly = ed.GetSelection(filter);
             // Se o prompt tiver o estado OK, objetos foram selecionados
             if (res_poly.Status == PromptStatus.OK)
             {

@@ -96,7 +96,7 @@ namespace AGE
                 acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);
                 acTypValAr.SetValue(new TypedValue((int)DxfCode.LayerName, SYNOREL.LAY_FIELDS), 1);
                 SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
-                PromptSelectionResult psr = acDocEd.GetSelection();
+                PromptSelectionResult psr = acDocEd.GetSelection(acSelFtr);
 
                 List<List<NetTopologySuite.Geometries.Coordinate>> talhoes = new List<List<NetTopologySuite.Geometries.Coordinate>> { };
 
@@ -424,6 +424,7 @@ namespace AGE
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Editor ed = acDoc.Editor;
             Database acCurDb = acDoc.Database;
+            Cria_Layer(SYNOREL.LAY_FIELD_POINTS, SYNOREL.RGB_FIELD_POINTS);
 
             TypedValue[] typedValues = new TypedValue[1];
             typedValues.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);

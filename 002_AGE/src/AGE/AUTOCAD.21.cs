@@ -511,6 +511,7 @@ namespace AGE
                 ppo.DefaultValue = 10;
                 ppo.UseDefaultValue = true;
                 PromptDoubleResult ppr = ed.GetDistance(ppo);
+                if (ppr.Status != PromptStatus.OK) return;
                 double ldist = ppr.Value;
                 SelectionSet SS = PSR.Value;
                 Cursor.Current = Cursors.WaitCursor;

@@ -94,7 +94,7 @@ namespace AGE
                                     {
                                         try
                                         {
-                                            testComparacao = SYNOREL.AGE_CHECK(ptsTrecho, Pontos, 1, 0.8, true, false);
+                                            testComparacao |= SYNOREL.AGE_CHECK(ptsTrecho, Pontos, 1, 0.8, true, false);
                                         }
                                         catch { }
                                     }

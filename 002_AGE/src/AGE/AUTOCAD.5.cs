@@ -105,8 +105,9 @@ namespace AGE
                                 for (int i = 0; i < objSet.Count; i++)
                                 {
                                     Autodesk.AutoCAD.DatabaseServices.ObjectId objectId = objSet.GetObjectIds()[i];
-                                    Autodesk.AutoCAD.DatabaseServices.DBObject obj = tr.GetObject(objectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
+                                    Autodesk.AutoCAD.DatabaseServices.DBObject obj = tr.GetObject(objectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true);
                                     Autodesk.AutoCAD.DatabaseServices.Polyline pline = obj as Autodesk.AutoCAD.DatabaseServices.Polyline;  
+                                    if (pline != null && !pline.IsErased && pline.NumberOfVertices > 2) pline.Erase();
                                 }
                             }
                         }

@@ -60,7 +60,7 @@ namespace AGE
                         for (int i = 0; i < set.Count; i++)
                         {
                             ObjectId objId = set.GetObjectIds()[i];
-                            DBObject dbObj = acTrans.GetObject(objId, OpenMode.ForRead);
+                            DBObject dbObj = acTrans.GetObject(objId, OpenMode.ForWrite);
 
                             Polyline acEnt = dbObj as Polyline;
                             if (acEnt != null)
@@ -151,7 +151,7 @@ namespace AGE
                                 {
                                     // The filter admits only POINT entities, so the cast holds for
                                     // every id. Any failure falls to the catch below and aborts.
-                                    DBPoint pt = (DBPoint)acTrans.GetObject(memberIds[i], OpenMode.ForRead, false);
+                                    DBPoint pt = (DBPoint)acTrans.GetObject(memberIds[i], OpenMode.ForWrite, false);
                                     pontosEnt.Add(new CoordinateZ(pt.Position[0], pt.Position[1], pt.Position[2]));
                                     pt.Erase();
                                 }
@@ -241,7 +241,7 @@ namespace AGE
                         for (int i = 0; i < set.Count; i++)
                         {
                             ObjectId objId = set.GetObjectIds()[i];
-                            DBObject dbObj = acTrans.GetObject(objId, OpenMode.ForRead);
+                            DBObject dbObj = acTrans.GetObject(objId, OpenMode.ForWrite);
 
                             Polyline acEnt = dbObj as Polyline;
                             if (acEnt != null)
@@ -328,7 +328,7 @@ namespace AGE
                     {
                         for (int i = 0; i < set.Count; i++)
                         {
-                            DBPoint pt = (DBPoint)acTrans.GetObject(memberIds[i], OpenMode.ForRead, false);
+                            DBPoint pt = (DBPoint)acTrans.GetObject(memberIds[i], OpenMode.ForWrite, false);
                             pontosEnt.Add(new Coordinate(pt.Position[0], pt.Position[1]));
                             pt.Erase();
                         }

@@ -396,7 +396,7 @@ namespace AGE
             // A space ends the entry, so a category is always a single word.
             promptStringOptions.AllowSpaces = false;
             var userString = doc.Editor.GetString(promptStringOptions);
-            if (userString != null)
+            if (userString.Status == PromptStatus.OK)
             {
                 // Upper-casing makes the typed category case-insensitive for the comparisons
                 // below.
@@ -404,7 +404,7 @@ namespace AGE
 
                 // Solicita ao usuário que selecione os objetos que deseja classificar
                 bool flg = false;
-                PromptSelectionResult selRes;
+                PromptSelectionResult selRes = null;
                 // These polyline filters compare the whole flag value (group 70) for equality, not
                 // single bits. Only polylines whose flag is exactly one of the two listed values
                 // are selected.
@@ -442,7 +442,7 @@ namespace AGE
                     selRes = ed.GetSelection(filter);
                     if (selRes.Status == PromptStatus.OK) flg = true;
                 }
-                else
+                else if (TYPE_SELECTION == "FIELD_POINTS")
                 {
                     ed.WriteMessage("\nSelecione os objetos (PONTOS): ");
                     TypedValue[] filterList = new TypedValue[]

@@ -286,11 +286,8 @@ namespace AGE
                                         Polyline pl_ent = ent as Polyline;
                                         if (pl_ent != null)
                                         {
-                                            // Only the entity's layer name is upper-cased here, so
-                                            // the SYNOREL layer names must already be upper case
-                                            // or no line is ever erased.
                                             var layer_ent = pl_ent.Layer.ToUpper();
-                                            if (layer_ent == SYNOREL.LAY_GUIDELINES || layer_ent == SYNOREL.LAY_CROPLINES || layer_ent == SYNOREL.LAY_OPTIMIZED_GUIDELINES)
+                                            if (layer_ent == SYNOREL.LAY_GUIDELINES.ToUpper() || layer_ent == SYNOREL.LAY_CROPLINES.ToUpper() || layer_ent == SYNOREL.LAY_OPTIMIZED_GUIDELINES.ToUpper())
                                             {
                                                 var isClosed = pl_ent.Closed;
                                                 list_v = new List<NetTopologySuite.Geometries.Coordinate>();
@@ -379,12 +376,10 @@ namespace AGE
                             }
                         }
 
-                        // Every layer not used by the selection is frozen. Entity layer names are
-                        // upper-cased, so a layer with lower-case letters in its table name is
-                        // frozen even if selected entities are on it.
+                        // Every layer not used by the selection is frozen.
                         foreach (string j in LIST_LAYERS)
                         {
-                            if (list_layers.Contains(j) == false)
+                            if (list_layers.Contains(j.ToUpper()) == false)
                             {
                                 try
                                 {
@@ -436,9 +431,9 @@ namespace AGE
                     new TypedValue((int)DxfCode.Operator, "<AND"),
                         new TypedValue((int)DxfCode.Start, "LWPOLYLINE"),
                         new TypedValue((int)DxfCode.Operator, "<OR"),
-                            new TypedValue((int)DxfCode.LayerName, "GUIDELINES"),
-                            new TypedValue((int)DxfCode.LayerName, "CROPLINES"),
-                            new TypedValue((int)DxfCode.LayerName, "OPTIMIZED_INES"),
+                            new TypedValue((int)DxfCode.LayerName, SYNOREL.LAY_GUIDELINES),
+                            new TypedValue((int)DxfCode.LayerName, SYNOREL.LAY_CROPLINES),
+                            new TypedValue((int)DxfCode.LayerName, SYNOREL.LAY_OPTIMIZED_GUIDELINES),
                         new TypedValue((int)DxfCode.Operator, "OR>"),
                     new TypedValue((int)DxfCode.Operator, "AND>")
             };
@@ -450,7 +445,7 @@ namespace AGE
             {
                     new TypedValue((int)DxfCode.Operator, "<AND"),
                         new TypedValue((int)DxfCode.Start, "LWPOLYLINE"),
-                        new TypedValue((int)DxfCode.LayerName, "COVERED"),
+                        new TypedValue((int)DxfCode.LayerName, SYNOREL.LAY_COVERED),
                     new TypedValue((int)DxfCode.Operator, "AND>")
             };
             var selTypeFil = new SelectionFilter(selTypeVal);
