@@ -25,6 +25,265 @@ namespace Tests
             }
         }
 
+        static Entity[] Entities(Host host)
+        {
+            using (var tr = host.Database.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)tr.GetObject(host.Database.CurrentSpaceId, OpenMode.ForRead);
+                return ms.Cast<ObjectId>().Select(i => tr.GetObject(i, OpenMode.ForRead)).OfType<Entity>().ToArray();
+            }
+        }
+
+        [Fact]
+        public void DisplacementCheck_MarksEachStationAndErasesItsTemporaryTick()
+        {
+            using (var host = Start())
+            {
+                // agkdesvp erased its tick opened for read, so it stopped with "Erro!" at the first station.
+                var output = host.Run("_LAYER TEMP", "_PLINE 0,0 10,0", "_PLINE 0,3 10,3", "agkdesvp", "ALL", "2", "2");
+                Assert.DoesNotContain("Erro!", output);
+                var marks = Polylines(host).Where(p => Math.Abs(p.Length - 3) < 1e-9).ToArray();
+                Assert.Equal(new[] { 2.0, 4, 6, 8, 10 }, marks.Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
+                Assert.DoesNotContain(Polylines(host), p => p.Layer == "TEMP");
+            }
+        }
+
+        [Fact]
+        public void PointsAlongAndSmoothing_ReplaceTheirSource()
+        {
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 10,0 10,10", "k61597", "ALL", "3", "6");
+                Assert.Empty(Polylines(host));
+                Assert.Equal(7, Entities(host).OfType<DBPoint>().Count());
+                Assert.Contains(Entities(host).OfType<DBPoint>(), p => Math.Abs(p.Position.X - 10 / 3.0) < 1e-9 && p.Position.Y == 0);
+
+                host.Run("_PLINE 0,20 5,20.01 10,20 15,20.2 20,30", "sua", "LAST");
+                var smooth = Polylines(host).Single();
+                Assert.True(smooth.NumberOfVertices >= 2);
+                Assert.Equal(new Autodesk.AutoCAD.Geometry.Point2d(20, 30), smooth.GetPoint2dAt(smooth.NumberOfVertices - 1));
+
+                host.Run("UUID");
+                Assert.True(Guid.TryParse(Convert.ToString(host.Document.GetLispSymbol("AGKUUID")), out _));
+            }
+        }
+
+        [Fact]
+        public void MiddleLines_PairsWhoseHandlesRunTogetherAreBothDrawn()
+        {
+            using (var host = Start())
+            {
+                // k545t3 keyed each pair by the two handles without a separator, so pair (D, 101) hid pair (10, 1D).
+                var rows = new System.Collections.Generic.Dictionary<int, int> { { 0xD, 0 }, { 0x101, 1 }, { 0x10, 100 }, { 0x1D, 101 } };
+                int next = Convert.ToInt32(host.Run("_PLINE 0,5000 10,5000").Trim().Split().Last(), 16) + 1;
+                for (; next <= 0x101; next++)
+                {
+                    int y = rows.TryGetValue(next, out int r) ? r : 1000 + next * 10;
+                    Assert.Equal(next, Convert.ToInt32(host.Run($"_PLINE 0,{y} 10,{y}").Trim().Split().Last(), 16));
+                }
+                host.Run("k545t3", "ALL", "2");
+                var middles = Polylines(host).Where(p => p.NumberOfVertices == 3).Select(p => p.GetPoint2dAt(0).Y).OrderBy(y => y).ToArray();
+                Assert.Equal(new[] { 0.5, 100.5 }, middles);
+            }
+        }
+
+        [Fact]
+        public void Triangulation_MeshesFourPointsIntoTwoFaces()
+        {
+            using (var host = Start())
+            {
+                host.Run("_POINT 0,0,1", "_POINT 10,0,2", "_POINT 0,10,3", "_POINT 10,10,4", "TRIANG", "ALL");
+                Assert.Contains("vertices=4 faces=2", host.Run("_LIST"));
+                host.Run("DNY", "ALL");
+                var list = host.Run("_LIST");
+                Assert.Equal(2, list.Split('\n').Count(l => l.Contains("vertices=4 faces=2")));
+                Assert.Equal(2, Entities(host).OfType<Polyline3d>().Count());
+                Assert.Contains("0,0,1 10,0,2 0,10,3", list);
+            }
+        }
+
+        [Fact]
+        public void AreaTable_IsBuiltFromTheAreasFileWithATotalRow()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "temp.txt"), "AREAS;CLASSE;HA;%\nA;10;50\nB;10;50\n20;x;y;TOTAL\n");
+                using (var host = Start())
+                {
+                    host.Run("k1n5748741", "5,5");
+                    var list = host.Run("_LIST");
+                    Assert.Contains("ACAD_TABLE layer=0 color=BYLAYER at 5,5,0 rows=5 columns=3", list);
+                    Assert.Contains("| CLASSE | HA | % |", list);
+                    Assert.Contains("| B | 10 | 50 |", list);
+                    Assert.Contains("| TOTAL | 20 | 100.0 |", list);
+                }
+            }
+            finally
+            {
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void Parallelism_MarksStationsOfEveryPairEvenWhenHandlesRunTogether()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "2;4;2;10;0.5\n");
+                using (var host = Start())
+                {
+                    // anvetpar erased its tick opened for read ("Erro!"), and keyed pairs by the handles without a
+                    // separator, so pair (10, 1D) hid pair (101, D). Only 101's fence (at its end, x = 5) reaches D.
+                    var rows = new System.Collections.Generic.Dictionary<int, string> { { 0xD, "0,0 10,0" }, { 0x101, "0,1 5,1" }, { 0x10, "0,100 10,100" }, { 0x1D, "0,103 10,103" } };
+                    int next = Convert.ToInt32(host.Run("_PLINE 0,5000 10,5000").Trim().Split().Last(), 16) + 1;
+                    for (; next <= 0x101; next++)
+                    {
+                        string pts = rows.TryGetValue(next, out string r) ? r : $"0,{1000 + next * 30} 10,{1000 + next * 30}";
+                        Assert.Equal(next, Convert.ToInt32(host.Run("_PLINE " + pts).Trim().Split().Last(), 16));
+                    }
+                    var output = host.Run("_LAYER AGROCAD PLL", "anvetpar", "ALL");
+                    Assert.DoesNotContain("Erro!", output);
+                    var marks = Polylines(host).Where(p => p.Layer == "AGROCAD PLL").ToArray();
+                    Assert.Equal(new[] { 2.0, 4 }, marks.Where(p => Math.Abs(p.Length - 1) < 1e-9).Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
+                    Assert.Equal(5, marks.Count(p => Math.Abs(p.Length - 3) < 1e-9));
+                }
+            }
+            finally
+            {
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void JoinToManoeuvreLayer_SelectsOnlyPolylinesAndJoinsCloseEnds()
+        {
+            using (var host = Start())
+            {
+                // lpo and k70342 built their LWPOLYLINE filter but selected without it.
+                host.Run("_LAYER MANOBRAS", "(setq NOM_LAY_MANOBRAS \"MANOBRAS\")", "_LINE 50,50 60,60", "_PLINE 0,0 10,0", "_PLINE 10.5,0 20,0");
+                Assert.Contains("3 found, 1 filtered out", host.Run("k70342", "ALL"));
+                Assert.Equal(4, Polylines(host).Length);
+            }
+            using (var host = Start())
+            {
+                host.Run("_LAYER MANOBRAS", "(setq NOM_LAY_MANOBRAS \"MANOBRAS\")", "_LINE 50,50 60,60", "_PLINE 0,0 10,0", "_PLINE 10.5,0 20,0");
+                var output = host.Run("lpo", "ALL", "10", "2");
+                Assert.Contains("3 found, 1 filtered out", output);
+                var joined = Polylines(host).Single();
+                Assert.Equal(("MANOBRAS", 4, 20.0), (joined.Layer, joined.NumberOfVertices, joined.Length));
+                Assert.Single(Entities(host).OfType<Line>());
+            }
+        }
+
+        [Fact]
+        public void ApplicationGrid_ReadsDecimalCommasUnderBrazilianCulture()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                // k99911 turned "1,5" into "1.5" and parsed it with the current culture: 15 under pt-BR.
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "in.csv"), "h\n1,5;;2\n");
+                using (var host = Start())
+                {
+                    host.Run("(setq UTMX 1000)", "(setq UTMY 500)", "(setq CELLX 10)", "(setq CELLY 10)",
+                        @"(setq NOM_ARQ_CSV ""c:\\teltano\\agrocad\\data\\in.csv"")", @"(setq NOM_ARQ_SHP ""c:\\teltano\\agrocad\\data\\out.shp"")", "k99911");
+                }
+                var fs = DotSpatial.Data.FeatureSet.Open(System.IO.Path.Combine(root, "agrocad", "data", "out.shp"));
+                Assert.Equal(new[] { 2, 1.5 }, fs.DataTable.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToDouble(r["APLICADO"])).ToArray());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void SharedSegments_AreDrawnOnceWhereTwoPolylinesRunTogether()
+        {
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 10,0 10,10", "_PLINE 10,10 10,0 20,0", "_PLINE 20,0 30,0", "cflu", "ALL");
+                var drawn = Polylines(host).Skip(3).Single();
+                Assert.Equal((2, 10.0), (drawn.NumberOfVertices, drawn.Length));
+                Assert.Equal(new[] { 0.0, 10 }, new[] { drawn.GetPoint2dAt(0).Y, drawn.GetPoint2dAt(1).Y }.OrderBy(y => y).ToArray());
+                Assert.All(new[] { drawn.GetPoint2dAt(0).X, drawn.GetPoint2dAt(1).X }, x => Assert.Equal(10, x));
+            }
+        }
+
+        [Fact]
+        public void Tracks_BufferEachPolylineByHalfTheRowWidth()
+        {
+            using (var host = Start())
+            {
+                host.Run("_LAYER TRACKS", "(setq RSEG 4)", "_PLINE 0,0 10,0", "k7r4c0", "ALL");
+                var track = Polylines(host).Single();
+                Assert.Equal(("TRACKS", true), (track.Layer, track.Closed));
+                Assert.InRange(track.Area, 52, 40 + Math.PI * 4);
+                Assert.Contains("(1000,0#S#-501#TRACKS)", host.Run("_LIST"));
+            }
+        }
+
+        [Fact]
+        public void AreaLabelAndRevertexing_WorkOnTheirSelection()
+        {
+            using (var host = Start())
+            {
+                host.Run("(setq SOMA 66660)", "_PLINE 0,0 100,0 100,100 0,100 CLOSE", "TxtAreaMei", "ALL");
+                var label = Entities(host).OfType<DBText>().Single();
+                Assert.Equal(("10.00 ha", 50.0, 50.0), (label.TextString, label.AlignmentPoint.X, label.AlignmentPoint.Y));
+
+                host.Run("_PLINE 0,200 10,200 10,230", "k9463", "LAST", "1", "4");
+                var xs = Polylines(host).Single(p => !p.Closed);
+                Assert.Equal(12, xs.NumberOfVertices);
+                Assert.Equal(3.75, xs.GetPoint2dAt(4).Y - 200, 9);
+            }
+        }
+
+        [Fact]
+        public void MinimumSpacing_MarksEveryStationCloserThanTheLimit()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "2;10;2\n");
+                using (var host = Start())
+                {
+                    var output = host.Run("_PLINE 0,0 10,0", "_PLINE 0,1 10,1", "agkespmin", "ALL");
+                    Assert.DoesNotContain("Erro!", output);
+                    var marks = Polylines(host).Skip(2).ToArray();
+                    Assert.Equal(new[] { 2.0, 4, 6, 8, 10 }, marks.Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
+                    Assert.All(marks, p => Assert.Equal(1, p.Length, 9));
+                }
+                using (var host = Start())
+                {
+                    // agkespmin keyed pairs by the handles without a separator, so pair (10, 1D) hid pair (101, D).
+                    var rows = new System.Collections.Generic.Dictionary<int, string> { { 0xD, "0,0 10,0" }, { 0x101, "0,1 5,1" }, { 0x10, "0,100 10,100" }, { 0x1D, "0,103 10,103" } };
+                    int next = Convert.ToInt32(host.Run("_PLINE 0,5000 10,5000").Trim().Split().Last(), 16) + 1;
+                    for (; next <= 0x101; next++)
+                        host.Run("_PLINE " + (rows.TryGetValue(next, out string r) ? r : $"0,{1000 + next * 30} 10,{1000 + next * 30}"));
+                    host.Run("agkespmin", "ALL");
+                    Assert.Equal(new[] { 2.0, 4 }, Polylines(host).Where(p => Math.Abs(p.Length - 1) < 1e-9).Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
+                }
+            }
+            finally
+            {
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void Densify_AddsAVertexEveryStepAndKeepsTheEnd()
         {

@@ -330,7 +330,7 @@ namespace MELROVAN
                                         // The ray exists only for the crossing count; it is erased
                                         // right after IntersectWith, whatever the result.
                                         trans.GetObject(pln, OpenMode.ForRead);
-                                        Polyline plReta = pln.GetObject(OpenMode.ForRead) as Polyline;
+                                        Polyline plReta = pln.GetObject(OpenMode.ForWrite) as Polyline;
                                         plReta.IntersectWith(en, Intersect.OnBothOperands, p3icol, IntPtr.Zero, IntPtr.Zero);
                                         plReta.Erase();
                                         // By the even-odd rule, an even count puts the far end

@@ -491,7 +491,7 @@ namespace MELROVAN
 
 
 
-                        fs_saida.Features.Last().DataRow["APLICADO"] = Convert.ToDouble(quebrado[i]);
+                        fs_saida.Features.Last().DataRow["APLICADO"] = Convert.ToDouble(quebrado[i], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     ploteX -= dblCellX;
                 }

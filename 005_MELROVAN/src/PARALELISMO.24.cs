@@ -157,7 +157,7 @@ namespace MELROVAN
                                     for (int i = 0; i < ss.Count; i++)
                                     {
                                         ObjectId id = ss[i].ObjectId;
-                                        Entity entx = (Entity)tr.GetObject(id, OpenMode.ForWrite);
+                                        Entity entx = (Entity)tr.GetObject(id, OpenMode.ForWrite, true);
                                         // After the first pass most of these entities are already
                                         // erased. The check skips them and touches only the
                                         // outlines restored for the previous group.
@@ -168,7 +168,7 @@ namespace MELROVAN
                                     for (int y = 0; y < oic.Count; y++)
                                     {
                                         ObjectId id1 = oic[y];
-                                        Entity entx1 = (Entity)tr.GetObject(id1, OpenMode.ForWrite);
+                                        Entity entx1 = (Entity)tr.GetObject(id1, OpenMode.ForWrite, true);
                                         // Erase(false) un-erases the entity, bringing back only
                                         // this group's outlines.
                                         entx1.Erase(false);

@@ -294,10 +294,10 @@ namespace MELROVAN
                                         strJoin = ss.GetObjectIds()[j].Handle.ToString();
                                         // A neighbour is kept only if it is not the base polyline
                                         // and the pair has not been recorded in either order.
-                                        if (strJoin != strBase && !lstPl.Contains(strBase + strJoin) && !lstPl.Contains(strJoin + strBase))
+                                        if (strJoin != strBase && !lstPl.Contains(strBase + "|" + strJoin) && !lstPl.Contains(strJoin + "|" + strBase))
                                         {
                                             lstOID.Add(ss.GetObjectIds()[j]) ;
-                                            lstPl.Add(strBase + strJoin);
+                                            lstPl.Add(strBase + "|" + strJoin);
                                         }
                                         
                                     }
@@ -331,7 +331,7 @@ namespace MELROVAN
                                                 // are checked.
                                                 ObjectId objIdPerp = CriaEstaca(PolarPoints(ptNext, ang2 + (Math.PI / 2), 0.1),
                                                     PolarPoints(ptNext, ang2 - (Math.PI / 2), 0.1), Color.FromRgb(0, 255, 0), "0");
-                                                Polyline plPerp = objIdPerp.GetObject(OpenMode.ForRead) as Polyline;
+                                                Polyline plPerp = objIdPerp.GetObject(OpenMode.ForWrite) as Polyline;
 
                                                 foreach (ObjectId oid in lstOID)
                                                 {

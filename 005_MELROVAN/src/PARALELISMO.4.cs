@@ -186,12 +186,12 @@ namespace MELROVAN
                                                 // fence later finds A, the pair already recorded
                                                 // from A's side is not added again; listaPares keeps
                                                 // the first order found.
-                                                if (!jaProcurados.Contains(idPl + idPar))
+                                                if (!jaProcurados.Contains(idPl + "|" + idPar))
                                                 {
-                                                    if (!jaProcurados.Contains(idPar + idPl))
+                                                    if (!jaProcurados.Contains(idPar + "|" + idPl))
                                                     {
-                                                        jaProcurados.Add(idPl + idPar);
-                                                        jaProcurados.Add(idPar + idPl);
+                                                        jaProcurados.Add(idPl + "|" + idPar);
+                                                        jaProcurados.Add(idPar + "|" + idPl);
                                                         listaPares.Add(new List<ObjectId>() { ids[j], par });
                                                     }
                                                 }

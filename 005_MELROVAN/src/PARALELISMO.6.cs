@@ -173,7 +173,7 @@ namespace MELROVAN
                                             // and serves only as the line for the crossing test.
                                             ObjectId OBJ = CriaEstaca(PolarPoints(pt4, ang + (Math.PI / 2), 0.1), PolarPoints(pt4, ang - (Math.PI / 2), 0.1), Color.FromRgb(0, 255, 0), "TEMP");
 
-                                            Polyline PolyTemp = OBJ.GetObject(OpenMode.ForRead) as Polyline;
+                                            Polyline PolyTemp = OBJ.GetObject(OpenMode.ForWrite) as Polyline;
 
                                             foreach (ObjectId LININHAS in LINHA)
                                             {

@@ -162,10 +162,10 @@ namespace MELROVAN
                                         {
                                             // Both concatenation orders are checked, so a pair
                                             // found from A is not measured again from B.
-                                            if (!sets.Contains(hnd + hndnew) && !sets.Contains(hndnew + hnd))
+                                            if (!sets.Contains(hnd + "|" + hndnew) && !sets.Contains(hndnew + "|" + hnd))
                                             {
                                                 foundset.Add(FenceSet.GetObjectIds()[fnc]);
-                                                sets.Add(hnd + hndnew);
+                                                sets.Add(hnd + "|" + hndnew);
                                             }
                                         }
                                     }
@@ -201,7 +201,7 @@ namespace MELROVAN
                                                 // perpendicular through the station.
                                                 ObjectId OidE = CriaEstaca(PolarPoints(pe1, ang2 + (Math.PI / 2), 0.1), PolarPoints(pe1, ang2 - (Math.PI / 2), 0.1), Color.FromRgb(0, 255, 0), "AGROCAD PLL");
 
-                                                Polyline plE = OidE.GetObject(OpenMode.ForRead) as Polyline;
+                                                Polyline plE = OidE.GetObject(OpenMode.ForWrite) as Polyline;
                                                 foreach (ObjectId OidF in foundset)
                                                 {
                                                     Polyline plF = OidF.GetObject(OpenMode.ForRead) as Polyline;

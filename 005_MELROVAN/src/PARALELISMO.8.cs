@@ -304,7 +304,7 @@ namespace MELROVAN
                                                     // have been tested.
                                                     ObjectId id = CriaEstaca(startPoint, endPoint, Autodesk.AutoCAD.Colors.Color.FromRgb((byte)0, (byte)255, (byte)0), "0");
 
-                                                    Polyline ent1 = id.GetObject(OpenMode.ForRead) as Polyline;
+                                                    Polyline ent1 = id.GetObject(OpenMode.ForWrite) as Polyline;
                                                     List<List<object>> lista = new List<List<object>>();
 
                                                     tocou = false;

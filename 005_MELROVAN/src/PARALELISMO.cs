@@ -247,10 +247,10 @@ namespace MELROVAN {
 					// Per-block guard: a failed parse or point creation is swallowed and the loop
 					// moves on to the next block.
 					try {
-						// The comma is turned into a dot before parsing with the current culture;
+						// The comma is turned into a dot before parsing with the invariant culture;
 						// "12,5" becomes "12.5", which parses as 12.5 where the dot is the decimal
 						// separator. X and Y stay unchanged.
-						br.Position = new Point3d(br.Position.X, br.Position.Y, Convert.ToDouble(attRef.TextString.Replace(',', '.')));
+						br.Position = new Point3d(br.Position.X, br.Position.Y, Convert.ToDouble(attRef.TextString.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture));
 
 						// Only the exact answer "1" adds a point; the point takes the block's new
 						// X, Y and the same parsed height.
@@ -261,7 +261,7 @@ namespace MELROVAN {
 
 							BlockTableRecord acBlkTblRec = tran.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
-							DBPoint acPoint = new DBPoint(new Point3d(br.Position.X, br.Position.Y, Convert.ToDouble(attRef.TextString.Replace(',', '.'))));
+							DBPoint acPoint = new DBPoint(new Point3d(br.Position.X, br.Position.Y, Convert.ToDouble(attRef.TextString.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture)));
 
 							acPoint.SetDatabaseDefaults();
 
@@ -344,9 +344,7 @@ namespace MELROVAN {
 			acTypValAr.SetValue(new TypedValue(0, "LWPOLYLINE"), 0);
 			SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
 
-			// The selection is not filtered, so any entity type can be picked; the as-cast below
-			// skips everything that is not a Polyline.
-			acSSPrompt = edd.GetSelection();
+			acSSPrompt = edd.GetSelection(acSelFtr);
 
 			if (acSSPrompt.Status == PromptStatus.OK) {
 				SelectionSet acSSet = acSSPrompt.Value;
@@ -396,7 +394,7 @@ namespace MELROVAN {
 			acTypValAr.SetValue(new TypedValue(0, "LWPOLYLINE"), 0);
 			SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
 
-			acSSPrompt = edd.GetSelection();
+			acSSPrompt = edd.GetSelection(acSelFtr);
 
 			if (acSSPrompt.Status == PromptStatus.OK) {
 				SelectionSet acSSet = acSSPrompt.Value;
