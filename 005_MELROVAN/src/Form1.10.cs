@@ -19,31 +19,11 @@ namespace MELROVAN
         }
 
         /// <summary>
-        /// Estaca: polilinha de 2 vértices no model space, na layer corrente, com a cor dada (transação própria); ObjectId.Null em erro
+        /// Estaca de PARALELISMO na layer corrente
         /// </summary>
         public static ObjectId CriaEstaca(Point2d P1, Point2d P2, Color COR)
         {
-            Database acCurDb = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-            try
-            {
-                using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
-                {
-                    BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
-                    BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                    Polyline acPoly = new Polyline();
-                    acPoly.AddVertexAt(0, P1, 0, 0, 0);
-                    acPoly.AddVertexAt(1, P2, 0, 0, 0);
-                    acPoly.Color = COR;
-                    acBlkTblRec.AppendEntity(acPoly);
-                    acTrans.AddNewlyCreatedDBObject(acPoly, true);
-                    acTrans.Commit();
-                    return acPoly.ObjectId;
-                }
-            }
-            catch
-            {
-                return ObjectId.Null;
-            }
+            return PARALELISMO.CriaEstaca(P1, P2, COR, (string)Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("CLAYER"));
         }
 
         /// <summary>
