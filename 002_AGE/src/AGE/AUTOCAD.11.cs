@@ -17,9 +17,7 @@ using static AGE.SYNOREL;
 using System.Diagnostics;
 using static AGE.AUTOCAD;
 using AGL = AGK_Translation_Loader.I18n;
-#if AGE_DIALOGS
 using static AGE.CONNECT;
-#endif
 using static AGE.REFUEL;
 using System.Windows.Forms;
 using NetTopologySuite.Geometries;
@@ -39,10 +37,8 @@ namespace AGE
             if (!CheckLogin()) return;
             try
             {
-#if AGE_DIALOGS
                 CONNECT modoconnect = new CONNECT();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(modoconnect);
-#endif
                 // The result is read after the modal dialog closes; only 1 runs the link.
                 int OPTRET = _connectRet.RETURN;
                 if (OPTRET == 1) lig_agk(_connectRet.ConnectEsp, _connectRet.ConnectAng, _connectRet.Apagar);

@@ -133,10 +133,8 @@ namespace AGE
 				
 				try{
 					
-#if AGE_DIALOGS
 					ROADS FRMRODIN = new ROADS();	
 					Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMRODIN);
-#endif
 					// The dialog reports its choice through SYNOREL._roadsRet rather than a
 					// dialog result. 1 builds roads, 2 merges fields, and any other value changes
 					// nothing here.
@@ -170,10 +168,8 @@ namespace AGE
             {
 			
 				Congelar_Layer(SYNOREL.LAY_COVERED,true);
-#if AGE_DIALOGS
                 FURROWS FRMFur = new FURROWS();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMFur);
-#endif
 				
 			// Values 1, 2 and 3 run furrows, crop lines or headlands. Any other value runs none of
 			// them.
@@ -215,10 +211,8 @@ namespace AGE
 				try
 				{
 
-#if AGE_DIALOGS
                     SMOOTHING FRMSMO = new SMOOTHING();
                     Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(FRMSMO);
-#endif
 					int Ret=SYNOREL._smoothingRet.RETURN;
 				switch (Ret)
 				{
@@ -233,16 +227,12 @@ namespace AGE
 						break;
 						
 					case 2:
-#if AGE_DIALOGS
 						analisar_curvas_piloto(SYNOREL._smoothingRet.MinSpace,SYNOREL._smoothingRet.MaxSpace,SYNOREL._smoothingRet.IncludedAng,SYNOREL._smoothingRet.TurningRadius);
-#endif
 						FRMON=true;
 						break;
 					
 					case 3:
-#if AGE_DIALOGS
 						clear_temp();
-#endif
 						FRMON=true;
 						break;
 				}
@@ -256,6 +246,90 @@ namespace AGE
 
            
             
+        }
+
+        /// <summary>
+        /// Marks, on the temporary layer, what in the selected pilot curves stands outside the
+        /// smoothing settings: segments shorter than MINSPC or longer than MAXSPC (a red copy of
+        /// the segment), vertices whose included angle is below MINANG degrees (a yellow circle
+        /// on the vertex) and three-vertex bends of radius below RAIO (a red circle of that
+        /// radius). clear_temp erases the marks.
+        /// </summary>
+        public void analisar_curvas_piloto(double MINSPC, double MAXSPC, double MINANG, double RAIO)
+        {
+            Document doc = Application.DocumentManager.MdiActiveDocument;
+            Editor ed = doc.Editor;
+            Database db = doc.Database;
+
+            Cria_Layer(LAY_TEMP, System.Drawing.Color.Red);
+            ed.WriteMessage(I18n.TXT("@GOFARM_string3"));
+            TypedValue[] filterList = new TypedValue[1];
+            filterList.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);
+            PromptSelectionResult selRes = ed.GetSelection(new SelectionFilter(filterList));
+            if (selRes.Status != PromptStatus.OK) return;
+
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                BlockTableRecord btr = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                foreach (ObjectId id in selRes.Value.GetObjectIds())
+                {
+                    Polyline pl = tr.GetObject(id, OpenMode.ForRead) as Polyline;
+                    if (pl == null) continue;
+                    List<Point3d> v = new List<Point3d>();
+                    for (int i = 0; i < pl.NumberOfVertices; i++) v.Add(pl.GetPoint3dAt(i));
+                    if (pl.Closed && v.Count > 2) v.Add(v[0]);
+
+                    for (int i = 1; i < v.Count; i++)
+                    {
+                        double spc = v[i - 1].DistanceTo(v[i]);
+                        if (spc < MINSPC || spc > MAXSPC) Marca(tr, btr, new Line(v[i - 1], v[i]), 1);
+                    }
+                    for (int i = 1; i < v.Count - 1; i++)
+                    {
+                        Vector3d a = v[i - 1] - v[i], b = v[i + 1] - v[i];
+                        if (a.Length == 0 || b.Length == 0) continue;
+                        double cos = Math.Max(-1.0, Math.Min(1.0, a.DotProduct(b) / (a.Length * b.Length)));
+                        if (Math.Acos(cos) * 180.0 / Math.PI < MINANG)
+                            Marca(tr, btr, new Circle(v[i], Vector3d.ZAxis, Math.Min(a.Length, b.Length) / 2), 2);
+
+                        // Circle through the three vertices: its centre v + c solves
+                        // 2c·a = |a|² and 2c·b = |b|², and its radius is |c|.
+                        double cruz = a.X * b.Y - a.Y * b.X;
+                        if (cruz == 0) continue;
+                        double aa = a.DotProduct(a), bb = b.DotProduct(b);
+                        Vector3d c = new Vector3d((b.Y * aa - a.Y * bb) / (2 * cruz), (a.X * bb - b.X * aa) / (2 * cruz), 0);
+                        if (c.Length < RAIO) Marca(tr, btr, new Circle(v[i] + c, Vector3d.ZAxis, c.Length), 1);
+                    }
+                }
+                tr.Commit();
+            }
+        }
+
+        // Layer of the marks analisar_curvas_piloto draws and clear_temp erases.
+        public const string LAY_TEMP = "TEMP";
+
+        private static void Marca(Transaction tr, BlockTableRecord btr, Entity ent, short cor)
+        {
+            ent.Layer = LAY_TEMP;
+            ent.ColorIndex = cor;
+            btr.AppendEntity(ent);
+            tr.AddNewlyCreatedDBObject(ent, true);
+        }
+
+        /// <summary>
+        /// Erases everything on the temporary layer of analisar_curvas_piloto.
+        /// </summary>
+        public void clear_temp()
+        {
+            Document doc = Application.DocumentManager.MdiActiveDocument;
+            TypedValue[] filterList = { new TypedValue((int)DxfCode.LayerName, LAY_TEMP) };
+            PromptSelectionResult selRes = doc.Editor.SelectAll(new SelectionFilter(filterList));
+            if (selRes.Status != PromptStatus.OK) return;
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                foreach (ObjectId id in selRes.Value.GetObjectIds()) tr.GetObject(id, OpenMode.ForWrite).Erase();
+                tr.Commit();
+            }
         }
 
         /// <summary>

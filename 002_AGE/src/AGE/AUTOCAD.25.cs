@@ -492,10 +492,8 @@ namespace AGE
 
             try
             {
-#if AGE_DIALOGS
                 TURNS aeTURN = new TURNS();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(aeTURN);
-#endif
 
                 // The choice is read from the shared SYNOREL._turnsRet after the modal dialog
                 // closes. A value of 1 generates turns, 2 cuts lines, and any other value does
@@ -505,6 +503,8 @@ namespace AGE
                 {
                     case 1:
                         {
+                            // aeNewTurning draws its checking geometry on "CHECK", which must exist.
+                            Cria_Layer("CHECK", System.Drawing.Color.Red);
                             aeNewTurning(SYNOREL._turnsRet.RG, SYNOREL._turnsRet.AFA, SYNOREL._turnsRet.ESPV,
                                                   SYNOREL._turnsRet.STEP, SYNOREL._turnsRet.JOIN, SYNOREL._turnsRet.DEL,
                                                   SYNOREL._turnsRet.PAT);

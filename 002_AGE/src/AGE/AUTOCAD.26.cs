@@ -606,10 +606,10 @@ namespace AGE
         }
 
         #region ADDED_ON_13_03_2024
-#if AGE_DIALOGS
         private FURROWS tela_furrows = new FURROWS();
         private ROADS tela_roads = new ROADS();
 
+#if AGE_DIALOGS
         private AGAreaManager.AREAS TELA_REG = new AGAreaManager.AREAS(AUTOCAD.secret, "ha");
 #endif
         #endregion

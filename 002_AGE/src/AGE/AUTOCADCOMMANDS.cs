@@ -190,10 +190,8 @@ namespace AGE
             if (!Teltano.LicenseSystem.CheckLogin()) return; //Verifica se pode usar o comando
             try
             {
-#if AGE_DIALOGS
                 BREAK form1 = new BREAK();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(form1);
-#endif
                 // The dialog's outcome is read from the shared _breakRet after it closes. Only 1
                 // runs the split; any other value ends quietly.
                 int stats = SYNOREL._breakRet.RETURN;
@@ -456,10 +454,8 @@ namespace AGE
             // command stops without a message.
             try
             {
-#if AGE_DIALOGS
                 GRID form1 = new GRID();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(form1);
-#endif
                 int stats = SYNOREL._gridRet.RETURN;
                 if (stats == 1)
                 {

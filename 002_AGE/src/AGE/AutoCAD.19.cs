@@ -309,21 +309,26 @@ namespace AGE
             }
             try
             {
-#if AGE_DIALOGS
                 TURNS FORM = new TURNS();
                 Application.ShowModalDialog(FORM);
-#endif
                 // The dialog leaves its result in SYNOREL. Only a RETURN of 1 runs the operation
                 // with the values the user entered.
                 int ret = SYNOREL._turnsRet.RETURN;
-#if AGE_DIALOGS
                 if (ret == 1) aeManobras(SYNOREL._turnsRet.RG, SYNOREL._turnsRet.AFA, SYNOREL._turnsRet.ESPV, SYNOREL._turnsRet.STEP, SYNOREL._turnsRet.JOIN, SYNOREL._turnsRet.DEL);
-#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 MessageBox.Show(e.ToString());
             }
+        }
+
+        /// <summary>
+        /// The old name of aeNewTurning, which aeTurning still calls: the rows are taken in
+        /// selection order (PAT 0).
+        /// </summary>
+        public void aeManobras(double RG, double AFA, double ESPV, int STEP, bool JOIN, bool DEL)
+        {
+            aeNewTurning(RG, AFA, ESPV, STEP, JOIN, DEL, 0);
         }
 
         [CommandMethod("GOOBS")] //<---GOOBS
@@ -336,10 +341,8 @@ namespace AGE
             }
             try
             {
-#if AGE_DIALOGS
                 OBSTACLES FORM = new OBSTACLES();
                 Application.ShowModalDialog(FORM);
-#endif
                 // A RETURN of 1 means the dialog was confirmed, and only then are the obstacle
                 // values used.
                 int ret = SYNOREL._obstaclesRet.RETURN;

@@ -516,10 +516,8 @@ namespace AGE
             if (Teltano.LicenseSystem.CheckLogin() == false) return;
             try
             {
-#if AGE_DIALOGS
                 SPACING spacing = new SPACING();
                 Application.ShowModalDialog(spacing);
-#endif
                 // The dialog's choice is read from SYNOREL._spacingRet after the modal dialog
                 // closes. A value of 1 runs spacing control with the chosen min and max, 2 runs
                 // vertex reduction, and any other value does nothing.
