@@ -117,6 +117,110 @@ namespace AGE
             return Ids;
         }
 
+        /// <summary>
+        /// Classification of the drawing's objects for export, kept in the .AGM file beside the
+        /// drawing. CFT_MANAGER opens again after each remove (-1) or classify (1). A thematic map
+        /// (2 CFTS, 3 TIPOS, 4 GRUPOS) ends the loop here; its legend dialog reopens the
+        /// classification on "back". Exit (0) restores the layer colours and drops the entries
+        /// whose objects are gone.
+        /// </summary>
+        [Autodesk.AutoCAD.Runtime.CommandMethod("aeClassification")]
+        public void aeClassification()
+        {
+            if (!Teltano.LicenseSystem.CheckLogin()) { return; }
+            Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+
+            // Same file name as k60EXP: the drawing's name with the .AGM extension.
+            if (acDoc.IsNamedDrawing) SYNOREL.AGE_CLA_FILENAME = Path.GetFullPath(acDoc.Name);
+            SYNOREL.AGE_CLA_FILENAME = Path.ChangeExtension(SYNOREL.AGE_CLA_FILENAME, ".AGM");
+            SYNOREL.AGE_READ_CLASSIFICATION();
+
+            while (true)
+            {
+                // The dialog restores its boxes from the last result; closed without a choice, it
+                // leaves.
+                if (SYNOREL._classificationRet != null) SYNOREL._classificationRet.RETURN = 0;
+                CFT_MANAGER form = new CFT_MANAGER();
+                Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(form);
+                CLASSIFICATION_RET ret = SYNOREL._classificationRet;
+                switch (ret == null ? 0 : ret.RETURN)
+                {
+                    case -1:
+                        aeRemoveClass();
+                        break;
+                    case 1:
+                        aeAddClass(ret);
+                        break;
+                    case 2:
+                        aeTemaClass("CFTS");
+                        return;
+                    case 3:
+                        aeTemaClass("TIPOS");
+                        return;
+                    case 4:
+                        aeTemaClass("GRUPOS");
+                        return;
+                    default:
+                        aeZeraTema();
+                        aePurgeClass();
+                        return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the selected polylines and points to the classification with the dialog's client,
+        /// farm, field, type and group; only the parts whose flag is set change on objects already
+        /// classified. The type of a new object left without one follows its shape: FLG for a
+        /// point, BEX for a closed polyline, LAB for a two-vertex line, CAB for any other line.
+        /// </summary>
+        private void aeAddClass(CLASSIFICATION_RET ret)
+        {
+            Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Editor ed = acDoc.Editor;
+            Database acCurDb = acDoc.Database;
+
+            ed.WriteMessage(I18n.TXT("@GOFARM_string9"));
+            TypedValue[] acTypValAr = new TypedValue[4];
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Operator, "<OR"), 0);
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 1);
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "POINT"), 2);
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Operator, "OR>"), 3);
+            PromptSelectionResult acSSPrompt = ed.GetSelection(new SelectionFilter(acTypValAr));
+            if (acSSPrompt.Status != PromptStatus.OK) return;
+
+            using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
+            {
+                foreach (ObjectId ID in acSSPrompt.Value.GetObjectIds())
+                {
+                    DBObject acDBObj = acTrans.GetObject(ID, OpenMode.ForRead, false);
+                    List<Teltano.FieldData.Point> coords = new List<Teltano.FieldData.Point>();
+                    string autotipo;
+                    if (acDBObj is Polyline poli)
+                    {
+                        for (int i = 0; i < poli.NumberOfVertices; i++)
+                            coords.Add(new Teltano.FieldData.Point(poli.GetPoint2dAt(i).X, poli.GetPoint2dAt(i).Y));
+                        if (poli.Closed)
+                            coords.Add(new Teltano.FieldData.Point(poli.GetPoint2dAt(0).X, poli.GetPoint2dAt(0).Y));
+                        autotipo = poli.Closed ? "BEX" : (poli.NumberOfVertices == 2 ? "LAB" : "CAB");
+                    }
+                    else if (acDBObj is DBPoint poin)
+                    {
+                        coords.Add(new Teltano.FieldData.Point(poin.Position.X, poin.Position.Y));
+                        autotipo = "FLG";
+                    }
+                    else continue;
+
+                    APObject ap = new APObject { Code = acDBObj.Handle.ToString(), Client = ret.Client, Farm = ret.Farm, Field = ret.Field, Type = ret.Type, Group = ret.Group, Coords = coords };
+                    SYNOREL.AGE_ADD_CLASSIFICATION(ap, ret.b_CFT, ret.b_Type, ret.b_Group, autotipo);
+                }
+                acTrans.Commit();
+            }
+            SYNOREL.AGE_WRITE_CLASSIFICATION();
+            // Objects already classified in the chosen kind are greyed, so the rest stand out.
+            aeEscureceJaClassificados(ret.b_CFT, ret.b_Type, ret.b_Group);
+        }
+
         public void aeRemoveClass()
         {
             Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -347,12 +451,12 @@ namespace AGE
                         {
                             // Colours are spread evenly while the palette has room. For example,
                             // 12 colours and 4 classes give step 3 and indices 0, 3, 6, 9. Past
-                            // the palette end every extra class gets the same index, the class
-                            // count modulo the palette size. For example, 12 colours and 15
-                            // classes give 0 to 11, then 3 for classes 12 to 14. An empty palette
-                            // makes DivRem divide by zero.
+                            // the palette end the colours start over, the class index modulo the
+                            // palette size. For example, 12 colours and 15 classes give 0 to 11,
+                            // then 0 to 2 for classes 12 to 14. An empty palette makes DivRem
+                            // divide by zero.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(cftorder.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < corlist[j].Count; i++)
@@ -383,7 +487,7 @@ namespace AGE
                             // Same colour index rule as for TIPOS, applied to client|farm|field
                             // keys.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(lidercof.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < cftlist[j].Count; i++)
@@ -413,7 +517,7 @@ namespace AGE
                         {
                             // Same colour index rule as for TIPOS, applied to groups.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(grouporder.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < grouplist[j].Count; i++)
@@ -432,10 +536,8 @@ namespace AGE
                 }
                 ed.UpdateScreen();
 
-#if AGE_DIALOGS
                 LEGENDA legForm = new LEGENDA();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(legForm);
-#endif
                 // The legend dialog reports through _legendaRet. A value of 1 places the table and
                 // -1 returns to classification. Any other value keeps the colours without a
                 // legend.
@@ -446,17 +548,13 @@ namespace AGE
                 }
                 else if (res == -1)
                 {
-#if AGE_DIALOGS
                     aeClassification();
-#endif
                 }
             }
             catch
             {
                 MessageBox.Show(I18n.TXT("@GOFARM_string11"));
-#if AGE_DIALOGS
                 aeClassification();
-#endif
             }
 
         }

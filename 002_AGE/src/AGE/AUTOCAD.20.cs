@@ -120,10 +120,8 @@ namespace AGE
                 try
                 {
 
-#if AGE_DIALOGS
                     OPTIMIZATION form = new OPTIMIZATION();
                     Application.ShowModalDialog(form);
-#endif
 
                     // The dialog reports through SYNOREL._optimizationRet. Only RETURN 1 draws
                     // lines; any other value ends the command.
@@ -135,14 +133,12 @@ namespace AGE
                         // GEOMETRIAS is indexed by the chosen ITEMSEL. Only the first two
                         // coordinates of each entry are used as end points, so each entry needs at
                         // least two; further points are ignored.
-#if AGE_DIALOGS
                         foreach (List<Coordinate> lstCoord in OPTIMIZATION.GEOMETRIAS[OPTIMIZATION.ITEMSEL])
                         {
                             List<Coordinate> LINES = SYNOREL.AGE_SUBDIVIDE(lstCoord[0], lstCoord[1], SYNOREL._optimizationRet.DV);
 
                             ObjectId id = CriaPlineLayer(LINES, SYNOREL.LAY_GUIDELINES, 0, false, 0);
                         }
-#endif
                     }
                 }
                 catch (Autodesk.AutoCAD.Runtime.Exception ex)

@@ -362,20 +362,77 @@ namespace AGE
             }
             try
             {
-#if AGE_DIALOGS
                 TRAMPLING FORM = new TRAMPLING();
                 Application.ShowModalDialog(FORM);
-#endif
                 // The three measurements are taken from the dialog result only when RETURN is 1.
                 int ret = SYNOREL._tramplingRet.RETURN;
-#if AGE_DIALOGS
                 if (ret == 1) aePisoteio(SYNOREL._tramplingRet.MedEixo, SYNOREL._tramplingRet.MedPneu, SYNOREL._tramplingRet.MedPlanta);
-#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception e)
             {
                 MessageBox.Show(e.ToString());
             }
+        }
+
+        /// <summary>
+        /// Trampling of the planted rows by a machine driven along the guidelines: its wheels run
+        /// on two strips, half the axle width to each side of a guideline and as wide as the tyre.
+        /// AGE_TRAMPLING splits each row's width in three bands (outer, middle, inner); the pieces
+        /// of wheel strip on them are drawn closed on the current layer in yellow, orange and red,
+        /// and the rows whose inner band a wheel runs over are coloured red. The areas go to the
+        /// command line.
+        /// </summary>
+        public void aePisoteio(double medEixo, double medPneu, double medPlanta)
+        {
+            Document doc = Application.DocumentManager.MdiActiveDocument;
+            Editor ed = doc.Editor;
+            Database db = doc.Database;
+            SelectionFilter filtro = new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "LWPOLYLINE") });
+
+            ed.WriteMessage(I18n.TXT("@TRAMPLING_string1"));
+            PromptSelectionResult selLinhas = ed.GetSelection(filtro);
+            if (selLinhas.Status != PromptStatus.OK) return;
+            ed.WriteMessage(I18n.TXT("@TRAMPLING_string2"));
+            PromptSelectionResult selGuias = ed.GetSelection(filtro);
+            if (selGuias.Status != PromptStatus.OK) return;
+
+            List<ObjectId> idsLinhas = selLinhas.Value.GetObjectIds().ToList();
+            List<List<NetTopologySuite.Geometries.Coordinate>> LPLA = new List<List<NetTopologySuite.Geometries.Coordinate>>();
+            List<List<NetTopologySuite.Geometries.Coordinate>> LVEI = new List<List<NetTopologySuite.Geometries.Coordinate>>();
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                List<NetTopologySuite.Geometries.Coordinate> Vertices(ObjectId id)
+                {
+                    Polyline pl = (Polyline)tr.GetObject(id, OpenMode.ForRead);
+                    return Enumerable.Range(0, pl.NumberOfVertices).Select(j => new NetTopologySuite.Geometries.Coordinate(pl.GetPoint2dAt(j).X, pl.GetPoint2dAt(j).Y)).ToList();
+                }
+                foreach (ObjectId id in idsLinhas) LPLA.Add(Vertices(id));
+                foreach (ObjectId id in selGuias.Value.GetObjectIds()) LVEI.Add(Vertices(id));
+                tr.Commit();
+            }
+
+            var (AMTRAF, AMUNITR, AMUNITP, AREAUTIL, AREUT, AREAT, AREAU, AREAP) = SYNOREL.AGE_TRAMPLING(LPLA, LVEI, medPlanta, medPneu, medEixo);
+
+            string layer = Application.GetSystemVariable("CLAYER").ToString();
+            foreach (var c in AMTRAF) CriaPolyLayCor(c, layer, Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 2), 0);
+            foreach (var c in AMUNITR) CriaPolyLayCor(c, layer, Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 30), 0);
+            foreach (var c in AMUNITP) CriaPolyLayCor(c, layer, Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 1), 0);
+
+            // A row is run over when a piece on the inner bands lies within the inner band's half
+            // width (a sixth of the row width) of it.
+            var pisado = new NetTopologySuite.Geometries.MultiPoint(AMUNITP.SelectMany(c => c).Select(c => new NetTopologySuite.Geometries.Point(c)).ToArray());
+            int nPisadas = 0;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                for (int i = 0; i < LPLA.Count; i++)
+                {
+                    if (pisado.IsEmpty || new NetTopologySuite.Geometries.LineString(LPLA[i].ToArray()).Distance(pisado) > medPlanta / 6 + 0.0001) continue;
+                    ((Entity)tr.GetObject(idsLinhas[i], OpenMode.ForWrite)).Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 1);
+                    nPisadas++;
+                }
+                tr.Commit();
+            }
+            ed.WriteMessage("\n" + I18n.TXT("@TRAMPLING_string3") + " " + AREUT.ToString("0.00") + " / " + AREAT.ToString("0.00") + " / " + AREAU.ToString("0.00") + " / " + AREAP.ToString("0.00") + " (" + nPisadas + ")");
         }
         #endregion
     }
