@@ -261,11 +261,11 @@ namespace MELROVAN
 							{
 								ObjectId objectId4 = value.GetObjectIds()[j];
 								Polyline polyline2 = transaction.GetObject(objectId4, OpenMode.ForWrite) as Polyline;
-								polyline2.Elevation = 0.0;
 								if (polyline2 == null)
 								{
 									continue;
 								}
+								polyline2.Elevation = 0.0;
 								Point3dCollection point3dCollection = new Point3dCollection();
 								polyline.IntersectWith(polyline2, Intersect.ExtendNone, point3dCollection, (IntPtr)0, (IntPtr)0);
 								// A curve must cross the boundary at least twice to produce lines.

@@ -502,7 +502,7 @@ namespace MELROVAN
                         pcol2.Add(pline.GetPoint3dAt(i));
                     }
 
-                    pcol2.Add(pline.GetPoint3dAt(numberPoints - 1));
+                    pcol2.Add(pline.GetPoint3dAt(0));
 
                     Autodesk.Civil.DatabaseServices.TinSurface curSurface = es.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.TinSurface;
                     curSurface.GetBoundedVolumes(pcol2);

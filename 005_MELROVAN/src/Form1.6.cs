@@ -131,12 +131,12 @@ namespace MELROVAN
             return (val > 0) ? 1 : 2; // clock or counterclock wise
         }
         /// <summary>
-        /// C is the vertex, and A and B are measured from it.
+        /// C is the vertex, and A and B are measured from it; the included angle in radians, 0 to π.
         /// </summary>
         public static double angincpts(Autodesk.AutoCAD.Geometry.Point2d A, Autodesk.AutoCAD.Geometry.Point2d C, Autodesk.AutoCAD.Geometry.Point2d B)
         {
             double ang = Math.Abs(angpts(C, A) - angpts(C, B));
-            return Math.Min(ang, Math.Abs(180 - ang));
+            return Math.Min(ang, Math.Abs(2 * Math.PI - ang));
         }
         /// <summary>
         /// Direction from p1 to p2 in radians in (-π, π], measured counterclockwise from the X
@@ -599,12 +599,12 @@ namespace MELROVAN
                                 else
                                 {
                                     // This tracks rejected samples only. A new one is kept when
-                                    // its val is below the last kept val, since subtracting the
-                                    // target on both sides changes nothing. pts1.Last() therefore
-                                    // ends as the rejected sample with the smallest val.
+                                    // its val is closer to the target than the last kept val.
+                                    // pts1.Last() therefore ends as the rejected sample with the
+                                    // slope closest to the target.
                                     if (pts1.Count > 0)
                                     {
-                                        if (val - ppr1a.Value < zs.Last() - ppr1a.Value)
+                                        if (Math.Abs(val - ppr1a.Value) < Math.Abs(zs.Last() - ppr1a.Value))
                                         {
                                             pts1.Add(p1);
                                             zs.Add(val);

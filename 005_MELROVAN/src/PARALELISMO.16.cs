@@ -738,7 +738,7 @@ namespace MELROVAN {
 						int num = debug444[k];
 						if (num != AT ) {
 							TinSurfaceTriangle TRII;
-							if (EDGES[num].Triangle1.Equals(TRI)) {TRII = EDGES[num].Triangle1;} else {TRII = EDGES[num].Triangle2;}
+							if (EDGES[num].Triangle1.Equals(TRI)) {TRII = EDGES[num].Triangle2;} else {TRII = EDGES[num].Triangle1;}
 
 							if (!TRIS.Contains(TRII)) {
 								FluxoSlopeControlada(new Point3d(debug333[k].X, debug333[k].Y, 0), SLOPE_REF, oSurface, TRII);

@@ -299,7 +299,6 @@ namespace MELROVAN
                                     
                                     col = new Autodesk.AutoCAD.Geometry.Point2dCollection();
                                     PTCOL = new List<Autodesk.AutoCAD.Geometry.Point2d>();
-                                    PL.Erase();
                                 }
 
                                 if (passa)
@@ -334,8 +333,9 @@ namespace MELROVAN
                                             if (!col.Contains(pt)) { col2.Add(pt); }
 
                                         }
-                                        else if ((RSP >= SRMIN) && (RSP <= SRMAX)){
+                                        else if (ptmenor == new Autodesk.AutoCAD.Geometry.Point2d() || DESTACA < PT.GetDistanceTo(ptmenor)){
                                         
+                                            // Out of range: the contour point nearest the base point is kept as the fallback.
                                             if (!col.Contains(pt)) { ptmenor = pt;  }
                                             
                                         }
@@ -386,9 +386,10 @@ namespace MELROVAN
 
 
 
-                            }
 
-                            PL.Erase();
+                                // Every contour is erased once it has been examined.
+                                PL.Erase();
+                            }
                 }
 
 
@@ -695,7 +696,6 @@ namespace MELROVAN
 
                                             }
                                         }
-                                        PLINE.Erase();                                        
                                     }
 
 

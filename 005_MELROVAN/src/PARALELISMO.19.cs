@@ -668,7 +668,9 @@ namespace MELROVAN
             }
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
             // The LISP call is queued whether or not a selection was made or the analysis
-            // succeeded, and it runs only after this command returns.
+            // succeeded, and it runs only after this command returns. Pits make no vírgulas, so
+            // the transfer file it reads is emptied first rather than left from an earlier run.
+            using (StreamWriter f = new StreamWriter(@"c:\teltano\agrocad\data\ltransfer.txt")) f.WriteLine(@"(setq LVIRGS nil)");
             AcCoor.Application.DocumentManager.MdiActiveDocument.SendStringToExecute("(geometria_virgula) ", false, true, false);
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
         }

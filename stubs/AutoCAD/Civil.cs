@@ -304,7 +304,7 @@ namespace Autodesk.Civil.DatabaseServices
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
-    /// <summary>The triangulation in use: Delaunay triangles of the points, less those the options and boundaries take away.</summary>
+    /// <summary>The triangulation in use: Delaunay triangles of the points, less those the options take away, cut where boundaries cross them.</summary>
     internal sealed class TinMesh
     {
         internal sealed class Edge { public int a, b, t1 = -1, t2 = -1; }
@@ -329,15 +329,36 @@ namespace Autodesk.Civil.DatabaseServices
             var b = new DelaunayTriangulationBuilder();
             b.SetSites(pts.Select(p => new Coordinate(p.X, p.Y)).ToArray());
             var result = b.GetTriangles(gf);
+            var kept = s.KeptArea(result);
+            // points made where boundaries cut triangles, found again by their rounded position
+            var near = new Dictionary<(double, double), int>();
+            foreach (var kv in index) near[(Math.Round(kv.Key.Item1, 9), Math.Round(kv.Key.Item2, 9))] = kv.Value;
             for (int g = 0; g < result.NumGeometries; g++)
             {
                 var c = result.GetGeometryN(g).Coordinates;
                 int[] v = { index[(c[0].X, c[0].Y)], index[(c[1].X, c[1].Y)], index[(c[2].X, c[2].Y)] };
                 if (s.BuildOptions.UseMaximumTriangleLength && s.BuildOptions.MaximumTriangleLength > 0 &&
                     (D(v[0], v[1]) > s.BuildOptions.MaximumTriangleLength || D(v[1], v[2]) > s.BuildOptions.MaximumTriangleLength || D(v[2], v[0]) > s.BuildOptions.MaximumTriangleLength)) continue;
-                var centroid = gf.CreatePoint(new Coordinate((pts[v[0]].X + pts[v[1]].X + pts[v[2]].X) / 3, (pts[v[0]].Y + pts[v[1]].Y + pts[v[2]].Y) / 3));
-                if (!s.Keeps(centroid)) continue;
-                tris.Add(v);
+                var tri = gf.CreatePolygon(new[] { C(v[0]), C(v[1]), C(v[2]), C(v[0]) });
+                if (kept == null || kept.Covers(tri)) { tris.Add(v); continue; }
+                // a boundary cuts the triangle: what it keeps is triangulated again, the new points on the triangle's plane
+                var piece = tri.Intersection(kept);
+                if (piece.Area <= 1e-12) continue;
+                foreach (var part in TinSurface.Polygons(piece))
+                {
+                    var pieces = NetTopologySuite.Triangulate.Polygon.PolygonTriangulator.Triangulate(part);
+                    for (int q = 0; q < pieces.NumGeometries; q++)
+                    {
+                        var pc = pieces.GetGeometryN(q).Coordinates;
+                        var nv = new int[3];
+                        for (int k = 0; k < 3; k++)
+                        {
+                            var key = (Math.Round(pc[k].X, 9), Math.Round(pc[k].Y, 9));
+                            if (!near.TryGetValue(key, out nv[k])) { near[key] = nv[k] = pts.Count; pts.Add(new Point3d(pc[k].X, pc[k].Y, PlaneZ(v, pc[k].X, pc[k].Y))); }
+                        }
+                        if (nv[0] != nv[1] && nv[1] != nv[2] && nv[2] != nv[0]) tris.Add(nv);
+                    }
+                }
             }
             for (int t = 0; t < tris.Count; t++)
                 for (int k = 0; k < 3; k++)
@@ -346,6 +367,14 @@ namespace Autodesk.Civil.DatabaseServices
                     if (!byKey.TryGetValue(Key(a, bb), out Edge e)) { e = new Edge { a = Math.Min(a, bb), b = Math.Max(a, bb) }; byKey[Key(a, bb)] = e; edges.Add(e); }
                     if (e.t1 < 0) e.t1 = t; else e.t2 = t;
                 }
+        }
+        /// <summary>Elevation at (x,y) on the plane of the three vertices v.</summary>
+        double PlaneZ(int[] v, double x, double y)
+        {
+            Point3d a = pts[v[0]], b = pts[v[1]], c = pts[v[2]];
+            double det = (b.Y - c.Y) * (a.X - c.X) + (c.X - b.X) * (a.Y - c.Y);
+            double l1 = ((b.Y - c.Y) * (x - c.X) + (c.X - b.X) * (y - c.Y)) / det, l2 = ((c.Y - a.Y) * (x - c.X) + (a.X - c.X) * (y - c.Y)) / det;
+            return l1 * a.Z + l2 * b.Z + (1 - l1 - l2) * c.Z;
         }
         double D(int a, int b) => Math.Sqrt((pts[a].X - pts[b].X) * (pts[a].X - pts[b].X) + (pts[a].Y - pts[b].Y) * (pts[a].Y - pts[b].Y));
         internal Edge EdgeOf(int a, int b) => byKey[Key(a, b)];
@@ -503,7 +532,9 @@ namespace Autodesk.Civil.DatabaseServices
                 var cut = new List<Coordinate>();
                 for (int k = 0; k < 3; k++)
                 {
-                    Point3d p = m.pts[m.tris[t][k]], q = m.pts[m.tris[t][(k + 1) % 3]];
+                    // each edge taken from its lower-numbered vertex, so both triangles of an edge cut it at the same point
+                    int i0 = Math.Min(m.tris[t][k], m.tris[t][(k + 1) % 3]), i1 = Math.Max(m.tris[t][k], m.tris[t][(k + 1) % 3]);
+                    Point3d p = m.pts[i0], q = m.pts[i1];
                     if ((p.Z - elevation) * (q.Z - elevation) < 0 || (p.Z == elevation && q.Z != elevation))
                     {
                         double f = (elevation - p.Z) / (q.Z - p.Z);
@@ -520,18 +551,18 @@ namespace Autodesk.Civil.DatabaseServices
             return ids;
         }
 
-        /// <summary>The outline(s) of the surface as closed polylines in model space.</summary>
+        /// <summary>The outline(s) of the surface as closed 3D polylines through its vertices, in model space.</summary>
         public ObjectIdCollection ExtractBorder(Autodesk.Civil.SurfaceExtractionSettingsType settings)
         {
             var ids = new ObjectIdCollection();
             foreach (var poly in Polygons(Union(Enumerable.Range(0, mesh.tris.Count))))
-                ids.Add(AddPolyline(poly.ExteriorRing.Coordinates, 0, true));
+                ids.Add(AddPolyline3d(poly.ExteriorRing.Coordinates));
             return ids;
         }
 
         /// <summary>
         /// Drainage basins: every vertex drains to its lowest lower neighbour until a vertex with none (a sink);
-        /// a triangle belongs to the sink of its lowest vertex; each basin's outline becomes a closed polyline.
+        /// a triangle belongs to the sink of its lowest vertex; each basin's outline becomes a closed 3D polyline.
         /// </summary>
         public ObjectIdCollection ExtractWatershed(Autodesk.Civil.SurfaceExtractionSettingsType settings)
         {
@@ -546,7 +577,7 @@ namespace Autodesk.Civil.DatabaseServices
             var ids = new ObjectIdCollection();
             foreach (var basin in Enumerable.Range(0, m.tris.Count).GroupBy(t => Sink(m.tris[t].OrderBy(v => m.pts[v].Z).First())))
                 foreach (var poly in Polygons(Union(basin)))
-                    ids.Add(AddPolyline(poly.ExteriorRing.Coordinates, 0, true));
+                    ids.Add(AddPolyline3d(poly.ExteriorRing.Coordinates));
             return ids;
         }
 
@@ -695,30 +726,46 @@ namespace Autodesk.Civil.DatabaseServices
             return ms.AppendEntity(pl);
         }
 
+        /// <summary>A closed 3D polyline through ring coordinates that are surface vertices, at their elevations.</summary>
+        ObjectId AddPolyline3d(Coordinate[] ring)
+        {
+            var z = new Dictionary<(double, double), double>();
+            foreach (var p in mesh.pts) z[(p.X, p.Y)] = p.Z;
+            var p3 = new Polyline3d();
+            var ms = (BlockTableRecord)db.BlockTableObj[BlockTableRecord.ModelSpace].Obj;
+            var id = ms.AppendEntity(p3);
+            for (int i = 0; i + 1 < ring.Length; i++)
+                p3.AppendVertex(new PolylineVertex3d(new Point3d(ring[i].X, ring[i].Y, z.TryGetValue((ring[i].X, ring[i].Y), out double e) ? e : FindElevationAtXY(ring[i].X, ring[i].Y))));
+            p3.Closed = true;
+            return id;
+        }
+
         NtsGeometry Union(IEnumerable<int> tris)
         {
             var m = mesh;
             var parts = tris.Select(t => (NtsGeometry)m.TrianglePolygon(gf, t)).ToList();
             return parts.Count == 0 ? gf.CreatePolygon() : NetTopologySuite.Operation.Union.CascadedPolygonUnion.Union(parts);
         }
-        static IEnumerable<Polygon> Polygons(NtsGeometry g)
+        internal static IEnumerable<Polygon> Polygons(NtsGeometry g)
         {
             for (int i = 0; i < g.NumGeometries; i++) if (g.GetGeometryN(i) is Polygon p && !p.IsEmpty) yield return p;
         }
 
-        internal bool Keeps(Point pt)
+        /// <summary>
+        /// The plan area the boundaries keep, in their order (outer kinds keep what lies inside, Hide takes away,
+        /// Show puts back), starting from the whole triangulation; null when there are none.
+        /// </summary>
+        internal NtsGeometry KeptArea(NtsGeometry triangles)
         {
-            bool keep = true;
+            if (boundaries.Count == 0) return null;
+            NtsGeometry all = triangles.ConvexHull(), keep = all;
             foreach (var b in boundaries)
-            {
-                bool inside = b.area.Covers(pt);
                 switch (b.type)
                 {
-                    case Autodesk.Civil.SurfaceBoundaryType.Hide: if (inside) keep = false; break;
-                    case Autodesk.Civil.SurfaceBoundaryType.Show: if (inside) keep = true; break;
-                    default: if (!inside) keep = false; break;
+                    case Autodesk.Civil.SurfaceBoundaryType.Hide: keep = keep.Difference(b.area); break;
+                    case Autodesk.Civil.SurfaceBoundaryType.Show: keep = keep.Union(b.area.Intersection(all)); break;
+                    default: keep = keep.Intersection(b.area); break;
                 }
-            }
             return keep;
         }
 

@@ -178,9 +178,9 @@ namespace DotSpatial.Topology
         public IIntersectionMatrix Relate(IGeometry other) => new IntersectionMatrix(Inner.Relate(ToNts(other)));
         public double Distance(IGeometry other) => Inner.Distance(ToNts(other));
 
-        /// <summary>The point of this geometry nearest to the given coordinate.</summary>
+        /// <summary>The point of this geometry's lines nearest to the given coordinate (a polygon's boundary, also from inside it).</summary>
         public Coordinate ClosestPoint(Coordinate point) =>
-            Coordinate.FromNts(DistanceOp.NearestPoints(Inner, Factory.CreatePoint(point.ToNts()))[0]);
+            Coordinate.FromNts(DistanceOp.NearestPoints(Inner.Dimension == N.Dimension.Surface ? Inner.Boundary : Inner, Factory.CreatePoint(point.ToNts()))[0]);
     }
 
     public class Point : Geometry

@@ -709,11 +709,9 @@ namespace TERRACOS
 											}
 										}
 
-										// This removes index 0. That is the boundary added above
-										// only when the surface had no boundaries of its own
-										// beforehand.
-										if (TS.BoundariesDefinition.Count > 0)
-											TS.BoundariesDefinition.RemoveAt(0);
+										// This removes the boundary added above by its index,
+										// leaving the surface's own boundaries as they were.
+										TS.BoundariesDefinition.RemoveAt(ti);
 
 										//FIM VERIFICAR INTERSEÇÃO DO POLIGONO COM CN
 
@@ -807,8 +805,8 @@ namespace TERRACOS
 											// 0.43 the result is 2.5 × 154 × 0.43 = 165.55.
 											var EVX = ((p.Area / 10000) * PREC) * KUAP;
 
-											if (TS.BoundariesDefinition.Count > 0)
-												TS.BoundariesDefinition.RemoveAt(0);
+											// The strip's boundary, the last one added, is removed.
+											TS.BoundariesDefinition.RemoveAt(TS.BoundariesDefinition.Count - 1);
 											// Only strips with a positive result become polylines
 											// and result lines. A zero-area piece or a slope above
 											// 100 % is skipped.
