@@ -495,9 +495,7 @@ namespace MELROVAN
         public void manobras_manuais() 
         {
             // The modal dialog blocks the command until it is closed.
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             Application.ShowModalDialog(new MANOBRAS());
-#endif
         }
         #endregion
 

@@ -72,29 +72,19 @@ namespace MELROVAN
                         switch (Globais.METODO)
                         {
                             case 0:
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_faixas_iguais();
-#endif
                                 break;
                             case 1:
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_quebras_naturais();
-#endif
                                 break;
                             case 2:
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_faixas_discretas();
-#endif
                                 break;
                             case 3:
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_por_desvios();
-#endif
                                 break;
                             default:
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
                                 this.Calcula_customizadas();
-#endif
                                 break;
                         }
                     }
@@ -186,9 +176,7 @@ namespace MELROVAN
 
             }
 
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_customizadas();
-#endif
             this.btnCarregar.Enabled = true;
             lcampos.Enabled = true;
             OUT_MIN.Enabled = true;
@@ -252,7 +240,7 @@ namespace MELROVAN
 
 
                 Globais.fs = new FeatureSet();
-                Globais.fs = FeatureSet.Open(openFileDialog1.FileName);
+                Globais.fs = FeatureSet.Open(nomeArq.Text);
 
                 //busca campos para depois popular os dropdwon
                 List<int> campos = new List<int>();
@@ -355,9 +343,7 @@ namespace MELROVAN
                 Globais.FATAJU = Convert.ToInt16(Math.Truncate(Convert.ToDouble(Globais.EstaPaleta.Count() / Convert.ToInt16(this.numQuebras.Value))));
 
             }
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_por_desvios();
-#endif
 
             passoLei.Enabled = true;
             this.btnCarregar.Enabled = true;
@@ -399,13 +385,13 @@ namespace MELROVAN
             DateTime dataMAX = DateTime.ParseExact("01/01/1900", "d", CultureInfo.InvariantCulture);
             DateTime aux = DateTime.Now;
 
-            // The progress bar maximum is reassigned on every loop test to the row count divided
-            // by the reading step. For example, 1000 rows with a step of 10 gives a bound of 100.
-            for (int i = 0; i < (barraCampos.Maximum = Globais.fs.DataTable.Rows.Count / Globais.PassoLeitura); i += Globais.PassoLeitura)
+            // The progress bar maximum is reassigned on every loop test to the row count; every
+            // PassoLeitura-th row is read. For example, 1000 rows with a step of 10 read 100 rows.
+            for (int i = 0; i < (barraCampos.Maximum = Globais.fs.DataTable.Rows.Count); i += Globais.PassoLeitura)
             {
                 barraCampos.Value = i;
                 barraCampos.Update();
-                if (Globais.fs.DataTable.Rows[i][lcampos.Text] != null)
+                if (Globais.fs.DataTable.Rows[i][campoData.Text] != null)
                 {
 
                     try
@@ -479,9 +465,7 @@ namespace MELROVAN
             // method.
             lv.Clear();
             lv.Columns.Clear();
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
             Calcula_faixas_discretas();
-#endif
             chkInverter.Enabled = false;
             chkAjustar.Enabled = false;
             lv.Enabled = false;

@@ -486,7 +486,7 @@ namespace MELROVAN {
 
 
                             lst1 = new List<Point3d>();
-                            esp = arc1.Length / Convert.ToDouble(Math.Truncate(arc1.Length / ESPT));
+                            esp = arc2.Length / Convert.ToDouble(Math.Truncate(arc2.Length / ESPT));
 
                             for (double i = 0; i <= arc2.Length; i += esp) {
                                 lst1.Add(arc2.GetPointAtDist(i));

@@ -111,7 +111,6 @@ namespace MELROVAN
         public List<List<Object>> DESE = new List<List<Object>>();
         public List<List<Point2dCollection>> DESEDISCRETO = new List<List<Point2dCollection>>();
 
-#if MELROVAN_DIALOGS // Form1's designer part and thematic-map engine not yet written: held out while their issue is open
         public Form1()
         {
             // Captions are set after InitializeComponent, overriding the designer text with the
@@ -158,7 +157,6 @@ namespace MELROVAN
             toolTip2.SetToolTip(rbConectado, AGK_Translation_Loader.I18n.TXT("@f1_tt_rbConectado"));
             toolTip3.SetToolTip(rbInterpolado, AGK_Translation_Loader.I18n.TXT("@f1_tt_rbInterpolado"));
         }
-#endif
 
         /// <summary>
         /// Being an instance method, this command runs on a Form1 that AutoCAD creates for the

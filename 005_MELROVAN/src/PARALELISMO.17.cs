@@ -747,11 +747,9 @@ namespace MELROVAN
         [CommandMethod("k51961145")]
         public static void tela_virgulas()
         {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             VIRGULAS f1 = new VIRGULAS();
             
             Acad.ShowModalDialog(f1);
-#endif
 
 
 

@@ -91,9 +91,7 @@ namespace MELROVAN
         [CommandMethod("k967")]
         public static void tela_raiogirotrsnsbordo()
         {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new TRANSBORDO());
-#endif
         }
         /// <summary>
         /// Slides a three-point window along each selected polyline in steps of INCREMENTO. P1 is
@@ -304,9 +302,7 @@ namespace MELROVAN
         public static void colpv()
         {
             AcCoor.Document doc = AcCoor.Application.DocumentManager.MdiActiveDocument;
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new COLPV());
-#endif
         }
 
         /// <summary>
@@ -315,9 +311,7 @@ namespace MELROVAN
         [CommandMethod("k46373")]
         public static void AnaliseAderencia()
         {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             AcCoor.Application.ShowModalDialog(new ADERENCIA());
-#endif
         }
 
         /// <summary>
@@ -498,19 +492,22 @@ namespace MELROVAN
                                                 }
                                                 // The limit is inclusive: a deviation exactly equal
                                                 // to DESVIO_MAX counts as a hit.
+                                                // The nearest crossing (DTEMP) is the station's
+                                                // deviation; a fence hit with no actual crossing
+                                                // leaves the station to the missing count below.
                                                 if (DTEMP <= DESVIO_MAX)
                                                 {
                                                     POL_ESTACA.Color = AcCor.Color.FromColorIndex(AcCor.ColorMethod.ByAci, 3);
                                                     AREA_ACERTOS += PASSO1;
                                                     ACERTOS++;
-                                                    SOMA_DESVIO_AC += DIST_ESTACA;
+                                                    SOMA_DESVIO_AC += DTEMP;
                                                 }
-                                                else
+                                                else if (REJEICAO)
                                                 {
                                                     POL_ESTACA.Color = AcCor.Color.FromColorIndex(AcCor.ColorMethod.ByAci, 30);
                                                     AREA_ERROS += PASSO1;
                                                     ERROS++;
-                                                    SOMA_DESVIO_IN += DIST_ESTACA;
+                                                    SOMA_DESVIO_IN += DTEMP;
                                                 }
                                             }
                                             // REJEICAO is still false only when no executed line
@@ -709,9 +706,7 @@ namespace MELROVAN
         {
             if (Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.GetSurfaceIds().Count > 0)
             {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
                 AcCoor.Application.ShowModalDialog(new SAVERESTORE());
-#endif
             }
             else
                 System.Windows.Forms.MessageBox.Show("Não há superfícies neste projeto.");

@@ -474,9 +474,9 @@ namespace MELROVAN
                     {
                         // The colour index is the 1-based position of the group's first basin, so
                         // the first basin gets ACI 1. Groups that follow skip the indices of
-                        // basins merged into earlier groups.
+                        // basins merged into earlier groups; after 101 the indices start again at 1.
                         int pos = i + 1;
-                        if (pos > 101) { Math.DivRem(1, 101, out pos); }
+                        if (pos > 101) { Math.DivRem(i, 101, out pos); pos++; }
                         Autodesk.AutoCAD.Colors.Color cor = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, (short)pos);
                         Point3d centro = origensPoligonos[i];
                         double AreaTotal = 0;

@@ -417,9 +417,7 @@ namespace MELROVAN
                 // transaction has ended.
                 if (LLAY.Count > 0)
                 {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
                     Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new SOMALAY());
-#endif
                 }
                 
             }
@@ -565,9 +563,7 @@ namespace MELROVAN
             acSSPrompt0 = acEd.GetSelection(pso, acSF);
             if (acSSPrompt0.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
             {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModelessDialog(new VINHACA());
-#endif
             }
         }
 

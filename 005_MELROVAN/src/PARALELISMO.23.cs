@@ -115,11 +115,13 @@ namespace MELROVAN
                             if (acSSPrompt2.Status == PromptStatus.OK)
                             {
                                 ObjectId[] objet0 = objetos.GetObjectIds();
-                                SelectionSet intersect = objetos;
+                                // The lines already on the layer (erased above) that are not among
+                                // the selected segments are drawn again.
+                                SelectionSet intersect = acSSPrompt2.Value;
                                 for (int i = 0; i < intersect.Count; i++)
                                 {
                                     ObjectId ObjIds = intersect.GetObjectIds()[i];
-                                    Polyline pl = tr.GetObject(ObjIds, OpenMode.ForRead) as Polyline;
+                                    Polyline pl = tr.GetObject(ObjIds, OpenMode.ForRead, true) as Polyline;
 
                                     if (pl != null && !objet0.Contains(ObjIds))
                                     {
@@ -220,9 +222,8 @@ namespace MELROVAN
         }
         /// <summary>
         /// Returns the vertex lists after repeated merging passes. Every list needs at least two
-        /// points, because the joint tests read index 1 and Count-2. The lists passed in are
-        /// modified: LLPTS loses its merged partners, and some inner lists are reversed or extended
-        /// in place.
+        /// points, because the joint tests read index 1 and Count-2. Some inner lists of
+        /// LLPTS are reversed or extended in place.
         /// </summary>
         public static List<List<DotSpatial.Topology.Coordinate>> CONNECTA_LINHAS(List<List<DotSpatial.Topology.Coordinate>> LLPTS, double MAXDIS, double MINANG, double MAXLEN)
         {
@@ -247,11 +248,14 @@ namespace MELROVAN
                 oProgrBar.Start("Processando (" + i2.ToString("0") + ")...");
                 oProgrBar.SetLimit(LLPTS.Count);
 
+                // Lists already output in this pass (alone or merged) take no further part in it.
+                HashSet<List<DotSpatial.Topology.Coordinate>> usadas = new HashSet<List<DotSpatial.Topology.Coordinate>>();
                 for (int i = 0; i < LLPTS.Count; i++)
                 {
                     oProgrBar.MeterProgress();
                     System.Windows.Forms.Application.DoEvents();
                     List<DotSpatial.Topology.Coordinate> pt_at = LLPTS[i];
+                    if (usadas.Contains(pt_at)) continue;
                     // The length is the DotSpatial LineString length of the vertex list, which is
                     // the sum of its straight segment lengths.
                     double COMP_AT = new DotSpatial.Topology.LineString(pt_at.ToArray()).Length;
@@ -265,7 +269,7 @@ namespace MELROVAN
                         // MAXLEN, without counting the gap. For example, 120 + 70 = 190 passes a
                         // MAXLEN of 200, but 120 + 80 does not. The != check compares references,
                         // so a list is never paired with itself.
-                        if (MAXLEN > COMP_AT + COMP_OT && pt_at != pt_ot)
+                        if (MAXLEN > COMP_AT + COMP_OT && pt_at != pt_ot && !usadas.Contains(pt_ot))
                         {
                             List<DotSpatial.Topology.Coordinate> pt_final = new List<DotSpatial.Topology.Coordinate>();
                             // The four endpoint pairings are tried in a fixed order as an else-if
@@ -286,10 +290,11 @@ namespace MELROVAN
                                     pt_ot.Reverse();
                                     pt_ot.AddRange(pt_at);
                                     out_LLPTS.Add(pt_ot);
-                                    // The partner is removed from LLPTS. The merged list in
-                                    // out_LLPTS is pt_ot itself, extended in place, and pt_at
-                                    // stays at index i.
-                                    LLPTS.RemoveAt(j);
+                                    // Both lists are marked used, so neither joins again in
+                                    // this pass. The merged list in out_LLPTS is pt_ot itself,
+                                    // extended in place.
+                                    usadas.Add(pt_ot);
+                                    usadas.Add(pt_at);
                                     foi_associada = true;
                                     recursiva = true;
                                     break;
@@ -305,7 +310,8 @@ namespace MELROVAN
                                     // appended to pt_ot without reversing either list.
                                     pt_ot.AddRange(pt_at);
                                     out_LLPTS.Add(pt_ot);
-                                    LLPTS.RemoveAt(j);
+                                    usadas.Add(pt_ot);
+                                    usadas.Add(pt_at);
                                     foi_associada = true;
                                     recursiva = true;
                                     break;
@@ -321,7 +327,8 @@ namespace MELROVAN
                                     // and pt_at is added to the output.
                                     pt_at.AddRange(pt_ot);
                                     out_LLPTS.Add(pt_at);
-                                    LLPTS.RemoveAt(j);
+                                    usadas.Add(pt_ot);
+                                    usadas.Add(pt_at);
                                     foi_associada = true;
                                     recursiva = true;
                                     break;
@@ -338,7 +345,8 @@ namespace MELROVAN
                                     pt_ot.Reverse();
                                     pt_at.AddRange(pt_ot);
                                     out_LLPTS.Add(pt_at);
-                                    LLPTS.RemoveAt(j);
+                                    usadas.Add(pt_ot);
+                                    usadas.Add(pt_at);
                                     foi_associada = true;
                                     recursiva = true;
                                     break;
@@ -350,6 +358,7 @@ namespace MELROVAN
                     if (!foi_associada)
                     {
                         out_LLPTS.Add(pt_at);
+                        usadas.Add(pt_at);
                     }
                 }
                 oProgrBar.Stop();

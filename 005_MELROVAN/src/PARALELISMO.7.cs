@@ -322,9 +322,7 @@ namespace MELROVAN
             prSO.AllowSpaces = false;
             if (ed.GetString(prSO).StringResult == "phNSJC")
             {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModelessDialog(new OFP());
-#endif
             }
         }
 

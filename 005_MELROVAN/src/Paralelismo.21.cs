@@ -89,10 +89,8 @@ namespace MELROVAN
         [CommandMethod("k0754r14531")]
         public static void offset_variavel()
         {
-#if MELROVAN_DIALOGS // dialog not yet written: held out while its issue is open
             OFFSET_VARIAVEL frm = new OFFSET_VARIAVEL();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frm);
-#endif
         }
 
         /// <summary>

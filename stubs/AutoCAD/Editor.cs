@@ -215,7 +215,9 @@ namespace Autodesk.AutoCAD.EditorInput
         internal SelectionSet(IEnumerable<ObjectId> i) { ids = i.ToList(); }
         public int Count => ids.Count;
         public ObjectId[] GetObjectIds() => ids.ToArray();
-        public SelectedObject this[int index] => new SelectedObject(ids[index]);
+        /// <summary>Objects picked at a point (answer handle@x,y) and where.</summary>
+        internal Dictionary<ObjectId, Point3d> picks;
+        public SelectedObject this[int index] => picks != null && picks.TryGetValue(ids[index], out Point3d p) ? new PickPointSelectedObject(ids[index], p) : new SelectedObject(ids[index]);
         public IEnumerator GetEnumerator() => ids.Select(i => new SelectedObject(i)).ToList().GetEnumerator();
         public static SelectionSet FromObjectIds(ObjectId[] ids) => new SelectionSet(ids);
     }
@@ -597,12 +599,14 @@ namespace Autodesk.AutoCAD.EditorInput
             return ids.Count == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(ids));
         }
 
+        Dictionary<ObjectId, Point3d> picks = new Dictionary<ObjectId, Point3d>();
         public PromptSelectionResult GetSelection() => GetSelection(new PromptSelectionOptions(), null);
         public PromptSelectionResult GetSelection(SelectionFilter filter) => GetSelection(new PromptSelectionOptions(), filter);
         public PromptSelectionResult GetSelection(PromptSelectionOptions options) => GetSelection(options, null);
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
             var chosen = new List<Entity>();
+            picks = new Dictionary<ObjectId, Point3d>();
             while (true)
             {
                 string a = Ask(string.IsNullOrEmpty(options.MessageForAdding) ? "Select objects: " : options.MessageForAdding);
@@ -620,7 +624,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 break;
             }
             var r = Result(chosen, null);
-            if (r.Status == PromptStatus.OK) previous = r.Value;
+            if (r.Status == PromptStatus.OK) { previous = r.Value; r.Value.picks = picks; }
             return r;
         }
 
@@ -658,10 +662,14 @@ namespace Autodesk.AutoCAD.EditorInput
             }
             var res = new List<Entity>();
             var pick = Pickable().ToList();
-            foreach (string h in parts)
+            foreach (string hp in parts)
             {
+                // handle@x,y: the object picked at that point
+                int at = hp.IndexOf('@'); string h = at > 0 ? hp.Substring(0, at) : hp;
                 Entity e = pick.FirstOrDefault(x => x.Handle.ToString().Equals(h, StringComparison.OrdinalIgnoreCase));
-                if (e == null) { ok = false; return null; }
+                Point3d pp = default(Point3d);
+                if (e == null || (at > 0 && !TryPoint(hp.Substring(at + 1), out pp))) { ok = false; return null; }
+                if (at > 0) picks[e.ObjectId] = pp;
                 res.Add(e);
             }
             return res;

@@ -371,6 +371,7 @@ namespace Autodesk.AutoCAD.Host
         readonly Session s;
         readonly Timer timer;
         readonly Dictionary<Form, int> ticks = new Dictionary<Form, int>();
+        bool pending;
 
         internal Dialogs(Session session)
         {
@@ -405,13 +406,14 @@ namespace Autodesk.AutoCAD.Host
         void Poll()
         {
             Form f = TopForm();
-            if (f == null || !(f.Modal || IsMessageBox(f))) return;
+            if (pending || f == null || !(f.Modal || IsMessageBox(f))) return;
             ticks.TryGetValue(f, out int n);
             ticks[f] = ++n;
             if (n < 3) return;   // let the form finish showing
             ticks.Remove(f);
             string line = s.PeekLine();
-            if (line != null && line.StartsWith("@")) { s.TakeLine(); Apply(f, line.Trim()); return; }
+            // acted on after this tick returns, so a dialog the action opens is polled in its turn (a timer does not re-enter its tick)
+            if (line != null && line.StartsWith("@")) { s.TakeLine(); pending = true; f.BeginInvoke((Action)(() => { pending = false; Apply(f, line.Trim()); })); return; }
             if (IsMessageBox(f)) { Answer(f, null); return; }
             s.Write("\n[dialog] " + Name(f) + ": no @ line waiting, cancelled");
             f.DialogResult = DialogResult.Cancel;
@@ -590,13 +592,14 @@ namespace Autodesk.AutoCAD.Host
         {
             Database db = doc.Database;
             var tokens = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            string layer = null; double? elev = null; bool close = false;
+            string layer = null; double? elev = null, thick = null; bool close = false;
             if (word != "_TEXT")
             {
                 foreach (var t in tokens.ToList())
                 {
                     if (t.StartsWith("LAYER=", StringComparison.OrdinalIgnoreCase)) { layer = t.Substring(6); tokens.Remove(t); }
                     else if (t.StartsWith("ELEV=", StringComparison.OrdinalIgnoreCase)) { elev = double.Parse(t.Substring(5), CultureInfo.InvariantCulture); tokens.Remove(t); }
+                    else if (t.StartsWith("THICKNESS=", StringComparison.OrdinalIgnoreCase)) { thick = double.Parse(t.Substring(10), CultureInfo.InvariantCulture); tokens.Remove(t); }
                     else if (t.Equals("CLOSE", StringComparison.OrdinalIgnoreCase)) { close = true; tokens.Remove(t); }
                 }
             }
@@ -608,7 +611,7 @@ namespace Autodesk.AutoCAD.Host
                     {
                         var pl = new Polyline();
                         for (int i = 0; i < tokens.Count; i++) { var p = P(tokens[i]); pl.AddVertexAt(i, new Point2d(p.X, p.Y), 0, 0, 0); }
-                        pl.Closed = close; pl.Elevation = elev ?? 0; e = pl; break;
+                        pl.Closed = close; pl.Elevation = elev ?? 0; pl.Thickness = thick ?? 0; e = pl; break;
                     }
                 case "_LINE": e = new Line(P(tokens[0]), P(tokens[1])); break;
                 case "_POINT": e = new DBPoint(P(tokens[0])); break;

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace MELROVAN
+{
+    /// <summary>
+    /// Opened by COLPV; nothing else of it is known.
+    /// </summary>
+    public class COLPV : Form
+    {
+        private Button btnOK;
+        private Button btnCancelar;
+
+        public COLPV()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            base.DialogResult = DialogResult.OK;
+            Hide();
+            Close();
+        }
+
+        private void InitializeComponent()
+        {
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancelar = new System.Windows.Forms.Button();
+            this.btnOK.Location = new System.Drawing.Point(12, 22); this.btnOK.Name = "btnOK"; this.btnOK.Text = "OK";
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            this.btnCancelar.Location = new System.Drawing.Point(130, 22); this.btnCancelar.Name = "btnCancelar"; this.btnCancelar.Text = "Cancel";
+            this.btnCancelar.DialogResult = DialogResult.Cancel;
+            this.CancelButton = this.btnCancelar;
+            this.ClientSize = new System.Drawing.Size(250, 57);
+            this.Controls.AddRange(new Control[] { btnOK, btnCancelar });
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.Name = "COLPV";
+            this.Text = "COLPV";
+        }
+    }
+}
