@@ -377,7 +377,7 @@ namespace AGE
                     }
                 }
                 List<Coordinate> LPTS1 = Teltano.GeoAPI.CS_Convertion.Reproject(LPTS, EPSGPROJETO, 4326);
-                string strLink = "https://maps.google.com/maps/api/elevation/xml?locations=";
+                string strLink = File.ReadAllText(@"c:\teltano\synorel\config\elevation.txt").Trim() + "?locations=";
                 for (int i = 0; i < LPTS1.Count; i++)
                 {
                     if (i > 0) strLink += "|";

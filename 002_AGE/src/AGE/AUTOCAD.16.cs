@@ -188,10 +188,8 @@ namespace AGE
 
             try
             {
-#if AGE_DIALOGS
                 TRIM dialog = new TRIM();
                 Application.ShowModalDialog(dialog);
-#endif
                 // The dialog reports its outcome through shared state on SYNOREL rather than a
                 // return value. Only 1 or 2 lets the command go on.
                 int _ret = SYNOREL._trimRet.RETURN;

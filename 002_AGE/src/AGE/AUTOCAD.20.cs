@@ -175,10 +175,8 @@ namespace AGE
             try
             {
 
-#if AGE_DIALOGS
                 ADHERE form = new ADHERE();
                 Application.ShowModalDialog(form);
-#endif
 
                 // Only RETURN 1 continues; the selections are asked after the dialog closes.
                 int retorno = SYNOREL._adhereRet.RETURN;

@@ -31,10 +31,8 @@ namespace AGE
             Editor ed = doc.Editor;
             Database db = doc.Database;
 
-#if AGE_DIALOGS
             MIDLINES dlgProcessa = new MIDLINES();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
-#endif
 
             // The dialog leaves its result in a static field, and 1 means the user confirmed. Any
             // other value ends the command without prompting.

@@ -219,12 +219,10 @@ namespace AGE
             AcAp.Document acDoc = AcAp.Core.Application.DocumentManager.MdiActiveDocument;
             AcEd.Editor ed = acDoc.Editor;
             Database acCurDb = acDoc.Database;
-#if AGE_DIALOGS
             AEC normalModalOptions = new AEC();
             // The dialog is modal; its choices come back through the static SYNOREL._aecRet, not
             // through the dialog object.
             AUTODESK.Application.ShowModalDialog(normalModalOptions);
-#endif
             int returnValue = AGE.SYNOREL._aecRet.RETURN;
             // Only a RETURN of 1 proceeds; any other value ends the command before anything is
             // selected.

@@ -34,10 +34,8 @@ namespace AGE
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = acDoc.Database;
 
             //CHAMADA DA FORM BUFFER
-#if AGE_DIALOGS
             BUFFER frmBUFFER = new BUFFER();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmBUFFER);
-#endif
 
             // Only a RETURN of 1 from the dialog continues; any other value ends the command
             // without prompting.
@@ -587,10 +585,8 @@ namespace AGE
             if (!Teltano.LicenseSystem.CheckLogin()) return;
 
             // CHAMADA DA FORM
-#if AGE_DIALOGS
             PARALLELISM frmPARALLELISM = new PARALLELISM();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmPARALLELISM);
-#endif
 
             int iRETURN = _parallelismRet.RETURN;
             if (iRETURN == 1)
@@ -657,14 +653,9 @@ namespace AGE
                                     }
                                 }
                             }
-                            // CONCLUI A TRANSAÇÃO
-                            acTrans.Commit();
-
                             // O METODO RETORNA A LISTA, MAS TAMBÉM O RAIO MINIMO E O RAIO MAXIMO DO OFFSET
                             var resultado = SYNOREL.AGE_PARALLELISM(ListaFeicoes, _parallelismRet.MIN, _parallelismRet.MAX);
 
-                            // The read transaction has already been committed at this point, so
-                            // the new polylines below are created outside it.
                             List<List<Coordinate>> NovasFeicoes = resultado.Item1;
 
                             // INSERE AS FEIÇÕES NO AUTOCAD
@@ -673,6 +664,8 @@ namespace AGE
                                 // INSERE A POLYLINE
                                 CriaPolyLayCor(i, "0", Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByAci, 1), _parallelismRet.MIN / 2);
                             }
+                            // CONCLUI A TRANSAÇÃO
+                            acTrans.Commit();
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
@@ -703,10 +696,8 @@ namespace AGE
             Editor acDocEd = acDoc.Editor;
 
             // CHAMADA DA FORM
-#if AGE_DIALOGS
             PIVOT frmPIVOT = new PIVOT();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmPIVOT);
-#endif
 
             int iRETURN = _pivotRet.RETURN;
             if (iRETURN == 1)

@@ -295,10 +295,8 @@ namespace AGE
             if (!Teltano.LicenseSystem.CheckLogin()) return;
             try
             {
-#if AGE_DIALOGS
                 SURFACE aesurface = new SURFACE();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(aesurface);
-#endif
 
                 // The dialog leaves its choice in SYNOREL._surfaceRet. Only RETURN values 1 and 2
                 // lead anywhere; any other value ends the command with nothing further run.
