@@ -553,7 +553,11 @@ namespace AGE
                 bool SWITCH = false;
                 foreach (List<Point> AL in AGE_ALLOWED_LIMITS)
                 {
-                    SWITCH = AGE_CHECK(AL.ToCoordinateList_NTS(), CAND.ToCoordinateList_NTS(), TOLERANCE, ACCEPTFACTOR, ASBND, FLEXIBLE);
+                    // The registered areas come open (GOREG sends them without repeating the first vertex,
+                    // as AGE_GET_FIELD expects), while AGE_CHECK needs the limit closed.
+                    List<Coordinate> LIM = AL.ToCoordinateList_NTS();
+                    if (LIM[0].Distance(LIM.Last()) > 0) LIM.Add(LIM[0]);
+                    SWITCH = AGE_CHECK(LIM, CAND.ToCoordinateList_NTS(), TOLERANCE, ACCEPTFACTOR, ASBND, FLEXIBLE);
                     if (SWITCH)
                     {
                         // This stores the first allowed limit that accepts the candidate, not the

@@ -18,9 +18,7 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
-#if AGE_DIALOGS
 using AGAreaManager;
-#endif
 
 
 
@@ -131,7 +129,6 @@ namespace AGE
         {
             try
             {
-#if AGE_DIALOGS
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(TELA_REG);
                 int RETORNO = TELA_REG._areaRet.RETURN;
 
@@ -148,7 +145,6 @@ namespace AGE
                     SYNOREL.AGE_ALLOWED_DESCRIPTIONS = TELA_REG._areaRet.LDescriptions;
                     adiciona_limites();
                 }
-#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
@@ -237,9 +233,7 @@ namespace AGE
                                 string LABEL = pResult.StringResult;
                                 // A non-numeric EPSG value makes Convert.ToInt32 throw a
                                 // FormatException. The catch below does not handle it.
-#if AGE_DIALOGS
                                 AREAS.AddNewArea(geoParent, LABEL, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
-#endif
                             }
 
                            
@@ -277,10 +271,8 @@ namespace AGE
         public void working_limits()
         {
             // Reloads the server areas first so the check runs against the current allowed limits.
-#if AGE_DIALOGS
             TELA_REG.GetAreasFromServer();
             SYNOREL.AGE_ALLOWED_LIMITS = TELA_REG._areaRet.LBoundaries;
-#endif
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor;

@@ -609,9 +609,7 @@ namespace AGE
         private FURROWS tela_furrows = new FURROWS();
         private ROADS tela_roads = new ROADS();
 
-#if AGE_DIALOGS
         private AGAreaManager.AREAS TELA_REG = new AGAreaManager.AREAS(AUTOCAD.secret, "ha");
-#endif
         #endregion
 
         #region ALL_AUXILIART_FUNTIONS
