@@ -348,7 +348,7 @@ namespace AGE
             // so index i still pairs a polygon with its name.
             foreach (var pol in LCOORDS_POL)
             {
-                if(SIMPLIFICAR) LCOORDS_POLTEMP.Add(pol);
+                if(!SIMPLIFICAR) LCOORDS_POLTEMP.Add(pol);
                 else  LCOORDS_POLTEMP.Add(AGE_MINIMIZE_VERTICES(pol));
 
                 LNOMES_POLTEMP.Add(LNOMES_POL[I]);
@@ -368,7 +368,7 @@ namespace AGE
 
             foreach (var lin in LCOORDS_LIN)
             {
-                if (SIMPLIFICAR) LCOORDS_POLTEMP.Add(lin);
+                if (!SIMPLIFICAR) LCOORDS_POLTEMP.Add(lin);
                 else LCOORDS_POLTEMP.Add(AGE_MINIMIZE_VERTICES(lin));
 
                 LNOMES_POLTEMP.Add(LNOMES_LIN[I]);

@@ -28,7 +28,9 @@ namespace AGE
     {
         public static string UploadS3(string localFile)
         {
-            IAmazonS3 client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", RegionEndpoint.USEast1);
+            // The S3 service address comes from a setting (one line, e.g. http://127.0.0.1:59000).
+            string S3URL = File.ReadAllText(@"c:\teltano\synorel\config\s3.txt").Trim().TrimEnd('/');
+            IAmazonS3 client = new AmazonS3Client("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY", new AmazonS3Config { ServiceURL = S3URL, ForcePathStyle = true });
             FileInfo arquivo = new FileInfo(localFile);			
             // The key uses only the file name, so files with the same name from different folders
             // land on the same key and replace each other.
@@ -42,7 +44,7 @@ namespace AGE
             };						
             PutObjectResponse response = client.PutObject(request);
             
-            return "https://s3.amazonaws.com/resources.example/"+ s3File;
+            return S3URL + "/resources.example/"+ s3File;
         }
 
         //faz interpolação linear de XY e devolve os valores parametrizados

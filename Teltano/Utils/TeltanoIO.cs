@@ -17,7 +17,9 @@ namespace Teltano.Utils
         /// </summary>
         public static void OpenURL(string url)
         {
-            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            // Fora do Windows o endereço vai ao abridor do ambiente (xdg-open): o Mono não entrega um URL a ele sozinho
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix) Process.Start(new ProcessStartInfo("xdg-open", url) { UseShellExecute = true });
+            else Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
     }
 }

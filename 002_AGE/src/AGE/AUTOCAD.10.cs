@@ -347,12 +347,12 @@ namespace AGE
                         {
                             // Colours are spread evenly while the palette has room. For example,
                             // 12 colours and 4 classes give step 3 and indices 0, 3, 6, 9. Past
-                            // the palette end every extra class gets the same index, the class
-                            // count modulo the palette size. For example, 12 colours and 15
-                            // classes give 0 to 11, then 3 for classes 12 to 14. An empty palette
-                            // makes DivRem divide by zero.
+                            // the palette end the index wraps round to the class position modulo
+                            // the palette size. For example, 12 colours and 15 classes give 0 to
+                            // 11, then 0 to 2 for classes 12 to 14. An empty palette makes DivRem
+                            // divide by zero.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(cftorder.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < corlist[j].Count; i++)
@@ -383,7 +383,7 @@ namespace AGE
                             // Same colour index rule as for TIPOS, applied to client|farm|field
                             // keys.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(lidercof.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < cftlist[j].Count; i++)
@@ -413,7 +413,7 @@ namespace AGE
                         {
                             // Same colour index rule as for TIPOS, applied to groups.
                             if (j > paleta.Count - 1)
-                                Math.DivRem(grouporder.Count, paleta.Count, out curValor);
+                                Math.DivRem(j, paleta.Count, out curValor);
                             else
                                 curValor = j * passo;
                             for (int i = 0; i < grouplist[j].Count; i++)

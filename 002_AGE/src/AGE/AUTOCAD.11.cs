@@ -9,10 +9,8 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Windows;
 using System.Drawing;
 using static AGE.COORDINATES;
-#if AGE_DIALOGS
 using static AGE.NUMBERING;
 using static AGE.ABOUT;
-#endif
 using static AGE.SYNOREL;
 using System.Diagnostics;
 using static AGE.AUTOCAD;
@@ -60,11 +58,9 @@ namespace AGE
             try
             {
                 // Set before the dialog is created, so the value is in place when it opens.
-#if AGE_DIALOGS
                 NUMBERING.PROXNUM = proximo_numero_talhao();
                 NUMBERING numbering = new NUMBERING();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(numbering);
-#endif
                 int OPTRET = _numberingRet.RETURN;
                 // 1 numbers the fields, 2 inserts the area table, and any other value does
                 // nothing.
@@ -395,11 +391,8 @@ namespace AGE
             // The symbol is set and then read back, so the About label reflects the value now held
             // in the drawing's LISP environment.
             acDoc.SetLispSymbol("#EZK_RELEASE_DATE", "24/04/2024");
-#if AGE_DIALOGS
             ABOUT.EZK_RELEASE = "AGROCAD EZ [" + acDoc.GetLispSymbol("#EZK_RELEASE_DATE").ToString() + "]";
-#endif
 
-#if AGE_DIALOGS
             ABOUT About = new ABOUT();            
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(About);
             
@@ -409,7 +402,6 @@ namespace AGE
                 // the dialog differs from the current one.
                 acDoc.SendStringToExecute("(troca_menu_ez \"" + ABOUT.IDIOMAEZ + "\") ", false, false, false);
             }
-#endif
             // Always queued, after any menu switch, so it runs after that switch.
             acDoc.SendStringToExecute("(c:checkupdez) ", false, false, false);
         }

@@ -252,9 +252,7 @@ namespace AGE
             List<List<Coordinate>> LIN_STRING5 = new List<List<Coordinate>>(); //Linhas dos Vertices dos Terraços
             List<List<Coordinate>> LIN_STRING6 = new List<List<Coordinate>>(); //Linhas dos Vertices dos Área de Matação
             // Reset on every run so terraces from a previous selection are not counted again.
-#if AGE_DIALOGS
             STATISTICS.LST_TERRACES = new List<LineString>();
-#endif
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor; Database db = doc.Database;
             //Reconhecimento dos layers
@@ -308,9 +306,7 @@ namespace AGE
                                         LIN_STRING5.Add(VertexPoints);
                                         // Terraces are also kept as LineStrings for the statistics
                                         // dialog.
-#if AGE_DIALOGS
                                         STATISTICS.LST_TERRACES.Add(new LineString(VertexPoints.ToArray()));
-#endif
                                     }
                                     // Point rows come from their own layer, or from planting or
                                     // matacao polylines set explicitly to colour 240. Those
@@ -324,7 +320,6 @@ namespace AGE
                     }
 
                     //"Contando os comprimentos dos objetos selecionados..."
-#if AGE_DIALOGS
                     STATISTICS.LEN_POINTROWS = SYNOREL.AE_LENGTH_FEATURES(LIN_STRING6);
                     STATISTICS.NUM_POINTROWS = LIN_STRING6.Count();
                     STATISTICS.LEN_GUIDELINES = SYNOREL.AE_LENGTH_FEATURES(LIN_STRING2);
@@ -335,16 +330,11 @@ namespace AGE
                     STATISTICS.NUM_CROPLINES = LIN_STRING3.Count();
                     STATISTICS.LEN_TERRACES = SYNOREL.AE_LENGTH_FEATURES(LIN_STRING5);
                     STATISTICS.NUM_TERRACES = LIN_STRING5.Count();
-#endif
                     // Field outlines are turned into polygons rather than summed as lengths.
-#if AGE_DIALOGS
                     STATISTICS.POL_FIELDS = SYNOREL.AE_MPOLYGONS(LIN_STRING1);
-#endif
                     // Chamando a janela de estatísticas
-#if AGE_DIALOGS
                     STATISTICS myStat = new STATISTICS();
                     Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(myStat);
-#endif
                     // The license is checked again after the dialog closes, and nothing is
                     // inserted without it.
                     if (!Teltano.LicenseSystem.CheckLogin())

@@ -519,10 +519,8 @@ namespace AGE
 
             try
             {   COORDS_A2G();
-#if AGE_DIALOGS
                 PUBLISH publish_form = new PUBLISH();
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(publish_form);
-#endif
                 // The choice is read from SYNOREL after the dialog closes, not from the form
                 // object.
                 int RETORNO = SYNOREL._publishRet.RETURN;
@@ -654,17 +652,13 @@ namespace AGE
                         if (RETORNO)
                         {
                             // The link window closes by itself after five seconds.
-#if AGE_DIALOGS
                             COPYCLIP COPYLINK = new COPYCLIP();
                             COPYLINK.Show();
-#endif
                             // The transaction is disposed only when the using block ends, so it
                             // stays open through this five-second wait. It is never committed, so
                             // disposal aborts it, which is harmless because nothing was modified.
                             await Task.Delay(5000);
-#if AGE_DIALOGS
                             COPYLINK.Close();
-#endif
                         }
                         
 

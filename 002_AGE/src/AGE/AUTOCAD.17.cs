@@ -77,7 +77,6 @@ namespace AGE
                     Coordinate PT = new Coordinate(Obj.Position.X, Obj.Position.Y);
                     points.Add(PT);
                 }
-#if AGE_DIALOGS
                 List<Coordinate> Sorted = PROGRESS.SortByDistance(points);
 
                 List<Coordinate> PLPoins = new List<Coordinate>();
@@ -110,7 +109,6 @@ namespace AGE
                 }
                 // Flushes the last run, which the loop never closes.
                 if (PLPoins.Count > 1) CriaPlineLayer(PLPoins, "0");
-#endif
                 trans.Commit();
             }
         }

@@ -680,8 +680,8 @@ namespace AGE
                 btr.AppendEntity(block);
                 transaction.AddNewlyCreatedDBObject(block, true);
 
-                // VALATTS[q] is matched by the entity's position in the block definition. The list
-                // must hold an entry for every position up to the last non-constant attribute.
+                // VALATTS[q] is matched by the position of the non-constant attribute among the
+                // block definition's attributes.
                 int q = 0;
                 foreach (ObjectId id in block_buscado)
                 {
@@ -703,9 +703,9 @@ namespace AGE
                                 block.AttributeCollection.AppendAttribute(attref);
                                 transaction.AddNewlyCreatedDBObject(attref, true);
                             }
+                            q++;
                         }
                     }
-                    q++;
                 }
             }
             transaction.Commit();

@@ -120,11 +120,9 @@ namespace AGE
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Editor ed = doc.Editor;
             Database db = doc.Database;
-#if AGE_DIALOGS
             SOBREP dlgProcessa = new SOBREP();
 
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
-#endif
             // Only a dialog result of 1 goes on to the selection prompt.
             int aeRet = SYNOREL._sobrepRet.RETURN;
             if (aeRet == 1)
@@ -307,11 +305,9 @@ namespace AGE
             Editor ed = doc.Editor;
             Database db = doc.Database;
 
-#if AGE_DIALOGS
             MAPGRID dlgProcessa = new MAPGRID();
 
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlgProcessa);
-#endif
             // Only a dialog result of 1 goes on to the grid prompts. The spacing and text height
             // come from the same static result.
             int aeRet = SYNOREL._mapgridRet.RETURN;

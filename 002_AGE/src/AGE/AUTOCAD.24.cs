@@ -166,10 +166,8 @@ namespace AGE
             Autodesk.AutoCAD.DatabaseServices.Database acCurDb = acDoc.Database;
 
             // CHAMADA DA FORM PARA ENTRADA DE DADOS
-#if AGE_DIALOGS
             TEMACONT frmTEMACONT = new TEMACONT();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmTEMACONT);
-#endif
 
             int iRETURN = _temacontRet.RETURN;
             if (iRETURN == 1)

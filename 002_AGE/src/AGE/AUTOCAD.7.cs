@@ -42,9 +42,7 @@ namespace AGE
             Database db = doc.Database;
             // Created before the try so the catch block always has a window to close, even when
             // the failure happens before a branch creates its own.
-#if AGE_DIALOGS
             PROGRESS progresso = new PROGRESS();
-#endif
             try
             {
                 // Only the first feature is checked. If its attribute list is empty, attribute
@@ -83,7 +81,6 @@ namespace AGE
                         List<List<Teltano.GeoAPI.Attribute>> atributes = new List<List<Teltano.GeoAPI.Attribute>>();
                         // Replaces the window created before the try; the earlier one is never
                         // shown.
-#if AGE_DIALOGS
                         progresso = new PROGRESS();
                         progresso.Show();
                         progresso.andamento.Maximum = fs.Features.Count;
@@ -91,7 +88,6 @@ namespace AGE
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         // The wait cursor is reset at the end of every branch and in the catch
                         // block.
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
@@ -100,9 +96,7 @@ namespace AGE
                             Point pt = (Point)feature;
                             // Incremented once per feature, so with Maximum set to Features.Count
                             // the bar ends exactly full.
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             List<double> newpt = new List<double>();
                             newpt.Add(pt.point.X);
                             newpt.Add(pt.point.Y);
@@ -125,28 +119,22 @@ namespace AGE
                         }
                         // The second pass is measured against the geometries actually kept, which
                         // can be fewer than Features.Count.
-#if AGE_DIALOGS
                         progresso.andamento.Maximum = newpointsPT.Count;
                         progresso.andamento.Minimum = 0;
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         int ptcount = 0;
                         foreach (List<double> p in newpointsPT)
                         {
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             ObjectId id = CriaPT(p, SYNOREL.LAY_FIELD_POINTS);
                             if (ADDATTS)
                                 AnexaOD(id, atributes[ptcount], odtable);
                             ptcount++;
                         }
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-#if AGE_DIALOGS
                         progresso.Close();
-#endif
                         return true;
                     case Teltano.GeoAPI.GeometryType.Line:
                         Cria_Layer(SYNOREL.LAY_FIELD_LINES, SYNOREL.RGB_FIELD_LINES);
@@ -161,7 +149,6 @@ namespace AGE
                         }
                         List<List<List<double>>> linepoints = new List<List<List<double>>>();
                         List<List<Teltano.GeoAPI.Attribute>> atributesL = new List<List<Teltano.GeoAPI.Attribute>>();
-#if AGE_DIALOGS
                         progresso = new PROGRESS();
                         progresso.Show();
                         progresso.andamento.Maximum = fs.Features.Count;
@@ -169,14 +156,11 @@ namespace AGE
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                         foreach (dynamic feature in fs.Features)
                         {
                             Line sl = (Line)feature;
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             List<List<double>> newpoints = new List<List<double>>();
                             foreach (Teltano.FieldData.Point p in sl.Points)
                             {
@@ -198,19 +182,15 @@ namespace AGE
                                 atributesL.Add(sl.Attributes);
                             }
                         }
-#if AGE_DIALOGS
                         progresso.andamento.Maximum = linepoints.Count;
                         progresso.andamento.Minimum = 0;
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         int count1 = 0;
                         foreach (List<List<double>> line in linepoints)
                         {
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             // false draws an open polyline. The polygon branches pass true for
                             // closed ones.
                             ObjectId id1 = CriaPL(line, SYNOREL.LAY_FIELD_LINES, false);
@@ -219,9 +199,7 @@ namespace AGE
                             count1++;
                         }
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-#if AGE_DIALOGS
                         progresso.Close();
-#endif
                         return true;
                     case Teltano.GeoAPI.GeometryType.Polygon:
                         Cria_Layer(SYNOREL.LAY_FIELD_POLYGONS, SYNOREL.RGB_FIELD_POLYGONS);
@@ -236,7 +214,6 @@ namespace AGE
                         }
                         List<List<List<double>>> polypoints = new List<List<List<double>>>();
                         List<List<Teltano.GeoAPI.Attribute>> atributesP = new List<List<Teltano.GeoAPI.Attribute>>();
-#if AGE_DIALOGS
                         progresso = new PROGRESS();
                         progresso.Show();
                         progresso.andamento.Maximum = fs.Features.Count;
@@ -244,14 +221,11 @@ namespace AGE
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                         foreach (dynamic feature in fs.Features)
                         {
                             Polygon po = (Polygon)feature;
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             List<List<double>> newpoints = new List<List<double>>();
                             // The outer ring and each inner ring become separate closed polylines;
                             // holes are not cut out of the outer boundary. Each ring gets its own
@@ -297,28 +271,22 @@ namespace AGE
                                 }
                             }
                         }
-#if AGE_DIALOGS
                         progresso.andamento.Maximum = polypoints.Count;
                         progresso.andamento.Minimum = 0;
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         int count = 0;
                         foreach (List<List<double>> apoly in polypoints)
                         {
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             ObjectId id = CriaPL(apoly, SYNOREL.LAY_FIELD_POLYGONS, true);
                             if (ADDATTS)
                                 AnexaOD(id, atributesP[count], odtableP);
                             count++;
                         }
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-#if AGE_DIALOGS
                         progresso.Close();
-#endif
                         return true;
                     case Teltano.GeoAPI.GeometryType.MultiPolygon:
                         // Multipolygons share the polygon layer and colour.
@@ -332,7 +300,6 @@ namespace AGE
                             Tables odtablesMP = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
                             odtableMP = odtablesMP[nameMP];
                         }
-#if AGE_DIALOGS
                         progresso = new PROGRESS();
                         progresso.Show();
                         progresso.andamento.Maximum = fs.Features.Count;
@@ -340,14 +307,11 @@ namespace AGE
                         progresso.andamento.Value = 0;
                         progresso.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         progresso.txtAndamento.Refresh();
-#endif
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                         foreach (dynamic feature in fs.Features)
                         {
                             MultiPolygon mpo = (MultiPolygon)feature;
-#if AGE_DIALOGS
                             progresso.andamento.Value++;
-#endif
                             // Rebuilt for every feature, so its parts are drawn before the next
                             // feature is read, and countMP restarts at 0 each time.
                             List<List<List<double>>> polypointsMP = new List<List<List<double>>>();
@@ -408,18 +372,14 @@ namespace AGE
                             }
                         }
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-#if AGE_DIALOGS
                         progresso.Close();
-#endif
                         return true;
                 }
             }
             catch (AcadExcMgd exc2)
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
-#if AGE_DIALOGS
                 progresso.Close();
-#endif
                 ed.WriteMessage(exc2.Message.ToString() + "\n");
             }
             // Reached after a handled exception, or when GeometryType matches none of the cases.

@@ -34,9 +34,7 @@ namespace AGE
             Database db = doc.Database;
             // Assigned here so the catch block always has a window to close, even if the failure
             // comes before a case creates its own.
-#if AGE_DIALOGS
             PROGRESS p = new PROGRESS();
-#endif
             try
             {
                 switch (fs.GeometryType)
@@ -48,7 +46,6 @@ namespace AGE
                         List<List<double>> Points = new List<List<double>>();
                         List<List<Teltano.GeoAPI.Attribute>> PointsATTS = new List<List<Teltano.GeoAPI.Attribute>>();
 
-#if AGE_DIALOGS
                         p = new PROGRESS();
                         p.Show();
                         p.andamento.Maximum = fs.Features.Count;
@@ -56,16 +53,13 @@ namespace AGE
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
 
                         Cursor.Current = Cursors.WaitCursor;
                         // Every feature must be a Teltano.GeoAPI.Point, since the foreach casts
                         // each one.
                         foreach (Teltano.GeoAPI.Point point in fs.Features)
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             List<double> point_list = new List<double>();
                             point_list.Add(point.point.X);
                             point_list.Add(point.point.Y);
@@ -86,31 +80,25 @@ namespace AGE
 
                         // The bar is reset for the drawing pass and sized to the collected items
                         // rather than the input features.
-#if AGE_DIALOGS
                         p.andamento.Maximum = Points.Count;
                         p.andamento.Minimum = 0;
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
 
                         int contagem = 0;
 
                         foreach (List<double> puntos_geo in Points)
 
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             ObjectId id;
                             id = CriaPT(puntos_geo, SYNOREL.LAY_FIELD_POINTS);
 
                             contagem++;
                         }
                         Cursor.Current = Cursors.Default;
-#if AGE_DIALOGS
                         p.Close();
-#endif
                         return true;
 
                     case GeometryType.LineString:
@@ -120,7 +108,6 @@ namespace AGE
                         List<List<List<double>>> MultiLines = new List<List<List<double>>>();
                         List<List<Teltano.GeoAPI.Attribute>> MultiLinesATTS = new List<List<Teltano.GeoAPI.Attribute>>();
 
-#if AGE_DIALOGS
                         p = new PROGRESS();
                         p.Show();
                         p.andamento.Maximum = fs.Features.Count;
@@ -128,14 +115,11 @@ namespace AGE
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
 
                         Cursor.Current = Cursors.WaitCursor;
                         foreach (Teltano.GeoAPI.Line line in fs.Features)
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             List<List<double>> jej = new List<List<double>>();
                             foreach (Teltano.FieldData.Point pt in line.Points)
                             {
@@ -162,27 +146,21 @@ namespace AGE
                             }
                         }
 
-#if AGE_DIALOGS
                         p.andamento.Maximum = MultiLines.Count;
                         p.andamento.Minimum = 0;
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
                         int contlines = 0;
                         foreach (List<List<double>> puntos_geo in MultiLines)
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             ObjectId id;
                             id = CriaPL(puntos_geo, SYNOREL.LAY_FIELD_LINES, false);
                             contlines++;
                         }
                         Cursor.Current = Cursors.Default;
-#if AGE_DIALOGS
                         p.Close();
-#endif
                         return true;
 
                     case GeometryType.Polygon:
@@ -191,7 +169,6 @@ namespace AGE
                         List<List<List<double>>> MultiPonts = new List<List<List<double>>>();
                         List<List<Teltano.GeoAPI.Attribute>> MultiPontsATTS = new List<List<Teltano.GeoAPI.Attribute>>();
 
-#if AGE_DIALOGS
                         p = new PROGRESS();
                         p.Show();
                         p.andamento.Maximum = fs.Features.Count;
@@ -199,14 +176,11 @@ namespace AGE
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
 
                         Cursor.Current = Cursors.WaitCursor;
                         foreach (Polygon polygon in fs.Features)
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             List<List<double>> jej = new List<List<double>>();
                             foreach (Teltano.FieldData.Point pt in polygon.OuterRing)
                             {
@@ -262,54 +236,42 @@ namespace AGE
 
 
                         // This maximum can exceed the feature count because holes add entries.
-#if AGE_DIALOGS
                         p.andamento.Maximum = MultiPonts.Count;
                         p.andamento.Minimum = 0;
                         p.andamento.Value = 0;
                         p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                         p.txtAndamento.Refresh();
-#endif
 
                         int contpoligonos = 0;
                         foreach (List<List<double>> puntos_geo in MultiPonts)
                         {
-#if AGE_DIALOGS
                             p.andamento.Value += 1;
-#endif
                             ObjectId id;
                             id = CriaPL(puntos_geo, SYNOREL.LAY_FIELD_POLYGONS, true);
                             contpoligonos++;
                         }
                         Cursor.Current = Cursors.Default;
-#if AGE_DIALOGS
                         p.Close();
-#endif
                         return true;
 
                     case GeometryType.MultiPolygon:
                         {
                             Cria_Layer(SYNOREL.LAY_FIELD_POLYGONS, SYNOREL.RGB_FIELD_POLYGONS);
 
-#if AGE_DIALOGS
                             p = new PROGRESS();
                             p.Show();
-#endif
                             // Here the progress bar counts multipolygons, not rings, because each
                             // feature's rings are collected and drawn within the same iteration.
-#if AGE_DIALOGS
                             p.andamento.Maximum = fs.Features.Count;
                             p.andamento.Minimum = 0;
                             p.andamento.Value = 0;
                             p.txtAndamento.Text = I18n.TXT("@GOFARM_string5");
                             p.txtAndamento.Refresh();
-#endif
 
                             Cursor.Current = Cursors.WaitCursor;
                             foreach (MultiPolygon multipolygon in fs.Features)
                             {
-#if AGE_DIALOGS
                                 p.andamento.Value += 1;
-#endif
 
                                 List<List<List<double>>> MultiPontsMP = new List<List<List<double>>>();
                                 List<List<Teltano.GeoAPI.Attribute>> MultiPontsMPATTS = new List<List<Teltano.GeoAPI.Attribute>>();
@@ -380,9 +342,7 @@ namespace AGE
                                 }
                             }
                             Cursor.Current = Cursors.Default;
-#if AGE_DIALOGS
                             p.Close();
-#endif
                             return true;
                         }
                     default:
@@ -397,9 +357,7 @@ namespace AGE
                 // Only Autodesk.AutoCAD.Runtime.Exception is handled here; the cursor is restored
                 // and the window closed before false is returned.
                 Cursor.Current = Cursors.Default;
-#if AGE_DIALOGS
                 p.Close();
-#endif
                 ed.WriteMessage(ex.Message.ToString() + "\n");
             }
             return false;

@@ -63,14 +63,11 @@ namespace AGE
                                         {
                                             Entity ent = (Entity)id.GetObject(OpenMode.ForRead);
                                             AttributeDefinition ad = ent as AttributeDefinition;
-                                            // VALATTS is indexed by each entity's position in the
-                                            // block definition, not by attribute order. It needs
-                                            // an entry for every entity, and entries at positions
-                                            // that are not editable attributes are read but
-                                            // ignored.
-                                            string v = VALATTS[VAL_IND];
+                                            // VALATTS is indexed by the position of the editable
+                                            // attribute among the definition's attributes.
                                             if ((ad != null) && (!ad.Constant))
                                             {
+                                                string v = VALATTS[VAL_IND];
                                                 AttributeReference ar = new AttributeReference();
                                                 ar.SetPropertiesFrom(ad);
                                                 ar.Visible = true;
@@ -93,8 +90,8 @@ namespace AGE
                                                 // text.
                                                 ar.TextString = v;
                                                 trans.AddNewlyCreatedDBObject(ar, true);
+                                                VAL_IND++;
                                             }
-                                            VAL_IND++;
                                         }
                                     }
                                     br.DowngradeOpen();
