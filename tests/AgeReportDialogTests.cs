@@ -75,7 +75,7 @@ namespace Tests
             host.Run("_PLINE 0,0 50,0", "_PLINE 0,10 150,10", "_PLINE 0,20 250,20",
                 "GOLEN", "@txtFaixas=100,200", "@cbPaleta=arco-íris", "@btnAplicar", "ALL", "300,0");
             var colours = All<Polyline>().OrderBy(p => p.Length).Select(p => p.Color.ColorValue.ToArgb() & 0xFFFFFF).ToArray();
-            Assert.Equal(new[] { 0xFF0000, 0x00FF00, 0x8B00FF }, colours);
+            Assert.Equal(new[] { 0xFF0000, 0x00FF7F, 0xFF007F }, colours);
         }
 
         [Fact]
