@@ -37,12 +37,14 @@ namespace MELROVAN
             {
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Editor ed = doc.Editor;
+                ed.PointMonitor += new PointMonitorEventHandler(ed_PointMonitor);
             }
             [CommandMethod("XMONITOR")]
             public static void StopMonitor()
             {
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Editor ed = doc.Editor;
+                ed.PointMonitor -= new PointMonitorEventHandler(ed_PointMonitor);
             }
             /// <summary>
             /// Runs on every cursor move, so it only reads and opens a transaction only when the

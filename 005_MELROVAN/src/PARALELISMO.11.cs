@@ -78,8 +78,8 @@ namespace MELROVAN
                     }
                     // The records are queried again so that a record just attached is included.
                     // The else branch is taken only when the object still has no record after the
-                    // attach.
-                    using (Records rec = dbTable.GetObjectTableRecords(0, objectID, Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, false))
+                    // attach. They are opened for write, since UpdateRecord writes them back.
+                    using (Records rec = dbTable.GetObjectTableRecords(0, objectID, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false))
                     {
                         if (rec.Count > 0)
                         {

@@ -125,10 +125,9 @@ namespace MELROVAN
                          Convert.ToDouble(fs.DataTable.Rows[i][CD_QUADRA]).ToString("0");
                         }
 
-                        // The first five characters of the key name the farm; in the padded form
-                        // they are exactly the farm code, e.g. "00012", and this string also
-                        // becomes the output file name.
-                        System.String FAZENDA = CD_GRPCLONE.Substring(0, 5).ToUpper();
+                        // The farm code, formatted as in the key: padded ("00012") in the "S"
+                        // form, unpadded otherwise; it also becomes the output file name.
+                        System.String FAZENDA = Convert.ToDouble(fs.DataTable.Rows[i][CD_FUNDO]).ToString(TIPOUS == "S" ? "00000" : "0").ToUpper();
 
                         // All parts of a multi-part feature arrive as one flat coordinate list;
                         // the loop below separates them again.

@@ -183,9 +183,10 @@ namespace MELROVAN {
 			// The table object is reused while consecutive entries share a table name and is
 			// looked up again only when the name changes; for names A, A, B, table A is fetched
 			// once and B once.
-			String currentTableName = TABELAS[0];
-			String anteriorTableName = TABELAS[0];
-			ObjectData.Table table2 = TABLES[anteriorTableName];
+			// With no record copied (an empty handles file) nothing is attached.
+			String currentTableName = TABELAS.FirstOrDefault();
+			String anteriorTableName = currentTableName;
+			ObjectData.Table table2 = dbObjs.Count > 0 ? TABLES[anteriorTableName] : null;
 			for (int j = 0; j < dbObjs.Count; j++) {
 				try {
 					currentTableName = TABELAS[j];
@@ -196,8 +197,9 @@ namespace MELROVAN {
 					anteriorTableName = currentTableName;
 
 					// A failure on one entry skips only that entry, so the remaining records are
-					// still attached.
-					AtachaTabOD(table2, DADOS[j], dbObjs[j]);
+					// still attached. Records already on the new entity are kept, so an entity with
+					// two records of one table gets both.
+					AtachaTabOD(table2, DADOS[j], dbObjs[j], false);
 				} catch { continue; }
 			}
 

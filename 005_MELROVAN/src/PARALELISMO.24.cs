@@ -828,8 +828,9 @@ namespace MELROVAN
                                 using (ZipArchive car1 = ZipFile.Open("c:\\teltano\\AgroCAD\\data\\temp.zip", ZipArchiveMode.Read))
                                 {
                                     // This full folder path is the prefix that every target path
-                                    // must start with.
-                                    string pastaDados = Path.GetFullPath("c:\\teltano\\AgroCAD\\data\\");
+                                    // must start with; it is taken from a file path, so it is
+                                    // written with the separators GetFullPath gives the targets.
+                                    string pastaDados = Path.GetDirectoryName(Path.GetFullPath("c:\\teltano\\AgroCAD\\data\\temp.zip")) + Path.DirectorySeparatorChar;
                                     foreach (ZipArchiveEntry entry1 in car1.Entries)
                                     {
                                         // Uses entry1.Name, the bare file name, so the inner
@@ -981,9 +982,10 @@ namespace MELROVAN
             // Order 4 builds a cubic spline. Fit tolerance 0 makes the curve pass through every
             // point.
             Spline sp = new Spline(ptColl, startvec, endVec, 4, 0);
+            // The defaults (current layer among them) come first, so the layer set after them stays.
+            sp.SetDatabaseDefaults();
             sp.Layer = LAYER;
 
-            sp.SetDatabaseDefaults();
             btr.AppendEntity(sp);
             // Registers the new entity with the transaction so it is committed or rolled back
             // along with it.

@@ -548,11 +548,11 @@ namespace MELROVAN
     }
 
     /// <summary>
-    /// Removes every existing record of this table on the object, then adds one new record filled
-    /// from VALORES by position. Any exception, including a VALORES list shorter than the table's
-    /// field count, is swallowed and leaves whatever state was reached.
+    /// Removes every existing record of this table on the object (unless substituir is false), then
+    /// adds one new record filled from VALORES by position. Any exception, including a VALORES list
+    /// shorter than the table's field count, is swallowed and leaves whatever state was reached.
     /// </summary>
-    public static void AtachaTabOD(Table table, System.Collections.Generic.List<object> VALORES, ObjectId OBJID)
+    public static void AtachaTabOD(Table table, System.Collections.Generic.List<object> VALORES, ObjectId OBJID, bool substituir = true)
     {
       try
       {
@@ -560,7 +560,7 @@ namespace MELROVAN
         // record at the enumerator's current position.
         using (Records objectTableRecords = table.GetObjectTableRecords(0U, OBJID, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, true))
         {
-          if (objectTableRecords.Count > 0)
+          if (substituir && objectTableRecords.Count > 0)
           {
             System.Collections.IEnumerator enumerator = objectTableRecords.GetEnumerator();
             while (enumerator.MoveNext())

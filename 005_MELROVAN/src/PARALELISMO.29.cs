@@ -407,9 +407,9 @@ namespace MELROVAN
                     // Add our data to it
                     Xrecord dataXRecord = new Xrecord();
 
-                    // The code is stored as a single 32-bit integer value.
+                    // The code is stored as a single 32-bit integer value (cast, as code 1071 holds an Int32).
                     dataXRecord.Data = new ResultBuffer(
-                       new TypedValue((int)DxfCode.ExtendedDataInteger32, code)
+                       new TypedValue((int)DxfCode.ExtendedDataInteger32, (int)code)
                     );
                     // SetAt replaces an existing AGE_CS entry, so running the command again
                     // overwrites the stored code.
@@ -428,10 +428,7 @@ namespace MELROVAN
             {
 
             }
-            finally
-            {
-                db.Dispose();
-            }
+            // The active drawing's database is not disposed here: the document still uses it.
 
 
         }

@@ -42,7 +42,7 @@ namespace MELROVAN
 
 
             PromptStringOptions pso1 = new PromptStringOptions("\nType: ");
-            pso.AllowSpaces = false;
+            pso1.AllowSpaces = false;
             // A reply of exactly "E" later selects the entry arrow block. Any other reply,
             // including lower-case "e" or an empty one, selects the exit arrow.
             string strIE = doc.Editor.GetString(pso1).StringResult;

@@ -219,7 +219,8 @@ namespace MELROVAN
                                             if (intersectGeom != null)
                                             {
                                                 string COD_TALHAO = TALHOES[aux];
-                                                double CMP_Intersec = intersectGeom.GetGeometryN(0).Length;
+                                                // Every part counts, so a line that leaves and re-enters the plot is measured whole.
+                                                double CMP_Intersec = intersectGeom.Length;
 
                                                 if (LISTA_DE_LISTA.Contains(COD_TALHAO))
                                                 {

@@ -123,6 +123,7 @@ namespace MELROVAN
                     areaTGT += fs.Features[i].Area();
                     // Any exception in the candidate loop drops the remaining candidates of
                     // polygon i, but its Fid is still recorded below and the run goes on.
+                    bool coberto = false;
                     try
                     {
                         // The envelope search returns every feature whose bounding box meets this
@@ -132,13 +133,14 @@ namespace MELROVAN
                         for (int j = 0; j < VETLTs.Count; j++)
                         {
                             // When a candidate lies wholly inside polygon i, polygon i is added to
-                            // the covered set and its area to areaMAP once for each such
-                            // candidate. The polygon itself fails the Fid test and falls to the
-                            // other branch, where Overlaps is false for identical shapes.
+                            // the covered set and its area to areaMAP, once however many
+                            // candidates it covers. The polygon itself fails the Fid test and
+                            // falls to the other branch, where Overlaps is false for identical shapes.
                             if (VETLTs[j].CoveredBy(fs.Features[i]) && VETLTs[j].Fid != fs.Features[i].Fid)  //evita overlaps de ln tratorizado com a mesmo shape
                             {
-                                if (!(CHECAR_FIDS_OVL.Contains(VETLTs[j].Fid.ToString())))
+                                if (!(CHECAR_FIDS_OVL.Contains(VETLTs[j].Fid.ToString())) && !coberto)
                                 {
+                                    coberto = true;
                                     FeatureSetMapAerea.AddFeature(fs.Features[i].BasicGeometry);
                                     areaMAP += fs.Features[i].Area();
                                 }
@@ -165,9 +167,10 @@ namespace MELROVAN
                                                     if (feature.Area() > 0.00000000000010)  //nao considero area de 0 metros
                                                     {
                                                         FeatureSetResult.AddFeature(feature.GetBasicGeometryN(k));
-                                                        areaOVL += feature.Area();
                                                     }
                                                 }
+                                                // The area is counted once for the whole intersection, not once per part.
+                                                if (feature.Area() > 0.00000000000010) areaOVL += feature.Area();
                                             }
                                         }
                                         catch
@@ -314,10 +317,11 @@ namespace MELROVAN
                             {
                                 razao = ExecutadoX / ProjetadoX;
                             }
-                            // The class comes from a band around 1 whose half-width is tolUp
-                            // percent. With tolUp 5, a ratio above 1.05 is AZUL, below 0.95 is
-                            // VERMELHA, and from 0.95 to 1.05 inclusive is VERDE. Example:
-                            // executed 110 over planned 100 gives 1.1, so AZUL.
+                            // The class comes from a band around 1 reaching tolUp percent above
+                            // and tolDn percent below. With tolUp 5 and tolDn 10, a ratio above
+                            // 1.05 is AZUL, below 0.90 is VERMELHA, and from 0.90 to 1.05
+                            // inclusive is VERDE. Example: executed 110 over planned 100 gives
+                            // 1.1, so AZUL.
                             string Classe = "VERDE";
                             if (razao == 0)
                             {
@@ -327,7 +331,7 @@ namespace MELROVAN
                             {
                                 Classe = "AZUL";
                             }
-                            else if (razao < (1.0 - tolUp/100))
+                            else if (razao < (1.0 - tolDn/100))
                             {
                                 Classe = "VERMELHA";
                             }
@@ -821,6 +825,7 @@ namespace MELROVAN
                                     if (ptcol1.Contains(item) == false)
                                     {
                                         ptcol1.Add(item);
+                                        line.Add(new Coordinate(item.X, item.Y));
                                     }
                                 }
 
@@ -851,6 +856,7 @@ namespace MELROVAN
                                             for (int i = 0; i < nG1; i++)
                                             {
                                                 Point2d item = acPoly1.GetPoint2dAt(i);
+                                                line1.Add(new Coordinate(item.X, item.Y));
                                             }
 
                                             DotSpatial.Topology.Polygon pol1 = new DotSpatial.Topology.Polygon(line1);

@@ -271,9 +271,10 @@ namespace MELROVAN
 
 
                                     // This second pass repeats the sample spacing of the first,
-                                    // but restDist and prevPoint carry over from where the first
-                                    // pass ended. At each sample it builds a probe from the
-                                    // outline point along the same side-chosen perpendicular.
+                                    // from the start again (restDist back to 0), so its stations
+                                    // are the first pass's. At each sample it builds a probe from
+                                    // the outline point along the same side-chosen perpendicular.
+                                    restDist = 0.0;
                                     for (int i = 0; i <= numberOfVertices; i++)
                                     {
                                         if (i < numberOfVertices)

@@ -732,7 +732,8 @@ namespace MELROVAN
                             // Only consecutive points in value order are measured. Example with
                             // tolerance 5 and points A(0,0), B(2,0), C(4,0), D(40,0): A and B are
                             // close, giving [A]; B and C are close, giving [A,B]; C to D is 36, so
-                            // C is added, [A,B,C] is stored and a new run starts with [D].
+                            // C is added, [A,B,C] is stored and a new, empty run starts (D is
+                            // added as the next p1).
                             for (int i = 1; i < sorted_pt_vals.Count; i++)
                             {
                                 Point2d p1 = new Point2d(sorted_pt_vals[i - 1][1], sorted_pt_vals[i - 1][2]);
@@ -747,22 +748,22 @@ namespace MELROVAN
                                 else
                                 {
                                     columsubpl.Add(p1);
-                                    // A run holding only p1 isn't closed here. It continues, and
-                                    // the next point joins it across the gap.
+                                    // A run holding only p1 is dropped, so no point joins another
+                                    // across the gap.
                                     if (columsubpl.Count > 1)
                                     {
                                         collectedPlines.Add(columsubpl);
-                                        columsubpl = new Point2dCollection();
-                                        columsubpl.Add(p2);
                                     }
+                                    columsubpl = new Point2dCollection();
                                 }
 
                             }
 
-                            // The last point is never added inside the loop, so a trailing run of
-                            // at least two points gets it here. In the example, [D] alone produces
-                            // no polyline, while a run [A,B] ending on a close C becomes A-B-C.
-                            if (columsubpl.Count > 1)
+                            // The last point is never added inside the loop, so a trailing run
+                            // gets it here. In the example, D alone leaves the run empty and
+                            // produces no polyline, while a run [A,B] ending on a close C becomes
+                            // A-B-C.
+                            if (columsubpl.Count > 0)
                             {
                                 columsubpl.Add(new Point2d(sorted_pt_vals.Last()[1], sorted_pt_vals.Last()[2]));
                                 collectedPlines.Add(columsubpl);

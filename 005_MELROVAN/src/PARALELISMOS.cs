@@ -525,7 +525,7 @@ namespace MELROVAN
             acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);
             SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
             // The user picks the polylines; picking order decides which lines start at an offset.
-            acSSPrompt = ed.GetSelection();
+            acSSPrompt = ed.GetSelection(acSelFtr);
 
             if (acSSPrompt.Status == PromptStatus.OK)
             {
@@ -635,7 +635,7 @@ namespace MELROVAN
             acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);
             acTypValAr.SetValue(new TypedValue((int)DxfCode.LayerName, "AGROCAD PLL"), 1);
             SelectionFilter acSelFtr = new SelectionFilter(acTypValAr);
-            acSSPrompt = ed.GetSelection();
+            acSSPrompt = ed.GetSelection(acSelFtr);
 
             if (acSSPrompt.Status == PromptStatus.OK)
             {

@@ -471,13 +471,14 @@ namespace MELROVAN
                                                         Poly.IntersectWith(Poly2, Autodesk.AutoCAD.DatabaseServices.Intersect.OnBothOperands, cPts, IntPtr.Zero, IntPtr.Zero);
                                                         foreach (Point3d cPt in cPts)
                                                         {
-                                                            if (!coordenadas.Contains(Math.Truncate(cPt.X).ToString("0") + Math.Truncate(cPt.Y).ToString("0")))
+                                                            if (!coordenadas.Contains(Math.Truncate(cPt.X).ToString("0") + ";" + Math.Truncate(cPt.Y).ToString("0")))
                                                             {
                                                                 // The key is added right after the point is created,
                                                                 // so the same crossing found again from another pair
-                                                                // is skipped.
+                                                                // is skipped. X and Y are kept apart by ";", so
+                                                                // (12, 345) and (123, 45) are distinct crossings.
                                                                 CriaPonto(cPt);
-                                                                coordenadas.Add(Math.Truncate(cPt.X).ToString("0") + Math.Truncate(cPt.Y).ToString("0"));
+                                                                coordenadas.Add(Math.Truncate(cPt.X).ToString("0") + ";" + Math.Truncate(cPt.Y).ToString("0"));
                                                             }
                                                         }
                                                     }

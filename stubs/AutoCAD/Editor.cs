@@ -378,7 +378,7 @@ namespace Autodesk.AutoCAD.EditorInput
         }
     }
 
-    public sealed class Editor
+    public sealed partial class Editor
     {
         readonly Document doc;
         SelectionSet previous, implied;

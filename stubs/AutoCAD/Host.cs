@@ -411,7 +411,8 @@ namespace Autodesk.AutoCAD.Host
             if (n < 3) return;   // let the form finish showing
             ticks.Remove(f);
             string line = s.PeekLine();
-            if (line != null && line.StartsWith("@")) { s.TakeLine(); Apply(f, line.Trim()); return; }
+            // applied after this tick returns, so a dialog the line opens (a file dialog from a button) gets ticks of its own
+            if (line != null && line.StartsWith("@")) { s.TakeLine(); f.BeginInvoke(new Action(() => Apply(f, line.Trim()))); return; }
             if (IsMessageBox(f)) { Answer(f, null); return; }
             s.Write("\n[dialog] " + Name(f) + ": no @ line waiting, cancelled");
             f.DialogResult = DialogResult.Cancel;
@@ -448,6 +449,7 @@ namespace Autodesk.AutoCAD.Host
         {
             string body = line.Substring(1);
             if (IsMessageBox(f)) { Answer(f, body.Trim()); return; }
+            if (FileDialogs.Owner(f) != null) { FileDialogs.Choose(s, f, body.Trim()); return; }
             int eq = body.IndexOf('=');
             string name = (eq >= 0 ? body.Substring(0, eq) : body).Trim();
             string value = eq >= 0 ? body.Substring(eq + 1) : null;
@@ -547,6 +549,8 @@ namespace Autodesk.AutoCAD.Host
                 case "_PLINE": case "_LINE": case "_POINT": case "_TEXT": case "_CIRCLE": Draw(s, doc, word, rest); return true;
                 case "_LAYER": Layer(s, doc, rest); return true;
                 case "_SURFACE": Surface(s, doc, rest); return true;
+                case "_BLOCK": case "_INSERT": case "_ODTABLE": case "_OD": case "_XDATA": case "_LAYERDESC": HandInput.Run(s, doc, word, rest); return true;
+                case "_HOVER": s.Write("\n[tooltip] " + doc.Editor.Hover(P(rest))); return true;
                 case "_LIST": s.Write(DrawingFile.List(doc.Database)); return true;
                 case "_SAVE":
                     DrawingFile.Save(doc.Database, rest);
@@ -569,7 +573,7 @@ namespace Autodesk.AutoCAD.Host
             return new Point3d(v[0], v[1], v.Length > 2 ? v[2] : 0);
         }
 
-        static ObjectId Layer(Session s, Document doc, string name, bool print = true)
+        internal static ObjectId Layer(Session s, Document doc, string name, bool print = true)
         {
             Database db = doc.Database;
             ObjectId id = db.LayerId(name);
@@ -647,6 +651,136 @@ namespace Autodesk.AutoCAD.Host
                 tr.Commit();
                 s.Write("\n" + surf.Handle);
             }
+        }
+    }
+
+    /// <summary>
+    /// More of what a user makes by hand: _BLOCK name TAG ... (a block whose attribute definitions have those tags),
+    /// _INSERT name x,y [TAG=value ...] [LAYER=name] (its insertion with attributes), _ODTABLE name FIELD:INTEGER|REAL|CHARACTER ...
+    /// (a Map 3D object-data table), _OD handle table value ... (a record on an entity, values in field order),
+    /// _XDATA handle app code,value ... (xdata, the application registered when new), _LAYERDESC description name
+    /// (a layer, made when new, given that description).
+    /// </summary>
+    internal static class HandInput
+    {
+        internal static void Run(Session s, Document doc, string word, string rest)
+        {
+            Database db = doc.Database;
+            var t = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                string printed = null;
+                switch (word)
+                {
+                    case "_BLOCK":
+                        {
+                            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                            var btr = new BlockTableRecord { Name = t[0] };
+                            bt.Add(btr); tr.AddNewlyCreatedDBObject(btr, true);
+                            for (int i = 1; i < t.Length; i++)
+                            {
+                                var ad = new AttributeDefinition(new Point3d(0, -i, 0), "", t[i], t[i], ObjectId.Null) { Height = 1 };
+                                btr.AppendEntity(ad); tr.AddNewlyCreatedDBObject(ad, true);
+                            }
+                            printed = btr.Handle.ToString(); break;
+                        }
+                    case "_INSERT":
+                        {
+                            var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                            var btr = (BlockTableRecord)tr.GetObject(bt[t[0]], OpenMode.ForRead);
+                            var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                            var br = new BlockReference(Parse(t[1]), btr.ObjectId);
+                            ms.AppendEntity(br); tr.AddNewlyCreatedDBObject(br, true);
+                            var values = t.Skip(2).Select(v => v.Split(new[] { '=' }, 2)).ToDictionary(v => v[0], v => v.Length > 1 ? v[1] : "", StringComparer.OrdinalIgnoreCase);
+                            if (values.TryGetValue("LAYER", out string layer)) br.Layer = layer;
+                            foreach (ObjectId id in btr)
+                                if (tr.GetObject(id, OpenMode.ForRead) is AttributeDefinition ad)
+                                {
+                                    var ar = new AttributeReference();
+                                    ar.SetAttributeFromBlock(ad, br.BlockTransform);
+                                    if (values.TryGetValue(ad.Tag, out string v)) ar.TextString = v;
+                                    br.AttributeCollection.AppendAttribute(ar); tr.AddNewlyCreatedDBObject(ar, true);
+                                }
+                            printed = br.Handle.ToString(); break;
+                        }
+                    case "_LAYERDESC":
+                        {
+                            var d = rest.Split(new[] { ' ' }, 2);
+                            HostInput.Layer(s, doc, d[1], false);
+                            ((LayerTableRecord)tr.GetObject(db.LayerId(d[1]), OpenMode.ForWrite)).Description = d[0];
+                            break;
+                        }
+                    case "_ODTABLE":
+                        {
+                            var defs = new Gis.Map.ObjectData.FieldDefinitions();
+                            for (int i = 1; i < t.Length; i++)
+                            {
+                                var f = t[i].Split(':');
+                                defs.Add(f[0], f[0], (Gis.Map.Constants.DataType)Enum.Parse(typeof(Gis.Map.Constants.DataType), f.Length > 1 ? f[1] : "Character", true), i - 1);
+                            }
+                            new Gis.Map.ObjectData.Tables(db.ObjectData).Add(t[0], defs, t[0], true);
+                            break;
+                        }
+                    case "_OD":
+                        {
+                            var table = new Gis.Map.ObjectData.Tables(db.ObjectData)[t[1]];
+                            var rec = Gis.Map.ObjectData.Record.Create();
+                            table.InitRecord(rec);
+                            for (int i = 2; i < t.Length && i - 2 < rec.Count; i++) rec[i - 2].Assign(t[i]);
+                            table.AddRecord(rec, Id(db, t[0]));
+                            break;
+                        }
+                    case "_XDATA":
+                        {
+                            var rat = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
+                            if (!rat.Has(t[1])) { var r = new RegAppTableRecord { Name = t[1] }; rat.Add(r); tr.AddNewlyCreatedDBObject(r, true); }
+                            var values = new List<TypedValue> { new TypedValue(1001, t[1]) };
+                            foreach (var cv in t.Skip(2).Select(x => x.Split(new[] { ',' }, 2)))
+                            {
+                                int code = int.Parse(cv[0], CultureInfo.InvariantCulture);
+                                object v = code >= 1010 && code <= 1059 ? double.Parse(cv[1], CultureInfo.InvariantCulture) : code >= 1060 && code <= 1070 ? (object)short.Parse(cv[1], CultureInfo.InvariantCulture) : code == 1071 ? (object)int.Parse(cv[1], CultureInfo.InvariantCulture) : cv[1];
+                                values.Add(new TypedValue(code, v));
+                            }
+                            tr.GetObject(Id(db, t[0]), OpenMode.ForWrite).XData = new ResultBuffer(values.ToArray());
+                            break;
+                        }
+                }
+                tr.Commit();
+                if (printed != null) s.Write("\n" + printed);
+            }
+        }
+
+        static ObjectId Id(Database db, string handle) => db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0);
+
+        static Point3d Parse(string p)
+        {
+            var v = p.Split(',').Select(x => double.Parse(x, NumberStyles.Float, CultureInfo.InvariantCulture)).ToArray();
+            return new Point3d(v[0], v[1], v.Length > 2 ? v[2] : 0);
+        }
+    }
+
+    /// <summary>
+    /// File and folder dialogs (Mono shows them as a DialogForm): @path[;path...] picks the files (or the folder)
+    /// and closes with OK, @Cancel cancels.
+    /// </summary>
+    internal static class FileDialogs
+    {
+        internal static CommonDialog Owner(Form f) =>
+            f.GetType().Name == "DialogForm" ? f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as CommonDialog : null;
+
+        internal static void Choose(Session s, Form f, string body)
+        {
+            var cd = Owner(f);
+            s.Write("\n[dialog] " + cd.GetType().Name + " @" + body);
+            if (body.Equals("Cancel", StringComparison.OrdinalIgnoreCase)) { f.DialogResult = DialogResult.Cancel; return; }
+            string[] paths = body.Split(';');
+            if (cd is FileDialog fd)
+            {
+                typeof(FileDialog).GetField("fileNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fd, paths);
+                typeof(FileDialog).GetField("disable_form_closed_event", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fd, true);
+            }
+            else if (cd is FolderBrowserDialog fb) fb.SelectedPath = paths[0];
+            f.DialogResult = DialogResult.OK;
         }
     }
 }

@@ -119,3 +119,20 @@ namespace Autodesk.AutoCAD.EditorInput
     }
     public delegate void PointMonitorEventHandler(object sender, PointMonitorEventArgs e);
 }
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public sealed partial class Editor
+    {
+        /// <summary>Raised when the cursor rests on a point (the host's _HOVER x,y).</summary>
+        public event PointMonitorEventHandler PointMonitor;
+
+        /// <summary>Moves the cursor to the point: the monitors run and the tooltip text they append is returned.</summary>
+        internal string Hover(Point3d p)
+        {
+            var e = new PointMonitorEventArgs(p);
+            PointMonitor?.Invoke(this, e);
+            return string.Join("", e.toolTips);
+        }
+    }
+}
