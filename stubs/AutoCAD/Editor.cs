@@ -380,7 +380,7 @@ namespace Autodesk.AutoCAD.EditorInput
         }
     }
 
-    public sealed class Editor
+    public sealed partial class Editor
     {
         readonly Document doc;
         SelectionSet previous, implied;
