@@ -1,8 +1,14 @@
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
+#endif
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Prescriptions;
+#endif
 
 using GarraTix.Models;
+#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
+#endif
 
 using Microsoft.Win32;
 
@@ -11,20 +17,34 @@ using NetTopologySuite.Features;
 using Newtonsoft.Json;
 
 using Teltano.AGCO;
+#if GARRATIX_CARDS
 using Teltano.CNH;
+#endif
 using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.GeoJson;
+#if GARRATIX_CARDS
 using Teltano.ISOXML;
+#endif
 using Teltano.IO;
 using Teltano.JACTO;
+#if GARRATIX_CARDS
 using Teltano.JD;
+#endif
 using Teltano.Licensing;
+#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
+#endif
 using Teltano.STARA;
+#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
+#endif
+#if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
+#endif
+#if GARRATIX_CLOUDS
 using AgApiModels = Teltano.TRIMBLE.AgAPI.Models;
+#endif
 
 using System;
 using System.Collections.Generic;
@@ -35,6 +55,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace GarraTix
 {
@@ -69,7 +90,9 @@ namespace GarraTix
         /// </summary>
         private char letra = 'a';
         private string _charTemp = "$$$";
+#if GARRATIX_CARDS
         private CNH_EXPORT.ProductType _productType = CNH_EXPORT.ProductType.Planter;
+#endif
         /// <summary>
         /// The user's last segment choice, restored when the options are reset.
         /// </summary>
@@ -98,10 +121,14 @@ namespace GarraTix
 
         private string _pathJDSetups = Path.Combine(Utils.basePath, @"CONFIG\John Deere\Setups");
         private string _pathJDDefaultSetup = Path.Combine(Utils.basePath, @"CONFIG\John Deere\Default\GS3_2630");
+#if GARRATIX_AREAS
         private AGAreaManager.AREAS _areas_instance = new AGAreaManager.AREAS("AREAS_KEY_PLACEHOLDER", "ha");
+#endif
 
+#if GARRATIX_CLOUDS
         private TAP _tap = null;
         private Models.TRIMBLE_AG _trimbleAg = null;
+#endif
 
 
         /// <summary>
@@ -118,8 +145,10 @@ namespace GarraTix
             // Counted before filtering, so EXPORT_Shown can tell "no fields at all" from "every
             // field removed by the allowed-area filter".
             qtLFieldsOri = LFields.Count;
+#if GARRATIX_AREAS
             if (BlockNonRegisteredAreas)
                 LFields = AllowOrBlockAreas.AllowedAreas(LFields);
+#endif
             CS_Convertion.Reproject(LFields, EPSG_IN);
 
             // secret must be set before DefaultFormOptions, which initializes licensing with it.
@@ -143,8 +172,10 @@ namespace GarraTix
             secretback = secret;
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
+#if GARRATIX_AREAS
             if (BlockNonRegisteredAreas)
                 LFeaturesets = AllowOrBlockAreas.AllowedAreas(LFeaturesets);
+#endif
             CS_Convertion.Reproject(LFeaturesets, EPSG_IN);
 
             this.secret = secret;
@@ -174,7 +205,8 @@ namespace GarraTix
             #region ======================== UPDATE ========================
             // On screens up to 800 px high at 96 DPI, OK and Cancel move to the top row. The trees
             // move down by one button height plus 3 px.
-            if (Screen.PrimaryScreen.Bounds.Height <= 800 && DeviceDpi == 96)
+            // CreateGraphics().DpiX gives the DPI that Control.DeviceDpi gives, also where DeviceDpi is missing (Mono).
+            if (Screen.PrimaryScreen.Bounds.Height <= 800 && (int)CreateGraphics().DpiX == 96)
             {
                 btnOK.Location = new Point(btnOK.Location.X, 5);
                 btnCancel.Location = new Point(btnCancel.Location.X, 5);
@@ -204,7 +236,9 @@ namespace GarraTix
             this.txtFolder.Text = _selectedFolder = _lastFolder = TreatDisplayFolders(Utils.CheckLastUsedFolder(_lastFolder));
             #endregion
 
+#if GARRATIX_CARDS
             Models.ADAPT.CheckAdaptPluginsPath();
+#endif
             // Throws DirectoryNotFoundException when no JD setups folder exists, so the dialog
             // cannot be built without one.
             CheckSetupsPath();
@@ -651,18 +685,22 @@ namespace GarraTix
                     case Brands.Name.TOPCON_TAP:
                         gbGeneric.Enabled = false;
                         gbSHP.Enabled = false;
+#if GARRATIX_CLOUDS
                         IMPORT_EXPORT tap = new IMPORT_EXPORT();
                         // Opens a separate modal dialog while this method is running.
                         tap.ShowDialog();
+#endif
                         break;
                     case Brands.Name.TOPCON_TAP_API:
                         btnFolder.Enabled = false;
                         gbGeneric.Enabled = false;
+#if GARRATIX_CLOUDS
                         TAP _tap = new TAP(4326);
                         if (ApiCredentials.Credencial_Ler() != null)
                             btnLimpaLogin.Enabled = true;
                         // ConnectTAP enables OK only after a successful login.
                         ConnectTAP();
+#endif
                         break;
                     case Brands.Name.TRIMBLE:
                         gbGeneric.Enabled = true;
@@ -686,7 +724,9 @@ namespace GarraTix
                         cbxOrgs.Enabled = true;
                         // Connecting also fills the organization list; OK is enabled there once
                         // organizations arrive.
+#if GARRATIX_CLOUDS
                         ConnectTrimbleAg();
+#endif
                         break;
                 }
                 // OK needs a target folder. JD_OPSCENTER and the connected cloud brands enable it
@@ -1076,6 +1116,7 @@ namespace GarraTix
                 case Brands.Name.TOPCON_TAP_API:
                     // Forgets the session and the stored credentials, so the next connect asks for
                     // a login again. Does nothing if this dialog has no TAP instance.
+#if GARRATIX_CLOUDS
                     if (_tap != null)
                     {
                         TAP._apiClient = null;
@@ -1086,6 +1127,7 @@ namespace GarraTix
                         ApiCredentials.Credencial_Limpar();
                         btnLimpaLogin.Enabled = false;
                     }
+#endif
                     break;
             }
         }
@@ -1095,7 +1137,9 @@ namespace GarraTix
             switch (_selectedBrand)
             {
                 case Brands.Name.TRIMBLE_AG:
+#if GARRATIX_CLOUDS
                     Models.TRIMBLE_AG.AuthorizeOrgs();
+#endif
                     break;
             }
         }
@@ -1103,11 +1147,13 @@ namespace GarraTix
         {
             switch (_selectedBrand)
             {
+#if GARRATIX_CLOUDS
                 case Brands.Name.TRIMBLE_AG:
                     _currentOrgSelected = cbxOrgs.SelectedIndex;
                     // Relies on the combo holding the organizations in _LOrgs order.
                     _trimbleAg.orgId = _trimbleAg._LOrgs[_currentOrgSelected].Id;
                     break;
+#endif
             }
         }
 
@@ -1250,11 +1296,11 @@ namespace GarraTix
             {
                 String str = AGK_Translation_Loader.I18n.TXT("@JD_EXP_Erro_EXPORT");
                 lbStatus.Text = str;
-                // Very long messages are cut before they are shown.
+                // Very long messages are cut to their first 10000 characters before they are shown.
                 if (_error?.Message?.Length < 10000)
                     MessageBox.Show(str + "\n\n" + _error?.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 else
-                    MessageBox.Show(str + "\n\n" + _error?.Message.Substring(1, 10000), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(str + "\n\n" + _error?.Message.Substring(0, 10000), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             newLFields.Clear();
@@ -1314,6 +1360,7 @@ namespace GarraTix
                     }
                     AgcoExp = null;
                     // ISO
+#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     // The ISOXML plugin must be loaded before ISOXML_EXPORT is built. The TASKDATA
                     // cleanup above has already run, so when merging was declined only the new
@@ -1324,6 +1371,7 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlAgcoExp._exception;
                     isoxmlAgcoExp = null;
+#endif
                     break;
                 #endregion AGCO
 
@@ -1355,6 +1403,7 @@ namespace GarraTix
 
                 #region CNH
                 case Brands.Name.CNH:
+#if GARRATIX_CARDS
                     if (!ckbSplitFolderByFarm.Checked)
                     {
                         _ok = CNH_EXPORT.ExportCN1(secret, _mappedFolder, ckbSegmenta.Checked,
@@ -1395,6 +1444,9 @@ namespace GarraTix
                             isoxmlFarmExp = null;
                         }
                     }
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion
 
@@ -1437,6 +1489,7 @@ namespace GarraTix
                     }
                     FENDTExp = null;
                     // ISO
+#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp2 = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1444,6 +1497,7 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp2._exception;
                     isoxmlExp2 = null;
+#endif
                     break;
                 #endregion FENDT, VALTRA & MASSEY
 
@@ -1469,6 +1523,7 @@ namespace GarraTix
                         _ok = fjdExp.ExportSHP(field);
                     }
                     fjdExp = null;
+#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlFjdExp = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1476,6 +1531,7 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlFjdExp._exception;
                     isoxmlFjdExp = null;
+#endif
                     break;
                 #endregion FJD
 
@@ -1520,6 +1576,7 @@ namespace GarraTix
 
                 #region ISOXML
                 case Brands.Name.ISOXML:
+#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1527,6 +1584,9 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp._exception;
                     isoxmlExp = null;
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion ISOXML
 
@@ -1545,7 +1605,11 @@ namespace GarraTix
 
                 #region JD
                 case Brands.Name.JOHN_DEERE:
+#if GARRATIX_CARDS
                     _ok = ExportJD(newLFields, _mappedFolder);
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion JD
 
@@ -1554,6 +1618,7 @@ namespace GarraTix
                     // Ops Center writes the JD files to a fresh temporary folder and hands its
                     // GS3_2630 subfolder to OPC. The temporary folder is deleted after OpenEXE
                     // returns. On failure nothing is opened or deleted.
+#if GARRATIX_CLOUDS
                     var (guid, tempFolder) = IO.GetTempFileNameAndPath();
                     var newGuid = guid;
                     var newFolder = tempFolder;
@@ -1567,6 +1632,9 @@ namespace GarraTix
                         OPC.OpenEXE("W", jdFolder);
                         IO.DeleteFolderRecursively2(_mFolder, true);
                     }
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion JD (OPSCENTER)
 
@@ -1600,6 +1668,7 @@ namespace GarraTix
                     double? ratePrecision = null;
                     if (ckbRate.Enabled && ckbRate.Checked)
                         ratePrecision = Convert.ToDouble(nudRate.Value);
+#if GARRATIX_CARDS
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.Precision_Planting);
                     PP_EXPORT ppExp = new PP_EXPORT(secret, _mappedFolder, ratePrecision);
                     foreach (Field field in newLFields)
@@ -1609,6 +1678,9 @@ namespace GarraTix
                     if (!_ok)
                         _error = ppExp._exception;
                     ppExp = null;
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion PRECISION
 
@@ -1765,10 +1837,13 @@ namespace GarraTix
                     // successful shapefile export, before the ISOXML step runs.
                     if (_ok)
                     {
+#if GARRATIX_CLOUDS
                         IMPORT_EXPORT._lastFolder = _mappedFolder;
+#endif
                         SaveLastUsedFolder(_mappedFolder);
                     }
                     // ISO
+#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp3 = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1776,6 +1851,7 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp3._exception;
                     isoxmlExp3 = null;
+#endif
 
                     break;
                 #endregion TOPCON
@@ -1784,15 +1860,20 @@ namespace GarraTix
                 case Brands.Name.TOPCON_TAP_API:
                     // Loads the TAP client list before the upload. _tap must already have been
                     // connected by ConnectTAP.
+#if GARRATIX_CLOUDS
                     GetTAPCFT();
 
                     lbStatus.Text = AGK_Translation_Loader.I18n.TXT("@Uploading") + @", " + AGK_Translation_Loader.I18n.TXT("@PleaseWait") + @"...";
                     _ok = _tap.EXPORT(newLFields, false, exportFormat.SHP, this);
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion TOPCON_TAP
 
                 #region TRIMBLE
                 case Brands.Name.TRIMBLE:
+#if GARRATIX_CARDS
                     TRIMBLE_EXPORT trimbleExp = new TRIMBLE_EXPORT(secret, _mappedFolder);
                     _ok = trimbleExp.Export_Trimble(newLFields, TRIMBLE_EXPORT.TrimbleFormat.Ag, ckbSegmenta.Checked, ckbAddFarmName.Checked, ckbNewFieldPerAdaptiveGroup.Checked, ckbJobNames.Checked);
                     if (!_ok)
@@ -1828,6 +1909,9 @@ namespace GarraTix
                         trimbleExp2 = null;
                     }
                     trimbleExp = null;
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                 #endregion TRIMBLE
 
@@ -1835,6 +1919,7 @@ namespace GarraTix
                 case Brands.Name.TRIMBLE_AG:
                     // Multi-export unchecks cloud brands, so TRIMBLE_AG only runs alone. Releasing
                     // the mapped drive in finally therefore affects no other brand.
+#if GARRATIX_CLOUDS
                     try
                     {
                         GetTrimbleAgCFT();
@@ -1854,6 +1939,9 @@ namespace GarraTix
                     {
                         try { Subst.UnmapDrive(letra); } catch { }
                     }
+#else
+                    _error = new NotSupportedException(_selectedBrand.ToString());
+#endif
                     break;
                     #endregion TRIMBLEAG
             }
@@ -2083,25 +2171,25 @@ namespace GarraTix
                 else
                     _mergeISO = true;
             }
-            else if (folder.EndsWith("OMNI", StringComparison.InvariantCultureIgnoreCase))
+            else if (folder.EndsWith("\\OMNI", StringComparison.InvariantCultureIgnoreCase))
             { // Hexagon
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\OMNI"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\OMNI", StringComparison.InvariantCultureIgnoreCase));
             }
-            else if (folder.EndsWith("SendTo2020", StringComparison.InvariantCultureIgnoreCase))
+            else if (folder.EndsWith("\\SendTo2020", StringComparison.InvariantCultureIgnoreCase))
             { // New Holland / Topcon
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\SendTo2020"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\SendTo2020", StringComparison.InvariantCultureIgnoreCase));
             }
-            else if (folder.EndsWith("GFF", StringComparison.InvariantCultureIgnoreCase))
+            else if (folder.EndsWith("\\GFF", StringComparison.InvariantCultureIgnoreCase))
             { // AGCO / FENDT / MASSEY / VALTRA
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\GFF"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\GFF", StringComparison.InvariantCultureIgnoreCase));
             }
-            else if (folder.EndsWith("AgData", StringComparison.InvariantCultureIgnoreCase))
+            else if (folder.EndsWith("\\AgData", StringComparison.InvariantCultureIgnoreCase))
             { // AGCO / FENDT / MASSEY / VALTRA
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\AgData"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\AgData", StringComparison.InvariantCultureIgnoreCase));
             }
-            else if (folder.EndsWith("AgGPS", StringComparison.InvariantCultureIgnoreCase))
+            else if (folder.EndsWith("\\AgGPS", StringComparison.InvariantCultureIgnoreCase))
             { // AGCO / FENDT / MASSEY / VALTRA / SEE-3000 / EZ-Guide 250
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\AgGPS"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\AgGPS", StringComparison.InvariantCultureIgnoreCase));
             }
             return shortFolder;
         }
@@ -2122,6 +2210,7 @@ namespace GarraTix
             }
         }
 
+#if GARRATIX_CLOUDS
         #region API AG (TOPCON / TRIMBLE)
         /// <summary>
         /// The API client is static on TAP, so a login from an earlier dialog is reused, and
@@ -2320,6 +2409,7 @@ namespace GarraTix
         }
         #endregion
         #endregion
+#endif
 
         // Registry
         void SaveLastUsedFolder(String lastFolder)
@@ -2332,6 +2422,7 @@ namespace GarraTix
         }
 
         // ADAPT
+#if GARRATIX_CARDS
         private void LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat _tipoGS)
         {
             ADAPT adapt = new ADAPT("", EPSG_PROJ)
@@ -2433,6 +2524,7 @@ namespace GarraTix
         /// Lists only setup folders that contain setup.fds. Selecting index 0 copies the name into
         /// the profile box. Farm names are offered as profile names, each only once.
         /// </summary>
+#endif
         private void Populate_cbxJD_Setup()
         {
             DirectoryInfo dInfo = new DirectoryInfo(_pathJDSetups);
@@ -2594,13 +2686,19 @@ namespace GarraTix
             switch (cbxProductType.SelectedIndex)
             {
                 case 0:
+#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Planter;
+#endif
                     break;
                 case 1:
+#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Sprayer;
+#endif
                     break;
                 case 2:
+#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Spreader;
+#endif
                     break;
             }
         }

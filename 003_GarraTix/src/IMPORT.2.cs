@@ -1,4 +1,5 @@
 using System;
+using Brands = GarraTix.Utils.Brands;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -47,13 +48,16 @@ namespace GarraTix
 
         private void cbPerfil_SelectedIndexChanged(object sender, EventArgs e)
         {
+#if GARRATIX_CARDS
             PopulateContents(_mappedFolder);
+#endif
         }
 
         private void btnLimpaLogin_Click(object sender, EventArgs e)
         {
             if (_selectedBrand == Brands.Name.TOPCON_TAP_API)  // Limpar credenciais para Topcon
             {
+#if GARRATIX_CLOUDS
                 if (_tap != null)
                 {
                     // The tree is cleared before the clients are dropped, so no node refers to a
@@ -69,13 +73,16 @@ namespace GarraTix
                     OAuth2.ApiCredentials.Credencial_Limpar();
                     btnLimpaLogin.Enabled = false;
                 }
+#endif
             }
         }
 
         private void btnAuthOrgs_Click(object sender, EventArgs e)
         {
+#if GARRATIX_CLOUDS
             if (_selectedBrand == Brands.Name.TRIMBLE_AG) // Autorizar novas orgs para o AG da Trimble
                 GarraTix.Models.TRIMBLE_AG.AuthorizeOrgs();
+#endif
         }
 
         private void cbxOrgs_SelectedIndexChanged(object sender, EventArgs e) // trocar de empresa no AG da Trimble
@@ -92,8 +99,10 @@ namespace GarraTix
                 _currentOrgSelected = cbxOrgs.SelectedIndex;
                 // _currentOrgSelected must be a valid index into _LOrgs, so the combo order has to
                 // match _LOrgs.
+#if GARRATIX_CLOUDS
                 _trimbleAg.orgId = _trimbleAg._LOrgs[_currentOrgSelected].Id;
                 GetTrimbleAgCFT();
+#endif
             }
         }
         private void Convert2Shapefile(Teltano.GeoAPI.Featureset fs, string baseName, string CLIENTE = null, string FAZENDA = null, string TALHAO = null)

@@ -1,25 +1,46 @@
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Common;
+#endif
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
+#endif
+#if GARRATIX_CARDS
 using CNHVoyager2;
+#endif
 using NetTopologySuite.Features;
 using System;
+using Brands = GarraTix.Utils.Brands;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Teltano.FieldData;
+#if GARRATIX_CARDS
 using static GarraTix.Models.Helpers;
+#endif
 using Utils = Teltano.Utils;
 using System.Drawing;
 using Teltano.IO;
+#if GARRATIX_CARDS
 using Teltano.CNH;
+#endif
 using Teltano.JACTO;
+#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
+#endif
 using Teltano.STARA;
+#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
+#endif
+#if GARRATIX_CLOUDS
 using Teltano.Topcon;
+#endif
 using Teltano.AGCO;
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.Representation;
+#endif
 using Teltano.GeoAPI;
+#if GARRATIX_CARDS
 using static GarraTix.Models.JD;
+#endif
 using Teltano.GeoJson;
 using System.Linq.Expressions;
 using Teltano.Licensing;
@@ -293,6 +314,7 @@ namespace GarraTix
         /// </summary>
         private void PopulateAgData(string selectedFolder)
         {
+#if GARRATIX_CARDS
             var i = new GarraTix.Models.TRIMBLE(selectedFolder, EPSG_PROJ);
             _impInstance = i;
             if (i.InstanciaCartao())
@@ -315,6 +337,7 @@ namespace GarraTix
                 lbStatus.Text = AGK_Translation_Loader.I18n.TXT("@InvalidFolder");
                 statusStrip.Update();
             }
+#endif
         }
     }
 }

@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -603,3 +604,4 @@ namespace GarraTix
         #endregion
     }
 }
+#endif

@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -209,3 +210,4 @@ namespace GarraTix
         
     }
 }
+#endif

@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -604,3 +605,4 @@ namespace GarraTix
         }
     }
 }
+#endif

@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using System;
 using System.Windows.Forms;
 using Teltano.AGCO;
@@ -491,3 +492,4 @@ namespace GarraTix
         #endregion
     }
 }
+#endif

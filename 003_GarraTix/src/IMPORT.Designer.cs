@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using System;
 using System.Linq;
 
@@ -78,3 +79,4 @@ namespace GarraTix
         }
     }
 }
+#endif

@@ -2,39 +2,55 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Linq;
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.Plugins;
+#endif
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
+#endif
 using System.Collections.Generic;
 using Brands = GarraTix.Utils.Brands;
 using Teltano.AGCO;
 using Teltano.Shapefile;
+#if GARRATIX_CARDS
 using Teltano.CNH;
+#endif
+#if GARRATIX_CLOUDS
 using Teltano.Topcon;
+#endif
+#if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
-using AGMessageBox;
+#endif
 using System.Text;
+#if GARRATIX_CARDS
 using Teltano.ISOXML;
+#endif
+#if GARRATIX_CARDS
 using Teltano.JD;
+#endif
 using Teltano.JACTO;
+#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
+#endif
+#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE.TAS_Cloud_API;
+#endif
 using Teltano.FieldData;
 using Teltano.STARA;
-using Teltano.FJDynamics;
-using Teltano.Valtra;
-using AGStruct;
+#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
+#endif
+#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting.Utils;
+#endif
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Teltano.DJI;
 using GarraTix.Models;
 using static GarraTix.Utils;
-using GarraTix.Classes;
-using static GarraTix.Classes.Converters;
 using Teltano.GeoJson;
-using Teltano.Verion;
+#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
+#endif
 using Point = System.Drawing.Point;
 
 namespace GarraTix
@@ -85,10 +101,14 @@ namespace GarraTix
 
         private string secret;
 
+#if GARRATIX_CLOUDS
         private TRIMBLE_AG _trimbleAg = null;
+#endif
 
         private bool _haveReadContents = false;
+#if GARRATIX_CLOUDS
         private TAP _tap = null;
+#endif
 
         private System.ComponentModel.IContainer components = null;
         private StatusStrip statusStrip;
@@ -231,7 +251,9 @@ namespace GarraTix
 
             LiberaControles();
 
+#if GARRATIX_CLOUDS
             TRIMBLE_AG._apiClient = null;
+#endif
 
             // The license provider must be initialised before the feature is validated.
             Teltano.Licensing.LicenseProvider.Initialize(secret, Path.Combine(Utils.basePath, "DLLs"));
@@ -318,7 +340,7 @@ namespace GarraTix
             treeBrands.Nodes.Add("AGCO", "AGCO", (int)Brands.Icon.AGCO);
             treeBrands.Nodes.Add("AGRES", "Agres", (int)Brands.Icon.Agres);
             treeBrands.Nodes.Add("CNH", "CNH Industrial", (int)Brands.Icon.CHN);
-            treeBrands.Nodes.Add("CHN_AFS", "CNH (AFS Connect)", (int)Brands.Icon.AFS_Connect);
+            treeBrands.Nodes.Add("CNH_AFS", "CNH (AFS Connect)", (int)Brands.Icon.AFS_Connect);
             treeBrands.Nodes.Add("DJI", "DJI", (int)Brands.Icon.DJI);
             treeBrands.Nodes.Add("FENDT", "Fendt", (int)Brands.Icon.Fendt);
             treeBrands.Nodes.Add("FIELDVIEW", "FieldView", (int)Brands.Icon.FieldView);
@@ -636,17 +658,21 @@ namespace GarraTix
                             ckbAtts.Enabled = false;
                             gbPercent.Enabled = false;
                             tipolog = "";
+#if GARRATIX_CLOUDS
                             var teste = new IMPORT_EXPORT();
                             teste.ShowDialog();
+#endif
                             break;
                         }
                     // The clear-login button is enabled only when stored credentials already
                     // exist. This case has no braces and leaves the hint empty.
                     case Brands.Name.TOPCON_TAP_API:
+#if GARRATIX_CLOUDS
                         var teste1 = new TAP(4326);
 
                         if (ApiCredentials.Credencial_Ler() != null)
                             btnLimpaLogin.Enabled = true;
+#endif
 
                         gbGeneric.Enabled = true;
                         btnFolder.Enabled = false;

@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
 using GarraTix.TAPModels;
 using System;
@@ -1151,3 +1152,4 @@ namespace GarraTix
 
     }
 }
+#endif

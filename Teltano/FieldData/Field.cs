@@ -37,6 +37,8 @@ namespace Teltano.FieldData
         {
             External,
             Internal,
+            // Nome usado pelo EXPORT e pelo TAP para o limite externo
+            Boundary = External,
         }
 
         public BoundaryType Type { get; set; }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Teltano.IO
 {
-    public static class IO
+    public static partial class IO
     {
         /// <summary>
         /// Remove os caracteres que não podem estar num nome de arquivo

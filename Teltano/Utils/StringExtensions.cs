@@ -42,5 +42,27 @@ namespace Teltano.Utils
             if (allowed != null && allowed.Contains(c.ToString())) return c;
             return '\0';
         }
+
+        /// <summary>
+        /// Texto lido como ANSI (1252) relido como UTF-8
+        /// </summary>
+        public static string ToUTF8(this string text)
+        {
+            if (text == null) return text;
+            return Encoding.UTF8.GetString(Encoding.GetEncoding(1252).GetBytes(text));
+        }
+
+        /// <summary>
+        /// Nome único na lista: o próprio nome (ou o prefixo, se vazio), com "_1", "_2"... se já usado; entra na lista
+        /// </summary>
+        public static string GenerateSequenceName(this string name, string prefix, ref List<string> used)
+        {
+            string baseName = string.IsNullOrEmpty(name) ? prefix : name;
+            string ret = baseName;
+            for (int i = 1; used.Contains(ret); i++)
+                ret = baseName + "_" + i;
+            used.Add(ret);
+            return ret;
+        }
     }
 }

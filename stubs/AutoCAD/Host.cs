@@ -411,7 +411,8 @@ namespace Autodesk.AutoCAD.Host
             if (n < 3) return;   // let the form finish showing
             ticks.Remove(f);
             string line = s.PeekLine();
-            if (line != null && line.StartsWith("@")) { s.TakeLine(); Apply(f, line.Trim()); return; }
+            // applied after this tick returns: Mono fires no timer tick while one runs, so a dialog the action opens could not be driven
+            if (line != null && line.StartsWith("@")) { s.TakeLine(); f.BeginInvoke((Action)(() => Apply(f, line.Trim()))); return; }
             if (IsMessageBox(f)) { Answer(f, null); return; }
             s.Write("\n[dialog] " + Name(f) + ": no @ line waiting, cancelled");
             f.DialogResult = DialogResult.Cancel;

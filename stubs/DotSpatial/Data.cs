@@ -445,6 +445,9 @@ namespace DotSpatial.Data
         {
             if (!overwrite && File.Exists(fileName))
                 throw new IOException("File exists: " + fileName);
+            // the folder of the file is made when missing, as DotSpatial's shapefile SaveAs does
+            string folder = Path.GetDirectoryName(Path.GetFullPath(fileName));
+            if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
 
             FeatureType type = FeatureType != FeatureType.Unspecified ? FeatureType : Features.Select(f => f.FeatureType).FirstOrDefault();
             bool z = CoordinateType == CoordinateType.Z;

@@ -337,7 +337,6 @@ namespace AGE
 
             if (doc.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString() != "AGKEZ")
             {
-#if AGE_DIALOGS
                 if (GerarAGM())
                 {
                     MgCoordinateSystemFactory mgCoordFactory = null;
@@ -385,7 +384,6 @@ namespace AGE
                         }
                     }
                 }
-#endif
             }
         }
 
@@ -453,9 +451,7 @@ namespace AGE
                     COORDS_A2G();
                 }
                     
-#if AGE_DIALOGS
                 AGK2AGM();
-#endif
 
                 // An unsaved drawing keeps the previous AGE_CLA_FILENAME and only its extension
                 // changes. Example: plan.dwg becomes plan.AGM.
@@ -477,10 +473,8 @@ namespace AGE
                         // The EPSG code must be a numeric string here. Convert.ToInt32 throws
                         // FormatException otherwise, and the catch below only handles AutoCAD
                         // runtime exceptions.
-#if AGE_DIALOGS
                         GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                         at_export.ShowDialog();
-#endif
                     }
                     else if (dr == DialogResult.No)
                     {
@@ -501,10 +495,8 @@ namespace AGE
                         {
                             Autodesk.AutoCAD.EditorInput.SelectionSet objSet = selection.Value;
                             List<Teltano.GeoAPI.Featureset> lf = ToFeatureset(objSet, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
-#if AGE_DIALOGS
                             GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                             at_export.ShowDialog();
-#endif
                         }
                         else
                         {
@@ -529,10 +521,8 @@ namespace AGE
                     {
                         Autodesk.AutoCAD.EditorInput.SelectionSet objSet = selection.Value;
                         List<Teltano.GeoAPI.Featureset> lf = ToFeatureset(objSet, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
-#if AGE_DIALOGS
                         GarraTix.EXPORT at_export = new GarraTix.EXPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE), lf, false);
                         at_export.ShowDialog();
-#endif
                     }
                     else
                     {

@@ -27,6 +27,7 @@ using Attribute = Teltano.GeoAPI.Attribute;
 using Teltano.FieldData;
 using Autodesk.AutoCAD.Colors;
 using Teltano.Utils;
+using Database = Autodesk.AutoCAD.DatabaseServices.Database;
 
 namespace AGE
 {
@@ -132,7 +133,6 @@ namespace AGE
             if (mdiActiveDocument.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString() != "AGKEZ")
             {
                 string oo = "";
-#if AGE_DIALOGS
                 if (GerarAGM())
                 {
                     MgCoordinateSystemFactory coordinateSystemFactory = null;
@@ -146,8 +146,8 @@ namespace AGE
                     MgCoordinateSystemFactory csFactory = new MgCoordinateSystemFactory();
                     MgCoordinateSystem csTarget = csFactory.Create(graftedMapSRS);
                     MgCoordinate csDefaultSourceCoordinate = null;
-                    // The table is read in full on every call.
-                    string[] array = File.ReadAllLines("C:\\Vendorsoft\\SynoRel\\CONFIG\\COORDS_TABLE.txt");
+                    // The table is read in full on every call, from the same file COORDS_A2G reads.
+                    string[] array = File.ReadAllLines("c:\\teltano\\synorel\\config\\COORDS_TABLE.txt");
                     foreach (string text in array)
                     {
                         string[] array2 = text.Split(new char[] { ';' });
@@ -169,7 +169,6 @@ namespace AGE
                         activeProject.Projection = oo;
                     }
                 }
-#endif
             }
         }
 
@@ -228,7 +227,6 @@ namespace AGE
             {
                 COORDS_A2G();
                 // The stored code must parse as an integer for the dialog to be created.
-#if AGE_DIALOGS
                 IMPORT import = new IMPORT(secret, Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
                 Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(import);
                 IMPORT_RET pk = import._importRet;
@@ -255,10 +253,10 @@ namespace AGE
                     bool flag2 = false;
                     if (grupo == "YES")
                     {
-                        // The null-conditional makes this false when there are no featuresets.
-                        // Only the first featureset decides whether the user is asked.
-                        bool flag5 = pk.Featuresets?[0].Features.Count > 0;
-                        if (flag5 || pk.Featuresets?[0].Features[0].Attributes?.Count > 0)
+                        // The user is asked only when the first featureset has features and its
+                        // first feature has attributes.
+                        bool flag5 = pk.Featuresets?.Count > 0 && pk.Featuresets[0].Features.Count > 0;
+                        if (flag5 && pk.Featuresets[0].Features[0].Attributes?.Count > 0)
                         {
                             if (MessageBox.Show(I18n.TXT("@GOIMP_string1"), I18n.TXT("@GOIMP_string2"),
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -287,7 +285,6 @@ namespace AGE
                         }
                     }
                 }
-#endif
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {

@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Common;
 using AgGateway.ADAPT.ApplicationDataModel.Documents;
 using AgGateway.ADAPT.ApplicationDataModel.Equipment;
@@ -709,3 +710,4 @@ namespace GarraTix.Models
     }
 
 }
+#endif

@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using System.Collections.Generic;
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
@@ -77,3 +78,4 @@ namespace GarraTix.Models
         #endregion public methodss
     }
 }
+#endif

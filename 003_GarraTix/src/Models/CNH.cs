@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using AGK_Translation_Loader;
 using Teltano.Licensing;
 using CNHVoyager2;
@@ -958,3 +959,4 @@ namespace GarraTix.Models
         }
     }
 }
+#endif

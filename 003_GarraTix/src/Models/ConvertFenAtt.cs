@@ -5,14 +5,15 @@ using System.Xml.XPath;
 using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.IO;
-using Teltano.PrecisionPlanting;
+#if GARRATIX_CARDS
+#endif
 using Teltano.Shapefile;
 using Teltano.Utils;
-using GeoJson = Teltano.GeoJson;
 using TimeSpan = System.TimeSpan;
 
 namespace GarraTix.Models
 {
+#if GARRATIX_CARDS
     public static class CNHExtension
     {
         internal static Point ToTcgPoint(this CNHVoyager2.ICNHV2SpatialPoint POINT, int EPSG_IN = 4326, int EPSG_OUT = 4326)
@@ -35,6 +36,7 @@ namespace GarraTix.Models
             return Points;
         }
     }
+#endif
     internal class FENDT
     {
         internal static List<Featureset> ReadFendtZip(string zipFile, int epsgIn, int epsgOut)

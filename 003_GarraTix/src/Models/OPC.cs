@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using AGK_Translation_Loader;
 using System;
 using System.Collections.Generic;
@@ -71,3 +72,4 @@ namespace GarraTix.Models
         #endregion public methodss
     }
 }
+#endif

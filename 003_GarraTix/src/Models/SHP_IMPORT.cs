@@ -15,6 +15,8 @@ namespace GarraTix.Models
         {
             string cft = string.Empty;
             string filename = System.IO.Path.GetFileNameWithoutExtension(shpPath);
+            // Exports name their files "CLIENT#FARM#FIELD#Boundary" (SHP_EXPORT); the type is the last part.
+            filename = filename.Substring(filename.LastIndexOf('#') + 1);
 
             // CLIENT, FARM and FIELD are read from the first feature only and reused for every
             // feature's identifier. An empty featureset fails here.

@@ -8,13 +8,23 @@ using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.Utils;
 using System.Linq;
+#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.Guidance;
+#endif
+#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.Spatial;
+#endif
+#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.TMX;
+#endif
+#if GARRATIX_CARDS
 using Pattern = Trimble.Ag.FarmModel.Guidance.Pattern;
+#endif
 using Feature = Teltano.GeoAPI.Feature;
 using Teltano.IO;
+#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel;
+#endif
 using Teltano.Licensing;
 
 namespace GarraTix.Models
@@ -24,6 +34,7 @@ namespace GarraTix.Models
     /// </summary>
     class TRIMBLE
     {
+#if GARRATIX_CARDS
         #region Campos
         public enum TrimbleFormat
         {
@@ -776,6 +787,7 @@ namespace GarraTix.Models
             return texto;
         }
         #endregion Extrai Dados
+#endif
 
         #region CFT
         /// <summary>
@@ -857,6 +869,7 @@ namespace GarraTix.Models
             return guardian_input;
         }
 
+#if GARRATIX_CARDS
         /// <summary>
         /// Client, farm and field always come from the instance fields set in ExtraiDados. The
         /// other attributes are added only when given.
@@ -878,6 +891,7 @@ namespace GarraTix.Models
             return guardian_input;
         }
 
+#endif
         #region Acessórios
         internal static string NomeAmigavel(string tipo) {
             var n = tipo;

@@ -1,3 +1,4 @@
+#if GARRATIX_CARDS
 using System.Collections.Generic;
 using Teltano.FieldData;
 using Tec = Trimble.Ag.FarmModel;
@@ -35,3 +36,4 @@ namespace GarraTix.Models
         }
     }
 }
+#endif

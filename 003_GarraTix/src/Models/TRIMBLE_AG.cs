@@ -1,3 +1,4 @@
+#if GARRATIX_CLOUDS
 using AGK_Translation_Loader;
 using Newtonsoft.Json;
 using System;
@@ -1350,3 +1351,4 @@ namespace GarraTix.Models
         }
     }
 }
+#endif

@@ -18,6 +18,7 @@ using TecRing = Teltano.GeoAPI.Ring;
 
 namespace GarraTix.Models
 {
+#if GARRATIX_CLOUDS
     /// <summary>
     /// Extension methods that convert geometries between the cloud service's models and the
     /// internal feature model, in both directions.
@@ -233,6 +234,7 @@ namespace GarraTix.Models
 
     }
 
+#endif
     /// <summary>
     /// Compares sequences element by element, so two different list instances with equal contents
     /// match as dictionary keys.
