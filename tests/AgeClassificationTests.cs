@@ -103,7 +103,7 @@ namespace Tests
             try
             {
                 host.Run("_PLINE 500000,7000000 500100,7000000 500100,7000100 500000,7000100 CLOSE", "GOVER", "@btnMemo", "ALL", "500000,7000000",
-                    "@fileNameComboBox=" + saved, "@openSaveButton");
+                    "@" + saved);
             }
             finally { Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(word, false); }
             using (var doc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(saved, false))

@@ -473,10 +473,6 @@ namespace Autodesk.AutoCAD.Host
                 var fi = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase | BindingFlags.DeclaredOnly);
                 if (fi != null && (typeof(Control).IsAssignableFrom(fi.FieldType) || typeof(ToolStripItem).IsAssignableFrom(fi.FieldType))) { var v = fi.GetValue(f); if (v != null) return v; }
             }
-            // the form of an open/save file dialog: its controls are fields of the dialog that owns it (fileNameComboBox, openSaveButton)
-            if (f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) is CommonDialog cd)
-                for (Type t = cd.GetType(); t != null; t = t.BaseType)
-                    if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase | BindingFlags.DeclaredOnly)?.GetValue(cd) is Control c) return c;
             return All(f).FirstOrDefault(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
