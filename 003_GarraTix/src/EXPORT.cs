@@ -42,9 +42,7 @@ using Teltano.TRIMBLE;
 #if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
 #endif
-#if GARRATIX_CLOUDS
 using AgApiModels = Teltano.TRIMBLE.AgAPI.Models;
-#endif
 
 using System;
 using System.Collections.Generic;
@@ -125,8 +123,8 @@ namespace GarraTix
 
 #if GARRATIX_CLOUDS
         private TAP _tap = null;
-        private Models.TRIMBLE_AG _trimbleAg = null;
 #endif
+        private Models.TRIMBLE_AG _trimbleAg = null;
 
 
         /// <summary>
@@ -718,9 +716,7 @@ namespace GarraTix
                         cbxOrgs.Enabled = true;
                         // Connecting also fills the organization list; OK is enabled there once
                         // organizations arrive.
-#if GARRATIX_CLOUDS
                         ConnectTrimbleAg();
-#endif
                         break;
                 }
                 // OK needs a target folder. JD_OPSCENTER and the connected cloud brands enable it
@@ -1131,9 +1127,7 @@ namespace GarraTix
             switch (_selectedBrand)
             {
                 case Brands.Name.TRIMBLE_AG:
-#if GARRATIX_CLOUDS
                     Models.TRIMBLE_AG.AuthorizeOrgs();
-#endif
                     break;
             }
         }
@@ -1141,13 +1135,11 @@ namespace GarraTix
         {
             switch (_selectedBrand)
             {
-#if GARRATIX_CLOUDS
                 case Brands.Name.TRIMBLE_AG:
                     _currentOrgSelected = cbxOrgs.SelectedIndex;
                     // Relies on the combo holding the organizations in _LOrgs order.
                     _trimbleAg.orgId = _trimbleAg._LOrgs[_currentOrgSelected].Id;
                     break;
-#endif
             }
         }
 
@@ -1611,8 +1603,9 @@ namespace GarraTix
                 case Brands.Name.JD_OPSCENTER:
                     // Ops Center writes the JD files to a fresh temporary folder and hands its
                     // GS3_2630 subfolder to OPC. The temporary folder is deleted after OpenEXE
-                    // returns. On failure nothing is opened or deleted.
-#if GARRATIX_CLOUDS
+                    // returns. On failure nothing is opened or deleted. The JD files come from
+                    // ExportJD, which stands with the John Deere cards.
+#if GARRATIX_CARDS
                     var (guid, tempFolder) = IO.GetTempFileNameAndPath();
                     var newGuid = guid;
                     var newFolder = tempFolder;
@@ -1913,7 +1906,6 @@ namespace GarraTix
                 case Brands.Name.TRIMBLE_AG:
                     // Multi-export unchecks cloud brands, so TRIMBLE_AG only runs alone. Releasing
                     // the mapped drive in finally therefore affects no other brand.
-#if GARRATIX_CLOUDS
                     try
                     {
                         GetTrimbleAgCFT();
@@ -1933,9 +1925,6 @@ namespace GarraTix
                     {
                         try { Subst.UnmapDrive(letra); } catch { }
                     }
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                     #endregion TRIMBLEAG
             }
@@ -2204,8 +2193,8 @@ namespace GarraTix
             }
         }
 
-#if GARRATIX_CLOUDS
         #region API AG (TOPCON / TRIMBLE)
+#if GARRATIX_CLOUDS
         /// <summary>
         /// The API client is static on TAP, so a login from an earlier dialog is reused, and
         /// Connect runs only when none exists. Connecting blocks the UI thread.
@@ -2274,6 +2263,7 @@ namespace GarraTix
             }
         }
 
+#endif
         #region TrimbleAg
         /// <summary>
         /// Opens the advanced panel so the organization list is visible. The static client is
@@ -2403,7 +2393,6 @@ namespace GarraTix
         }
         #endregion
         #endregion
-#endif
 
         // Registry
         void SaveLastUsedFolder(String lastFolder)

@@ -27,21 +27,22 @@ namespace GarraTix
             tree.Nodes.Clear();
 
             LiberaControles();
-#if GARRATIX_CLOUDS
             switch (_selectedBrand)
             {
+#if GARRATIX_CLOUDS
                 case Brands.Name.TOPCON_TAP_API:
                     ConnectTAP();
                     break;
+#endif
                 case Brands.Name.TRIMBLE_AG:
                     ConnectTrimbleAg();
                     break;
                 case Brands.Name.JD_OPSCENTER:
-                    if (OPC.OpenEXE("r"))
-                        PopulateFilesOnTreeView(Utils._DataFolder, OPC.GetImportedSHPs());
+                    // o OpsCenter sai com 0 quando trouxe os arquivos (OPC.txt)
+                    if (Models.OPC.OpenEXE("r") == 0)
+                        PopulateFilesOnTreeView(Utils._DataFolder, Models.OPC.GetImportedSHPs());
                     break;
             }
-#endif
         }
 
         private void btnFolder_Click(object sender, EventArgs e)
@@ -167,10 +168,10 @@ namespace GarraTix
                 case Brands.Name.TOPCON_TAP_API:
                     ReadTAPItems(LFS);
                     break;
+#endif
                 case Brands.Name.TRIMBLE_AG:
                     ReadTrimbleAgItems(LFS);
                     break;
-#endif
                 default:
                     MessageBox.Show(_selectedBrand + ": " + new NotSupportedException().Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return null;
@@ -287,9 +288,9 @@ namespace GarraTix
                 || _selectedBrand == Brands.Name.PRECISION_PLANTING || _selectedBrand == Brands.Name.FIELDVIEW)
                 FieldNodeExpandAdapt(e.Node);
 #endif
-#if GARRATIX_CLOUDS
             if (_selectedBrand == Brands.Name.TRIMBLE_AG)
-                FieldNodeExpandTrimbleAg(e.Node);
+                FieldNodeExpandTrimbleAg(e);
+#if GARRATIX_CLOUDS
             else if (_selectedBrand == Brands.Name.TOPCON_TAP_API)
                 FieldNodeExpandTAP(e.Node);
 #endif

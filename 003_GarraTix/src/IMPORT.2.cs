@@ -79,10 +79,8 @@ namespace GarraTix
 
         private void btnAuthOrgs_Click(object sender, EventArgs e)
         {
-#if GARRATIX_CLOUDS
             if (_selectedBrand == Brands.Name.TRIMBLE_AG) // Autorizar novas orgs para o AG da Trimble
                 GarraTix.Models.TRIMBLE_AG.AuthorizeOrgs();
-#endif
         }
 
         private void cbxOrgs_SelectedIndexChanged(object sender, EventArgs e) // trocar de empresa no AG da Trimble
@@ -99,10 +97,8 @@ namespace GarraTix
                 _currentOrgSelected = cbxOrgs.SelectedIndex;
                 // _currentOrgSelected must be a valid index into _LOrgs, so the combo order has to
                 // match _LOrgs.
-#if GARRATIX_CLOUDS
                 _trimbleAg.orgId = _trimbleAg._LOrgs[_currentOrgSelected].Id;
                 GetTrimbleAgCFT();
-#endif
             }
         }
         private void Convert2Shapefile(Teltano.GeoAPI.Featureset fs, string baseName, string CLIENTE = null, string FAZENDA = null, string TALHAO = null)

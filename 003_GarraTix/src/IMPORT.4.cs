@@ -1,10 +1,11 @@
-#if GARRATIX_CARDS
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using GarraTix.Models;
+using AGK_Translation_Loader;
+#if GARRATIX_CARDS
 using NetTopologySuite.Geometries;
 using Teltano.DateTimeUtils;
 using Teltano.FieldData.Models;
@@ -41,6 +42,7 @@ using Teltano.GeoJson.Models;
 using Teltano.JACTO.Models;
 using Teltano.ISOXML.Models;
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
+#endif
 
 namespace GarraTix
 {
@@ -48,6 +50,7 @@ namespace GarraTix
     {
 
         #region TRIMBLE_AG
+#if GARRATIX_CARDS
 
         /// <summary>
         /// Builds the client &gt; farm &gt; field tree from the catalog. Fields without a farm go
@@ -480,6 +483,7 @@ namespace GarraTix
                 }
             }
         }
+#endif
         
         private void ConnectTrimbleAg()
         {
@@ -563,17 +567,17 @@ namespace GarraTix
                     lbStatus.Text = I18n.TXT("@ObtendoDados") + ": " + cbxOrgs.SelectedItem?.ToString() + " - " + I18n.TXT("@Adapt_CLIENTE") + "...";
                     // Clients, farms and fields are requested in this order, one at a time, and
                     // each request is awaited before the next.
-                    Task<Teltano.TRIMBLE.AgAPI.Models.Clients> agClients =
+                    Task<object> agClients =
                         _trimbleAg.GetResource<Teltano.TRIMBLE.AgAPI.Models.Clients>(orgID, null);
                     agClients.ConfigureAwait(false).GetAwaiter().GetResult();
 
                     lbStatus.Text = I18n.TXT("@ObtendoDados") + ": " + cbxOrgs.SelectedItem?.ToString() + " - " + I18n.TXT("@Adapt_FAZENDA") + "...";
-                    Task<Teltano.TRIMBLE.AgAPI.Models.Farms> agFarms =
+                    Task<object> agFarms =
                         _trimbleAg.GetResource<Teltano.TRIMBLE.AgAPI.Models.Farms>(orgID, null);
                     agFarms.ConfigureAwait(false).GetAwaiter().GetResult();
 
                     lbStatus.Text = I18n.TXT("@ObtendoDados") + ": " + cbxOrgs.SelectedItem?.ToString() + " - " + I18n.TXT("@Adapt_TALHAO") + "...";
-                    Task<Teltano.TRIMBLE.AgAPI.Models.Fields> agFields =
+                    Task<object> agFields =
                         _trimbleAg.GetResource<Teltano.TRIMBLE.AgAPI.Models.Fields>(orgID, null);
                     agFields.ConfigureAwait(false).GetAwaiter().GetResult();
                 }
@@ -604,4 +608,3 @@ namespace GarraTix
         #endregion
     }
 }
-#endif

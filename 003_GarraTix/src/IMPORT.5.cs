@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -210,4 +209,3 @@ namespace GarraTix
         
     }
 }
-#endif

@@ -1,12 +1,13 @@
-#if GARRATIX_CLOUDS
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GarraTix.Models;
+#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
 using GarraTix.TAPModels;
+#endif
 using Teltano.GeoAPI;
 using Teltano.Utils;
 using AGK_Translation_Loader;
@@ -163,6 +164,7 @@ namespace GarraTix
             }
         }
 
+#if GARRATIX_CLOUDS
         /// <summary>
         /// Authenticates with the TAP cloud API once. The client is kept in the static
         /// TAP._apiClient and reused while it is non-null. _impInstance is switched to the TAP
@@ -603,6 +605,6 @@ namespace GarraTix
                 }
             }
         }
+#endif
     }
 }
-#endif

@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using System;
 using System.Linq;
 
@@ -79,4 +78,3 @@ namespace GarraTix
         }
     }
 }
-#endif

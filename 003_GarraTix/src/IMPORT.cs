@@ -101,9 +101,7 @@ namespace GarraTix
 
         private string secret;
 
-#if GARRATIX_CLOUDS
         private TRIMBLE_AG _trimbleAg = null;
-#endif
 
         private bool _haveReadContents = false;
 #if GARRATIX_CLOUDS
@@ -251,9 +249,7 @@ namespace GarraTix
 
             LiberaControles();
 
-#if GARRATIX_CLOUDS
             TRIMBLE_AG._apiClient = null;
-#endif
 
             // The license provider must be initialised before the feature is validated.
             Teltano.Licensing.LicenseProvider.Initialize(secret, Path.Combine(Utils.basePath, "DLLs"));

@@ -25,5 +25,13 @@ namespace Teltano.FieldData
             }
             return (fields, ada.Group);
         }
+
+        /// <summary>
+        /// O nome mais frequente entre as curvas (null quando nenhuma tem nome)
+        /// </summary>
+        public static string FindMostCommonName(List<AdaptiveCurve> curves)
+        {
+            return curves.Where(x => !string.IsNullOrEmpty(x.Name)).GroupBy(x => x.Name).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault();
+        }
     }
 }

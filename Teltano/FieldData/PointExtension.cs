@@ -112,5 +112,16 @@ namespace Teltano.FieldData
         {
             return points.Select(p => p.ToLatLong(zoneNumber, hemisphere)).ToList();
         }
+
+        /// <summary>
+        /// Afina a linha: mantém o primeiro ponto, os que distam ao menos espacamento do último mantido, e o último
+        /// </summary>
+        public static List<Point> Espacamento_Minimo(this List<Point> points, double espacamento)
+        {
+            var ret = new List<Point>();
+            for (int i = 0; i < points.Count; i++)
+                if (i == 0 || i == points.Count - 1 || points[i].Distance(ret[ret.Count - 1]) >= espacamento) ret.Add(points[i]);
+            return ret;
+        }
     }
 }

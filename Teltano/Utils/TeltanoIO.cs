@@ -21,5 +21,18 @@ namespace Teltano.Utils
             if (System.Environment.OSVersion.Platform == System.PlatformID.Unix) Process.Start(new ProcessStartInfo("xdg-open", url) { UseShellExecute = true });
             else Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
+
+        /// <summary>
+        /// Roda o programa com os argumentos; com wait, espera o fim e devolve o código de saída (senão 0)
+        /// </summary>
+        public static int OpenEXE(string path, string args, bool wait)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo(path, args) { UseShellExecute = false }))
+            {
+                if (!wait) return 0;
+                p.WaitForExit();
+                return p.ExitCode;
+            }
+        }
     }
 }

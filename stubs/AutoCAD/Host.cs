@@ -521,10 +521,30 @@ namespace Autodesk.AutoCAD.Host
                     }
                 case TreeView tv:
                     {
+                        if (v.StartsWith("+"))
+                        {
+                            // "+text" opens the node as a click on its expander does (BeforeExpand runs; Mono marks a node
+                            // opened while childless as open, so it is closed first)
+                            TreeNode open = Nodes(tv.Nodes).FirstOrDefault(x => string.Equals(x.Text, v.Substring(1), StringComparison.OrdinalIgnoreCase));
+                            if (open == null) throw new ArgumentException("no node \"" + v.Substring(1) + "\" in " + tv.Name);
+                            open.Collapse(); open.Expand();
+                            break;
+                        }
                         bool on = !v.StartsWith("~"); string text = on ? v : v.Substring(1);
                         TreeNode node = Nodes(tv.Nodes).FirstOrDefault(x => string.Equals(x.Text, text, StringComparison.OrdinalIgnoreCase));
                         if (node == null) throw new ArgumentException("no node \"" + text + "\" in " + tv.Name);
-                        if (tv.CheckBoxes) node.Checked = on; else tv.SelectedNode = node;
+                        if (tv.CheckBoxes) node.Checked = on;
+                        else
+                        {
+                            // picked with a click on its text, as a user picks it (AfterSelect says ByMouse)
+                            node.EnsureVisible();
+                            var r = node.Bounds;
+                            var click = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+                            if (!r.IsEmpty)
+                                foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tv, new object[] { click });
+                            if (tv.SelectedNode != node) tv.SelectedNode = node;
+                        }
                         break;
                     }
                 case DateTimePicker d: d.Value = DateTime.Parse(v, CultureInfo.InvariantCulture); break;

@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using AGK_Translation_Loader;
 using System;
 using System.Collections.Generic;
@@ -72,4 +71,3 @@ namespace GarraTix.Models
         #endregion public methodss
     }
 }
-#endif

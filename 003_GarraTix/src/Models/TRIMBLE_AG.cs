@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using AGK_Translation_Loader;
 using Newtonsoft.Json;
 using System;
@@ -423,7 +422,7 @@ namespace GarraTix.Models
                 string BndName = bnd.Name;
                 if (!String.IsNullOrEmpty(BndName)) name = BndName;
                 areaTot += bnd.Area;
-                Polygon Pol = bnd.Points.ToTrimbleAgGeometry();
+                Polygon Pol = bnd.Points.ToTrimbleAgGeometry(null);
                 var (exists, Index) = BoundaryExists(Pol, LExistingBoundaries);
                 if (!exists)
                 {
@@ -431,16 +430,15 @@ namespace GarraTix.Models
                     Dictionary<string, Polygon> bndPair = new Dictionary<string, Polygon>();
                     // A one-entry dictionary serves as a name/polygon pair and keeps insertion
                     // order in NewBoundaries.
-                    bndPair.Add(bnd.Name, Pol);
+                    bndPair.Add(name, Pol);
                     NewBoundaries.Add(bndPair);
                 }
                 else
                 {
                     //UPDATE
-                    LExistingBoundaries[Index].Name = bnd.Name;
                     // Dictionary.Add throws if two input shapes match the same existing boundary
                     // Id. That exception aborts the whole field export.
-                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, bnd.Name);
+                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, name);
                 }
             }
 
@@ -451,20 +449,19 @@ namespace GarraTix.Models
                 string name = I18n.TXT("@CNH_Gravacao_CabeceiraExt_Nome");
                 string BndName = bnd.Name;
                 if (!String.IsNullOrEmpty(BndName)) name = BndName;
-                Polygon Pol = bnd.Points.ToTrimbleAgGeometry();
+                Polygon Pol = bnd.Points.ToTrimbleAgGeometry(null);
                 var (exists, Index) = BoundaryExists(Pol, LExistingBoundaries);
                 if (!exists)
                 {
                     //CREATE
                     Dictionary<string, Polygon> bndPair = new Dictionary<string, Polygon>();
-                    bndPair.Add(bnd.Name, Pol);
+                    bndPair.Add(name, Pol);
                     NewBoundaries.Add(bndPair);
                 }
                 else
                 {
                     //UPDATE
-                    LExistingBoundaries[Index].Name = bnd.Name;
-                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, bnd.Name);
+                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, name);
                 }
             }
 
@@ -475,20 +472,19 @@ namespace GarraTix.Models
                 string name = I18n.TXT("@CNH_Gravacao_CabeceiraInt_Nome");
                 string BndName = bnd.Name;
                 if (!String.IsNullOrEmpty(BndName)) name = BndName;
-                Polygon Pol = bnd.Points.ToTrimbleAgGeometry();
+                Polygon Pol = bnd.Points.ToTrimbleAgGeometry(null);
                 var (exists, Index) = BoundaryExists(Pol, LExistingBoundaries);
                 if (!exists)
                 {
                     //CREATE
                     Dictionary<string, Polygon> bndPair = new Dictionary<string, Polygon>();
-                    bndPair.Add(bnd.Name, Pol);
+                    bndPair.Add(name, Pol);
                     NewBoundaries.Add(bndPair);
                 }
                 else
                 {
                     //UPDATE
-                    LExistingBoundaries[Index].Name = bnd.Name;
-                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, bnd.Name);
+                    ExistingBoundaries.Add(LExistingBoundaries[Index].Id, name);
                 }
             }
 
@@ -515,6 +511,8 @@ namespace GarraTix.Models
                     {
                         //UPDATE
                         _apiClient.UpdateFieldBoundary(orgId, item.Id, field.Id, newName, item.Geometry).ConfigureAwait(false).GetAwaiter().GetResult();
+                        // the cached copy takes the new name only once it is sent
+                        item.Name = newName;
                     }
                     if (item.IsRetired)
                     {
@@ -561,7 +559,7 @@ namespace GarraTix.Models
                 string name = I18n.TXT("@CNH_Gravacao_LimiteInt_Nome");
                 string BndName = bnd.Name;
                 if (!String.IsNullOrEmpty(BndName)) name = BndName;
-                Polygon Pol = bnd.Points.ToTrimbleAgGeometry();
+                Polygon Pol = bnd.Points.ToTrimbleAgGeometry(null);
                 // Internal boundaries are always created as obstacles without a duplicate check,
                 // so re-exporting the same field adds them again.
                 _apiClient.CreateObstacle(orgId, field.Id, name, Pol).ConfigureAwait(false).GetAwaiter().GetResult();
@@ -699,16 +697,15 @@ namespace GarraTix.Models
                         {
                             //CREATE
                             Dictionary<string, LineString> ablPair = new Dictionary<string, LineString>();
-                            ablPair.Add(item.Name, Line);
+                            ablPair.Add(abName, Line);
                             NewGuidanceLines.Add(ablPair);
                         }
                         else
                         {
                             //UPDATE
-                            LExistingGuidanceLines[Index].Name = item.Name;
                             // Add throws if two input lines match the same existing guidance line
                             // Id.
-                            ExistingGuidanceLines.Add(LExistingGuidanceLines[Index].Id, item.Name);
+                            ExistingGuidanceLines.Add(LExistingGuidanceLines[Index].Id, abName);
                         }
 
                     }
@@ -753,14 +750,13 @@ namespace GarraTix.Models
                         {
                             //CREATE
                             Dictionary<string, LineString> cabPair = new Dictionary<string, LineString>();
-                            cabPair.Add(item.Name, Line);
+                            cabPair.Add(abName, Line);
                             NewGuidanceLines.Add(cabPair);
                         }
                         else
                         {
                             //UPDATE
-                            LExistingGuidanceLines[Index].Name = item.Name;
-                            ExistingGuidanceLines.Add(LExistingGuidanceLines[Index].Id, item.Name);
+                            ExistingGuidanceLines.Add(LExistingGuidanceLines[Index].Id, abName);
                         }
                     }
                 }
@@ -789,6 +785,8 @@ namespace GarraTix.Models
                         {
                             //UPDATE
                             _apiClient.UpdateAB(orgId, item.Id, field.Id, newName, item.Geometry).ConfigureAwait(false).GetAwaiter().GetResult();
+                            // the cached copy takes the new name only once it is sent
+                            item.Name = newName;
                         }
                         if (item.IsRetired)
                         {
@@ -1343,12 +1341,13 @@ namespace GarraTix.Models
             // Convert.ToInt32 rounds half to even, so 2.5 -> 2 and 3.5 -> 4. Values that are not
             // GPSQuality members keep their numeric text.
             int numericValue = Convert.ToInt32(numero);
+#if GARRATIX_CARDS
             if (Enum.IsDefined(typeof(Trimble.Ag.FarmModel.GPSQuality), numericValue))
             {
                 result = ((Trimble.Ag.FarmModel.GPSQuality)numericValue).ToString();
             }
+#endif
             return result;
         }
     }
 }
-#endif

@@ -18,7 +18,6 @@ using TecRing = Teltano.GeoAPI.Ring;
 
 namespace GarraTix.Models
 {
-#if GARRATIX_CLOUDS
     /// <summary>
     /// Extension methods that convert geometries between the cloud service's models and the
     /// internal feature model, in both directions.
@@ -27,9 +26,10 @@ namespace GarraTix.Models
     {
         /// <summary>
         /// Dispatches on the Type string only, so the runtime class must match it or the cast
-        /// throws. An unrecognised type returns null rather than throwing.
+        /// throws. An unrecognised type returns null rather than throwing. Dynamic, so callers
+        /// assign the result straight to the Point, Line, Polygon or MultiPolygon they expect.
         /// </summary>
-        internal static object ToTcgGeometry(this Teltano.TRIMBLE.AgAPI.Models.Geometry geometry)
+        internal static dynamic ToTcgGeometry(this Teltano.TRIMBLE.AgAPI.Models.Geometry geometry)
         {
             switch (geometry.Type)
             {
@@ -234,7 +234,6 @@ namespace GarraTix.Models
 
     }
 
-#endif
     /// <summary>
     /// Compares sequences element by element, so two different list instances with equal contents
     /// match as dictionary keys.
