@@ -193,6 +193,8 @@ namespace Tests
             License.Grant("GEOAPI");
             string kml = System.IO.Path.GetTempFileName() + ".kml";
             System.IO.File.WriteAllText(kml, "<kml><Placemark><Polygon><outerBoundaryIs><LinearRing><coordinates>-51,-27,0 -50.99,-27,0 -50.99,-26.99,0 -51,-27,0</coordinates></LinearRing></outerBoundaryIs></Polygon></Placemark></kml>");
+            // the KML sets the drawing's system (kept in the registry): put the user's back afterwards
+            string key1 = AGE.SYNOREL.AGE_GETKEY("COO_01", "31982"), key2 = AGE.SYNOREL.AGE_GETKEY("COO_02", "SIRGAS 2000 / UTM zone 22S");
             try
             {
                 host.Run("GOCOO", "@txtKML=" + kml, "@btnKML");
@@ -200,7 +202,7 @@ namespace Tests
                 Assert.Equal(AGE.SYNOREL.LAY_FIELDS, field.Layer);
                 Assert.InRange(field.GetPoint2dAt(0).X, 499000, 501000);
             }
-            finally { System.IO.File.Delete(kml); }
+            finally { System.IO.File.Delete(kml); AGE.SYNOREL.AGE_SETKEY("COO_01", key1); AGE.SYNOREL.AGE_SETKEY("COO_02", key2); }
         }
     }
 }
