@@ -38,10 +38,10 @@ namespace MELROVAN
 				// A_ANGMIN is read as degrees; every step below divides a span in degrees by it to
 				// get the number of segments.
 				skipangle = Convert.ToDouble(acDoc.GetLispSymbol("A_ANGMIN"));
-				TypedValue[] filList = new TypedValue[5] { new TypedValue(70, "<OR"), new TypedValue(0, "ARC"), new TypedValue(0, "CIRCLE"), new TypedValue(0, "LWPOLYLINE"), new TypedValue(70, "OR>") };
+				TypedValue[] filList = new TypedValue[5] { new TypedValue(-4, "<OR"), new TypedValue(0, "ARC"), new TypedValue(0, "CIRCLE"), new TypedValue(0, "LWPOLYLINE"), new TypedValue(-4, "OR>") };
 				SelectionFilter filter = new SelectionFilter(filList);
 
-				acSSPrompt = ed.GetSelection();
+				acSSPrompt = ed.GetSelection(filter);
 
 				if (acSSPrompt.Status == PromptStatus.OK)
 				{

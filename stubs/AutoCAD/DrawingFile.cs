@@ -59,6 +59,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     sb.Append("\n    od ").Append(r.table).Append(": ").Append(string.Join(", ", r.values.Select((v, i) => (def != null && i < def.Fields.Count ? def.Fields[i].Name : "#" + i) + "=" + v)));
                 }
             }
+            // the layouts, each with what its sheet holds
+            if (db.NamedObjects.Contains("ACAD_LAYOUT"))
+                foreach (DBDictionaryEntry l in (DBDictionary)db.NamedObjects.GetAt("ACAD_LAYOUT").Obj)
+                {
+                    sb.Append("\nlayout ").Append(l.Key);
+                    foreach (ObjectId id in (BlockTableRecord)((Layout)l.Value.Obj).BlockTableRecordId.Obj)
+                    {
+                        var e = (Entity)id.Obj;
+                        sb.Append("\n  ").Append(e.Handle).Append(' ').Append(DBObject.DxfNameOf(e.GetType())).Append(" layer=").Append(e.Layer).Append(' ').Append(e.Describe());
+                    }
+                }
             return sb.ToString();
         }
 

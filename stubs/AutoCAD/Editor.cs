@@ -394,12 +394,29 @@ namespace Autodesk.AutoCAD.EditorInput
         public void UpdateScreen() { }
 
         ViewTableRecord view = new ViewTableRecord();
-        public ViewTableRecord GetCurrentView() => (ViewTableRecord)view.Snapshot();
-        public void SetCurrentView(ViewTableRecord value) { view = (ViewTableRecord)value.Snapshot(); }
+        /// <summary>In a layout's viewport (CVPORT 2 and up) the view is that viewport's; elsewhere the editor's own.</summary>
+        Viewport SheetViewport => doc.Database.SheetViewport(Convert.ToInt32(Application.GetSystemVariable("CVPORT")));
+        public ViewTableRecord GetCurrentView()
+        {
+            Viewport vp = SheetViewport;
+            if (vp == null) return (ViewTableRecord)view.Snapshot();
+            return new ViewTableRecord { CenterPoint = vp.viewCenter, Height = vp.viewHeight, Width = vp.viewHeight * vp.width / vp.height };
+        }
+        public void SetCurrentView(ViewTableRecord value)
+        {
+            Viewport vp = SheetViewport;
+            if (vp == null) { view = (ViewTableRecord)value.Snapshot(); return; }
+            vp.viewCenter = value.CenterPoint; vp.viewHeight = Math.Max(value.Height, value.Width * vp.height / vp.width);
+        }
         /// <summary>The active viewport record of the drawing's single tiled viewport.</summary>
         public ObjectId ActiveViewportId => ViewportTable.Active(doc.Database);
-        public void SwitchToModelSpace() { doc.Database.TileMode = true; }
-        public void SwitchToPaperSpace() { doc.Database.TileMode = false; }
+        /// <summary>In a layout with a viewport on its sheet, makes that viewport active (CVPORT 2); otherwise goes to the Model tab.</summary>
+        public void SwitchToModelSpace()
+        {
+            if (!doc.Database.TileMode && doc.Database.SheetViewport(2) != null) Application.SetSystemVariable("CVPORT", 2);
+            else doc.Database.TileMode = true;
+        }
+        public void SwitchToPaperSpace() { doc.Database.TileMode = false; Application.SetSystemVariable("CVPORT", 1); }
 
         // ---------- reading answers ----------
 

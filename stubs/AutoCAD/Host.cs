@@ -594,13 +594,15 @@ namespace Autodesk.AutoCAD.Host
         static void Draw(Session s, Document doc, string word, string rest)
         {
             Database db = doc.Database;
-            var tokens = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            string layer = null; double? elev = null, thick = null; bool close = false;
+            // a quoted value may hold spaces: LAYER="AGROCAD PLL"
+            var tokens = System.Text.RegularExpressions.Regex.Matches(rest, "(?:\"[^\"]*\"|[^\\s\"])+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value).ToList();
+            string layer = null; double? elev = null, thick = null, width = null; bool close = false;
             if (word != "_TEXT")
             {
                 foreach (var t in tokens.ToList())
                 {
-                    if (t.StartsWith("LAYER=", StringComparison.OrdinalIgnoreCase)) { layer = t.Substring(6); tokens.Remove(t); }
+                    if (t.StartsWith("LAYER=", StringComparison.OrdinalIgnoreCase)) { layer = t.Substring(6).Replace("\"", ""); tokens.Remove(t); }
+                    else if (t.StartsWith("WIDTH=", StringComparison.OrdinalIgnoreCase)) { width = double.Parse(t.Substring(6), CultureInfo.InvariantCulture); tokens.Remove(t); }
                     else if (t.StartsWith("ELEV=", StringComparison.OrdinalIgnoreCase)) { elev = double.Parse(t.Substring(5), CultureInfo.InvariantCulture); tokens.Remove(t); }
                     else if (t.StartsWith("THICKNESS=", StringComparison.OrdinalIgnoreCase)) { thick = double.Parse(t.Substring(10), CultureInfo.InvariantCulture); tokens.Remove(t); }
                     else if (t.Equals("CLOSE", StringComparison.OrdinalIgnoreCase)) { close = true; tokens.Remove(t); }
@@ -614,7 +616,9 @@ namespace Autodesk.AutoCAD.Host
                     {
                         var pl = new Polyline();
                         for (int i = 0; i < tokens.Count; i++) { var p = P(tokens[i]); pl.AddVertexAt(i, new Point2d(p.X, p.Y), 0, 0, 0); }
-                        pl.Closed = close; pl.Elevation = elev ?? 0; pl.Thickness = thick ?? 0; e = pl; break;
+                        pl.Closed = close; pl.Elevation = elev ?? 0; pl.Thickness = thick ?? 0; e = pl;
+                        if (width != null) pl.ConstantWidth = width.Value;
+                        break;
                     }
                 case "_LINE": e = new Line(P(tokens[0]), P(tokens[1])); break;
                 case "_POINT": e = new DBPoint(P(tokens[0])); break;

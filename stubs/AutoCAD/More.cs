@@ -284,14 +284,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     /// <summary>Layouts by name; the stand-in keeps the current one's name.</summary>
-    public class LayoutManager
+    public partial class LayoutManager
     {
         public static LayoutManager Current { get; } = new LayoutManager();
         string current = "Model";
         public string CurrentLayout
         {
             get => current;
-            set { current = value ?? "Model"; var db = HostApplicationServices.WorkingDatabase; if (db != null) db.TileMode = current.Equals("Model", StringComparison.OrdinalIgnoreCase); }
+            set
+            {
+                var db = HostApplicationServices.WorkingDatabase;
+                bool model = (value ?? "Model").Equals("Model", StringComparison.OrdinalIgnoreCase);
+                if (db != null && !model) Activate(db, value);
+                current = value ?? "Model"; if (db != null) db.TileMode = model;
+            }
         }
     }
 
@@ -331,14 +337,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        /// <summary>Copies objects into an owner block of this drawing (their layers come along), recording each source and copy.</summary>
+        /// <summary>Copies objects into an owner block of this or another drawing (their layers come along), recording each source and copy.</summary>
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
         {
             var owner = (BlockTableRecord)id.Obj;
             foreach (ObjectId src in identifiers)
             {
                 if (!(src.Obj is Entity e) || src.IsErased) continue;
-                CopyLayer(this, e.Layer);
+                CopyLayer(owner.db, e.Layer);
                 var c = (Entity)e.Clone();
                 c.db = null;
                 owner.AppendEntity(c);
