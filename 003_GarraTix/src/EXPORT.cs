@@ -17,27 +17,22 @@ using NetTopologySuite.Features;
 using Newtonsoft.Json;
 
 using Teltano.AGCO;
-#if GARRATIX_CARDS
 using Teltano.CNH;
-#endif
 using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.GeoJson;
-#if GARRATIX_CARDS
 using Teltano.ISOXML;
-#endif
 using Teltano.IO;
 using Teltano.JACTO;
-#if GARRATIX_CARDS
 using Teltano.JD;
-#endif
 using Teltano.Licensing;
-#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
-#endif
 using Teltano.STARA;
 #if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
+#endif
+#if !GARRATIX_CLOUDS
+using Teltano.TRIMBLE; // TRIMBLE_EXPORT (the cards) without the cloud code
 #endif
 #if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
@@ -90,9 +85,7 @@ namespace GarraTix
         /// </summary>
         private char letra = 'a';
         private string _charTemp = "$$$";
-#if GARRATIX_CARDS
         private CNH_EXPORT.ProductType _productType = CNH_EXPORT.ProductType.Planter;
-#endif
         /// <summary>
         /// The user's last segment choice, restored when the options are reset.
         /// </summary>
@@ -230,9 +223,7 @@ namespace GarraTix
             this.txtFolder.Text = _selectedFolder = _lastFolder = TreatDisplayFolders(Utils.CheckLastUsedFolder(_lastFolder));
             #endregion
 
-#if GARRATIX_CARDS
             Models.ADAPT.CheckAdaptPluginsPath();
-#endif
             // Throws DirectoryNotFoundException when no JD setups folder exists, so the dialog
             // cannot be built without one.
             CheckSetupsPath();
@@ -1354,7 +1345,6 @@ namespace GarraTix
                     }
                     AgcoExp = null;
                     // ISO
-#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     // The ISOXML plugin must be loaded before ISOXML_EXPORT is built. The TASKDATA
                     // cleanup above has already run, so when merging was declined only the new
@@ -1365,7 +1355,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlAgcoExp._exception;
                     isoxmlAgcoExp = null;
-#endif
                     break;
                 #endregion AGCO
 
@@ -1397,7 +1386,6 @@ namespace GarraTix
 
                 #region CNH
                 case Brands.Name.CNH:
-#if GARRATIX_CARDS
                     if (!ckbSplitFolderByFarm.Checked)
                     {
                         _ok = CNH_EXPORT.ExportCN1(secret, _mappedFolder, ckbSegmenta.Checked,
@@ -1438,9 +1426,6 @@ namespace GarraTix
                             isoxmlFarmExp = null;
                         }
                     }
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion
 
@@ -1483,7 +1468,6 @@ namespace GarraTix
                     }
                     FENDTExp = null;
                     // ISO
-#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp2 = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1491,7 +1475,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp2._exception;
                     isoxmlExp2 = null;
-#endif
                     break;
                 #endregion FENDT, VALTRA & MASSEY
 
@@ -1517,7 +1500,6 @@ namespace GarraTix
                         _ok = fjdExp.ExportSHP(field);
                     }
                     fjdExp = null;
-#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlFjdExp = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1525,7 +1507,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlFjdExp._exception;
                     isoxmlFjdExp = null;
-#endif
                     break;
                 #endregion FJD
 
@@ -1570,7 +1551,6 @@ namespace GarraTix
 
                 #region ISOXML
                 case Brands.Name.ISOXML:
-#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1578,9 +1558,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp._exception;
                     isoxmlExp = null;
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion ISOXML
 
@@ -1599,11 +1576,7 @@ namespace GarraTix
 
                 #region JD
                 case Brands.Name.JOHN_DEERE:
-#if GARRATIX_CARDS
                     _ok = ExportJD(newLFields, _mappedFolder);
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion JD
 
@@ -1662,7 +1635,6 @@ namespace GarraTix
                     double? ratePrecision = null;
                     if (ckbRate.Enabled && ckbRate.Checked)
                         ratePrecision = Convert.ToDouble(nudRate.Value);
-#if GARRATIX_CARDS
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.Precision_Planting);
                     PP_EXPORT ppExp = new PP_EXPORT(secret, _mappedFolder, ratePrecision);
                     foreach (Field field in newLFields)
@@ -1672,9 +1644,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = ppExp._exception;
                     ppExp = null;
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion PRECISION
 
@@ -1837,7 +1806,6 @@ namespace GarraTix
                         SaveLastUsedFolder(_mappedFolder);
                     }
                     // ISO
-#if GARRATIX_CARDS
                     MergeOrCleanISOFolder(_mappedFolder);
                     LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat.ISOXML);
                     ISOXML_EXPORT isoxmlExp3 = new ISOXML_EXPORT(secret, Models.ADAPT._pathAdaptPlugins, _mappedFolder, "/AGROCAD");
@@ -1845,7 +1813,6 @@ namespace GarraTix
                     if (!_ok)
                         _error = isoxmlExp3._exception;
                     isoxmlExp3 = null;
-#endif
 
                     break;
                 #endregion TOPCON
@@ -1867,7 +1834,6 @@ namespace GarraTix
 
                 #region TRIMBLE
                 case Brands.Name.TRIMBLE:
-#if GARRATIX_CARDS
                     TRIMBLE_EXPORT trimbleExp = new TRIMBLE_EXPORT(secret, _mappedFolder);
                     _ok = trimbleExp.Export_Trimble(newLFields, TRIMBLE_EXPORT.TrimbleFormat.Ag, ckbSegmenta.Checked, ckbAddFarmName.Checked, ckbNewFieldPerAdaptiveGroup.Checked, ckbJobNames.Checked);
                     if (!_ok)
@@ -1903,9 +1869,6 @@ namespace GarraTix
                         trimbleExp2 = null;
                     }
                     trimbleExp = null;
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion TRIMBLE
 
@@ -2416,7 +2379,6 @@ namespace GarraTix
         }
 
         // ADAPT
-#if GARRATIX_CARDS
         private void LoadAdaptPluginToMemory(Models.ADAPT.PluginFormat _tipoGS)
         {
             ADAPT adapt = new ADAPT("", EPSG_PROJ)
@@ -2518,7 +2480,6 @@ namespace GarraTix
         /// Lists only setup folders that contain setup.fds. Selecting index 0 copies the name into
         /// the profile box. Farm names are offered as profile names, each only once.
         /// </summary>
-#endif
         private void Populate_cbxJD_Setup()
         {
             DirectoryInfo dInfo = new DirectoryInfo(_pathJDSetups);
@@ -2576,6 +2537,7 @@ namespace GarraTix
             if (Directory.Exists(_pathJDDefaultSetup))
             {
                 String newPathSetup = Path.Combine(_pathJDDefaultSetup, @"AgroCAD\RCD\EIC", "setup.fds");
+                Directory.CreateDirectory(Path.GetDirectoryName(newPathSetup));
                 File.Copy(setupFile, newPathSetup, true);
             }
         }
@@ -2680,19 +2642,13 @@ namespace GarraTix
             switch (cbxProductType.SelectedIndex)
             {
                 case 0:
-#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Planter;
-#endif
                     break;
                 case 1:
-#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Sprayer;
-#endif
                     break;
                 case 2:
-#if GARRATIX_CARDS
                     _productType = CNH_EXPORT.ProductType.Spreader;
-#endif
                     break;
             }
         }

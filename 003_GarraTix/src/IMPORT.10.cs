@@ -89,16 +89,17 @@ namespace GarraTix
                 case Brands.Name.VERION:
                     PopulateFilesOnTreeView(_mappedFolder, "WorkReg.txt", "VERION");
                     break;
-#if GARRATIX_CARDS
-                case Brands.Name.TRIMBLE:
-                    PopulateAgData(_mappedFolder);
-                    break;
-                case Brands.Name.CNH:
-                    PopulateCN1(_mappedFolder);
-                    break;
                 case Brands.Name.ISOXML:
                     PopulateISOXML(_mappedFolder);
                     break;
+                case Brands.Name.TRIMBLE:
+                    PopulateAgData(_mappedFolder);
+                    break;
+#if GARRATIX_CARDS
+                case Brands.Name.CNH:
+                    PopulateCN1(_mappedFolder);
+                    break;
+#endif
                 case Brands.Name.PRECISION_PLANTING:
                     PopulatePP(_mappedFolder);
                     break;
@@ -108,7 +109,6 @@ namespace GarraTix
                 case Brands.Name.JOHN_DEERE:
                     PopulateContents(_mappedFolder);
                     break;
-#endif
                 default:
                     lbStatus.Text = _selectedBrand + ": " + new NotSupportedException().Message;
                     break;
@@ -151,18 +151,18 @@ namespace GarraTix
                 case Brands.Name.VERION:
                     ReadVERION(LFS);
                     break;
-#if GARRATIX_CARDS
                 case Brands.Name.TRIMBLE:
                     ReadAgData(LFS);
                     break;
-                case Brands.Name.CNH:
                 case Brands.Name.ISOXML:
+#if GARRATIX_CARDS
+                case Brands.Name.CNH:
+#endif
                 case Brands.Name.PRECISION_PLANTING:
                 case Brands.Name.FIELDVIEW:
                 case Brands.Name.JOHN_DEERE:
                     ReadAdapt(LFS);
                     break;
-#endif
 #if GARRATIX_CLOUDS
                 case Brands.Name.TOPCON_TAP_API:
                     ReadTAPItems(LFS);
@@ -282,11 +282,9 @@ namespace GarraTix
 
         private void tree_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
-#if GARRATIX_CARDS
             if (_selectedBrand == Brands.Name.CNH || _selectedBrand == Brands.Name.ISOXML || _selectedBrand == Brands.Name.AGCO
-                || _selectedBrand == Brands.Name.PRECISION_PLANTING || _selectedBrand == Brands.Name.FIELDVIEW)
-                FieldNodeExpandAdapt(e.Node);
-#endif
+                || _selectedBrand == Brands.Name.PRECISION_PLANTING || _selectedBrand == Brands.Name.FIELDVIEW || _selectedBrand == Brands.Name.JOHN_DEERE)
+                FieldNodeExpandAdapt(e);
 #if GARRATIX_CLOUDS
             if (_selectedBrand == Brands.Name.TRIMBLE_AG)
                 FieldNodeExpandTrimbleAg(e.Node);

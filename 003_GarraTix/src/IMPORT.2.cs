@@ -48,9 +48,7 @@ namespace GarraTix
 
         private void cbPerfil_SelectedIndexChanged(object sender, EventArgs e)
         {
-#if GARRATIX_CARDS
             PopulateContents(_mappedFolder);
-#endif
         }
 
         private void btnLimpaLogin_Click(object sender, EventArgs e)

@@ -1,9 +1,5 @@
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Common;
-#endif
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
-#endif
 #if GARRATIX_CARDS
 using CNHVoyager2;
 #endif
@@ -19,13 +15,9 @@ using static GarraTix.Models.Helpers;
 using Utils = Teltano.Utils;
 using System.Drawing;
 using Teltano.IO;
-#if GARRATIX_CARDS
 using Teltano.CNH;
-#endif
 using Teltano.JACTO;
-#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
-#endif
 using Teltano.STARA;
 #if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
@@ -314,7 +306,6 @@ namespace GarraTix
         /// </summary>
         private void PopulateAgData(string selectedFolder)
         {
-#if GARRATIX_CARDS
             var i = new GarraTix.Models.TRIMBLE(selectedFolder, EPSG_PROJ);
             _impInstance = i;
             if (i.InstanciaCartao())
@@ -337,7 +328,6 @@ namespace GarraTix
                 lbStatus.Text = AGK_Translation_Loader.I18n.TXT("@InvalidFolder");
                 statusStrip.Update();
             }
-#endif
         }
     }
 }

@@ -1,4 +1,3 @@
-#if GARRATIX_CARDS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,22 +5,38 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using GarraTix.Models;
 using NetTopologySuite.Geometries;
+#if GARRATIX_CARDS
 using Teltano.DateTimeUtils;
+#endif
+#if GARRATIX_CARDS
 using Teltano.FieldData.Models;
+#endif
 using Teltano.GeoAPI;
+#if GARRATIX_CARDS
 using Teltano.GeoAPI.Shapefile;
+#endif
 using Teltano.IO;
+#if GARRATIX_CARDS
 using Teltano.JD.Models;
+#endif
+#if GARRATIX_CARDS
 using Teltano.Topcon.Models;
+#endif
 using Teltano.Utils;
+#if GARRATIX_CARDS
 using Teltano.STARA.Models;
+#endif
 using System.Drawing;
-using DORLATIA_Translation_Loader;
+using AGK_Translation_Loader; // the translations' namespace (the first copy named another product's loader)
+#if GARRATIX_CARDS
 using static Teltano.Topcon.Models.Prescription;
+#endif
 using Trimble.Ag.FarmModel;
 using Trimble.Ag.FarmModel.Guidance;
 using Trimble.Ag.FarmModel.Spatial;
+#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.Extensions;
+#endif
 using Teltano.TRIMBLE;
 using Geometry = NetTopologySuite.Geometries.Geometry;
 using Line = Trimble.Ag.FarmModel.Spatial.Line;
@@ -31,16 +46,32 @@ using Field = Trimble.Ag.FarmModel.Field;
 using Client = Trimble.Ag.FarmModel.Client;
 using Farm = Trimble.Ag.FarmModel.Farm;
 using Convert = System.Convert;
+#if GARRATIX_CARDS
 using Teltano.GeoAPI.Print;
+#endif
 using Trimble.Ag.FarmModel.TMX;
+#if GARRATIX_CARDS
 using Trimble.Ag.DataTransfer;
+#endif
+#if GARRATIX_CARDS
 using View = Trimble.Ag.FarmModel.View;
+#endif
 using System.Data;
+#if GARRATIX_CARDS
 using Teltano.AGCO.Models;
+#endif
+#if GARRATIX_CARDS
 using Teltano.GeoJson.Models;
+#endif
+#if GARRATIX_CARDS
 using Teltano.JACTO.Models;
+#endif
+#if GARRATIX_CARDS
 using Teltano.ISOXML.Models;
+#endif
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
+#endif
 
 namespace GarraTix
 {
@@ -66,7 +97,9 @@ namespace GarraTix
             TreeNode[] foundTAL;
             TreeNode[] foundNodes;
 
-            List<Field> fields = new List<Field>();
+            // Fields with no farm are listed after the loops under the not-defined node (taken here, outside
+            // the farm loop, so a catalog without farms lists them too).
+            List<Field> fields = _catalog.Fields.Where(x => x.Farm == null).OrderBy(n => n.Name).ToList();
 
             // Clients are sorted by name, so the tree shows them alphabetically whatever order the
             // catalog uses.
@@ -98,9 +131,6 @@ namespace GarraTix
                     else
                         _nodeFAZ = foundFAZ[0];
 
-                    // Fields with no farm are collected here and listed after the loops under the
-                    // not-defined node.
-                    fields = _catalog.Fields.Where(x => x.Farm == null).OrderBy(n => n.Name).ToList();
 
                     // Only fields whose farm key matches the current farm. Fields with a null farm
                     // are excluded here to avoid a null dereference.
@@ -481,6 +511,7 @@ namespace GarraTix
             }
         }
         
+#if GARRATIX_CLOUDS
         private void ConnectTrimbleAg()
         {
             try
@@ -601,7 +632,7 @@ namespace GarraTix
                 Cursor.Current = Cursors.Default;
             }
         }
+#endif
         #endregion
     }
 }
-#endif

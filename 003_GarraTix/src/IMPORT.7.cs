@@ -1,4 +1,3 @@
-#if GARRATIX_CARDS
 using System;
 using System.Windows.Forms;
 using Teltano.AGCO;
@@ -10,36 +9,72 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 using Teltano.GeoJson;
+#if GARRATIX_CARDS
 using static GarraTix.Models.GPS3000;
+#endif
+#if GARRATIX_CARDS
 using static GarraTix.Models.Legado;
+#endif
+#if GARRATIX_CARDS
 using static GarraTix.Models.GPS2000;
+#endif
+#if GARRATIX_CARDS
 using Teltano.STARA.EO;
+#endif
+#if GARRATIX_CARDS
 using Teltano.STARA.Pontos_Canteiro;
+#endif
+#if GARRATIX_CARDS
 using Teltano.STARA.PSU;
+#endif
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 using Teltano.JD;
 using Teltano.IO;
+#if GARRATIX_CARDS
 using Teltano.Topcon;
+#endif
 using Teltano.JACTO;
 using Teltano.TRIMBLE;
+#if GARRATIX_CARDS
 using static GarraTix.Models.GP260;
+#endif
+#if GARRATIX_CARDS
 using Teltano.GeoAPI.Operations;
+#endif
+#if GARRATIX_CARDS
 using Teltano.AGCO.CSV;
+#endif
 using Newtonsoft.Json;
 using GarraTix.Models;
+#if GARRATIX_CARDS
 using GarraTix.Models.CNH;
+#endif
+#if GARRATIX_CARDS
 using static GarraTix.Models.PPV;
+#endif
 using Teltano.STARA;
 using System.Drawing;
 using System.Net.Http;
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ISOv4Plugin.ObjectModel;
+#endif
+#if GARRATIX_CARDS
 using Teltano.GeoAPI.Spatial;
+#endif
 using AGK_Translation_Loader;
+#if GARRATIX_CARDS
 using GarraTix.Models.Fieldview;
+#endif
+#if GARRATIX_CARDS
 using GarraTix.Models.FARMDOC.Current.ComputingDevice;
+#endif
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
+#endif
+#if GARRATIX_CARDS
 using Teltano.Shapefile.Core;
+#endif
 
 namespace GarraTix
 {
@@ -47,6 +82,7 @@ namespace GarraTix
     {
         #region Seleção
 
+#if GARRATIX_CARDS
         /// <summary>
         /// Builds the tree from two lists. LCFTG holds boundaries, guidance lines and similar
         /// items, and LCFTT holds field operations, which are merged into the existing client, farm
@@ -128,6 +164,7 @@ namespace GarraTix
                 }
             }
         }
+#endif
 
         void ReadAdapt(List<Featureset> LFS)
         {
@@ -492,4 +529,3 @@ namespace GarraTix
         #endregion
     }
 }
-#endif

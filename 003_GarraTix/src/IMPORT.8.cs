@@ -8,9 +8,7 @@ using Newtonsoft.Json;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using GarraTix.Models;
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
-#endif
 
 namespace GarraTix
 {

@@ -2,19 +2,13 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Linq;
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.Plugins;
-#endif
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
-#endif
 using System.Collections.Generic;
 using Brands = GarraTix.Utils.Brands;
 using Teltano.AGCO;
 using Teltano.Shapefile;
-#if GARRATIX_CARDS
 using Teltano.CNH;
-#endif
 #if GARRATIX_CLOUDS
 using Teltano.Topcon;
 #endif
@@ -22,12 +16,8 @@ using Teltano.Topcon;
 using Teltano.Topcon.TAP;
 #endif
 using System.Text;
-#if GARRATIX_CARDS
 using Teltano.ISOXML;
-#endif
-#if GARRATIX_CARDS
 using Teltano.JD;
-#endif
 using Teltano.JACTO;
 #if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
@@ -37,9 +27,7 @@ using Teltano.TRIMBLE.TAS_Cloud_API;
 #endif
 using Teltano.FieldData;
 using Teltano.STARA;
-#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
-#endif
 #if GARRATIX_CARDS
 using Teltano.PrecisionPlanting.Utils;
 #endif

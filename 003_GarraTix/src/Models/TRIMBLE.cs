@@ -8,23 +8,15 @@ using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.Utils;
 using System.Linq;
-#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.Guidance;
-#endif
-#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.Spatial;
-#endif
-#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel.TMX;
-#endif
-#if GARRATIX_CARDS
 using Pattern = Trimble.Ag.FarmModel.Guidance.Pattern;
-#endif
+using ABLine = Trimble.Ag.FarmModel.Guidance.ABLine; // Teltano.FieldData has an ABLine and a Headland too
+using Headland = Trimble.Ag.FarmModel.Guidance.Headland;
 using Feature = Teltano.GeoAPI.Feature;
 using Teltano.IO;
-#if GARRATIX_CARDS
 using Trimble.Ag.FarmModel;
-#endif
 using Teltano.Licensing;
 
 namespace GarraTix.Models
@@ -34,7 +26,6 @@ namespace GarraTix.Models
     /// </summary>
     class TRIMBLE
     {
-#if GARRATIX_CARDS
         #region Campos
         public enum TrimbleFormat
         {
@@ -787,7 +778,6 @@ namespace GarraTix.Models
             return texto;
         }
         #endregion Extrai Dados
-#endif
 
         #region CFT
         /// <summary>
@@ -869,7 +859,6 @@ namespace GarraTix.Models
             return guardian_input;
         }
 
-#if GARRATIX_CARDS
         /// <summary>
         /// Client, farm and field always come from the instance fields set in ExtraiDados. The
         /// other attributes are added only when given.
@@ -891,7 +880,6 @@ namespace GarraTix.Models
             return guardian_input;
         }
 
-#endif
         #region Acessórios
         internal static string NomeAmigavel(string tipo) {
             var n = tipo;

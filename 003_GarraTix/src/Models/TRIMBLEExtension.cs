@@ -1,4 +1,3 @@
-#if GARRATIX_CARDS
 using System.Collections.Generic;
 using Teltano.FieldData;
 using Tec = Trimble.Ag.FarmModel;
@@ -36,4 +35,3 @@ namespace GarraTix.Models
         }
     }
 }
-#endif
