@@ -1576,9 +1576,7 @@ namespace GarraTix
                 case Brands.Name.JD_OPSCENTER:
                     // Ops Center writes the JD files to a fresh temporary folder and hands its
                     // GS3_2630 subfolder to OPC. The temporary folder is deleted after OpenEXE
-                    // returns. On failure nothing is opened or deleted. The JD files come from
-                    // ExportJD, which stands with the John Deere cards.
-#if GARRATIX_CARDS
+                    // returns. On failure nothing is opened or deleted.
                     var (guid, tempFolder) = IO.GetTempFileNameAndPath();
                     var newGuid = guid;
                     var newFolder = tempFolder;
@@ -1592,9 +1590,6 @@ namespace GarraTix
                         OPC.OpenEXE("W", jdFolder);
                         IO.DeleteFolderRecursively2(_mFolder, true);
                     }
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion JD (OPSCENTER)
 

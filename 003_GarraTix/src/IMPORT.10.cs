@@ -96,11 +96,9 @@ namespace GarraTix
                 case Brands.Name.TRIMBLE:
                     PopulateAgData(_mappedFolder);
                     break;
-#if GARRATIX_CARDS
                 case Brands.Name.CNH:
                     PopulateCN1(_mappedFolder);
                     break;
-#endif
                 case Brands.Name.PRECISION_PLANTING:
                     PopulatePP(_mappedFolder);
                     break;
@@ -155,10 +153,10 @@ namespace GarraTix
                 case Brands.Name.TRIMBLE:
                     ReadAgData(LFS);
                     break;
-                case Brands.Name.ISOXML:
-#if GARRATIX_CARDS
                 case Brands.Name.CNH:
-#endif
+                    ReadCN1(LFS);
+                    break;
+                case Brands.Name.ISOXML:
                 case Brands.Name.PRECISION_PLANTING:
                 case Brands.Name.FIELDVIEW:
                 case Brands.Name.JOHN_DEERE:

@@ -481,6 +481,7 @@ namespace GarraTix
             }
         }
 
+#endif
         //=*=*********************************************
 
         private void PopulateCN1(string selectedFolder)
@@ -605,6 +606,5 @@ namespace GarraTix
                 }
             }
         }
-#endif
     }
 }

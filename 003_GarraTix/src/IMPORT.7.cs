@@ -47,9 +47,7 @@ using Teltano.AGCO.CSV;
 #endif
 using Newtonsoft.Json;
 using GarraTix.Models;
-#if GARRATIX_CARDS
-using GarraTix.Models.CNH;
-#endif
+using static GarraTix.Models.CNH;
 #if GARRATIX_CARDS
 using static GarraTix.Models.PPV;
 #endif
@@ -82,7 +80,6 @@ namespace GarraTix
     {
         #region Seleção
 
-#if GARRATIX_CARDS
         /// <summary>
         /// Builds the tree from two lists. LCFTG holds boundaries, guidance lines and similar
         /// items, and LCFTT holds field operations, which are merged into the existing client, farm
@@ -164,7 +161,6 @@ namespace GarraTix
                 }
             }
         }
-#endif
 
         void ReadAdapt(List<Featureset> LFS)
         {

@@ -1,4 +1,3 @@
-#if GARRATIX_CARDS
 using AGK_Translation_Loader;
 using Teltano.Licensing;
 using CNHVoyager2;
@@ -78,12 +77,14 @@ namespace GarraTix.Models
         internal bool InstanciaCartao()
         {
             CNHV2ClassFactory.CreateInstanceLic(_lic_key, out m_Card);
-            m_Card.OpenCard(this.nomeDir);
 
             if (m_Card == null)
                 return false;
             else
+            {
+                m_Card.OpenCard(this.nomeDir);
                 return true;
+            }
         }
 
         internal void AnalisaCartao()
@@ -959,4 +960,3 @@ namespace GarraTix.Models
         }
     }
 }
-#endif

@@ -9,11 +9,11 @@ using Teltano.IO;
 #endif
 using Teltano.Shapefile;
 using Teltano.Utils;
+using Point = Teltano.FieldData.Point;
 using TimeSpan = System.TimeSpan;
 
 namespace GarraTix.Models
 {
-#if GARRATIX_CARDS
     public static class CNHExtension
     {
         internal static Point ToTcgPoint(this CNHVoyager2.ICNHV2SpatialPoint POINT, int EPSG_IN = 4326, int EPSG_OUT = 4326)
@@ -36,7 +36,6 @@ namespace GarraTix.Models
             return Points;
         }
     }
-#endif
     internal class FENDT
     {
         internal static List<Featureset> ReadFendtZip(string zipFile, int epsgIn, int epsgOut)
