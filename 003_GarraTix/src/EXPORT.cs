@@ -6,9 +6,7 @@ using AgGateway.ADAPT.ApplicationDataModel.Prescriptions;
 #endif
 
 using GarraTix.Models;
-#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
-#endif
 
 using Microsoft.Win32;
 
@@ -39,9 +37,7 @@ using Teltano.STARA;
 #if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
 #endif
-#if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
-#endif
 #if GARRATIX_CLOUDS
 using AgApiModels = Teltano.TRIMBLE.AgAPI.Models;
 #endif
@@ -123,8 +119,8 @@ namespace GarraTix
         private string _pathJDDefaultSetup = Path.Combine(Utils.basePath, @"CONFIG\John Deere\Default\GS3_2630");
         private AGAreaManager.AREAS _areas_instance = new AGAreaManager.AREAS("AREAS_KEY_PLACEHOLDER", "ha");
 
-#if GARRATIX_CLOUDS
         private TAP _tap = null;
+#if GARRATIX_CLOUDS
         private Models.TRIMBLE_AG _trimbleAg = null;
 #endif
 
@@ -679,22 +675,18 @@ namespace GarraTix
                     case Brands.Name.TOPCON_TAP:
                         gbGeneric.Enabled = false;
                         gbSHP.Enabled = false;
-#if GARRATIX_CLOUDS
                         IMPORT_EXPORT tap = new IMPORT_EXPORT();
                         // Opens a separate modal dialog while this method is running.
                         tap.ShowDialog();
-#endif
                         break;
                     case Brands.Name.TOPCON_TAP_API:
                         btnFolder.Enabled = false;
                         gbGeneric.Enabled = false;
-#if GARRATIX_CLOUDS
                         TAP _tap = new TAP(4326);
                         if (ApiCredentials.Credencial_Ler() != null)
                             btnLimpaLogin.Enabled = true;
                         // ConnectTAP enables OK only after a successful login.
                         ConnectTAP();
-#endif
                         break;
                     case Brands.Name.TRIMBLE:
                         gbGeneric.Enabled = true;
@@ -1110,7 +1102,6 @@ namespace GarraTix
                 case Brands.Name.TOPCON_TAP_API:
                     // Forgets the session and the stored credentials, so the next connect asks for
                     // a login again. Does nothing if this dialog has no TAP instance.
-#if GARRATIX_CLOUDS
                     if (_tap != null)
                     {
                         TAP._apiClient = null;
@@ -1121,7 +1112,6 @@ namespace GarraTix
                         ApiCredentials.Credencial_Limpar();
                         btnLimpaLogin.Enabled = false;
                     }
-#endif
                     break;
             }
         }
@@ -1831,9 +1821,7 @@ namespace GarraTix
                     // successful shapefile export, before the ISOXML step runs.
                     if (_ok)
                     {
-#if GARRATIX_CLOUDS
                         IMPORT_EXPORT._lastFolder = _mappedFolder;
-#endif
                         SaveLastUsedFolder(_mappedFolder);
                     }
                     // ISO
@@ -1854,14 +1842,10 @@ namespace GarraTix
                 case Brands.Name.TOPCON_TAP_API:
                     // Loads the TAP client list before the upload. _tap must already have been
                     // connected by ConnectTAP.
-#if GARRATIX_CLOUDS
                     GetTAPCFT();
 
                     lbStatus.Text = AGK_Translation_Loader.I18n.TXT("@Uploading") + @", " + AGK_Translation_Loader.I18n.TXT("@PleaseWait") + @"...";
                     _ok = _tap.EXPORT(newLFields, false, exportFormat.SHP, this);
-#else
-                    _error = new NotSupportedException(_selectedBrand.ToString());
-#endif
                     break;
                 #endregion TOPCON_TAP
 
@@ -2204,7 +2188,6 @@ namespace GarraTix
             }
         }
 
-#if GARRATIX_CLOUDS
         #region API AG (TOPCON / TRIMBLE)
         /// <summary>
         /// The API client is static on TAP, so a login from an earlier dialog is reused, and
@@ -2274,6 +2257,7 @@ namespace GarraTix
             }
         }
 
+#if GARRATIX_CLOUDS
         #region TrimbleAg
         /// <summary>
         /// Opens the advanced panel so the organization list is visible. The static client is
@@ -2402,8 +2386,8 @@ namespace GarraTix
             }
         }
         #endregion
-        #endregion
 #endif
+        #endregion
 
         // Registry
         void SaveLastUsedFolder(String lastFolder)

@@ -27,12 +27,18 @@ namespace GarraTix
             tree.Nodes.Clear();
 
             LiberaControles();
-#if GARRATIX_CLOUDS
             switch (_selectedBrand)
             {
                 case Brands.Name.TOPCON_TAP_API:
                     ConnectTAP();
+                    // Conectado: a árvore cliente/fazenda/talhão da conta
+                    if (TAP._apiClient != null)
+                    {
+                        GetTAPCFT();
+                        if (_tap._LClients != null) PopulateTAPCFTs();
+                    }
                     break;
+#if GARRATIX_CLOUDS
                 case Brands.Name.TRIMBLE_AG:
                     ConnectTrimbleAg();
                     break;
@@ -40,8 +46,8 @@ namespace GarraTix
                     if (OPC.OpenEXE("r"))
                         PopulateFilesOnTreeView(Utils._DataFolder, OPC.GetImportedSHPs());
                     break;
-            }
 #endif
+            }
         }
 
         private void btnFolder_Click(object sender, EventArgs e)
@@ -163,10 +169,10 @@ namespace GarraTix
                     ReadAdapt(LFS);
                     break;
 #endif
-#if GARRATIX_CLOUDS
                 case Brands.Name.TOPCON_TAP_API:
                     ReadTAPItems(LFS);
                     break;
+#if GARRATIX_CLOUDS
                 case Brands.Name.TRIMBLE_AG:
                     ReadTrimbleAgItems(LFS);
                     break;
@@ -287,11 +293,11 @@ namespace GarraTix
                 || _selectedBrand == Brands.Name.PRECISION_PLANTING || _selectedBrand == Brands.Name.FIELDVIEW)
                 FieldNodeExpandAdapt(e.Node);
 #endif
+            if (_selectedBrand == Brands.Name.TOPCON_TAP_API)
+                FieldNodeExpandTAP(e);
 #if GARRATIX_CLOUDS
             if (_selectedBrand == Brands.Name.TRIMBLE_AG)
                 FieldNodeExpandTrimbleAg(e.Node);
-            else if (_selectedBrand == Brands.Name.TOPCON_TAP_API)
-                FieldNodeExpandTAP(e.Node);
 #endif
         }
 

@@ -57,7 +57,6 @@ namespace GarraTix
         {
             if (_selectedBrand == Brands.Name.TOPCON_TAP_API)  // Limpar credenciais para Topcon
             {
-#if GARRATIX_CLOUDS
                 if (_tap != null)
                 {
                     // The tree is cleared before the clients are dropped, so no node refers to a
@@ -73,7 +72,6 @@ namespace GarraTix
                     OAuth2.ApiCredentials.Credencial_Limpar();
                     btnLimpaLogin.Enabled = false;
                 }
-#endif
             }
         }
 

@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,6 +21,7 @@ namespace GarraTix
 
     public partial class IMPORT : Form
     {
+#if GARRATIX_CLOUDS
         /// <summary>
         /// Field nodes are filled on first expand only. A field that has not been read yet holds a
         /// single placeholder child whose text is _charTemp. Once it is replaced with real items,
@@ -163,6 +163,7 @@ namespace GarraTix
             }
         }
 
+#endif
         /// <summary>
         /// Authenticates with the TAP cloud API once. The client is kept in the static
         /// TAP._apiClient and reused while it is non-null. _impInstance is switched to the TAP
@@ -480,6 +481,7 @@ namespace GarraTix
         }
 
         //=*=*********************************************
+#if GARRATIX_CLOUDS
 
         private void PopulateCN1(string selectedFolder)
         {
@@ -603,6 +605,6 @@ namespace GarraTix
                 }
             }
         }
+#endif
     }
 }
-#endif

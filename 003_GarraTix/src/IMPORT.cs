@@ -15,12 +15,8 @@ using Teltano.Shapefile;
 #if GARRATIX_CARDS
 using Teltano.CNH;
 #endif
-#if GARRATIX_CLOUDS
 using Teltano.Topcon;
-#endif
-#if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
-#endif
 using System.Text;
 #if GARRATIX_CARDS
 using Teltano.ISOXML;
@@ -48,9 +44,7 @@ using System.Drawing.Drawing2D;
 using GarraTix.Models;
 using static GarraTix.Utils;
 using Teltano.GeoJson;
-#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
-#endif
 using Point = System.Drawing.Point;
 
 namespace GarraTix
@@ -106,9 +100,7 @@ namespace GarraTix
 #endif
 
         private bool _haveReadContents = false;
-#if GARRATIX_CLOUDS
         private TAP _tap = null;
-#endif
 
         private System.ComponentModel.IContainer components = null;
         private StatusStrip statusStrip;
@@ -658,21 +650,17 @@ namespace GarraTix
                             ckbAtts.Enabled = false;
                             gbPercent.Enabled = false;
                             tipolog = "";
-#if GARRATIX_CLOUDS
                             var teste = new IMPORT_EXPORT();
                             teste.ShowDialog();
-#endif
                             break;
                         }
                     // The clear-login button is enabled only when stored credentials already
                     // exist. This case has no braces and leaves the hint empty.
                     case Brands.Name.TOPCON_TAP_API:
-#if GARRATIX_CLOUDS
                         var teste1 = new TAP(4326);
 
                         if (ApiCredentials.Credencial_Ler() != null)
                             btnLimpaLogin.Enabled = true;
-#endif
 
                         gbGeneric.Enabled = true;
                         btnFolder.Enabled = false;

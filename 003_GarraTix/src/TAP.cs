@@ -1,4 +1,3 @@
-#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
 using GarraTix.TAPModels;
 using System;
@@ -12,11 +11,17 @@ using GarraTix;
 using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.GeoJson;
+#if GARRATIX_CARDS
 using Teltano.JD.Adapt;
+#endif
 using Teltano.Licensing;
+#if GARRATIX_CARDS
 using Teltano.JD;
+#endif
 using Teltano.Shapefile;
+#if GARRATIX_CARDS
 using GarraTix.Enums;
+#endif
 using Teltano.Utils;
 using RestSharp;
 using Teltano.JACTO;
@@ -27,7 +32,9 @@ using Brands = GarraTix.Models.Brands;
 using IO = Teltano.IO.IO;
 using AGK_Translation_Loader;
 using Teltano.STARA;
+#if GARRATIX_CARDS
 using Teltano.PrecisionPlanting;
+#endif
 
 namespace GarraTix
 {
@@ -151,6 +158,8 @@ namespace GarraTix
                         break;
                     }
             }
+            // As bases fixas dão lugar às da configuração (tap.txt), quando ela existe
+            ApiURLs.LerConfiguracao();
 
             // response_mode=query asks the authorization server to return the code in the callback
             // URL's query string.
@@ -1062,7 +1071,8 @@ namespace GarraTix
                 RestRequest request = new RestRequest(endpoint, Method.Post);
 
                 request.AlwaysMultipartFormData = true;
-                request.AddFile(contentType, filePath);
+                // O arquivo vai no campo "file" do formulário; o tipo do conteúdo é o do zip
+                request.AddFile("file", filePath, contentType);
 
                 RestResponse response = _apiClient.client.ExecuteAsync(request).Result;
                 // Only a 200 status counts as success. Any other status, including other 2xx
@@ -1152,4 +1162,3 @@ namespace GarraTix
 
     }
 }
-#endif

@@ -5,6 +5,11 @@ namespace Teltano.Utils
     public static class TeltanoIO
     {
         /// <summary>
+        /// Pasta dos dados baixados dos serviços (cliente\fazenda\talhão)
+        /// </summary>
+        public static string _DadosPath = @"C:\Teltano\AgroCAD\Data";
+
+        /// <summary>
         /// Abre o arquivo ou a pasta com o programa associado pelo sistema
         /// </summary>
         public static void OpenFileOrFolder(string path, string args)

@@ -519,12 +519,22 @@ namespace Autodesk.AutoCAD.Host
                         if (lv.CheckBoxes) item.Checked = on; else item.Selected = on;
                         break;
                     }
+                case TreeView tv when v.StartsWith("+"):
+                    {
+                        // "+text" opens the node's branch, as a click on its plus sign
+                        TreeNode node = Nodes(tv.Nodes).FirstOrDefault(x => string.Equals(x.Text, v.Substring(1), StringComparison.OrdinalIgnoreCase));
+                        if (node == null) throw new ArgumentException("no node \"" + v.Substring(1) + "\" in " + tv.Name);
+                        // Mono keeps a node opened while it had no children as opened; Windows does not
+                        if (node.IsExpanded) node.Collapse();
+                        node.Expand();
+                        break;
+                    }
                 case TreeView tv:
                     {
                         bool on = !v.StartsWith("~"); string text = on ? v : v.Substring(1);
                         TreeNode node = Nodes(tv.Nodes).FirstOrDefault(x => string.Equals(x.Text, text, StringComparison.OrdinalIgnoreCase));
                         if (node == null) throw new ArgumentException("no node \"" + text + "\" in " + tv.Name);
-                        if (tv.CheckBoxes) node.Checked = on; else tv.SelectedNode = node;
+                        if (tv.CheckBoxes) node.Checked = on; else ClickNode(tv, node);
                         break;
                     }
                 case DateTimePicker d: d.Value = DateTime.Parse(v, CultureInfo.InvariantCulture); break;
@@ -532,6 +542,17 @@ namespace Autodesk.AutoCAD.Host
                 case Control k: k.Text = v; break;
                 case ToolStripItem i: i.Text = v; break;
             }
+        }
+
+        /// <summary>A click on the node's text: the tree selects it as a user's (mouse) choice.</summary>
+        static void ClickNode(TreeView tv, TreeNode node)
+        {
+            node.EnsureVisible();
+            var r = node.Bounds;
+            var click = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tv, new object[] { click });
+            if (tv.SelectedNode != node) tv.SelectedNode = node;
         }
 
         static IEnumerable<TreeNode> Nodes(TreeNodeCollection c)
