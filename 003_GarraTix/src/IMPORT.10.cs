@@ -29,11 +29,15 @@ namespace GarraTix
             LiberaControles();
             switch (_selectedBrand)
             {
-#if GARRATIX_CLOUDS
                 case Brands.Name.TOPCON_TAP_API:
                     ConnectTAP();
+                    // Conectado: a árvore cliente/fazenda/talhão da conta
+                    if (TAP._apiClient != null)
+                    {
+                        GetTAPCFT();
+                        if (_tap._LClients != null) PopulateTAPCFTs();
+                    }
                     break;
-#endif
                 case Brands.Name.TRIMBLE_AG:
                     ConnectTrimbleAg();
                     break;
@@ -162,11 +166,9 @@ namespace GarraTix
                 case Brands.Name.JOHN_DEERE:
                     ReadAdapt(LFS);
                     break;
-#if GARRATIX_CLOUDS
                 case Brands.Name.TOPCON_TAP_API:
                     ReadTAPItems(LFS);
                     break;
-#endif
                 case Brands.Name.TRIMBLE_AG:
                     ReadTrimbleAgItems(LFS);
                     break;
@@ -286,10 +288,8 @@ namespace GarraTix
                 FieldNodeExpandAdapt(e);
             if (_selectedBrand == Brands.Name.TRIMBLE_AG)
                 FieldNodeExpandTrimbleAg(e);
-#if GARRATIX_CLOUDS
             else if (_selectedBrand == Brands.Name.TOPCON_TAP_API)
-                FieldNodeExpandTAP(e.Node);
-#endif
+                FieldNodeExpandTAP(e);
         }
 
         private void tree_AfterCheck(object sender, TreeViewEventArgs e)

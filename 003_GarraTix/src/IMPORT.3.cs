@@ -19,12 +19,8 @@ using Teltano.CNH;
 using Teltano.JACTO;
 using Teltano.PrecisionPlanting;
 using Teltano.STARA;
-#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
-#endif
-#if GARRATIX_CLOUDS
 using Teltano.Topcon;
-#endif
 using Teltano.AGCO;
 #if GARRATIX_CARDS
 using AgGateway.ADAPT.Representation;

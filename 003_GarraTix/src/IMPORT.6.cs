@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GarraTix.Models;
-#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
 using GarraTix.TAPModels;
-#endif
 using Teltano.GeoAPI;
 using Teltano.Utils;
 using AGK_Translation_Loader;
@@ -164,7 +162,6 @@ namespace GarraTix
             }
         }
 
-#if GARRATIX_CLOUDS
         /// <summary>
         /// Authenticates with the TAP cloud API once. The client is kept in the static
         /// TAP._apiClient and reused while it is non-null. _impInstance is switched to the TAP
@@ -481,7 +478,6 @@ namespace GarraTix
             }
         }
 
-#endif
         //=*=*********************************************
 
         private void PopulateCN1(string selectedFolder)

@@ -9,20 +9,14 @@ using Brands = GarraTix.Utils.Brands;
 using Teltano.AGCO;
 using Teltano.Shapefile;
 using Teltano.CNH;
-#if GARRATIX_CLOUDS
 using Teltano.Topcon;
-#endif
-#if GARRATIX_CLOUDS
 using Teltano.Topcon.TAP;
-#endif
 using System.Text;
 using Teltano.ISOXML;
 using Teltano.JD;
 using Teltano.JACTO;
-#if GARRATIX_CLOUDS
 using Teltano.TRIMBLE;
-#endif
-#if GARRATIX_CLOUDS
+#if GARRATIX_CARDS
 using Teltano.TRIMBLE.TAS_Cloud_API;
 #endif
 using Teltano.FieldData;
@@ -36,9 +30,7 @@ using System.Drawing.Drawing2D;
 using GarraTix.Models;
 using static GarraTix.Utils;
 using Teltano.GeoJson;
-#if GARRATIX_CLOUDS
 using GarraTix.OAuth2;
-#endif
 using Point = System.Drawing.Point;
 
 namespace GarraTix
@@ -92,9 +84,7 @@ namespace GarraTix
         private TRIMBLE_AG _trimbleAg = null;
 
         private bool _haveReadContents = false;
-#if GARRATIX_CLOUDS
         private TAP _tap = null;
-#endif
 
         private System.ComponentModel.IContainer components = null;
         private StatusStrip statusStrip;
@@ -642,21 +632,17 @@ namespace GarraTix
                             ckbAtts.Enabled = false;
                             gbPercent.Enabled = false;
                             tipolog = "";
-#if GARRATIX_CLOUDS
                             var teste = new IMPORT_EXPORT();
                             teste.ShowDialog();
-#endif
                             break;
                         }
                     // The clear-login button is enabled only when stored credentials already
                     // exist. This case has no braces and leaves the hint empty.
                     case Brands.Name.TOPCON_TAP_API:
-#if GARRATIX_CLOUDS
                         var teste1 = new TAP(4326);
 
                         if (ApiCredentials.Credencial_Ler() != null)
                             btnLimpaLogin.Enabled = true;
-#endif
 
                         gbGeneric.Enabled = true;
                         btnFolder.Enabled = false;
