@@ -51,5 +51,20 @@ namespace Teltano.Utils
         {
             return units?.Trim();
         }
+
+        /// <summary>
+        /// Nome da unidade a partir do código ADAPT (unidade e expoente, ex.: "kg1ha-1" -> "kg/ha", "m1s-1" -> "m/s"); código sem expoente volta como veio
+        /// </summary>
+        public static string UnitNameFromAdapt(string code)
+        {
+            if (code == null) return null;
+            var partes = System.Text.RegularExpressions.Regex.Matches(code, @"([^\d-]+)(-?\d+)");
+            if (partes.Count == 0) return code;
+            string num = "", den = "";
+            foreach (System.Text.RegularExpressions.Match m in partes)
+                if (m.Groups[2].Value.StartsWith("-")) den += (den.Length > 0 ? "." : "") + m.Groups[1].Value;
+                else num += (num.Length > 0 ? "." : "") + m.Groups[1].Value;
+            return den.Length > 0 ? num + "/" + den : num;
+        }
     }
 }

@@ -20,12 +20,12 @@ namespace AgGateway.ADAPT.ApplicationDataModel.Common
 
 namespace AgGateway.ADAPT.ApplicationDataModel.ADM
 {
-    public class ApplicationDataModel
+    public partial class ApplicationDataModel
     {
         public Catalog Catalog { get; set; } = new Catalog();
     }
 
-    public class Catalog
+    public partial class Catalog
     {
         public string Description { get; set; }
         public List<Grower> Growers { get; set; } = new List<Grower>();

@@ -1,6 +1,10 @@
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
 using AgGateway.ADAPT.ApplicationDataModel.FieldBoundaries;
+using AgGateway.ADAPT.ApplicationDataModel.Common;
+using AgGateway.ADAPT.ApplicationDataModel.Equipment;
 using AgGateway.ADAPT.ApplicationDataModel.Guidance;
+using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
+using AgGateway.ADAPT.Representation.UnitSystem.ExtensionMethods;
 using AgGateway.ADAPT.ApplicationDataModel.Logistics;
 using AgGateway.ADAPT.Plugins;
 using AGK_Translation_Loader;
@@ -117,6 +121,12 @@ namespace GarraTix.Models
                 .Select(p => new Trajetorias { TIPO = NomeAmigavel(p is AbLine ? "ABLine" : "Curve"), NOME = p.Description, PADRAO = p }).ToList();
             card.FLAGS = cat.PointsOfInterest.Where(x => x.FieldId == card.TALHAO_ID)
                 .Select(x => new Flags { NOME_TELA = "(" + NomeAmigavel("Flag") + ") " + x.Description, PONTO = x }).ToList();
+            card.OPERACOES = _dataModel.Documents.LoggedData.Where(x => x.FieldId == card.TALHAO_ID).Select(x => new OperacaoCampo
+            {
+                NOME_TELA = "(" + (x.OperationData.FirstOrDefault()?.OperationType.ToString() ?? "") + ") " + x.Description, NOME_OPERACAO = x.Description,
+                PRODUTO = x.OperationData.SelectMany(o => o.ProductIds).Select(id => cat.Products.FirstOrDefault(p => p.Id.ReferenceId == id)?.Description).FirstOrDefault(),
+                PONTOS = x.OperationData.Sum(o => o.GetSpatialRecords().Count()), LOGS = new List<LoggedData> { x }, LOPDATAS = x.OperationData
+            }).ToList();
         }
 
         internal static string NomeAmigavel(string tipo)
@@ -181,11 +191,9 @@ namespace GarraTix.Models
                 fs.AddFeature(p);
                 return (true, fs);
             }
-#if GARRATIX_CARDS
             OperacaoCampo op = card.OPERACOES?.FirstOrDefault(x => itemText.StartsWith(x.NOME_TELA));
             if (op != null)
                 return ExtraiDadosOperacaoJD(op);
-#endif
             return (false, new Featureset(GeometryType.Unknown));
         }
 
@@ -234,10 +242,54 @@ namespace GarraTix.Models
         {
             internal string NOME_TELA, NOME_OPERACAO, PRODUTO;
             internal int PONTOS;
-#if GARRATIX_CARDS
             internal List<AgGateway.ADAPT.ApplicationDataModel.LoggedData.LoggedData> LOGS;
             internal List<AgGateway.ADAPT.ApplicationDataModel.LoggedData.OperationData> LOPDATAS;
-#endif
+        }
+
+        internal class MeterValue
+        {
+            internal string key, value, unit;
+        }
+
+        internal class SpatialValue
+        {
+            internal string productId;
+            internal double latitude, longitude;
+            internal double? elevation;
+            internal List<MeterValue> atts;
+            internal DateTime timeStamp;
+        }
+
+        /// <summary>As seções do implemento são os usos mais fundos da operação; a largura é a soma das larguras configuradas delas (m).</summary>
+        private List<DeviceElementUse> ProcessImplementSections(OperationData operationData, Catalog catalog, out double width)
+        {
+            width = 0;
+            int fundo = operationData.DeviceElementUses.Count > 0 ? operationData.DeviceElementUses.Max(x => x.Depth) : 0;
+            List<DeviceElementUse> secoes = operationData.DeviceElementUses.Where(x => x.Depth == fundo).ToList();
+            foreach (DeviceElementUse sec in secoes)
+                if (catalog.DeviceElementConfigurations.FirstOrDefault(x => x.Id.ReferenceId == sec.DeviceConfigurationId) is ImplementConfiguration c && c.Width != null)
+                    width += c.Width.Value.ConvertToUnit(new UnitOfMeasure { Code = "m" }.ToInternalUom());
+            return secoes;
+        }
+
+        private Dictionary<DeviceElementUse, List<WorkingData>> GetMetersBySection(List<DeviceElementUse> secoes)
+        {
+            return secoes.ToDictionary(x => x, x => x.GetWorkingDatas().ToList());
+        }
+
+        /// <summary>Um ponto por registro, no EPSG de saída, com o cliente/fazenda/talhão, o nome da operação e os medidores como atributos.</summary>
+        private Featureset ToFeatureset(List<SpatialValue> valores, string C, string F, string T, string opName, int EPSG)
+        {
+            var fs = new Featureset(GeometryType.Point) { EPSG = EPSG };
+            foreach (SpatialValue v in valores)
+            {
+                var p = new Point { point = new AgGateway.ADAPT.ApplicationDataModel.Shapes.Point { X = v.longitude, Y = v.latitude, Z = v.elevation }.ToTcgPoint(4326, EPSG) };
+                p.Attributes = new List<Attribute> { new Attribute("CLIENT", C), new Attribute("FARM", F), new Attribute("FIELD", T), new Attribute("NAME", opName) };
+                foreach (MeterValue m in v.atts)
+                    if (!p.Attributes.Any(a => a.Name == m.key)) p.Attributes.Add(new Attribute(m.key, m.value));
+                fs.AddFeature(p);
+            }
+            return fs;
         }
     }
 }

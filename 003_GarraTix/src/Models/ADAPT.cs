@@ -1,11 +1,12 @@
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Common;
 using AgGateway.ADAPT.ApplicationDataModel.Documents;
 using AgGateway.ADAPT.ApplicationDataModel.Equipment;
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
 using AgGateway.ADAPT.ApplicationDataModel.Logistics;
 using AgGateway.ADAPT.ApplicationDataModel.Products;
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.ReferenceLayers;
+#endif
 using AgGateway.ADAPT.ApplicationDataModel.Representations;
 using AgGateway.ADAPT.Representation.RepresentationSystem;
 using AgGateway.ADAPT.Representation.RepresentationSystem.ExtensionMethods;
@@ -17,11 +18,15 @@ using System.Data;
 using AgGateway.ADAPT.Plugins;
 using Teltano.FieldData;
 using Teltano.GeoAPI;
+#if GARRATIX_CARDS
 using Attribute = AgGateway.ADAPT.ApplicationDataModel.LoggedData.Attribute;
+#endif
 using Point = AgGateway.ADAPT.ApplicationDataModel.Shapes.Point;
 using Teltano.Utils;
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
+#if GARRATIX_CARDS
 using AgGateway.ADAPT.ISOv4Plugin.OG53;
+#endif
 
 namespace GarraTix.Models
 {
@@ -688,10 +693,9 @@ namespace GarraTix.Models
             IGrouping<string, SpatialValue>[] results = ordered.GroupBy((SpatialValue x) => x.productId).ToArray();
             if (results.Length != 0)
             {
-                // First throws when no group has the operation's product as its key. This can
-                // happen when the attribute path labels points with the first catalog product
-                // instead of operacao.PRODUTO.
-                IGrouping<string, SpatialValue> values_ = results.First(x => x.Key == operacao.PRODUTO);
+                // The attribute path labels points with the first catalog product instead of
+                // operacao.PRODUTO, so when no group has the operation's product the first group is taken.
+                IGrouping<string, SpatialValue> values_ = results.FirstOrDefault(x => x.Key == operacao.PRODUTO) ?? results[0];
                 ft = ToFeatureset(values_.ToList(), CLIENTE, FAZENDA, TALHAO, operacao.NOME_OPERACAO, EPSG_OUT);
             }
 
@@ -710,4 +714,3 @@ namespace GarraTix.Models
     }
 
 }
-#endif

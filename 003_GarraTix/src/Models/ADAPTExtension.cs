@@ -1,23 +1,15 @@
 using System.Collections.Generic;
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.LoggedData;
 using AgGateway.ADAPT.ApplicationDataModel.Representations;
-#endif
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.Representation.UnitSystem;
-#endif
 using Teltano.FieldData;
 using Teltano.GeoAPI;
-#if GARRATIX_CARDS
 using AgOps = AgGateway.ADAPT.ApplicationDataModel.LoggedData.OperationData;
-#endif
 using AgGateway.ADAPT.ApplicationDataModel.FieldBoundaries;
 using AgGateway.ADAPT.ApplicationDataModel.Logistics;
-#if GARRATIX_CARDS
 using AgGateway.ADAPT.ApplicationDataModel.Products;
-#endif
 
 namespace GarraTix.Models
 {
