@@ -1,8 +1,6 @@
 using AgGateway.ADAPT.ApplicationDataModel.Common;
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
-#if GARRATIX_CARDS
 using CNHVoyager2;
-#endif
 using NetTopologySuite.Features;
 using System;
 using Brands = GarraTix.Utils.Brands;

@@ -5,8 +5,7 @@ using System.Xml.XPath;
 using Teltano.FieldData;
 using Teltano.GeoAPI;
 using Teltano.IO;
-#if GARRATIX_CARDS
-#endif
+using Teltano.PrecisionPlanting;
 using Teltano.Shapefile;
 using Teltano.Utils;
 using Point = Teltano.FieldData.Point;

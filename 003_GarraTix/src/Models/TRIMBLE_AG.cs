@@ -1341,12 +1341,10 @@ namespace GarraTix.Models
             // Convert.ToInt32 rounds half to even, so 2.5 -> 2 and 3.5 -> 4. Values that are not
             // GPSQuality members keep their numeric text.
             int numericValue = Convert.ToInt32(numero);
-#if GARRATIX_CARDS
             if (Enum.IsDefined(typeof(Trimble.Ag.FarmModel.GPSQuality), numericValue))
             {
                 result = ((Trimble.Ag.FarmModel.GPSQuality)numericValue).ToString();
             }
-#endif
             return result;
         }
     }
