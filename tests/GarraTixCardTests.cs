@@ -51,32 +51,9 @@ namespace Tests
             return o;
         }
 
-        void Classified(string draw, string agkexport)
-        {
-            string handle = Run(draw).Trim().Split('\n').Last().Trim();
-            var db = host.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var apps = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
-                if (!apps.Has("AGKEXPORT"))
-                {
-                    var app = new RegAppTableRecord { Name = "AGKEXPORT" };
-                    apps.Add(app);
-                    tr.AddNewlyCreatedDBObject(app, true);
-                }
-                var ent = (Entity)tr.GetObject(db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0), OpenMode.ForWrite);
-                ent.XData = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"),
-                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, agkexport));
-                tr.Commit();
-            }
-        }
+        void Classified(string draw, string agkexport) => GarraTixDrawing.Classify(host, Run(draw), agkexport);
 
-        (string geometry, string data)[] Drawn(string layer)
-        {
-            var lines = Run("_LIST").Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-            return lines.Select((l, i) => (l, i)).Where(x => x.l.Contains(" layer=" + layer + " "))
-                .Select(x => (x.l + " " + lines.ElementAtOrDefault(x.i + 1)?.Trim(), lines.Skip(x.i + 1).TakeWhile(k => k.StartsWith(" ")).FirstOrDefault(k => k.Trim().StartsWith("od ")) ?? "")).ToArray();
-        }
+        (string geometry, string data)[] Drawn(string layer) => GarraTixDrawing.Drawn(Run("_LIST"), layer);
 
         /// <summary>Each point x,y of the list is drawn within a centimetre (the way through 4326 and back).</summary>
         static void Near(string geometry, params double[] xy)

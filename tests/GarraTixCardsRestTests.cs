@@ -55,25 +55,7 @@ namespace Tests
             return o;
         }
 
-        void Classified(string draw, string agkexport)
-        {
-            string handle = Run(draw).Trim().Split('\n').Last().Trim();
-            var db = host.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var apps = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
-                if (!apps.Has("AGKEXPORT"))
-                {
-                    var app = new RegAppTableRecord { Name = "AGKEXPORT" };
-                    apps.Add(app);
-                    tr.AddNewlyCreatedDBObject(app, true);
-                }
-                var ent = (Entity)tr.GetObject(db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0), OpenMode.ForWrite);
-                ent.XData = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"),
-                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, agkexport));
-                tr.Commit();
-            }
-        }
+        void Classified(string draw, string agkexport) => GarraTixDrawing.Classify(host, Run(draw), agkexport);
 
         /// <summary>A saved drawing with one field classified the legacy way: boundary, AB line and flag.</summary>
         void Farm()

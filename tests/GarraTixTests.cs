@@ -53,34 +53,9 @@ namespace Tests
             return o;
         }
 
-        /// <summary>Draws with the host input and tags the entity with the legacy classification (AGKEXPORT xdata).</summary>
-        void Classified(string draw, string agkexport)
-        {
-            string handle = Run(draw).Trim().Split('\n').Last().Trim();
-            var db = host.Database;
-            using (var tr = db.TransactionManager.StartTransaction())
-            {
-                var apps = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
-                if (!apps.Has("AGKEXPORT"))
-                {
-                    var app = new RegAppTableRecord { Name = "AGKEXPORT" };
-                    apps.Add(app);
-                    tr.AddNewlyCreatedDBObject(app, true);
-                }
-                var ent = (Entity)tr.GetObject(db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0), OpenMode.ForWrite);
-                ent.XData = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"),
-                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, agkexport));
-                tr.Commit();
-            }
-        }
+        void Classified(string draw, string agkexport) => GarraTixDrawing.Classify(host, Run(draw), agkexport);
 
-        /// <summary>The drawn entities of a layer: geometry line and object data line of _LIST.</summary>
-        (string geometry, string data)[] Drawn(string layer)
-        {
-            var lines = Run("_LIST").Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-            return lines.Select((l, i) => (l, i)).Where(x => x.l.Contains(" layer=" + layer + " "))
-                .Select(x => (x.l + " " + lines.ElementAtOrDefault(x.i + 1)?.Trim(), lines.Skip(x.i + 1).TakeWhile(k => k.StartsWith(" ")).FirstOrDefault(k => k.Trim().StartsWith("od ")) ?? "")).ToArray();
-        }
+        (string geometry, string data)[] Drawn(string layer) => GarraTixDrawing.Drawn(Run("_LIST"), layer);
 
         /// <summary>A saved drawing with one field classified the legacy way: boundary, AB line and flag.</summary>
         string Farm()
@@ -189,6 +164,39 @@ namespace Tests
             var points = Drawn("FIELD_POINTS");
             Assert.Equal(2, points.Length);
             Assert.All(points, p => Assert.Equal("", p.data));
+        }
+    }
+
+    /// <summary>What the GarraTix tests draw and read back through the host.</summary>
+    static class GarraTixDrawing
+    {
+        /// <summary>Tags the entity the host input just drew (its handle ends the output) with the legacy classification (AGKEXPORT xdata).</summary>
+        public static void Classify(Host host, string drawn, string agkexport)
+        {
+            string handle = drawn.Trim().Split('\n').Last().Trim();
+            var db = host.Database;
+            using (var tr = db.TransactionManager.StartTransaction())
+            {
+                var apps = (RegAppTable)tr.GetObject(db.RegAppTableId, OpenMode.ForWrite);
+                if (!apps.Has("AGKEXPORT"))
+                {
+                    var app = new RegAppTableRecord { Name = "AGKEXPORT" };
+                    apps.Add(app);
+                    tr.AddNewlyCreatedDBObject(app, true);
+                }
+                var ent = (Entity)tr.GetObject(db.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0), OpenMode.ForWrite);
+                ent.XData = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"),
+                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, agkexport));
+                tr.Commit();
+            }
+        }
+
+        /// <summary>The drawn entities of a layer in a _LIST output: geometry line and object data line.</summary>
+        public static (string geometry, string data)[] Drawn(string list, string layer)
+        {
+            var lines = list.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+            return lines.Select((l, i) => (l, i)).Where(x => x.l.Contains(" layer=" + layer + " "))
+                .Select(x => (x.l + " " + lines.ElementAtOrDefault(x.i + 1)?.Trim(), lines.Skip(x.i + 1).TakeWhile(k => k.StartsWith(" ")).FirstOrDefault(k => k.Trim().StartsWith("od ")) ?? "")).ToArray();
         }
     }
 }
