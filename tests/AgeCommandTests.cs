@@ -76,25 +76,29 @@ namespace Tests
         }
 
         [Fact]
-        public void ConnectPoints_ErasesThePointsAndReportsTheLineCount()
+        public void ConnectPoints_ChainsThePointsByNearestNeighbourIntoOneLine()
         {
             using (var host = Start())
             {
-                string output = host.Run("_POINT 0,0,0", "_POINT 10,0,0", "_POINT 20,0,0", "aeLIG", "ALL");
-                Assert.Contains("[MessageBox] : " + Entities(host).Count(e => e.Contains(" LWPOLYLINE ")), output);
-                Assert.DoesNotContain(Entities(host), e => e.Contains(" POINT "));
+                // Picked out of order: the chain from the first point goes to each nearest point not yet joined.
+                string output = host.Run("_POINT 0,0,0", "_POINT 20,0,0", "_POINT 10,0,0", "_POINT 30,0,0", "aeLIG", "ALL");
+                Assert.Contains("[MessageBox] : 4", output);
+                Assert.Contains(" vertices=4 length=30", Assert.Single(Entities(host)));
+                Assert.Contains(" 0,0 10,0 20,0 30,0", host.Run("_LIST"));
             }
         }
 
         [Fact]
-        public void MergeFields_ErasesTheOriginals()
+        public void MergeFields_ReplacesTheOriginalsByOneOutlineEnclosingBoth()
         {
             using (var host = Start())
             {
-                host.Run("_PLINE 0,0 10,0 10,10 0,10 CLOSE", "_PLINE 10,0 20,0 20,10 10,10 CLOSE", "ARAIO", "ALL");
-                var ents = Entities(host);
-                Assert.NotEmpty(ents);
-                Assert.All(ents, e => Assert.Contains(" layer=FIELDS ", e));
+                // Grown by 3, the 2-wide gap closes; shrunk back, the outline holds both fields and the gap (2 × 2500 + 2 × 50),
+                // less what the buffer's simplification (0.1 × 3) shaves off the edges.
+                host.Run("_PLINE 0,0 50,0 50,50 0,50 CLOSE", "_PLINE 52,0 102,0 102,50 52,50 CLOSE", "ARAIO", "ALL");
+                var ent = Assert.Single(Entities(host));
+                Assert.Contains(" layer=FIELDS ", ent);
+                Assert.InRange(double.Parse(ent.Substring(ent.IndexOf(" area=") + 6), System.Globalization.CultureInfo.InvariantCulture), 5075, 5100);
             }
         }
 

@@ -478,13 +478,13 @@ namespace AGE
         /// <returns></returns>
         public static List<Coord> AGE_CONNECT_POINTS(List<Coord> COORDS)
         {
-            List<Coord> newCoords = new List<Coord>();
+            List<Coord> newCoords = COORDS.Take(1).ToList();
             List<LineString> LCONNLIM = new List<LineString>();
-            List<Coord> TEMPCOORD = COORDS;
+            List<Coord> TEMPCOORD = COORDS.Skip(1).ToList();
             for (int i = 0; i < COORDS.Count; i++)
             {
                 double dist = double.MaxValue;
-                Point point = new Point(COORDS[i].X, COORDS[i].Y);
+                Point point = new Point(newCoords.Last().X, newCoords.Last().Y);
                 Coord NEWCD = new Coord();
                 for (int x = 0; x < TEMPCOORD.Count; x++)
                 {
@@ -500,6 +500,8 @@ namespace AGE
                         }
                     }
                 }
+                // The nearest point not yet chained (and its copies) continues the line.
+                if (dist < double.MaxValue) { newCoords.Add(NEWCD); TEMPCOORD.RemoveAll(NEWCD.Equals2D); }
             }
             return newCoords;
         }

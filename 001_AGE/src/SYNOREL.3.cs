@@ -561,8 +561,8 @@ namespace AGE
             List<Geometry> buff_ret = new List<Geometry>();
             foreach (List<Coordinate> LCOORDS in LLCOORDS)
             {
-                // Each coordinate list needs at least two points for a LineString.
-                LineString line = new LineString(LCOORDS.ToArray());
+                // Each coordinate list is a closed ring (at least four points) for a Polygon.
+                Polygon line = new Polygon(new LinearRing(LCOORDS.ToArray()));
                 Geometry buffered = line.Buffer(RAIO, bufferp);
                 if (buffered != null)
                     buff_ret.Add(buffered);
@@ -574,9 +574,8 @@ namespace AGE
                 for (int i = 1; i < buff_ret.Count; i++)
                     multi = multi.Union(buff_ret[i]);
 
-                // Applies the same grow-merge-shrink to the line buffers, so lines within about 2
-                // × RAIO merge into areas. A line with nothing near it shrinks back to zero width
-                // and can drop out, since empty parts are skipped below.
+                // Applies the same grow-merge-shrink to the area buffers, so areas within about 2
+                // × RAIO merge into one, while outer edges return close to where they were.
                 multi = multi.Buffer(-RAIO, bufferp);
 
                 buff_ret = new List<Geometry>();

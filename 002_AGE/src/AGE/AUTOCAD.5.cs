@@ -89,8 +89,8 @@ namespace AGE
                                     nl.Add(new Coordinate(pline.GetPoint2dAt(v).X, pline.GetPoint2dAt(v).Y));
                                 }
                                 // Fewer than 3 vertices cannot enclose an area, so such polylines
-                                // are left out of the merge.
-                                if (nl.Count > 2) plines.Add(nl);
+                                // are left out of the merge; the others go as closed rings.
+                                if (nl.Count > 2) { nl.CloseRing(); plines.Add(nl); }
                             }
                         }
                         if (plines.Count > 0)
