@@ -16,14 +16,14 @@ namespace Tests
     public class GarraTixCardTests : IDisposable
     {
         readonly Host host;
-        readonly string dir, root;
+        readonly string dir;
         readonly ITestOutputHelper log;
 
         public GarraTixCardTests(ITestOutputHelper log)
         {
             this.log = log;
             dir = Path.Combine(Path.GetTempPath(), "garratix-cards-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            root = Drives.Use(dir);
+            Drives.Use(dir);
             License.Login();
             License.Grant("INTERFACES", "GEOAPI");
             typeof(AGE.AUTOCAD).Assembly.GetType("GarraTix.Licensing").GetProperty("authorized", BindingFlags.Static | BindingFlags.NonPublic)
@@ -77,22 +77,28 @@ namespace Tests
         [Fact]
         public void ExportIsoxml_ThenImport_DrawsTheSameField()
         {
+            // a 400 x 300 m obstacle in the 1000 x 1000 m field; the card already holds another customer's partfield of 500000 m²
+            Classified("_PLINE 500100,7000600 500500,7000600 500500,7000900 500100,7000900 CLOSE", "CLI#FAZ#T1#Sede#BIN");
             Farm();
-            string outDir = Path.Combine(dir, "iso");
-            Directory.CreateDirectory(outDir);
+            string outDir = Path.Combine(dir, "iso"), taskdata = Path.Combine(outDir, "TASKDATA", "TASKDATA.XML");
+            Directory.CreateDirectory(Path.GetDirectoryName(taskdata));
+            File.WriteAllText(taskdata, "<ISO11783_TaskData VersionMajor=\"4\" VersionMinor=\"3\" DataTransferOrigin=\"1\"><CTR A=\"CTR1\" B=\"Joao\"/>" +
+                "<PFD A=\"PFD1\" C=\"Talhao 7\" D=\"500000\" E=\"CTR1\"/></ISO11783_TaskData>");
             string o = Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Isoxml", "@ckbSelectAll=true", "@btnFolder", "@txtPath=" + outDir,
                 "@btnOK", "@btnOK", "@OK", "@btnCancel");
             Assert.Contains("@JD_EXP_EXPORTACAO_OK", o);
-            Assert.True(File.Exists(Path.Combine(outDir, "TASKDATA", "TASKDATA.XML")));
+            // ISO 11783-10 PFD D: each partfield's area in m², the field's less its obstacle
+            var areas = System.Xml.Linq.XDocument.Load(taskdata).Root.Elements("PFD").Select(p => ((string)p.Attribute("C"), (string)p.Attribute("D")));
+            Assert.Equal(new[] { ("Talhao 7", "500000"), ("T1", "880000") }, areas);
 
             Run("k60IMP", "@treeBrands=Isoxml", "@btnFolder", "@txtPath=" + outDir, "@btnOK", "@tree=CLI", "@btnOK", "@Yes");
             var fields = Drawn("FIELD_POLYGONS");
             var lines = Drawn("FIELD_LINES");
             var points = Drawn("FIELD_POINTS");
-            Assert.Single(fields);
-            Assert.Contains("closed=1 elev=0 vertices=5", fields[0].geometry);
-            Near(fields[0].geometry, 500000, 7000000, 501000, 7000000, 501000, 7001000, 500000, 7001000);
-            Assert.Contains("AGKID=CLI#FAZ#T1#00#BEX#Limite", fields[0].data);
+            var field = Assert.Single(fields, f => f.data.Contains("#BEX#"));
+            Assert.Contains("closed=1 elev=0 vertices=5", field.geometry);
+            Near(field.geometry, 500000, 7000000, 501000, 7000000, 501000, 7001000, 500000, 7001000);
+            Assert.Contains("AGKID=CLI#FAZ#T1#00#BEX#Limite", field.data);
             Assert.Single(lines);
             Near(lines[0].geometry, 500100, 7000100, 500900, 7000200);
             Assert.Contains("AGKID=CLI#FAZ#T1#00#LAB#AB1", lines[0].data);
@@ -128,11 +134,8 @@ namespace Tests
         [Fact]
         public void ExportAdaptCards_ThenImport_DrawsTheSameFields()
         {
-            // John Deere (GS3 2630 with the setup of the setups folder) and Precision Planting go through the ADAPT card plugins
+            // John Deere (GS3 2630 with the setup shipped in the setups folder) and Precision Planting go through the ADAPT card plugins
             Farm();
-            string setup = Path.Combine(root, "synorel", "config", "John Deere", "Setups", "Demo");
-            Directory.CreateDirectory(setup);
-            File.WriteAllText(Path.Combine(setup, "setup.fds"), "setup");
             string outDir = Path.Combine(dir, "cards");
             Directory.CreateDirectory(outDir);
             string o = Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=John Deere", "@treeBrands=Precision Planting", "@ckbSelectAll=true",

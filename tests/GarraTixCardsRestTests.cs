@@ -75,9 +75,6 @@ namespace Tests
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpsCenter.exe"), Path.Combine(adapt, "OpsCenter.exe"));
             Process.Start("chmod", "+x \"" + Path.Combine(adapt, "OpsCenter.exe") + "\"").WaitForExit();   // Mono starts only executable files
             File.WriteAllText(Path.Combine(adapt, "OpsCenter.txt"), "Cloud=" + cloud + "\n");
-            string setup = Path.Combine(root, "synorel", "config", "John Deere", "Setups", "Demo");
-            Directory.CreateDirectory(setup);
-            File.WriteAllText(Path.Combine(setup, "setup.fds"), "setup");
             Farm();
 
             string o = Run("k60EXP", "@Yes", "@treeBrands=JD (Ops. Center)", "@ckbSelectAll=true", "@btnOK", "@OK", "@btnCancel");

@@ -5,11 +5,14 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using AgGateway.ADAPT.ApplicationDataModel.Common;
 using AgGateway.ADAPT.ApplicationDataModel.FieldBoundaries;
 using AgGateway.ADAPT.ApplicationDataModel.Guidance;
 using AgGateway.ADAPT.ApplicationDataModel.Logistics;
+using AgGateway.ADAPT.ApplicationDataModel.Representations;
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
 using AgGateway.ADAPT.Plugins;
+using AgGateway.ADAPT.Representation.UnitSystem.ExtensionMethods;
 using ADM = AgGateway.ADAPT.ApplicationDataModel.ADM.ApplicationDataModel;
 
 namespace AgGateway.ADAPT.ISOv4Plugin
@@ -17,7 +20,8 @@ namespace AgGateway.ADAPT.ISOv4Plugin
     public class Plugin : IPlugin
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        // LSG A: 1 exterior, 2 interior, 5 guidance pattern; PLN A=1 partfield boundary; PNT A=1 flag; GPN C: 1 AB, 3 curve
+        static readonly Representation.UnitSystem.UnitOfMeasure M2 = new Representation.UnitSystem.UnitOfMeasure { Code = "m2" };
+        // LSG A: 1 exterior, 2 interior, 5 guidance pattern; PLN A=1 partfield boundary; PFD D the field's area in m²; PNT A=1 flag; GPN C: 1 AB, 3 curve
         public string Name => "ISO v4 Plugin";
 
         public void Initialize(string args = null) { }
@@ -62,6 +66,8 @@ namespace AgGateway.ADAPT.ISOv4Plugin
             foreach (XElement pfd in root.Elements("PFD"))
             {
                 var field = new Field { Description = (string)pfd.Attribute("C"), GrowerId = Ref(growers, pfd, "E")?.Id.ReferenceId, FarmId = Ref(farms, pfd, "F")?.Id.ReferenceId };
+                if (pfd.Attribute("D") != null)
+                    field.Area = new NumericRepresentationValue { Value = new NumericValue { Value = (double)pfd.Attribute("D"), UnitOfMeasure = new UnitOfMeasure { Code = "m2" } } };
                 cat.Fields.Add(field);
                 foreach (XElement pln in pfd.Elements("PLN").Where(p => (string)p.Attribute("A") == "1"))
                 {
@@ -147,7 +153,7 @@ namespace AgGateway.ADAPT.ISOv4Plugin
             int nPfd = 0, nGgp = 0, nGpn = 0;
             foreach (Field field in cat.Fields)
             {
-                var pfd = new XElement("PFD", new XAttribute("A", "PFD" + ++nPfd), new XAttribute("C", field.Description ?? ""), new XAttribute("D", "0"));
+                var pfd = new XElement("PFD", new XAttribute("A", "PFD" + ++nPfd), new XAttribute("C", field.Description ?? ""), new XAttribute("D", Math.Round(field.Area?.Value.ConvertToUnit(M2) ?? 0).ToString(Inv)));
                 if (field.GrowerId.HasValue && ctr.ContainsKey(field.GrowerId.Value)) pfd.Add(new XAttribute("E", ctr[field.GrowerId.Value]));
                 if (field.FarmId.HasValue && frm.ContainsKey(field.FarmId.Value)) pfd.Add(new XAttribute("F", frm[field.FarmId.Value]));
                 foreach (FieldBoundary b in cat.FieldBoundaries.Where(x => x.FieldId == field.Id.ReferenceId))

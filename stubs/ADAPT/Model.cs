@@ -59,6 +59,7 @@ namespace AgGateway.ADAPT.ApplicationDataModel.Logistics
         public string Description { get; set; }
         public int? FarmId { get; set; }
         public int? GrowerId { get; set; }
+        public Representations.NumericRepresentationValue Area { get; set; }
         public List<int> GuidanceGroupIds { get; set; } = new List<int>();
     }
 

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AgGateway.ADAPT.ApplicationDataModel.ADM;
+using AgGateway.ADAPT.ApplicationDataModel.Common;
 using AgGateway.ADAPT.ApplicationDataModel.FieldBoundaries;
 using AgGateway.ADAPT.ApplicationDataModel.Guidance;
 using AgGateway.ADAPT.ApplicationDataModel.Logistics;
+using AgGateway.ADAPT.ApplicationDataModel.Representations;
 using AgGateway.ADAPT.ApplicationDataModel.Shapes;
 using AgGateway.ADAPT.Plugins;
 using Teltano.FieldData;
@@ -75,6 +77,9 @@ namespace Teltano.ISOXML
                         first = first ?? fb;
                     }
                 }
+                // Área do talhão em m² (as áreas dos limites vêm do desenho): externos menos os internos que entraram como anéis
+                double area = (f.Boundaries ?? new List<Boundary>()).Sum(b => b.Type == Boundary.BoundaryType.Internal ? (first == null ? 0 : -b.Area) : b.Area);
+                field.Area = new NumericRepresentationValue { Value = new NumericValue { Value = area, UnitOfMeasure = new UnitOfMeasure { Code = "m2" } } };
                 var patterns = new List<GuidancePattern>();
                 foreach (ABLine ab in f.ABLines ?? new List<ABLine>())
                     patterns.Add(new AbLine { Description = ab.Name, A = ToAdapt(ab.A), B = ToAdapt(ab.B) });
