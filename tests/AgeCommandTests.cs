@@ -135,7 +135,8 @@ namespace Tests
                 var ents = Entities(host);
                 Assert.True(ents.Length > 2);
                 Assert.All(ents.Skip(2), e => Assert.Contains(" layer=FIELD_POINTS ", e));
-                Assert.Contains("53,100 53,0 47,0 47,100 53,100", host.Run("_LIST"));
+                // AGK_CVR_MBUFFER's band counter started at 1, so the first band was drawn twice.
+                Assert.Single(host.Run("_LIST").Split('\n'), l => l.Contains("53,100 53,0 47,0 47,100 53,100"));
             }
         }
 

@@ -36,15 +36,16 @@ namespace Tests
         }
 
         [Fact]
-        public void Valves_ReplaceEachWideParallelismLineByOneCrossMark()
+        public void Valves_ReplaceEachWideParallelismLineByAPlainAndAWideCrossMark()
         {
             using (var host = Start())
             {
-                // invp drew each mark twice (once plain, once with the ESP width).
+                // invp draws each mark twice, as the first commit has it: once plain, once with the color and the ESP width.
                 string output = host.Run("(setq ESP 0.5)", "_PLINE 0,0 10,0 LAYER=\"AGROCAD PLL\" WIDTH=4", "_PLINE 0,20 10,20 WIDTH=4", "k1N59", "ALL", "_LIST");
                 Assert.Contains("2 found, 1 filtered out", output);
+                Assert.Contains("LWPOLYLINE layer=AGROCAD PLL color=BYLAYER closed=0 elev=0 vertices=2 length=4\n    5,2 5,-2", output);
                 Assert.Contains("LWPOLYLINE layer=AGROCAD PLL color=BYLAYER closed=0 elev=0 width=0.5 vertices=2 length=4\n    5,2 5,-2", output);
-                Assert.Single(output.Split('\n'), l => l.Contains("layer=AGROCAD PLL"));
+                Assert.Equal(2, output.Split('\n').Count(l => l.Contains("layer=AGROCAD PLL")));
                 Assert.Contains("width=4 vertices=2 length=10\n    0,20 10,20", output);
             }
         }

@@ -213,11 +213,65 @@ namespace Tests
         {
             using (var host = Start())
             {
-                host.Run("_PLINE 0,0 10,0 10,10", "_PLINE 10,10 10,0 20,0", "_PLINE 20,0 30,0", "cflu", "ALL");
-                var drawn = Polylines(host).Skip(3).Single();
-                Assert.Equal((2, 10.0), (drawn.NumberOfVertices, drawn.Length));
-                Assert.Equal(new[] { 0.0, 10 }, new[] { drawn.GetPoint2dAt(0).Y, drawn.GetPoint2dAt(1).Y }.OrderBy(y => y).ToArray());
-                Assert.All(new[] { drawn.GetPoint2dAt(0).X, drawn.GetPoint2dAt(1).X }, x => Assert.Equal(10, x));
+                // cflu stopped one entry short, so the last track's last segment was never drawn.
+                host.Run("_PLINE 0,0 10,0 10,10", "_PLINE 10,10 10,0 20,0", "_PLINE 50,50 60,50", "cflu", "ALL");
+                var drawn = Polylines(host).Skip(3).Select(p => (p.NumberOfVertices, p.ConstantWidth, p.GetPoint2dAt(0).X, p.GetPoint2dAt(0).Y, p.GetPoint2dAt(1).X, p.GetPoint2dAt(1).Y));
+                Assert.Equal(new[] { (2, 1.0, 10.0, 0.0, 10.0, 10.0), (2, 0, 50, 50, 60, 50) }, drawn.ToArray());
+            }
+        }
+
+        [Fact]
+        public void Pairs_JoinNeighboursButNotTheTemporaryTick()
+        {
+            using (var host = Start())
+            {
+                // k94635 left each tick in the drawing until the end, so the next fence joined the second line to it.
+                host.Run("_PLINE 0,0 100,0", "_PLINE 0,10 100,10", "_PLINE 0,500 100,500", "_PLINE 200,0 300,0 300,100 CLOSE", "k94635", "ALL", "2", "15");
+                var joined = Polylines(host).Skip(4).Single();
+                Assert.Equal((4, true, 1000.0), (joined.NumberOfVertices, joined.Closed, joined.Area));
+            }
+        }
+
+        [Fact]
+        public void PlantingRows_GoOnThePlantingLayer()
+        {
+            using (var host = Start())
+            {
+                // CriaPolilinhaLayer set the layer, then SetDatabaseDefaults put the current layer back.
+                host.Run("_LAYER PLANTIO", "(setq NOM_LAY_PLANTIO \"plantio\")");
+                string field = host.Run("_PLINE 0,0 10,0 10,10 0,10 CLOSE").Trim().Split().Last(), guide = host.Run("_PLINE 5,-5 5,15").Trim().Split().Last();
+                host.Run("k076037", field, guide);
+                var list = host.Run("_LIST");
+                Assert.Contains("POLYLINE layer=PLANTIO color=BYLAYER closed=0 vertices=2 length=10\n    2,0,0 2,10,0", list);
+                Assert.Contains("POLYLINE layer=PLANTIO color=BYLAYER closed=0 vertices=2 length=10\n    8,0,0 8,10,0", list);
+            }
+        }
+
+        [Fact]
+        public void FieldTableOfUnit1_CarriesEveryColumnItIsGiven()
+        {
+            using (var host = Start())
+            {
+                // Tabela_Dinamica_Weltetra handed vteste's nine columns to an eight-column table: eInvalidIndex.
+                host.Run("vteste", "5,5");
+                var list = host.Run("_LIST");
+                Assert.Contains("ACAD_TABLE layer=0 color=BYLAYER at 5,5,0 rows=5 columns=9", list);
+                Assert.Contains("| TALHÃO | ÁREA | VARIEDADE | PL. | CORTE | DIST. | SOLO | DIVERGÊNCIA |  |\n    | 01 | 02 | 03 | 04 | 05 | 06 | 07 | 08 | 09 |", list);
+                Assert.Contains("| TOTAL GERAL: " + 4.0.ToString("0.00") + " ha |", list);
+            }
+        }
+
+        [Fact]
+        public void OffsetCover_DrawsEachBandWidthOnce()
+        {
+            using (var host = Start())
+            {
+                // The band counter started at 1, so the second pass built the first width (3) again.
+                host.Run("_LAYER X");
+                string field = host.Run("_PLINE 0,0 100,0 100,100 0,100 CLOSE").Trim().Split().Last(), guide = host.Run("_PLINE 50,-20 50,120").Trim().Split().Last();
+                host.Run("AGK-OCV", field, guide);
+                var bands = Polylines(host).Skip(2).Select(p => p.GetPoint2dAt(0).X - 50).ToArray();
+                Assert.Equal(Enumerable.Range(1, 16).Select(i => 3.0 * i), bands);
             }
         }
 

@@ -47,7 +47,7 @@ namespace AGE {
             };
             Geometry VIZI = ((Geometry)CURVE).Buffer(SPC, bufferParameters);
             List<Geometry> LST_R = new List<Geometry>();
-            int i = 1;
+            int i = 2;
             // Growth stops once the buffer no longer partly overlaps BND, which happens when it
             // covers BND or misses it. If the first buffer does not overlap, the result is empty.
             while (((Geometry)BND).Overlaps(VIZI)) {

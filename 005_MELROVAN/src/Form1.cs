@@ -545,8 +545,8 @@ namespace MELROVAN
                 {
                     using (Polyline3d p = new Polyline3d())
                     {
-                        p.Layer = LAYER;
                         p.SetDatabaseDefaults();
+                        p.Layer = LAYER;
                         btr.AppendEntity(p);
                         foreach (Point3d ss in LPTS)
                         {

@@ -696,6 +696,7 @@ namespace MELROVAN
 
                                             }
                                         }
+                                        PLINE.Erase();                                        
                                     }
 
 
@@ -707,9 +708,10 @@ namespace MELROVAN
                     }
 
 
-                    // Test lines are removed before the commit so only the joined polylines
-                    // remain.
+                    // Test lines not already erased after their use are removed before the
+                    // commit so only the joined polylines remain.
                     foreach (ObjectId IDDDD in COLEFASES){
+                        if (IDDDD.IsErased) continue;
                         Autodesk.AutoCAD.DatabaseServices.Polyline POLYIDDD = IDDDD.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         POLYIDDD.Erase();
                     }

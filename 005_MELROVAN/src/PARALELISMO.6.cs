@@ -446,7 +446,7 @@ namespace MELROVAN
 
 
                     // 3a Camada - Desenhar cores diferentes de acordo com a quantidade de trechos somados
-                    for (int i = 0; i < hashPTS1.Count - 1; i++)
+                    for (int i = 0; i < hashPTS1.Count; i++)
                     {
                         // Skips separators and any segment with an end at (0, 0), such as the one
                         // leading out of a separator.

@@ -682,7 +682,9 @@ namespace MELROVAN
                                     lst2.Add(PolarPoints(PTM, ANG + (Math.PI / 2), DST / 2));
                                     lst2.Add(PolarPoints(PTM, ANG - (Math.PI / 2), DST / 2));
 
-                                    // The mark takes the original layer and color and the ESP width.
+                                    // Both helpers get the same two points and the original layer;
+                                    // the second also gets the original color and the ESP width.
+                                    CriaPlineLayer(lst2, PLL.Layer, false, LineWeight.LineWeight000);
                                     CriaPlineLayerCorEsp(lst2, PLL.Layer, PLL.Color, ESP);
 
                                     // The original wide polyline is erased once its replacement

@@ -127,8 +127,8 @@ namespace MELROVAN
 
 
         /// <summary>
-        /// Bands of CURVE's buffer clipped to BND. The first width is SPC, then SPC·cont for cont =
-        /// 1, 2, 3 …, for as long as the buffer still partly overlaps BND.
+        /// Bands of CURVE's buffer clipped to BND, at widths SPC, 2·SPC, 3·SPC …, for as long as the
+        /// buffer still partly overlaps BND.
         /// </summary>
         public List<Geometry> AGK_CVR_MBUFFER(MultiPolygon BND, LineString CURVE, double SPC)
         {
@@ -140,7 +140,7 @@ namespace MELROVAN
             };
             Geometry GEO = CURVE.Buffer(SPC, BUFFERPARAMETERS);
             List<Geometry> LG = new List<Geometry>();
-            int cont = 1;
+            int cont = 2;
             // Overlaps is false once the buffer covers BND entirely, and also when the buffer lies
             // wholly inside BND or misses it; in those cases the loop stops, possibly before the
             // first pass.
