@@ -4,19 +4,11 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Host;
-using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.DatabaseServices;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>The menu entry that opens the SLOPES dialog is not part of the code base; this test command stands in for it.</summary>
-    public static class SlopesMenu
-    {
-        [CommandMethod("TESTSLOPES")]
-        public static void Open() => Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new MELROVAN.SLOPES());
-    }
-
     /// <summary>MELROVAN's jobs on a Civil 3D TIN surface, run from their commands in the AutoCAD stand-in.</summary>
     public class MelrovanCivilTests
     {
@@ -195,8 +187,7 @@ namespace Tests
         {
             using (var host = Start(Plane))
             {
-                host.Load(typeof(SlopesMenu).Assembly);
-                host.Run("_LAYER TEMP", "TESTSLOPES", "@nrSRMIN=3", "@nrSRMAX=5", "@nrDELTA=1", "@chkSINAL=true", "@chkAUTOMODE=true", "@btnCurvas", "80,50", "60,50", "ESC");
+                host.Run("_LAYER TEMP", "SLOPES", "@nrSRMIN=3", "@nrSRMAX=5", "@nrDELTA=1", "@chkSINAL=true", "@chkAUTOMODE=true", "@btnCurvas", "80,50", "60,50", "ESC");
                 var path = All<Polyline>(host).Single();
                 Assert.Equal(new[] { 80.0, 60, 40, 20, 0 }, Enumerable.Range(0, path.NumberOfVertices).Select(i => Math.Round(path.GetPoint2dAt(i).X, 1)));
                 Assert.All(Enumerable.Range(0, path.NumberOfVertices - 1), i => Assert.InRange(Grade(path, i), 2.99, 5.01));
@@ -209,8 +200,7 @@ namespace Tests
             // The fallback's condition repeated the in-range one, so it never held and nothing was offered.
             using (var host = Start(Plane))
             {
-                host.Load(typeof(SlopesMenu).Assembly);
-                host.Run("_LAYER TEMP", "TESTSLOPES", "@nrSRMIN=8", "@nrSRMAX=9", "@nrDELTA=0.5", "@chkSINAL=true", "@btnCurvas", "80,50", "71,52", "ESC");
+                host.Run("_LAYER TEMP", "SLOPES", "@nrSRMIN=8", "@nrSRMAX=9", "@nrDELTA=0.5", "@chkSINAL=true", "@btnCurvas", "80,50", "71,52", "ESC");
                 var path = All<Polyline>(host).Single();
                 Assert.True(path.GetPoint2dAt(1).GetDistanceTo(new Point2d(70, 50)) < 1e-6, path.GetPoint2dAt(1).ToString());
             }
@@ -222,8 +212,7 @@ namespace Tests
             // The branch took the triangle it came from, so no branch ever ran and one path was drawn.
             using (var host = Start(Plane))
             {
-                host.Load(typeof(SlopesMenu).Assembly);
-                host.Run("TESTSLOPES", "@btnControlado", "50,50");
+                host.Run("SLOPES", "@btnControlado", "50,50");
                 var paths = All<Polyline>(host);
                 Assert.True(paths.Length > 1);
                 Assert.InRange(Grade(paths.Single(p => p.StartPoint == new Point3d(50, 50, 0)), 0), -0.51, -0.49);
@@ -235,8 +224,7 @@ namespace Tests
         {
             using (var host = Start(Plane))
             {
-                host.Load(typeof(SlopesMenu).Assembly);
-                host.Run("TESTSLOPES", "@btnTriangulo");
+                host.Run("SLOPES", "@btnTriangulo");
                 var segments = All<Polyline>(host);
                 Assert.Equal(All<TinSurface>(host).Single().Triangles.Count, segments.Length);
                 Assert.All(segments, p => Assert.InRange(Grade(p, 0), -0.55, -0.45));

@@ -30,6 +30,7 @@ using System.Windows.Forms;
 [assembly: CommandClass(typeof(MELROVAN.AVADECLIVIDADES))]
 [assembly: CommandClass(typeof(MELROVAN.DIVIDIR))]
 [assembly: CommandClass(typeof(MELROVAN.TAXASVAR))]
+[assembly: CommandClass(typeof(MELROVAN.SLOPES))]
 [assembly: CommandClass(typeof(TERRACOS.TERRACOS))]
 
 

@@ -25,6 +25,12 @@ namespace MELROVAN
 			this.InitializeComponent();
 		}
 
+		[Autodesk.AutoCAD.Runtime.CommandMethod("SLOPES")]
+		public static void tela_slopes()
+		{
+			Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(new SLOPES());
+		}
+
 		/// <summary>
 		/// Each routine asks for points in the drawing, so the dialog closes before it runs.
 		/// </summary>
