@@ -7,7 +7,7 @@ using System.Text;
 namespace AGK_Translation_Loader
 {
     /// <summary>
-    /// Traduções: cada arquivo da pasta de idiomas chamado pelo idioma (ex.: pt-BR.txt) tem linhas "@CHAVE=texto"
+    /// Traduções: cada arquivo da pasta de idiomas chamado pelo idioma (ex.: pt-BR.txt) tem linhas "@CHAVE=texto"; no texto, \n é uma quebra de linha e \t uma tabulação
     /// </summary>
     public static class I18n
     {
@@ -33,7 +33,7 @@ namespace AGK_Translation_Loader
                 {
                     int eq = line.IndexOf('=');
                     if (eq > 0)
-                        _texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1);
+                        _texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Replace("\\n", "\n").Replace("\\t", "\t");
                 }
             }
         }

@@ -81,17 +81,10 @@ namespace Tests
         [Fact]
         public void Statistics_InsertsTheReportAsATable()
         {
-            // The report's rows are the line breaks its translated texts end in (no language file ships): set them here.
-            var texts = (System.Collections.Generic.Dictionary<string, string>)typeof(AGK_Translation_Loader.I18n)
-                .GetField("_texts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            for (int k = 9; k <= 34; k++) texts["@SYNOREL_0" + k.ToString("00")] = "S" + k + "\n";
-            try
-            {
-                host.Run("_LAYER FIELDS", "_LAYER GUIDELINES", "_PLINE 0,0 100,0 100,100 0,100 CLOSE LAYER=FIELDS",
-                    "_PLINE 0,10 100,10 LAYER=GUIDELINES", "_PLINE 0,20 100,20 LAYER=GUIDELINES", "K60STS", "ALL", "@btnInserir", "0,200");
-                Assert.Contains("200.00 m", host.Run("_LIST"));
-            }
-            finally { texts.Clear(); }
+            // The report's rows are the line breaks and tabs of the shipped translations.
+            host.Run("_LAYER FIELDS", "_LAYER GUIDELINES", "_PLINE 0,0 100,0 100,100 0,100 CLOSE LAYER=FIELDS",
+                "_PLINE 0,10 100,10 LAYER=GUIDELINES", "_PLINE 0,20 100,20 LAYER=GUIDELINES", "K60STS", "ALL", "@btnInserir", "0,200");
+            Assert.Contains("| @SYNOREL_013 | 200.00 m |", host.Run("_LIST"));
         }
 
         [Fact]

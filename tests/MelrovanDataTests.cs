@@ -348,17 +348,15 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage()
+        public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage_WithTheirBreaksAndTabs()
         {
-            InFolder(root =>
+            using (var host = Start())
             {
-                string dir = Path.Combine(root, "agrocad", "interface", "languages");
-                Directory.CreateDirectory(dir);
-                File.WriteAllText(Path.Combine(dir, AGK_Translation_Loader.I18n.language + ".txt"), "@TEST_key=loaded\n");
-                using (var host = Start()) host.Run("AGKDNETLOADLANG");
-                Assert.Equal("loaded", AGK_Translation_Loader.I18n.TXT("@TEST_key"));
-            });
-            AGK_Translation_Loader.I18n.Load();
+                // the start loaded them already: forget them first
+                AGK_Translation_Loader.I18n.LoadTranslations(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+                host.Run("AGKDNETLOADLANG");
+            }
+            Assert.Equal("\n@SYNOREL_011\t", AGK_Translation_Loader.I18n.TXT("@SYNOREL_011"));
         }
 
         [Fact]
@@ -662,9 +660,7 @@ namespace Tests
             InFolder(root =>
             {
                 // roda_kpli tested the lower side against the upper tolerance: 0.92 was VERMELHA with 5% up and 10% down.
-                string data = Path.Combine(root, "agrocad", "data"), lang = Path.Combine(root, "agrocad", "interface", "languages");
-                Directory.CreateDirectory(lang);
-                File.WriteAllText(Path.Combine(lang, AGK_Translation_Loader.I18n.language + ".txt"), "@TAXASVAR_string1=SHP|*.shp\n");
+                string data = Path.Combine(root, "agrocad", "data");
                 foreach (var (name, value) in new[] { ("proj", 100.0), ("exec", 92.0) })
                 {
                     var fs = new FeatureSet(DotSpatial.Topology.FeatureType.Polygon);
@@ -683,7 +679,6 @@ namespace Tests
                     Assert.Equal("VERDE", res.DataTable.Rows.Cast<System.Data.DataRow>().Single()["AGKLASSE"]);
                 }
             });
-            AGK_Translation_Loader.I18n.Load();
         }
     }
 }
