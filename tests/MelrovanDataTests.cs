@@ -539,7 +539,11 @@ namespace Tests
             try
             {
                 using (var host = Start())
+                {
                     host.Run("_PLINE 0,0 10,0", "_PLINE 0,5 30,5", "_XDATA C AGKEXPORT 1000,c#f#t1#G#BEX", "_XDATA D AGKEXPORT 1000,c#f#t2#G#BEX", "XCFT", "@" + Path.Combine(dir, "x"), "@No");
+                    // the erasing is never committed, so the open drawing keeps every field
+                    Assert.Equal(new[] { 10.0, 30 }, Polylines(host).Select(p => p.Length).OrderBy(l => l).ToArray());
+                }
                 foreach (var (file, length) in new[] { ("C#F#T1.dwg", 10.0), ("C#F#T2.dwg", 30.0) })
                 {
                     var db = new Database(false, true);

@@ -314,5 +314,100 @@ namespace Tests
                 Assert.Equal(17.5, Convert.ToDouble(host.Document.GetLispSymbol("TEMP")), 6);
             }
         }
+
+        // ---- jobs that rely on what AutoCAD does: layer events, pick points, quitting, what selections see, point equality ----
+
+        [Fact]
+        public void LayerWatch_ReportsANewLayer()
+        {
+            using (var host = Start())
+                Assert.Contains("New item: \"NOVA\"", host.Run("LAYMODS", "_LAYER NOVA"));
+        }
+
+        [Fact]
+        public void PickedCurve_PrintsWhereItWasPicked()
+        {
+            using (var host = Start())
+            {
+                string h = host.Run("_PLINE 0,0 10,0").Trim();
+                Assert.EndsWith("(5,0,0)", host.Run("TestMe2", h + "@5,0"));
+            }
+        }
+
+        [Fact]
+        public void QuitWatch_AlertsWhenTheSessionEnds()
+        {
+            var host = Start();
+            host.Run("CriaEvento");
+            host.Dispose();
+            Assert.Contains("[alert] Captura de evento de sa", host.Output);
+        }
+
+        [Fact]
+        public void Parallelism_CountsEachNeighbourOnceAndNotItsOwnMarks()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "4;5;10;8;0.5\n");
+                using (var host = Start())
+                {
+                    // Rows 3 and 6 apart, the middle one first: ten stations of each pair, 3 and 6 long.
+                    // One collection of crossings served both neighbours of a station, so the first one counted twice.
+                    var output = host.Run("_LAYER AGROCAD PLL", "_PLINE 0,3 100,3", "_PLINE 0,0 100,0", "_PLINE 0,9 100,9", "anvetpar", "ALL");
+                    Assert.Contains("(LEGENDESV 4 5 10 0 10 10 90 )", output);
+                }
+                using (var host = Start())
+                {
+                    // A tilted row's ten stations reach the other row 3.3 to 6 away: 3 below 4, 3 between, 4 from 5.
+                    // The other row's fence crosses a mark not yet committed, which AutoCAD's editor does not see.
+                    var output = host.Run("_LAYER AGROCAD PLL", "_PLINE 0,3 100,6", "_PLINE 0,0 50,0 110,0", "anvetpar", "ALL");
+                    Assert.Contains("(LEGENDESV 4 5 10 3 4 3 ", output);
+                }
+            }
+            finally
+            {
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void MinimumSpacing_MarksOnlyBetweenRowsNotAlongABorder()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string root = Drives.Use(dir);
+            try
+            {
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "4;10;10\n");
+                using (var host = Start())
+                {
+                    // Rows 3 and 8 apart, and a border along their ends, in line with the last stakes: AutoCAD
+                    // finds no crossing of lines that run together, so the border gets no marks.
+                    host.Run("_PLINE 0,0 100,0", "_PLINE 0,3 100,3", "_PLINE 0,11 100,11", "_PLINE 100,-2 100,14", "agkespmin", "ALL");
+                    var marks = Polylines(host).Skip(4).ToArray();
+                    Assert.Equal(Enumerable.Range(1, 10).Select(i => i * 10.0), marks.Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x));
+                    Assert.All(marks, p => Assert.Equal(3, p.Length, 9));
+                }
+            }
+            finally
+            {
+                Drives.Release();
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void Densify_LeavesNoRepeatedVertexAtCorners()
+        {
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 30,40 60,0 CLOSE", "k433", "ALL", "10", "", "");
+                var dense = Polylines(host).Single(p => p.NumberOfVertices > 3);
+                // Steps ending a hair off a corner (or the start, closing) were kept beside it: 19 vertices.
+                Assert.Equal(16, dense.NumberOfVertices);
+            }
+        }
     }
 }

@@ -193,7 +193,6 @@ namespace MELROVAN
                                             double dInicial = di - rSom;
                                             for (int v = 0; v < vTotal; v++)
                                             {
-                                                Point3dCollection p3dc = new Point3dCollection();
                                                 Point2d pe1 = PolarPoints(pt1, ang2, dInicial);
                                                 // Creates a short green helper segment, 0.2 long and
                                                 // perpendicular to the segment at the station. With
@@ -204,6 +203,8 @@ namespace MELROVAN
                                                 Polyline plE = OidE.GetObject(OpenMode.ForWrite) as Polyline;
                                                 foreach (ObjectId OidF in foundset)
                                                 {
+                                                    // IntersectWith adds to the collection, so each neighbour gets its own.
+                                                    Point3dCollection p3dc = new Point3dCollection();
                                                     Polyline plF = OidF.GetObject(OpenMode.ForRead) as Polyline;
                                                     plE.IntersectWith(plF, Intersect.ExtendBoth, p3dc, IntPtr.Zero, IntPtr.Zero);
                                                     foreach (Point3d p3d in p3dc)

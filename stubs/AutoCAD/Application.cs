@@ -148,6 +148,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static void UpdateScreen() { }
         public static void ShowAlertDialog(string message) => Session.Current.Alert(message);
         public static event BeginQuitEventHandler BeginQuit;
+        /// <summary>The session ends: BeginQuit is raised once, and its handlers go with the session.</summary>
+        internal static void Quit() { var q = BeginQuit; BeginQuit = null; q?.Invoke(null, EventArgs.Empty); }
     }
 }
 
@@ -183,9 +185,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static DialogResult ShowModalDialog(IWin32Window owner, Form formToShow, bool persistSizeAndPosition) => Session.Current.Dialogs.ShowModal(formToShow);
         public static void ShowModelessDialog(Form formToShow) => Session.Current.Dialogs.ShowModeless(formToShow);
         public static void ShowModelessDialog(IWin32Window owner, Form formToShow) => Session.Current.Dialogs.ShowModeless(formToShow);
-        public static event BeginQuitEventHandler BeginQuit;
+        public static event BeginQuitEventHandler BeginQuit { add => Core.Application.BeginQuit += value; remove => Core.Application.BeginQuit -= value; }
         public static object AcadApplication { get; } = new AcadApplicationObject();
-        public static Autodesk.AutoCAD.Windows.Data.UIBindings UIBindings { get; } = new Autodesk.AutoCAD.Windows.Data.UIBindings();
+        public static Autodesk.AutoCAD.Windows.Data.UIBindings UIBindings => Session.Current.UIBindings;
     }
 
     public class DocumentCollection : IEnumerable

@@ -94,8 +94,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return new Seg(a, b, Bulge);
         }
 
-        /// <summary>Crossings with another piece, as fractions along both; extension lets a line run on as a full line and an arc as its circle.</summary>
-        public static IEnumerable<(double, double)> Cross(Seg s, bool extS, Seg t, bool extT)
+        /// <summary>Crossings with another piece, as fractions along both; extension lets a line run on as a full line and an arc as its circle.
+        /// Collinear lines give the ends they share only with overlap (AutoCAD's IntersectWith gives none).</summary>
+        public static IEnumerable<(double, double)> Cross(Seg s, bool extS, Seg t, bool extT, bool overlap = true)
         {
             var res = new List<(double, double)>();
             if (!s.IsArc && !t.IsArc)
@@ -106,7 +107,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 if (Math.Abs(den) < 1e-15 * (Math.Abs(dx1) + Math.Abs(dy1) + 1) * (Math.Abs(dx2) + Math.Abs(dy2) + 1))
                 {
                     // collinear overlap: report the shared end points
-                    if (Math.Abs((x2 - x1) * dy1 - (y2 - y1) * dx1) > 1e-9 * (Math.Abs(dx1) + Math.Abs(dy1) + 1)) return res;
+                    if (!overlap || Math.Abs((x2 - x1) * dy1 - (y2 - y1) * dx1) > 1e-9 * (Math.Abs(dx1) + Math.Abs(dy1) + 1)) return res;
                     foreach (var p in new[] { t.A, t.B }) { double f = s.Project(p, true), g = t.Project(p, true); if (Ok(f, extS) && Ok(g, extT)) res.Add((f, g)); }
                     foreach (var p in new[] { s.A, s.B }) { double f = s.Project(p, true), g = t.Project(p, true); if (Ok(f, extS) && Ok(g, extT) && !res.Any(r => Math.Abs(r.Item1 - f) < 1e-12)) res.Add((f, g)); }
                     return res;

@@ -124,7 +124,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Reset() { i = -1; }
     }
 
-    /// <summary>Every database-resident object. Fields marked NonSerialized are bookkeeping and survive an undo.</summary>
+    /// <summary>Every database-resident object. Fields marked NonSerialized are bookkeeping, left out of copies; of them only erasure is undone.</summary>
     public abstract class DBObject : Autodesk.AutoCAD.Runtime.DisposableWrapper, IDisposable
     {
         [NonSerialized] internal Database db;
@@ -146,7 +146,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Erase(bool erasing)
         {
             if (!writeOpen) throw new AcException(ErrorStatus.NotOpenForWrite);
+            // a layer of the drawing going tells the layer list's watchers the place it had
+            int at = this is LayerTableRecord && erasing && !erased && db != null ? db.LayerTableObj.records.Where(i => !i.IsErased).ToList().IndexOf(ObjectId) : -1;
             erased = erasing;
+            if (at >= 0) Autodesk.AutoCAD.Windows.Data.DataBindings.LayerChanged((LayerTableRecord)this, System.Collections.Specialized.NotifyCollectionChangedAction.Remove, at);
         }
         public void UpgradeOpen()
         {
@@ -261,7 +264,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Transaction : IDisposable
     {
         readonly TransactionManager tm;
-        internal readonly List<KeyValuePair<DBObject, object>> snaps = new List<KeyValuePair<DBObject, object>>();
+        /// <summary>Each object's state as it was before this transaction wrote to it, erasure included.</summary>
+        internal readonly List<(DBObject obj, object state, bool erased)> snaps = new List<(DBObject, object, bool)>();
         internal readonly List<DBObject> created = new List<DBObject>();
         internal readonly HashSet<DBObject> opened = new HashSet<DBObject>();
         bool done;
@@ -284,7 +288,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal void Snap(DBObject o)
         {
             opened.Add(o);
-            if (!snaps.Any(s => ReferenceEquals(s.Key, o))) snaps.Add(new KeyValuePair<DBObject, object>(o, o.Snapshot()));
+            if (!snaps.Any(s => ReferenceEquals(s.obj, o))) snaps.Add((o, o.Snapshot(), o.erased));
         }
 
         public void AddNewlyCreatedDBObject(DBObject obj, bool add)
@@ -301,7 +305,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Transaction outer = tm.Pop(this);
             if (outer != null)
             {
-                foreach (var s in snaps) if (!outer.snaps.Any(x => ReferenceEquals(x.Key, s.Key))) outer.snaps.Add(s);
+                foreach (var s in snaps) if (!outer.snaps.Any(x => ReferenceEquals(x.obj, s.obj))) outer.snaps.Add(s);
                 outer.created.AddRange(created);
                 foreach (var o in opened) outer.opened.Add(o);
             }
@@ -313,7 +317,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (done) return;
             done = true;
             tm.Pop(this);
-            for (int i = snaps.Count - 1; i >= 0; i--) snaps[i].Key.Restore(snaps[i].Value);
+            for (int i = snaps.Count - 1; i >= 0; i--) { snaps[i].obj.Restore(snaps[i].state); snaps[i].obj.erased = snaps[i].erased; }
             foreach (DBObject o in created) o.db?.Unregister(o);
             if (!tm.Active) Close();
         }
@@ -333,6 +337,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode) => TopTransaction.GetObject(id, mode);
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) => TopTransaction?.AddNewlyCreatedDBObject(obj, add);
         internal bool Active => stack.Count > 0;
+        /// <summary>Objects added in transactions still open.</summary>
+        internal HashSet<DBObject> Uncommitted() => new HashSet<DBObject>(stack.SelectMany(t => t.created));
         internal Transaction Pop(Transaction t)
         {
             int i = stack.IndexOf(t);
@@ -374,6 +380,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (Has(rec.name)) throw new AcException(ErrorStatus.DuplicateRecordName);
             db.Register(rec, this);
             records.Add(rec.ObjectId);
+            if (this is LayerTable) Autodesk.AutoCAD.Windows.Data.DataBindings.LayerChanged((LayerTableRecord)rec, System.Collections.Specialized.NotifyCollectionChangedAction.Add, -1);
             return rec.ObjectId;
         }
         public IEnumerator GetEnumerator() => records.Where(i => !i.IsErased).ToList().GetEnumerator();

@@ -140,7 +140,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>With it a single pick ends the selection, as SingleOnly does.</summary>
         public bool SinglePickInSpace { get; set; }
         public KeywordCollection Keywords { get; } = new KeywordCollection();
-        /// <summary>Asks for pick details with the selection; the stand-in's selections carry none.</summary>
+        /// <summary>Asks for pick details with the selection; the stand-in's picked objects carry their pick point.</summary>
         public bool PrepareOptionalDetails { get; set; }
     }
 
@@ -218,7 +218,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>Objects picked at a point (answer handle@x,y) and where.</summary>
         internal Dictionary<ObjectId, Point3d> picks;
         public SelectedObject this[int index] => picks != null && picks.TryGetValue(ids[index], out Point3d p) ? new PickPointSelectedObject(ids[index], p) : new SelectedObject(ids[index]);
-        public IEnumerator GetEnumerator() => ids.Select(i => new SelectedObject(i)).ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => Enumerable.Range(0, ids.Count).Select(i => this[i]).ToList().GetEnumerator();
         public static SelectionSet FromObjectIds(ObjectId[] ids) => new SelectionSet(ids);
     }
 
@@ -610,6 +610,13 @@ namespace Autodesk.AutoCAD.EditorInput
             }
         }
 
+        /// <summary>What window, crossing and fence selections find on screen: the pickable entities less those added in a transaction still open, which are not drawn yet.</summary>
+        IEnumerable<Entity> Shown()
+        {
+            var open = doc.Database.TransactionManager.Uncommitted();
+            return Pickable().Where(e => !open.Contains(e));
+        }
+
         static PromptSelectionResult Result(IEnumerable<Entity> ents, SelectionFilter filter)
         {
             var ids = ents.Where(e => filter == null || filter.Matches(e)).Select(e => e.ObjectId).Distinct().ToList();
@@ -700,14 +707,14 @@ namespace Autodesk.AutoCAD.EditorInput
             var ring = pts.Select(p => new Coordinate(p.X, p.Y)).ToList(); ring.Add(ring[0]);
             NetTopologySuite.Geometries.Geometry poly = gf.CreatePolygon(ring.ToArray());
             if (!poly.IsValid) poly = poly.Buffer(0);
-            return Pickable().Where(e => { var g = e.Shape(gf); return crossing ? poly.Intersects(g) : poly.Covers(g); }).ToList();
+            return Shown().Where(e => { var g = e.Shape(gf); return crossing ? poly.Intersects(g) : poly.Covers(g); }).ToList();
         }
 
         List<Entity> Fence(IList<Point3d> pts)
         {
             var gf = new GeometryFactory();
             var line = gf.CreateLineString(pts.Select(p => new Coordinate(p.X, p.Y)).ToArray());
-            return Pickable().Where(e => line.Intersects(e.Shape(gf))).ToList();
+            return Shown().Where(e => line.Intersects(e.Shape(gf))).ToList();
         }
 
         public PromptSelectionResult SelectAll() => SelectAll(null);

@@ -129,7 +129,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     // only the open ends of a curve run on when extended
                     bool ea = extThis && !closedA && (a[i].IsArc ? a.Count == 1 : (i == 0 || i == a.Count - 1));
                     bool eb = extOther && !closedB && (b[j].IsArc ? b.Count == 1 : (j == 0 || j == b.Count - 1));
-                    foreach (var (f, g) in Seg.Cross(a[i], ea, b[j], eb))
+                    foreach (var (f, g) in Seg.Cross(a[i], ea, b[j], eb, false))
                     {
                         if (ea && a.Count > 1 && ((i == 0 && f > 1 + 1e-9) || (i == a.Count - 1 && f < -1e-9))) continue;
                         if (eb && b.Count > 1 && ((j == 0 && g > 1 + 1e-9) || (j == b.Count - 1 && g < -1e-9))) continue;

@@ -28,10 +28,12 @@ namespace Autodesk.AutoCAD.Geometry
         public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
         public static Point2d operator -(Point2d p, Vector2d v) => new Point2d(p.X - v.X, p.Y - v.Y);
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static bool operator ==(Point2d a, Point2d b) => a.X == b.X && a.Y == b.Y;
+        /// <summary>Equal within the global tolerance, as AutoCAD compares points.</summary>
+        public static bool operator ==(Point2d a, Point2d b) => a.IsEqualTo(b);
         public static bool operator !=(Point2d a, Point2d b) => !(a == b);
         public override bool Equals(object o) => o is Point2d p && p == this;
-        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 31);
+        /// <summary>Points equal within the tolerance must hash alike, and no grid keeps every such pair in one cell.</summary>
+        public override int GetHashCode() => 0;
         public override string ToString() => "(" + Fmt.D(X) + "," + Fmt.D(Y) + ")";
     }
 
@@ -57,10 +59,12 @@ namespace Autodesk.AutoCAD.Geometry
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Point3d operator *(Matrix3d m, Point3d p) => m.Apply(p);
-        public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
+        /// <summary>Equal within the global tolerance, as AutoCAD compares points.</summary>
+        public static bool operator ==(Point3d a, Point3d b) => a.IsEqualTo(b);
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public override bool Equals(object o) => o is Point3d p && p == this;
-        public override int GetHashCode() => X.GetHashCode() ^ (Y.GetHashCode() * 31) ^ (Z.GetHashCode() * 17);
+        /// <summary>Points equal within the tolerance must hash alike, and no grid keeps every such pair in one cell.</summary>
+        public override int GetHashCode() => 0;
         public override string ToString() => "(" + Fmt.D(X) + "," + Fmt.D(Y) + "," + Fmt.D(Z) + ")";
     }
 

@@ -87,6 +87,8 @@ namespace Autodesk.AutoCAD.Host
         readonly Dictionary<string, object> vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         readonly Queue<string> sent = new Queue<string>();
         internal readonly Dialogs Dialogs;
+        /// <summary>The drawing's live collections for the user interface, one set per running program.</summary>
+        internal readonly Autodesk.AutoCAD.Windows.Data.UIBindings UIBindings = new Autodesk.AutoCAD.Windows.Data.UIBindings();
         IEnumerator<string> script;
         string peeked; bool hasPeek, ended;
         int drawings;
@@ -233,6 +235,7 @@ namespace Autodesk.AutoCAD.Host
 
         internal void Terminate()
         {
+            try { Autodesk.AutoCAD.ApplicationServices.Core.Application.Quit(); } catch (System.Exception ex) { Report(ex); }
             foreach (var a in apps) { try { a.Terminate(); } catch (System.Exception ex) { Report(ex); } }
             apps.Clear();
             Dialogs.Stop();

@@ -30,6 +30,7 @@ namespace Autodesk.AutoCAD.Windows.Data
         public event System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged;
         public event EventHandler<NotifyCollectionItemsChangedEventArgs> ItemsChanged;
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        internal void Changed(System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => CollectionChanged?.Invoke(this, e);
     }
 
     public class DataBindings
@@ -39,6 +40,14 @@ namespace Autodesk.AutoCAD.Windows.Data
             var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument?.Database;
             return db == null ? Enumerable.Empty<object>() : db.LayerTableObj.records.Where(i => !i.IsErased).Select(i => (object)new LayerItem((LayerTableRecord)i.Obj));
         });
+
+        /// <summary>A layer of the active drawing was added (told at no index, as AutoCAD tells it) or erased (at the index it had).</summary>
+        internal static void LayerChanged(LayerTableRecord layer, System.Collections.Specialized.NotifyCollectionChangedAction action, int index)
+        {
+            var s = Autodesk.AutoCAD.Host.Session.Current;
+            if (s?.Documents.MdiActiveDocument?.Database != layer.Database) return;
+            s.UIBindings.Collections.Layers.Changed(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(action, new LayerItem(layer), index));
+        }
     }
 
     /// <summary>One layer as the bindings show it: its properties by name.</summary>
