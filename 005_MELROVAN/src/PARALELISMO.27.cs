@@ -28,10 +28,11 @@ namespace MELROVAN
                 Table tb = new Table();
                 tb.TableStyle = db.Tablestyle;
 
-                // Eight columns match the eight header labels; a DADOS row with more than eight
-                // values would reach a column that does not exist, so each row must hold at most
-                // eight.
-                tb.SetSize(DADOS.Count + 3, 8);
+                // Eight columns match the eight header labels; a DADOS row with more values gets
+                // as many columns as it carries.
+                int NC = 8;
+                foreach (System.Collections.Generic.List<string> LINHA in DADOS) NC = Math.Max(NC, LINHA.Count);
+                tb.SetSize(DADOS.Count + 3, NC);
                 tb.SetRowHeight(3.5);
                 tb.Columns[0].Width = 15;
                 tb.Columns[1].Width = 15;
@@ -84,8 +85,8 @@ namespace MELROVAN
                 }
 
                 // MESCLA
-                CellRange rgM = CellRange.Create(tb, DADOS.Count + 2, 0, DADOS.Count + 2, 7);
-                // The last row, index DADOS.Count + 2, is merged across all eight columns so the
+                CellRange rgM = CellRange.Create(tb, DADOS.Count + 2, 0, DADOS.Count + 2, NC - 1);
+                // The last row, index DADOS.Count + 2, is merged across all the columns so the
                 // total reads as one cell.
                 tb.MergeCells(rgM);
 
