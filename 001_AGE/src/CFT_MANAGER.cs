@@ -87,12 +87,21 @@ namespace AGE
         /// </summary>
         private System.Collections.Generic.List<string> allowedChars = new System.Collections.Generic.List<string> { ".", ",", "_", "-", "+", "(", ")" };
 		private System.ComponentModel.IContainer components = null;
+		private System.Globalization.CultureInfo _previousCulture;
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (_previousCulture != null)
+				System.Threading.Thread.CurrentThread.CurrentCulture = _previousCulture;
+			base.OnFormClosed(e);
+		}
 
 		public CFT_MANAGER()
 		{
             // Set before any control or JSON work. OrderBy in the Populate methods compares names
-            // with the current culture, so sort order is invariant. The setting stays on this
-            // thread after the dialog closes.
+            // with the current culture, so sort order is invariant. The previous culture of this
+            // thread is restored when the dialog closes.
+            _previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 
 			InitializeComponent();
@@ -230,7 +239,7 @@ namespace AGE
 			}
 			else
 			{
-				addClient = true;
+				addClient = !string.IsNullOrEmpty(cbClient.Text);
 			}
 		}
 
@@ -244,7 +253,7 @@ namespace AGE
 			}
 			else
 			{
-				addFarm = true;
+				addFarm = !string.IsNullOrEmpty(cbFarm.Text);
 			}
 		}
 
@@ -258,7 +267,7 @@ namespace AGE
 			}
 			else
 			{
-				addField = true;
+				addField = !string.IsNullOrEmpty(cbField.Text);
 			}
 		}
 		private void button1_Click(object sender, EventArgs e)
@@ -283,14 +292,14 @@ namespace AGE
 
 		private void button2_Click(object sender, EventArgs e)
 		{
-			_LITEMS = JsonConvert.DeserializeObject<CFT>(File.ReadAllText(_jsonFile));
+			_LITEMS = JsonConvert.DeserializeObject<CFT>(File.ReadAllText(_jsonFile, Encoding.Default));
 			PopulateClients();
 		}
 
 		private void CFT_MANAGER_Load(object sender, EventArgs e)
 		{
 			// ReadAllText throws if CFT.json is absent, so the form cannot load without it.
-			_LITEMS = JsonConvert.DeserializeObject<CFT>(File.ReadAllText(_jsonFile));
+			_LITEMS = JsonConvert.DeserializeObject<CFT>(File.ReadAllText(_jsonFile, Encoding.Default));
 			PopulateClients();
 
 			// When the classification file is missing, grpParams sits at the same place as the
