@@ -154,6 +154,7 @@ namespace AGE
             // never read. The defaults 1 m and 100000 m give 10 ha.
             nrLargura.Value = Convert.ToDecimal(AGE_GETKEY("REF_01", "1"), INVARIANT);
             nrDistancia.Value = Convert.ToDecimal(AGE_GETKEY("REF_03", "100000.00"), INVARIANT);
+            nrDistancia_ValueChanged(nrDistancia, EventArgs.Empty);
             // Only "1" checks the box; any other value leaves it unchecked. Checking it raises
             // chkCruzamentos_CheckedChanged, which writes REF_04 back.
             if (AGE_GETKEY("REF_04", "1") == "1") chkCruzamentos.Checked = true;
@@ -174,10 +175,16 @@ namespace AGE
             double largura = Convert.ToDouble(nrLargura.Value);
             double treatedArea = Convert.ToDouble(nrArea.Value) * 10000.0;
             // Width is at least 1 (nrLargura.Minimum), so there is no division by zero. For
-            // example, 30 ha at 5 m gives 300000 / 5 = 60000 m. The quotient must fall within
-            // nrDistancia's 100 to 9999999; the Value setter rejects anything outside that range.
+            // example, 30 ha at 5 m gives 300000 / 5 = 60000 m. The quotient is held within
+            // nrDistancia's 100 to 9999999, the range the Value setter accepts.
             double distance = treatedArea / largura;
-            nrDistancia.Value = Convert.ToDecimal(distance);
+            nrDistancia.Value = Clamp(nrDistancia, distance);
+        }
+
+        private static decimal Clamp(NumericUpDown nr, double value)
+        {
+            double limited = Math.Max((double)nr.Minimum, Math.Min((double)nr.Maximum, value));
+            return Convert.ToDecimal(limited);
         }
 
         /// <summary>
@@ -187,12 +194,12 @@ namespace AGE
         {
             double treatedArea = Convert.ToDouble(nrArea.Value) * 10000.0;
             double distance = treatedArea / Convert.ToDouble(nrLargura.Value);
-            nrDistancia.Value = Convert.ToDecimal(distance);
+            nrDistancia.Value = Clamp(nrDistancia, distance);
         }
 
         /// <summary>
         /// A distance change keeps width fixed and recomputes area. For example, 60000 m at 5 m
-        /// gives 5 × 60000 / 10000 = 30 ha, which must lie within nrArea's 0.01 to 5000.
+        /// gives 5 × 60000 / 10000 = 30 ha, which is held within nrArea's 0.01 to 5000.
         /// </summary>
         private void nrDistancia_ValueChanged(object sender, EventArgs e)
         {
@@ -200,7 +207,7 @@ namespace AGE
             double distance = Convert.ToDouble(nrDistancia.Value);
             double treatedArea = Convert.ToDouble(nrLargura.Value) * distance / 10000.0;
 
-            nrArea.Value = Convert.ToDecimal(treatedArea);
+            nrArea.Value = Clamp(nrArea, treatedArea);
         }
 
         /// <summary>
@@ -255,21 +262,23 @@ namespace AGE
                     {
 
                         // The first line must hold at least five ';'-separated fields in the order
-                        // btnSalvar_Click writes them.
+                        // btnSalvar_Click writes them; otherwise nothing is loaded.
                         String valores = sr.ReadLine();
+                        if (valores == null) return;
                         String[] paramaux = valores.Split(';');
+                        if (paramaux.Length < 5) return;
                         // Fields are applied as width, then area, then distance, and each set
                         // recomputes its linked control. The file's distance therefore wins, and
                         // area is rederived from width and distance.
-                        nrLargura.Value = Convert.ToDecimal(Convert.ToDouble(paramaux[0], INVARIANT));
-                        nrArea.Value = Convert.ToDecimal(Convert.ToDouble(paramaux[1], INVARIANT));
-                        nrDistancia.Value = Convert.ToDecimal(Convert.ToDouble(paramaux[2], INVARIANT));
+                        nrLargura.Value = Clamp(nrLargura, Convert.ToDouble(paramaux[0], INVARIANT));
+                        nrArea.Value = Clamp(nrArea, Convert.ToDouble(paramaux[1], INVARIANT));
+                        nrDistancia.Value = Clamp(nrDistancia, Convert.ToDouble(paramaux[2], INVARIANT));
                         String valorAux = paramaux[3];
                         // Anything other than "1" unchecks the box.
                         if (valorAux == "1") chkCruzamentos.Checked = true;
                         else chkCruzamentos.Checked = false;
 
-                        nrAntecipa.Value = Convert.ToDecimal(Convert.ToDouble(paramaux[4], INVARIANT));
+                        nrAntecipa.Value = Clamp(nrAntecipa, Convert.ToDouble(paramaux[4], INVARIANT));
                         sr.Close();
                     }
                 }
