@@ -598,11 +598,12 @@ namespace AGE
             // 12.5125 gives 45045 s, shown as 12d 30' 45".
             int num = (int)Math.Round(DEC_ANGLE * 3600);
             int gr = (int)(num) / 3600;
+            string sign = (num < 0 && gr == 0) ? "-" : "";
             // The sign is kept only on degrees; minutes and seconds are shown without sign.
             num = (int)(Math.Abs(num % 3600));
             int mm = (int)(num) / 60;
             num = (int)(num % 60);
-            return gr.ToString("0") + "d " + mm.ToString() + "' " + num.ToString() + "\"";
+            return sign + gr.ToString("0") + "d " + mm.ToString() + "' " + num.ToString() + "\"";
         }
 
         /// <summary>
