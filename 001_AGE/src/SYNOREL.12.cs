@@ -79,8 +79,8 @@ namespace AGE
             // Degrees to radians, e.g. 90 becomes 1.5708.
             AngInc = (AngInc / 180) * Math.PI;
            
-            // Only interior vertices are visited. Fewer than three coordinates yield four empty
-            // lists.
+            // Only interior vertices are visited. Fewer than three coordinates leave the angle and
+            // radius lists empty; the last segment is measured after the loop.
             for (int i = 1; ((i + 1) < COORDS.Count); i++)
             {   
                 Coordinate PT1 = COORDS[i - 1];
@@ -101,6 +101,12 @@ namespace AGE
                 // where circum returns false are never flagged.
                 if (circum(PT1.X, PT1.Y, PT2.X, PT2.Y, PT3.X, PT3.Y, ref ccxr, ref ccyr, ref RRR))
                     if (Math.Sqrt(RRR) < RGiro) BR_RGiro.Add(PT2);
+            }
+            if (COORDS.Count >= 2)
+            {
+                double ESPUlt = COORDS[COORDS.Count - 2].Distance(COORDS[COORDS.Count - 1]);
+                if (ESPUlt < EspMin) BR_EspMin.Add(new List<Coordinate>() { COORDS[COORDS.Count - 2], COORDS[COORDS.Count - 1] });
+                if (ESPUlt > EspMax) BR_EspMax.Add(new List<Coordinate>() { COORDS[COORDS.Count - 2], COORDS[COORDS.Count - 1] });
             }
             return (BR_EspMin, BR_EspMax, BR_RAngIncl, BR_RGiro);
         }
