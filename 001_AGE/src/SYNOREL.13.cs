@@ -165,7 +165,7 @@ namespace AGE
             if (isRect)
             {
                 recttriple = false;
-                if (dremainder != null)
+                if (dremainder != null && !dremainder.IsEmpty)
                 {
                     // Only the first part is used if the shrink splits the field into several
                     // pieces.
@@ -195,7 +195,7 @@ namespace AGE
                             // nearest C1's end is used. If dt1 is null, shape is returned empty.
                             Geometry dt1 = line1.Intersection(new LineString(new LineString(CV2.ToArray()).Buffer(RGiro).Coordinates));
 
-                            if (dt1 != null)
+                            if (dt1 != null && !dt1.IsEmpty)
                             {
                                 Coordinate dt1p = dt1.Coordinates[0];
                                 double dt1d = double.MaxValue;
@@ -243,8 +243,8 @@ namespace AGE
                                 // Half-chord at which a circle of radius RGiro*2 crosses the
                                 // offset, with ctemp6 being the C1-end-to-C2 distance. Example:
                                 // RGiro 10 and ctemp6 12 give sqrt(400 - 144) = 16. If ctemp6
-                                // exceeds RGiro*2 the result is NaN.
-                                double ctemp8 = Math.Sqrt(Math.Pow(RGiro * 2, 2) - Math.Pow(ctemp7, 2));
+                                // exceeds RGiro*2 the result is 0.
+                                double ctemp8 = Math.Sqrt(Math.Max(0, Math.Pow(RGiro * 2, 2) - Math.Pow(ctemp7, 2)));
                                 // cpt and cpt1 lie ctemp8 to either side of dt1p, square to aa5,
                                 // and then are moved back by ctemp6 along aa5 + π. The segment
                                 // from dt1p to the chosen one ends the loop arc.
@@ -327,7 +327,7 @@ namespace AGE
                                         // hit sets the radius the run-out should reach.
                                         LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
                                         Geometry gzrj = zrj.Intersection(ach);
-                                        if (gzrj != null)
+                                        if (gzrj != null && !gzrj.IsEmpty)
                                         {
                                             cpontos = new List<Coordinate>();
                                             double di2 = pptemp.Distance(gzrj.Coordinate);
@@ -412,7 +412,7 @@ namespace AGE
                                         }
                                         LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
                                         Geometry gzrj = zrj.Intersection(ach);
-                                        if (gzrj != null)
+                                        if (gzrj != null && !gzrj.IsEmpty)
                                         {
                                             cpontos = new List<Coordinate>();
                                             double di2 = pptemp.Distance(gzrj.Coordinate);
@@ -468,7 +468,7 @@ namespace AGE
                                     LineString lctemp = new LineString(new List<Coordinate> { ctemp4, ctemp5 }.ToArray());
                                     Geometry dt1 = line1.Intersection(new LineString(new LineString(CV1.ToArray()).Buffer(RGiro).Coordinates));
 
-                                    if (dt1 != null)
+                                    if (dt1 != null && !dt1.IsEmpty)
                                     {
                                         Coordinate dt1p = dt1.Coordinates[0];
                                         double dt1d = double.MaxValue;
@@ -507,7 +507,7 @@ namespace AGE
                                         double ctemp6 = C2[0].Distance(inter1.Coordinate);
 
                                         double ctemp7 = ctemp6;
-                                        double ctemp8 = Math.Sqrt(Math.Pow(RGiro * 2, 2) - Math.Pow(ctemp7, 2));
+                                        double ctemp8 = Math.Sqrt(Math.Max(0, Math.Pow(RGiro * 2, 2) - Math.Pow(ctemp7, 2)));
 
                                         Coordinate cpt = PolarPoint(dt1p, aa5 - Math.PI / 2, ctemp8);
                                         cpt = PolarPoint(cpt, aa5 + Math.PI, ctemp6);
@@ -572,7 +572,7 @@ namespace AGE
                                                 }
                                                 LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
                                                 Geometry gzrj = zrj.Intersection(ach1);
-                                                if (gzrj != null)
+                                                if (gzrj != null && !gzrj.IsEmpty)
                                                 {
                                                     cpontos = new List<Coordinate>();
                                                     double di2 = pptemp.Distance(gzrj.Coordinate);
@@ -645,7 +645,7 @@ namespace AGE
                                                 }
                                                 LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
                                                 Geometry gzrj = zrj.Intersection(ach1);
-                                                if (gzrj != null)
+                                                if (gzrj != null && !gzrj.IsEmpty)
                                                 {
                                                     cpontos = new List<Coordinate>();
                                                     double di2 = pptemp.Distance(gzrj.Coordinate);
