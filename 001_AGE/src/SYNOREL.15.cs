@@ -202,8 +202,8 @@ namespace AGE
 
             foreach (var tem2 in rede)
             {
-                // If an overlay throws, the bands not yet measured are skipped. Areas already
-                // added are kept.
+                // If an overlay throws, the exception is passed on to the caller so that partial
+                // band totals are not returned.
                 try
                 {
                     if (tem2.Intersects(LPOL4))
@@ -263,7 +263,7 @@ namespace AGE
                         }
                     }
                 }
-                catch { }
+                catch { throw; }
             }
             // Outer, middle and inner band overlaps come first, then the full planned strip. The
             // four areas follow in the same order as their lists, with the full strip's area
