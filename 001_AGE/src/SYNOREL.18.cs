@@ -565,15 +565,15 @@ namespace AGE
                         Polygon pol = new Polygon(lr);
                         Geometry buffer = pol.Buffer(AFA);
 
-                        LinearRing lrn = new LinearRing(buffer.Coordinates);
-                        Polygon newpol = new Polygon(lrn);
-
-                        polyunion.Add(newpol);
+                        for (int g = 0; g < buffer.NumGeometries; g++)
+                        {
+                            if (buffer.GetGeometryN(g) is Polygon newpol) polyunion.Add(newpol);
+                        }
 
                         // The union holds the cut strips and every widened obstacle, so the line
                         // is removed wherever it runs inside any of them.
-                        if (union != null) union = union.Union(newpol);
-                        else union = newpol;
+                        if (union != null) union = union.Union(buffer);
+                        else union = buffer;
                     }
 
                     // union
