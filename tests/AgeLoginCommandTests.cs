@@ -137,7 +137,7 @@ namespace Tests
             host.Run("_PLINE 0,0 1000,0", "GOREF", "@chkCruzamentos=false", "@nrDistancia=250", "@btnCriar", "ALL", "0,0");
             var marks = All<Polyline>().Where(p => p.Closed && p.NumberOfVertices == 2).ToArray();
             // Each mark is a solid dot 5 across: two half circles of radius 1.25 around the point, width 2.5.
-            Assert.Equal(new[] { 0.0, 250, 500, 750 }, marks.Select(m => Math.Round(m.GetPoint2dAt(0).X - 1.25, 6)).OrderBy(x => x).ToArray());
+            Assert.Equal(new[] { 250.0, 500, 750, 1000 }, marks.Select(m => Math.Round(m.GetPoint2dAt(0).X - 1.25, 6)).OrderBy(x => x).ToArray());
             Assert.All(marks, m => Assert.Equal(2.5, m.ConstantWidth, 6));
         }
 

@@ -40,8 +40,7 @@ namespace AGE
         //a partir del arranque de la linea
         {
             // The result is (0,0) when there are fewer than two points or DIST is past the end;
-            // with the strict test below, a DIST equal to the full length also falls through to
-            // (0,0).
+            // a DIST equal to the full length returns the end point.
             Coordinate ret = new Coordinate(0, 0);
             if (COORDS.Count > 1)
             {
@@ -55,7 +54,7 @@ namespace AGE
                     {
                         // for each segment of the line
                         double d = COORDS[i - 1].Distance(COORDS[i]); // measure the segment lenght
-                        if (sum + d > DIST)
+                        if (sum + d >= DIST)
                         {
                             // test if the sum was reached
                             double a = angpts(COORDS[i - 1], COORDS[i]); // get the angle of the segment
@@ -171,8 +170,8 @@ namespace AGE
                         try
                         {
                             // Stops the loop when the same target comes round twice, which happens
-                            // when a candidate already taken is picked again and dist does not
-                            // move; that pass still runs once more before the loop ends.
+                            // when dist does not move; that pass still runs once more before the
+                            // loop ends.
                             if (distback == dist + vDIS)
                                 exitwhile = true;
                             distback = dist + vDIS;
@@ -184,7 +183,7 @@ namespace AGE
                                 bool contained = false;
                                 for (int j = 0; j < lrefcand.Count; j++)
                                 {
-                                    if (lrefcand[j].DIST < (dist + vDIS))
+                                    if (lrefcand[j].DIST > dist && lrefcand[j].DIST < (dist + vDIS))
                                     {
                                         //if it's behind de distance limit
                                         if ((lrefcand[j].DIST * (100 / PCTMIN)) > (dist + vDIS))
@@ -276,7 +275,6 @@ namespace AGE
 
                 if (File.Exists(@"C:\teltano\agrocad\config\" + TEMPLATE))
                 {
-                    Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
                     //Open the Template
                     String randomFileName = $"{Guid.NewGuid()}.docx";
                     // The template is copied under a new GUID name so replacements never touch the
@@ -284,10 +282,11 @@ namespace AGE
                     File.Copy(@"C:\teltano\agrocad\config\" + TEMPLATE, Path.GetTempPath() + randomFileName);
                     if (File.Exists(Path.GetTempPath() + randomFileName))
                     {
+                        Microsoft.Office.Interop.Word.Application wordApp = new Microsoft.Office.Interop.Word.Application();
                         Document wordDoc;
-                        wordDoc = wordApp.Documents.Open(Path.GetTempPath() + randomFileName);
                         try
                         {
+                            wordDoc = wordApp.Documents.Open(Path.GetTempPath() + randomFileName);
                             // abre o modelo de arquivo em DOCX e substitui os campos
                             foreach (var gabv in gabarito)
                             {
@@ -306,12 +305,16 @@ namespace AGE
                                 wordDoc.SaveAs(sfDialog.FileName);
                             }
                             //Close the Word application
-                            wordApp.Quit();
+                            wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                         }
                         catch
                         // se der algum erro cancel tudo
                         {
-                            wordApp.Quit();
+                            wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                        }
+                        finally
+                        {
+                            File.Delete(Path.GetTempPath() + randomFileName);
                         }
                     }
                 }

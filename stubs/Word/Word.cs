@@ -22,14 +22,16 @@ namespace Microsoft.Office.Interop.Word
         public Selection Selection { get; }
         internal Document Active;
 
-        /// <summary>Closes every document without saving it.</summary>
-        public void Quit()
+        /// <summary>Closes every document without saving it, whatever SaveChanges asks.</summary>
+        public void Quit(object SaveChanges = null)
         {
             foreach (Document d in Documents) d.Close();
             Documents.open.Clear();
             Active = null;
         }
     }
+
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0 }
 
     public class Documents : IEnumerable
     {
