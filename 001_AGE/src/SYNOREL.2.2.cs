@@ -138,7 +138,7 @@ namespace AGE
                         }
 
 
-                        LineString LT = new LineString(CURVETMP.ToArray());
+                        Geometry LT = (CLOSED && t > 0) ? poly_tmp.Buffer(SPC * t * STATFURROW).Boundary : new LineString(CURVETMP.ToArray());
                         foreach (List<Coordinate> item in LFIELDS)
                         {
                             LinearRing LR_TMP = new LinearRing(item.ToArray());
@@ -507,7 +507,10 @@ namespace AGE
                                     // points.
                                     double QUANTOS = PERIMETRO / 2 * (INCLINADO / Math.PI);
                                     double QTDPTS = Math.Truncate(QUANTOS / 1.8) + 1;
-                                    double STEP = (ANGFIM - ANGINI) / QTDPTS;
+                                    double SWEEP = ANGFIM - ANGINI;
+                                    while (SWEEP > Math.PI) SWEEP -= 2 * Math.PI;
+                                    while (SWEEP < -Math.PI) SWEEP += 2 * Math.PI;
+                                    double STEP = SWEEP / QTDPTS;
 
                                     for (double i = 0; i <= QTDPTS; i++)
                                     {
