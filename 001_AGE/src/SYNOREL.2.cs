@@ -172,8 +172,9 @@ namespace AGE
                 {
                     Microsoft.Win32.RegistryKey rkSoftware = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Teltano\SynoRel");
                     rkSoftware.SetValue(KEYNAME, DEFAULTVALUE);
+                    rkSoftware.Close();
                 }
-                rkTeltano.Close();
+                rkTeltano?.Close();
             }
             catch
             {
@@ -190,6 +191,7 @@ namespace AGE
         {
             Microsoft.Win32.RegistryKey rkSoftware = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Teltano\SynoRel");
             rkSoftware.SetValue(KEYNAME, VALUE);
+            rkSoftware.Close();
         }
 
         /// <summary>
@@ -393,10 +395,12 @@ namespace AGE
         /// <returns>Retorna a coordenada de cota especifica de um trecho de linha</returns>
         public static NetTopologySuite.Geometries.CoordinateZ Ponto_na_Cota(NetTopologySuite.Geometries.CoordinateZ V1, NetTopologySuite.Geometries.CoordinateZ V2, double ELEV)
         {
-            // Interpolates in plan along the edge from V1 to V2. The two ends must differ in Z,
-            // because SIN is the Z change per unit of horizontal distance. For example, V1
-            // (0,0,100), V2 (10,0,105) and ELEV 102 give SIN 0.5 and a distance of 4 from V1 at
-            // DIR 0.
+            // Interpolates in plan along the edge from V1 to V2. SIN is the Z change per unit of
+            // horizontal distance, so a level at an end returns that end itself, V1 when the two
+            // ends share a Z. For example, V1 (0,0,100), V2 (10,0,105) and ELEV 102 give SIN 0.5
+            // and a distance of 4 from V1 at DIR 0.
+            if (ELEV == V1.Z) return new NetTopologySuite.Geometries.CoordinateZ(V1.X, V1.Y, ELEV);
+            if (ELEV == V2.Z) return new NetTopologySuite.Geometries.CoordinateZ(V2.X, V2.Y, ELEV);
             double DIST, DIR, SIN;
             DIST = Math.Sqrt(Math.Pow((V1.X - V2.X), 2) + Math.Pow((V1.Y - V2.Y), 2));
             DIR = Math.Atan2((V2.Y - V1.Y), (V2.X - V1.X));
