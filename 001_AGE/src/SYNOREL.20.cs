@@ -300,6 +300,11 @@ namespace AGE
                         }
                         catch
                         {
+                            if (contt > 0)
+                            {
+                                LLCURVES.Add(LPTS_CON);
+                                return (LLCORNER, LLCURVES, new Coordinate(0, 0), new Coordinate(0, 0));
+                            }
                             LineString Lcon_B = new LineString(line_B.ToArray());
                             GLine1 = Lcon_B.Intersection(bufferedLine1);
                         }
@@ -345,7 +350,7 @@ namespace AGE
                         pronto_enc_ls1 = LLCURVES[tint][contm];
                         var ptema = new Point(pronto_enc_ls1);
                         GeometryFactory gmf = new GeometryFactory();
-                        DistanceOp nPM = new DistanceOp(ls1, ptema);
+                        DistanceOp nPM = new DistanceOp(ptema, ls1);
 
                         pronto_enc_ls1 = nPM.NearestPoints()[1];
                     }
@@ -400,7 +405,7 @@ namespace AGE
                         pronto_enc_ls2 = LLCURVES[tint][contm2];
                         var ptema = new Point(pronto_enc_ls2);
                         GeometryFactory gmf = new GeometryFactory();
-                        DistanceOp nPM = new DistanceOp(ls2, ptema);
+                        DistanceOp nPM = new DistanceOp(ptema, ls2);
 
                         pronto_enc_ls2 = nPM.NearestPoints()[1];
                     }
