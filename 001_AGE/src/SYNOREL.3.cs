@@ -202,6 +202,10 @@ namespace AGE
                     double ang = angpts(LPTS[1], LPTS[0]);
                     ptang = PolarPoint(LPTS[0], ang, 1.0);
                 }
+                else
+                {
+                    ptang = newpts[newpts.Count - 2];
+                }
                 Coordinate newpt = new Coordinate(0, 0);
                 double newsp = MAXSPC;
 
@@ -291,7 +295,7 @@ namespace AGE
                     // the loop stops and only the start point is returned.
                     if (sobr < maxdst / 10)
                     {
-                        dstcur = dstcur + sobr;
+                        dstcur = sobr;
                         pt_atu = GetPointAtDist(ptColl, dstcur);
                         update_pline.Add(new Coordinate(pt_atu.X, pt_atu.Y));
                     }
@@ -380,7 +384,7 @@ namespace AGE
                 Geometry buffered = ln.Buffer(SPC/2.0, bufferp);
                 if (buffered != null)
                 {
-                    Polygon poly = new Polygon(new LinearRing(buffered.Coordinates));
+                    Polygon poly = buffered as Polygon ?? new Polygon(new LinearRing(buffered.Coordinates));
                     polys[i] = poly;
                 }
             }
