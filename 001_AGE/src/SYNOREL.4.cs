@@ -70,7 +70,7 @@ namespace AGE
                         // A negative SPC makes every distance negative, so its sign sets the side
                         // of the offset.
                         Geometry GBUFFER = BOP.GetResultGeometry(DIS * DIR);
-                        if (GBUFFER != null)
+                        if (GBUFFER != null && !GBUFFER.IsEmpty)
                         {
                             for (int j = 0; j < GBUFFER.NumGeometries; j++)
                             {
@@ -144,6 +144,10 @@ namespace AGE
                                                     DIS2 += SPCCROP;
                                                 }
                                                 Geometry GBUFFERC = BOP.GetResultGeometry(DIS * DIR + DIS2 * DIRCROP);
+                                                if (GBUFFERC == null || j >= GBUFFERC.NumGeometries || GBUFFERC.GetGeometryN(j).IsEmpty)
+                                                {
+                                                    continue;
+                                                }
                                                 // Takes part j of the crop buffer to match the pass
                                                 // part being processed.
                                                 for (int f = 0; f < GBUFFERC.GetGeometryN(j).Coordinates.Count(); f++)
