@@ -268,6 +268,7 @@ namespace AGE
                             {
                                 for (int i2 = 0; i2 < geom.NumGeometries; i2++)
                                 {
+                                    S = new List<Coordinate>();
                                     // Points shared with the guide are dropped, leaving only the
                                     // offset side of the single-sided buffer.
                                     foreach (var X in geom.GetGeometryN(i2).Coordinates)
@@ -351,6 +352,11 @@ namespace AGE
                         }
 
                     }
+                    else
+                    {
+                        LPTSCROP.AddRange(LPTS);
+                        LPTS = new List<List<Coordinate>>();
+                    }
                 }
                 else
                 {
@@ -376,6 +382,7 @@ namespace AGE
                             Geometry PLUSGEOM1 = bufOp.GetResultGeometry(((j + 1) * DIST - ValorAprox) * asd);
                             for (int i2 = 0; i2 < PLUSGEOM1.NumGeometries; i2++)
                             {
+                                COORDS = new List<Coordinate>();
                                 for (int K1 = 0; K1 < PLUSGEOM1.GetGeometryN(i2).Coordinates.Count(); K1++)
                                     COORDS.Add(PLUSGEOM1.GetGeometryN(i2).Coordinates[K1]);
                                 // The first point is repeated to close each part.
@@ -412,15 +419,15 @@ namespace AGE
         }
 
         /// <summary>
-        /// Joins each line to the first other line with an end within MAXDIS that passes the angle
+        /// Joins each line to the first later line with an end within MAXDIS that passes the angle
         /// test. End pairs are tried in the order start-start, start-end, end-start, end-end. Only
         /// the first pair within MAXDIS gets the angle test; if it fails, later pairs are not
         /// tried. Input lists are changed in place, and the partner is removed from LLPTS.
         /// </summary>
         public static List<List<Coordinate>> AGE_CONNECT_OLD(List<List<Coordinate>> LLPTS, double MAXDIS, double MINANG)
         {
-            // The test compares |sin| of each angle against this value, and |sin| never exceeds 1.
-            // So any MINANG below π - 1 (about 2.14) lets every angle pass.
+            // The test compares π minus each angle against this value, so an angle passes when it
+            // exceeds MINANG.
             double PIMinAngInRad = Math.PI - MINANG;
 
             List<List<Coordinate>> LLPTS2 = new List<List<Coordinate>>();
@@ -432,7 +439,7 @@ namespace AGE
             {
                 List<Coordinate> LPTS = LLPTS[i];
                 bool COLOCOU = false;
-                for (int x = 0; x < LLPTS.Count; x++)
+                for (int x = i + 1; x < LLPTS.Count; x++)
                 {
                     List<Coordinate> LPTS1 = LLPTS[x];
                     if (LPTS != LPTS1)
@@ -441,9 +448,9 @@ namespace AGE
 
                         if (DistPts(LPTS[0], LPTS1[0]) <= MAXDIS)
                         {
-                            if (Math.Abs(Math.Sin(included_angle(LPTS1[1], LPTS1[0], LPTS[0]))) < PIMinAngInRad)
+                            if (Math.PI - included_angle(LPTS1[1], LPTS1[0], LPTS[0]) < PIMinAngInRad)
                             {
-                                if (Math.Abs(Math.Sin(included_angle(LPTS[1], LPTS[0], LPTS1[0]))) < PIMinAngInRad)
+                                if (Math.PI - included_angle(LPTS[1], LPTS[0], LPTS1[0]) < PIMinAngInRad)
                                 {
                                     LPTS1.Reverse();
                                     LPTS1.AddRange(LPTS);
@@ -458,9 +465,9 @@ namespace AGE
                         {
                             if (DistPts(LPTS[0], LPTS1.Last()) <= MAXDIS)
                             {
-                                if (Math.Abs(Math.Sin(included_angle(LPTS1[LPTS1.Count - 2], LPTS1.Last(), LPTS[0]))) < PIMinAngInRad)
+                                if (Math.PI - included_angle(LPTS1[LPTS1.Count - 2], LPTS1.Last(), LPTS[0]) < PIMinAngInRad)
                                 {
-                                    if (Math.Abs(Math.Sin(included_angle(LPTS[1], LPTS[0], LPTS1.Last()))) < PIMinAngInRad)
+                                    if (Math.PI - included_angle(LPTS[1], LPTS[0], LPTS1.Last()) < PIMinAngInRad)
                                     {
 
                                         LPTS1.AddRange(LPTS);
@@ -475,9 +482,9 @@ namespace AGE
                             {
                                 if (DistPts(LPTS.Last(), LPTS1[0]) <= MAXDIS)
                                 {
-                                    if (Math.Abs(Math.Sin(included_angle(LPTS1[1], LPTS1[0], LPTS.Last()))) < PIMinAngInRad)
+                                    if (Math.PI - included_angle(LPTS1[1], LPTS1[0], LPTS.Last()) < PIMinAngInRad)
                                     {
-                                        if (Math.Abs(Math.Sin(included_angle(LPTS[LPTS.Count - 2], LPTS.Last(), LPTS1[0]))) < PIMinAngInRad)
+                                        if (Math.PI - included_angle(LPTS[LPTS.Count - 2], LPTS.Last(), LPTS1[0]) < PIMinAngInRad)
                                         {
                                             LPTS.AddRange(LPTS1);
                                             RES.Add(LPTS);
@@ -491,9 +498,9 @@ namespace AGE
                                 {
                                     if (DistPts(LPTS.Last(), LPTS1.Last()) <= MAXDIS)
                                     {
-                                        if (Math.Abs(Math.Sin(included_angle(LPTS1[LPTS1.Count - 2], LPTS1.Last(), LPTS.Last()))) < PIMinAngInRad)
+                                        if (Math.PI - included_angle(LPTS1[LPTS1.Count - 2], LPTS1.Last(), LPTS.Last()) < PIMinAngInRad)
                                         {
-                                            if (Math.Abs(Math.Sin(included_angle(LPTS[LPTS.Count - 2], LPTS.Last(), LPTS1.Last()))) < PIMinAngInRad)
+                                            if (Math.PI - included_angle(LPTS[LPTS.Count - 2], LPTS.Last(), LPTS1.Last()) < PIMinAngInRad)
                                             {
                                                 LPTS1.Reverse();
                                                 LPTS.AddRange(LPTS1);
@@ -541,6 +548,8 @@ namespace AGE
                         {
                             Usadas.Add(i);
                             Usadas.Add(myRES[0]);
+                            LLPTS2.Remove(LLPTS[myRES[0]]);
+                        
 
                             List<Coordinate> LPTS1 = LLPTS[i];
                             List<Coordinate> LPTS2 = LLPTS[myRES[0]];
