@@ -241,6 +241,7 @@ namespace AGE
 
             for (int i = 0; i < lnodes.Count; i++)
             {
+                if (lnodes[i].CODE == 0) continue;
 
 
 
