@@ -98,6 +98,7 @@ namespace AGE
             SYNOREL_DISTRIBUTION.ENTRADA.CLICAR = CLICAR;
 
             TELA.ShowDialog();
+            TELA.Dispose();
 
             return SYNOREL_DISTRIBUTION.ENTRADA.RETORNO;
         }
@@ -335,20 +336,25 @@ namespace AGE
 
                 foreach (var LV in LVECX)
                 {
-                    // The grid covers the outline's bounding box and is tested against the points
-                    // alone. Points inside the box but outside the outline can therefore be
-                    // sampled. A point on an edge shared by two cells intersects both and can be
-                    // returned twice.
+                    // The grid covers the outline's bounding box, and only points that also
+                    // touch the outline are sampled. A point on an edge shared by two cells
+                    // intersects both and can be returned twice.
                     if (LV.Intersects(POINTS))
                     {
                         var PINT = LV.Intersection(POINTS);
                         if (PINT != null)
                         {
-                            // Each cell keeps one sample: the element at index NumGeometries / 2
-                            // of the cell's intersection with the points. For example, 5 points
-                            // give index 2 and 4 points give index 2, the third one. A cell with a
-                            // single point returns that point.
-                            var PGEO = PINT.GetGeometryN(PINT.NumGeometries / 2);
+                            // Each cell keeps one sample: the point of the cell, inside the
+                            // outline, nearest the cell centre. A cell with a single such point
+                            // returns that point.
+                            var CEN = LV.Centroid;
+                            NetTopologySuite.Geometries.Geometry PGEO = null;
+                            for (int g = 0; g < PINT.NumGeometries; g++)
+                            {
+                                var GP = PINT.GetGeometryN(g);
+                                if (GP == null || GP.IsEmpty || !POX.Intersects(GP)) continue;
+                                if (PGEO == null || GP.Distance(CEN) < PGEO.Distance(CEN)) PGEO = GP;
+                            }
                             if (PGEO != null)
                             {
                                 RET.Add(new CoordinateZ(PGEO.Coordinate.X, PGEO.Coordinate.Y, PGEO.Coordinate.Z));
@@ -429,7 +435,7 @@ namespace AGE
                         {
                             // Only lines whose second field starts with "WGS", in any case, become
                             // candidates for the zone match.
-                            if (SP[1].Substring(0, 3).ToUpper() == "WGS")
+                            if (SP[1].StartsWith("WGS", StringComparison.OrdinalIgnoreCase))
                                 LLTXTS.Add(new List<string>() { SP[1].Split(' ').Last().Trim().ToUpper(),SP[1].Trim(),SP[0].Trim() }); // ULTIMO, FINAL, CÓDIGO
                         }
                     }
