@@ -332,7 +332,7 @@ namespace AGE
                                 NEWCOORDS = COORDINATES1;
                                 NOTJOINED = false;
                             }
-                            if (COORDINATES1.Last().Distance(NEWCOORDS.Last()) < 0.10)
+                            else if (COORDINATES1.Last().Distance(NEWCOORDS.Last()) < 0.10)
                             {
                                 NEWCOORDS.Reverse();
                                 NEWCOORDS.RemoveAt(0);
@@ -340,7 +340,7 @@ namespace AGE
                                 NEWCOORDS = COORDINATES1;
                                 NOTJOINED = false;
                             }
-                            if (COORDINATES1[0].Distance(NEWCOORDS[0]) < 0.10)
+                            else if (COORDINATES1[0].Distance(NEWCOORDS[0]) < 0.10)
                             {
                                 COORDINATES1.Reverse();
                                 NEWCOORDS.RemoveAt(0);
@@ -348,7 +348,7 @@ namespace AGE
                                 NEWCOORDS = COORDINATES1;
                                 NOTJOINED = false;
                             }
-                            if (COORDINATES1[0].Distance(NEWCOORDS.Last()) < 0.10)
+                            else if (COORDINATES1[0].Distance(NEWCOORDS.Last()) < 0.10)
                             {
                                 COORDINATES1.Reverse();
                                 NEWCOORDS.Reverse();
