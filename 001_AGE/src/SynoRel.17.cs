@@ -27,7 +27,7 @@ namespace AGE
                 }
                 else
                 {
-                    if (Enumerable.Last(LCOORDS) != LCOORDS[0])
+                    if (!Enumerable.Last(LCOORDS).Equals2D(LCOORDS[0]))
                     {
                         LineString LS = new LineString(LCOORDS.ToArray());
                         Geometry GEOMETRY = LS.Buffer(DIST);
@@ -256,8 +256,8 @@ namespace AGE
             List<Coordinate> LOUTP = new List<Coordinate>();
             // Adds a vertex 0.25 in from each end whenever the end segment is longer than 0.25.
             // Inserting at Count - 1 places the new vertex just before the last one.
-            if (COORDS1[0].Distance(COORDS1[1]) > 0.25) COORDS1.Insert(0, PolarPoint(COORDS1[0], angpts(COORDS1[0], COORDS1[1]), 0.25));
-            if (COORDS2[0].Distance(COORDS2[1]) > 0.25) COORDS2.Insert(0, PolarPoint(COORDS2[0], angpts(COORDS2[0], COORDS2[1]), 0.25));
+            if (COORDS1[0].Distance(COORDS1[1]) > 0.25) COORDS1.Insert(1, PolarPoint(COORDS1[0], angpts(COORDS1[0], COORDS1[1]), 0.25));
+            if (COORDS2[0].Distance(COORDS2[1]) > 0.25) COORDS2.Insert(1, PolarPoint(COORDS2[0], angpts(COORDS2[0], COORDS2[1]), 0.25));
             if (Enumerable.Last(COORDS1).Distance(COORDS1[COORDS1.Count - 2]) > 0.25) COORDS1.Insert(COORDS1.Count - 1, PolarPoint(Enumerable.Last(COORDS1), angpts(Enumerable.Last(COORDS1), COORDS1[COORDS1.Count - 2]), 0.25));
             if (Enumerable.Last(COORDS2).Distance(COORDS2[COORDS2.Count - 2]) > 0.25) COORDS2.Insert(COORDS2.Count - 1, PolarPoint(Enumerable.Last(COORDS2), angpts(Enumerable.Last(COORDS2), COORDS2[COORDS2.Count - 2]), 0.25));
             try
@@ -412,7 +412,7 @@ namespace AGE
             if (GB != null)
             {
                 LCORDSOUT = GB.Coordinates.Distinct().ToList();
-                LCORDSOUT.Add(Enumerable.First(LCORDSOUT));
+                if (LCORDSOUT.Count > 0) LCORDSOUT.Add(Enumerable.First(LCORDSOUT));
             }
             return LCORDSOUT;
         }
