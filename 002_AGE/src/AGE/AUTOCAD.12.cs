@@ -227,7 +227,7 @@ namespace AGE
                     SYNOREL.AE_WRITE_KMZ(@"c:\teltano\synorel\data\doc.kml", Convert.ToInt32(COORDINATES.AE_EPSG_CODE), LIN_STRING1, LIN_STRING4, LIN_STRING2, LIN_STRING3, LIN_STRING5, LBLS, LIN_STRING6, LSTHISTCOR_FIELD, LSTHISTCOR_SUBTERRACO, LSTHISTCOR_PLANTING, LSTHISTCOR_CROP, LSTHISTCOR_OPTIMIZED, LSTHISTCOR_MATACAO, SIMPLIFICAR);
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception) { }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace AGE
                     }
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception) { }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
         }
         public static void InserirLegendaStats(List<string> TABELA)
         {
