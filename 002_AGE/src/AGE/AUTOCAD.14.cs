@@ -78,7 +78,7 @@ namespace AGE
                         for (int j = 0; j < acSSetLIMITE.Count; j++)
                         {
                             ObjectId OID1 = acSSetLIMITE.GetObjectIds()[j];
-                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForWrite);
+                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForRead);
                             Polyline lwp1 = obj1 as Polyline;
                             if (lwp1 != null)
                             {
@@ -101,6 +101,7 @@ namespace AGE
                                 // Every outline in the set is saved to the same path, so the last
                                 // one processed is what remains on disk.
                                 BMP.Save(@"c:\teltano\AgroCAD\Data\THUMB.png");
+                                BMP.Dispose();
                             }
 
                         }
@@ -207,12 +208,12 @@ namespace AGE
                             options.AllowSpaces = true;
                             PromptResult pResult = doc.Editor.GetString(options);
 
-                            if(pResult != null){
+                            if(pResult.Status == PromptStatus.OK){
                                 List<List<Teltano.FieldData.Point>> geoParent = new List<List<Teltano.FieldData.Point>>();
                                 for (int j = 0; j < acSSet.Count; j++)
                                 {
                                     ObjectId OID1 = acSSet.GetObjectIds()[j];
-                                    DBObject obj1 = acTrans.GetObject(OID1, OpenMode.ForWrite);
+                                    DBObject obj1 = acTrans.GetObject(OID1, OpenMode.ForRead);
                                     Polyline lwp1 = obj1 as Polyline;
                                     if (lwp1 != null)
                                     {
@@ -312,7 +313,7 @@ namespace AGE
                         for (int j = 0; j < acSSetLIMITE.Count; j++)
                         {
                             ObjectId OID1 = acSSetLIMITE.GetObjectIds()[j];
-                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForWrite);
+                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForRead);
                             Polyline lwp1 = obj1 as Polyline;
                             if (lwp1 != null)
                             {
@@ -393,7 +394,7 @@ namespace AGE
                         for (int j = 0; j < acSSetLIMITE.Count; j++)
                         {
                             ObjectId OID1 = acSSetLIMITE.GetObjectIds()[j];
-                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForWrite);
+                            DBObject obj1 = AsTransaction.GetObject(OID1, OpenMode.ForRead);
                             Polyline lwp1 = obj1 as Polyline;
                             if (lwp1 != null)
                             {
@@ -640,15 +641,15 @@ namespace AGE
                         // describe the same entity, so all three must be filled together. Polygon
                         // rings go out without a repeated first vertex.
                         bool RETORNO = SYNOREL.AE_MAPS_PUBLISH(LCOORDS_POL, LCOORDS_LIN, LCOORDS_PTO, LNOMES_POL, LNOMES_LIN, LNOMES_PTO, LCORES_POL, LCORES_LIN, LCORES_PTO, Convert.ToInt32(COORDINATES.AE_EPSG_CODE),SIMPLIFICAR);
+                        tr.Commit();
 
                         if (RETORNO)
                         {
                             // The link window closes by itself after five seconds.
                             COPYCLIP COPYLINK = new COPYCLIP();
                             COPYLINK.Show();
-                            // The transaction is disposed only when the using block ends, so it
-                            // stays open through this five-second wait. It is never committed, so
-                            // disposal aborts it, which is harmless because nothing was modified.
+                            // The transaction was already committed above, so it does not stay
+                            // open through this five-second wait.
                             await Task.Delay(5000);
                             COPYLINK.Close();
                         }
