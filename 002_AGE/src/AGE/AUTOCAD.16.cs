@@ -76,8 +76,9 @@ namespace AGE
                         }
                         AGEAPTR_trans.Commit();
                     }
-                    catch (Autodesk.AutoCAD.Runtime.Exception)
+                    catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
+                        MessageBox.Show(e.Message.ToString());
                         AGEAPTR_trans.Abort();
                     }
                 }
@@ -128,8 +129,9 @@ namespace AGE
                         }
                         AGEAPTR_trans.Commit();
                     }
-                    catch (Autodesk.AutoCAD.Runtime.Exception)
+                    catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
+                        MessageBox.Show(e.Message.ToString());
                         AGEAPTR_trans.Abort();
                     }
                 }
@@ -460,8 +462,9 @@ namespace AGE
                         }
                         trans1.Commit();
                     }
-                    catch (Autodesk.AutoCAD.Runtime.Exception)
+                    catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
+                        MessageBox.Show(e.Message.ToString());
                         trans1.Abort();
                     }
                 }
@@ -543,8 +546,9 @@ namespace AGE
                         CriaPlineLayer(tmp2, SYNOREL.LAY_FIELDS, 0, true, 0);
                         trans1.Commit();
                     }
-                    catch
+                    catch (System.Exception e)
                     {
+                        MessageBox.Show(e.Message.ToString());
                         trans1.Abort();
                     }
                 }
