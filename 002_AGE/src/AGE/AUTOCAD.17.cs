@@ -443,12 +443,15 @@ namespace AGE
             Editor ed = doc.Editor;
             try
             {
-                // Any exception, including a missing or unreadable TEMP value, is swallowed, so no
-                // table is placed and no message is shown.
+                // Any exception, including a missing or unreadable TEMP value, is reported on the
+                // command line and no table is placed.
                 string TXTAREA = doc.GetLispSymbol("TEMP").ToString();
                 InserirResumoArea(TXTAREA);
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                ed.WriteMessage("\n" + ex.Message);
+            }
 }
 
 
