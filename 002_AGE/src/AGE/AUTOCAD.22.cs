@@ -268,7 +268,7 @@ namespace AGE
                         //obter as bordas
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                         // All outlines and labels go into one transaction. An AutoCAD exception
-                        // discards all of them with no message shown, unlike the other two
+                        // discards all of them and shows its message, as in the other two
                         // commands.
                         Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
                         using (acTrans)
@@ -322,11 +322,10 @@ namespace AGE
                                             acCoordList1.Add(new NetTopologySuite.Geometries.Coordinate(acPoly1.GetPoint2dAt(j1).X, acPoly1.GetPoint2dAt(j1).Y));
                                         if (acPoly1.Closed) acCoordList1.Add(new NetTopologySuite.Geometries.Coordinate(acPoly1.GetPoint2dAt(0).X, acPoly1.GetPoint2dAt(0).Y));
                                         // save 
-                                        if (acCoordList1.Count > 2)
+                                        if (acCoordList1.Count > 1)
                                         {
-                                            // An open dividing line needs at least three vertices
-                                            // to be kept; a two-vertex straight segment is dropped
-                                            // here without notice.
+                                            // A dividing line needs at least two coordinates to be
+                                            // kept, so a two-vertex straight segment is kept.
                                             MIDLINEBORDA.Add(acCoordList1);
                                         }
                                     }
@@ -360,8 +359,9 @@ namespace AGE
                                 // commit every changes on polyline
                                 acTrans.Commit();
                             }
-                            catch (ACa.Runtime.Exception)
+                            catch (ACa.Runtime.Exception acEr)
                             {
+                                System.Windows.Forms.MessageBox.Show(acEr.Message.ToString());
                                 // Abort the operation if an exception occurs
                                 acTrans.Abort();
                             }
