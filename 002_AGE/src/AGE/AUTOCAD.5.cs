@@ -404,6 +404,7 @@ namespace AGE
                 using (Autodesk.AutoCAD.DatabaseServices.Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     Autodesk.AutoCAD.DatabaseServices.DBDictionary acEntRecords = (Autodesk.AutoCAD.DatabaseServices.DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
+                    COORDINATES.AE_EPSG_DESCRIPTION = "NOT FOUND";
                     // The EPSG code stored in the drawing is read from an Xrecord named "SYNOREL"
                     // in the named objects dictionary.
                     Autodesk.AutoCAD.DatabaseServices.ObjectId recordId = acEntRecords.GetAt("SYNOREL");
