@@ -58,16 +58,18 @@ namespace AGE
                         if (ADDATTS)
                         {
                             // In the point branch any failure while creating the table is
-                            // swallowed, leaving odtable null, and the import goes on. The other
-                            // branches have no such guard.
+                            // reported and switches attribute attachment off, and the import goes
+                            // on. The other branches have no such guard.
                             try
                             {
                                 // The table name is the prefix plus the temp file name without
                                 // extension, upper-cased and with its first three characters
                                 // dropped. This gives a fresh name on each import, so an existing
                                 // object data table is never reused. Path.GetTempFileName also
-                                // creates an empty file in the temp folder.
-                                string name = "AGK-PTO-" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()).ToUpper().Substring(3);
+                                // creates an empty file in the temp folder, which is deleted at once.
+                                string tmpPT = Path.GetTempFileName();
+                                System.IO.File.Delete(tmpPT);
+                                string name = "AGK-PTO-" + Path.GetFileNameWithoutExtension(tmpPT).ToUpper().Substring(3);
                                 // The table's fields come from the first feature's attributes, so
                                 // every feature in the set is expected to share that layout.
                                 Point po1 = fs.Features[0];
@@ -75,7 +77,11 @@ namespace AGE
                                 Tables odtables = HostMapApplicationServices.Application.ActiveProject.ODTables;
                                 odtable = odtables[name];
                             }
-                            catch { }
+                            catch (System.Exception exOD)
+                            {
+                                ed.WriteMessage(exOD.Message + "\n");
+                                ADDATTS = false;
+                            }
                         }
                         List<List<double>> newpointsPT = new List<List<double>>();
                         List<List<Teltano.GeoAPI.Attribute>> atributes = new List<List<Teltano.GeoAPI.Attribute>>();
@@ -141,7 +147,9 @@ namespace AGE
                         Table odtableL = null;
                         if (ADDATTS)
                         {
-                            string nameL = "AGK-LIN-" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()).ToUpper().Substring(3);
+                            string tmpL = Path.GetTempFileName();
+                            System.IO.File.Delete(tmpL);
+                            string nameL = "AGK-LIN-" + Path.GetFileNameWithoutExtension(tmpL).ToUpper().Substring(3);
                             Line aline1 = fs.Features[0];
                             CriaODTable(aline1.Attributes, nameL);
                             Tables odtablesL = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
@@ -206,7 +214,9 @@ namespace AGE
                         Table odtableP = null;
                         if (ADDATTS)
                         {
-                            string nameP = "AGK-POL-" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()).ToUpper().Substring(3);
+                            string tmpP = Path.GetTempFileName();
+                            System.IO.File.Delete(tmpP);
+                            string nameP = "AGK-POL-" + Path.GetFileNameWithoutExtension(tmpP).ToUpper().Substring(3);
                             Polygon apoly1 = fs.Features[0];
                             CriaODTable(apoly1.Attributes, nameP);
                             Tables odtablesP = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
@@ -294,7 +304,9 @@ namespace AGE
                         Table odtableMP = null;
                         if (ADDATTS)
                         {
-                            string nameMP = "AGK-MPO-" + Path.GetFileNameWithoutExtension(Path.GetTempFileName()).ToUpper().Substring(3);
+                            string tmpMP = Path.GetTempFileName();
+                            System.IO.File.Delete(tmpMP);
+                            string nameMP = "AGK-MPO-" + Path.GetFileNameWithoutExtension(tmpMP).ToUpper().Substring(3);
                             MultiPolygon apoly1MP = fs.Features[0];
                             CriaODTable(apoly1MP.Attributes, nameMP);
                             Tables odtablesMP = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
