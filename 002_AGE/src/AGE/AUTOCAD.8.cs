@@ -531,7 +531,7 @@ namespace AGE
                     #endregion
                     #region alterar objectdata
                     // Retrieve records from the input object
-                    using (Records recordsToEdit = thisODTable.GetObjectTableRecords(0, objectID, Autodesk.Gis.Map.Constants.OpenMode.OpenForRead, false))
+                    using (Records recordsToEdit = thisODTable.GetObjectTableRecords(0, objectID, Autodesk.Gis.Map.Constants.OpenMode.OpenForWrite, false))
                     {
                         if (recordsToEdit.Count > 0)
                         {
