@@ -454,7 +454,7 @@ namespace AGE
 
                                                 // A pick whose X and Y both format as 0.00 ends
                                                 // picking without producing any coverage.
-                                                if (STARTP.X.ToString("0.00") + "|" + STARTP.Y.ToString("0.00") == "0.00|0.00")
+                                                if (STARTP.X.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + STARTP.Y.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) == "0.00|0.00")
                                                 {
                                                     break;
 
