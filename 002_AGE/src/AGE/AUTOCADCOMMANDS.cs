@@ -74,7 +74,7 @@ namespace AGE
 
                                 // A closed polyline gets its first vertex appended again, so the
                                 // list carries the closing segment. The result is drawn closed
-                                // only where its first and last entries compare equal with ==.
+                                // only where its first and last entries compare equal in X and Y.
                                 if (acEnt.Closed) coord.Add(new Coordinate(acEnt.GetPoint2dAt(0).X, acEnt.GetPoint2dAt(0).Y));
 
                                 // Polylines with fewer than two coordinates are neither passed on
@@ -97,13 +97,14 @@ namespace AGE
                         // polyline, whatever layer its inputs came from.
                         foreach (var ptos in coordenadas)
                         {
-                            CriaPlineLayer(ptos, aelayer, 0, ptos.First() == ptos.Last(), 0);
+                            CriaPlineLayer(ptos, aelayer, 0, ptos.First().Equals2D(ptos.Last()), 0);
                         }
                         acTrans.Commit();
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
                         acTrans.Abort();
+                        aeEDITOR.WriteMessage("\n" + ex.Message);
                     }
                 }
             }
@@ -167,11 +168,12 @@ namespace AGE
 
                                 acTrans.Commit();
                             }
-                            catch 
+                            catch (System.Exception ex)
                             {
-                                // Every exception aborts here without a message, which also
+                                // Every exception aborts here with a message, which also
                                 // restores the erased points.
                                 acTrans.Abort();
+                                ACaeED.WriteMessage("\n" + ex.Message);
                             }
                         }
                         // This line runs after both commit and abort, because the catch takes
@@ -272,6 +274,7 @@ namespace AGE
                                             break;
                                     }
 
+                                    if (outline.Count > 1)
                                     foreach (var ptos in outline)
                                     {
                                         CriaPlineLayer(ptos, acEnt.Layer, 0, false);
@@ -450,8 +453,8 @@ namespace AGE
         public void aeGRD()
         {
             if (!Teltano.LicenseSystem.CheckLogin()) return; //Verifica se pode usar o comando
-            // Any exception that escapes this block ends in the empty catch at its end, so the
-            // command stops without a message.
+            // Any exception that escapes this block ends in the catch at its end, which shows
+            // it in a message box.
             try
             {
                 GRID form1 = new GRID();
@@ -524,7 +527,7 @@ namespace AGE
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception)
                             {
-                                // Only runtime exceptions abort here. Others reach the outer empty
+                                // Only runtime exceptions abort here. Others reach the outer
                                 // catch after the using block has disposed the uncommitted
                                 // transaction.
                                 acTrans.Abort();
@@ -533,8 +536,9 @@ namespace AGE
                     }
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show(ex.ToString());
             }
         }
     }
