@@ -34,16 +34,16 @@ namespace AGE
                         // and an empty password.
                         sourceDb.ReadDwgFile(path, System.IO.FileShare.Read, true, "");
                         // Insert copies the drawing in as a block definition. The returned record
-                        // is renamed to blockname below.
-                        blkRecId = destDb.Insert(path, sourceDb, true);
+                        // is named blockname, and that name is set again below.
+                        blkRecId = destDb.Insert(blockname, sourceDb, true);
                         using (Transaction trans = doc.TransactionManager.StartTransaction())
                         {
                             BlockTable bt = (BlockTable)trans.GetObject(destDb.BlockTableId, OpenMode.ForWrite);
                             BlockTableRecord btr = (BlockTableRecord)blkRecId.GetObject(OpenMode.ForWrite);
                             bt.UpgradeOpen();
                             btr.UpgradeOpen();
-                            btr.DowngradeOpen();
                             btr.Name = blockname;
+                            btr.DowngradeOpen();
                             BlockTableRecord currentSpace = (BlockTableRecord)destDb.CurrentSpaceId.GetObject(
                                                                             OpenMode.ForWrite);
                             using (currentSpace)
@@ -157,10 +157,10 @@ namespace AGE
                     }
                     trans.Commit();
                 }
-                catch { trans.Abort(); }
+                catch (System.Exception ex) { trans.Abort(); ed.WriteMessage("\n" + ex.Message); return; }
             }
             //Ordena a tabeladata
-            data = data.OrderBy(l => l.First()).ToList();
+            data = data.OrderBy(l => { double n; return double.TryParse(l.First(), out n) ? n : double.MaxValue; }).ThenBy(l => l.First()).ToList();
             // The header goes in after sorting so that it stays at index 0.
             data.Insert(0, header);
 
