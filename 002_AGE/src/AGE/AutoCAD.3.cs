@@ -197,7 +197,7 @@ namespace AGE
                             trans.Commit();
                             ed.UpdateScreen();
                         }
-                        catch (Exception ex)
+                        catch (System.Exception ex)
                         {
                             MessageBox.Show(ex.Message.ToString());
                             trans.Abort();
