@@ -37,7 +37,7 @@ namespace GarraTix
                 tree.ExpandAll();
                 tree.EndUpdate();
                 // Nodes[0] throws when the tree is empty.
-                tree.Nodes[0].EnsureVisible();
+                if (tree.Nodes.Count > 0) tree.Nodes[0].EnsureVisible();
             }
         }
 
@@ -121,16 +121,18 @@ namespace GarraTix
                     Directory.CreateDirectory(outPath);
                 }
                 // The output is always written as 4326, whatever EPSG the featureset carries.
-                Teltano.Shapefile.Writer.SaveAsSHP(fs, outFileName, 4326);
+                // The writer keeps a write failure in Error_Message instead of throwing it.
+                if (!Teltano.Shapefile.Writer.SaveAsSHP(fs, outFileName, 4326) && !string.IsNullOrEmpty(Teltano.Shapefile.Writer.Error_Message))
+                    throw new IOException(Teltano.Shapefile.Writer.Error_Message);
                 // _convertSucess is only ever set to true here. It records that at least one file
                 // was written, and is never reset by this method.
                 if (!_convertSucess) _convertSucess = true; // passou por aqui
             }
             catch(Exception ex)
             {
-                // A write failure is swallowed: no message appears, and _convertSucess keeps its
+                // A write failure is shown to the user, and _convertSucess keeps its
                 // earlier value.
-                ex.ToString();
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         /// <summary>
