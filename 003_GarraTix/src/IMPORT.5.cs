@@ -186,8 +186,8 @@ namespace GarraTix
                 // through its crop zones.
                 var LFieldOperations = _trimbleAg._LFieldOperations?
                     .Where(x => LCropZones.Any(y => y.Id == x.CropZoneId))
-                    .OrderBy(y => y.ModifiedAt)
-                    .ThenByDescending(y => y.Name)
+                    .OrderBy(y => y.Name)
+                    .ThenByDescending(y => y.ModifiedAt)
                     .ToList();
                 if (LFieldOperations?.Count > 0)
                 {
