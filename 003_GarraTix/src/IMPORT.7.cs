@@ -291,13 +291,12 @@ namespace GarraTix
                 statusStrip.Update();
 
                 // Only level-2 nodes (client > farm > field) carry a List<ADAPT.IDS> in Tag. Other
-                // levels return early, but the wait cursor set above is only reset at the end of
-                // the method.
-                if (e.Node.Level != 2) return;
+                // levels return early, resetting the wait cursor and status set above.
+                if (e.Node.Level != 2) { lbStatus.Text = ""; this.Cursor = Cursors.Default; return; }
                 // Only a field node whose first child is still the _charTemp placeholder is filled
                 // in; this makes the expansion run once, since the placeholder is removed below
                 // and later expansions return here.
-                if (e.Node.Nodes[0].Text != _charTemp) return;
+                if (e.Node.Nodes[0].Text != _charTemp) { lbStatus.Text = ""; this.Cursor = Cursors.Default; return; }
 
                 GarraTix.Models.ADAPT adaptImp = (GarraTix.Models.ADAPT)_impInstance;
                 // The placeholder children are cleared before the real items are added, so the
@@ -476,11 +475,14 @@ namespace GarraTix
                 var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
                 Directory.CreateDirectory(path);
                 var tempFile = Path.Combine(path, new FileInfo(filesList[i]).Name);
-                File.Copy(filesList[i], tempFile);
-                adaptImp.selectedFolder = path;
-                adaptImp.ImportStream(loadCropsDict: 0);
-                // Temp cleanup is best effort, so a failed delete does not stop the import.
-                try { File.Delete(tempFile); Directory.Delete(path); } catch { }
+                try {
+                    File.Copy(filesList[i], tempFile);
+                    adaptImp.selectedFolder = path;
+                    adaptImp.ImportStream(loadCropsDict: 0);
+                } finally {
+                    // Temp cleanup is best effort, so a failed delete does not stop the import.
+                    try { File.Delete(tempFile); Directory.Delete(path); } catch { }
+                }
             }
             // The original folder is restored after the loop so later use sees the folder the user
             // picked, not the last temp folder.
