@@ -5,10 +5,13 @@ namespace GarraTix
 {
     public partial class IMPORT
     {
+        private bool _haveReadLandmarks;
+
         private void GetTrimbleAgContents(bool landMarks = false)
         {
-            if (!_haveReadContents)
+            if (!_haveReadContents || (landMarks && !_haveReadLandmarks))
             {
+                bool fetchFailed = false;
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 int iOrgOrFarm = cbxOrgs.SelectedIndex;
                 string orgFarmId = _trimbleAg._LOrgs[iOrgOrFarm].Id;
@@ -35,11 +38,15 @@ namespace GarraTix
                 }
                 catch (System.Exception e)
                 {
+                    fetchFailed = true;
                     System.Windows.Forms.MessageBox.Show(e.Message, Text, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                 }
 
-                if (_trimbleAg._LBoundaries != null || _trimbleAg._LGuidances != null || _trimbleAg._LLandmarks != null || _trimbleAg._LCropZones != null || _trimbleAg._LFieldOperations != null)
+                if (!fetchFailed && (_trimbleAg._LBoundaries != null || _trimbleAg._LGuidances != null || _trimbleAg._LLandmarks != null || _trimbleAg._LCropZones != null || _trimbleAg._LFieldOperations != null))
+                {
                     _haveReadContents = true;
+                    _haveReadLandmarks = landMarks;
+                }
 
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 lbStatus.Text = "";
