@@ -360,7 +360,7 @@ namespace GarraTix
                 return (true, EPSG_IN);
 
             int status = 0;
-            bool canLoad = false;
+            bool canLoad = _CS_CHECKED;
             int EPSG = EPSG_IN;
 
             // Input in EPSG 4326 (geographic lat/lon) needs no check, so coordinates are allowed
@@ -634,6 +634,7 @@ namespace GarraTix
                             tipolog = "";
                             var teste = new IMPORT_EXPORT();
                             teste.ShowDialog();
+                            teste.Dispose();
                             break;
                         }
                     // The clear-login button is enabled only when stored credentials already
