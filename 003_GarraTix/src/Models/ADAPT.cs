@@ -161,9 +161,9 @@ namespace GarraTix.Models
                     if (element_configs.Count > 0)
                     {
 
-                        // This is a direct cast, so a configuration on connector 2 that is not an
-                        // ImplementConfiguration throws here.
-                        ImplementConfiguration implementconfiguration = (ImplementConfiguration)element_configs[0];
+                        // A configuration on connector 2 that is not an ImplementConfiguration
+                        // gives null here, so no width is taken from it.
+                        ImplementConfiguration implementconfiguration = element_configs[0] as ImplementConfiguration;
 
                         if (implementconfiguration?.Width != null)
                         {
@@ -409,9 +409,8 @@ namespace GarraTix.Models
                             MeterValue meter6 = meter_atts.Find(x => x.key == IMPORT.ELEVATION_ATT);
                             if (meter6 == null)
                             {
-                                // z.Value throws when the elevation is null. The exception is
-                                // caught by the outer catch, which ends this operation data set.
-                                meter6 = new MeterValue { key = IMPORT.ELEVATION_ATT, value = z.Value.ToString(_invariantCulture) };
+                                // When the elevation is null, the attribute value is left empty.
+                                meter6 = new MeterValue { key = IMPORT.ELEVATION_ATT, value = z.HasValue ? z.Value.ToString(_invariantCulture) : "" };
                                 meter_atts.Add(meter6);
                             }
                             
