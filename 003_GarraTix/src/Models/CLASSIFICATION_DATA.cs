@@ -46,7 +46,7 @@ namespace GarraTix.Models
                 // other type, FLG included, follows in order of first appearance. Boundaries
                 // therefore list external rings before obstacles and passable inner rings, and
                 // Headlands list external before internal, whatever the file order.
-                var grpObjs = fieldm.GroupBy(x => x.Type)
+                var grpObjs = fieldm.Where(x => x.Type != null).GroupBy(x => x.Type)
                     .OrderByDescending(x => x.Key.ToUpperInvariant() == "BEX")
                     .ThenByDescending(x => x.Key.ToUpperInvariant() == "HBE")
                     .ThenByDescending(x => x.Key.ToUpperInvariant() == "BIN")
