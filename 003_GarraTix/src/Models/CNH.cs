@@ -197,15 +197,14 @@ namespace GarraTix.Models
                                         where x.CLIENTE_NOME == CLIENTE
                                               & x.FAZENDA_NOME == FAZENDA
                                               & x.TALHAO_NOME == TALHAO
-                                              & x.OBJ_NOME == Lang.TXT("@ADAPTIVES")
+                                              & x.OBJ_NOME == tipo
                                         select x;
 
                                     if (nex.Count() == 0)
                                     {
                                         // OBJ_NOME is "Multi" while TIPO is the adaptive label, so
-                                        // the duplicate check on OBJ_NOME == @ADAPTIVES never
-                                        // matches this item and each "Multi" obstacle adds another
-                                        // entry.
+                                        // the duplicate check on OBJ_NOME == "Multi" finds this
+                                        // item and later "Multi" obstacles add no further entry.
                                         CN1_OBJ iMulti = new CN1_OBJ(CLIENTE,
                                             f.GrowerSUID,
                                             FAZENDA,
@@ -544,9 +543,9 @@ namespace GarraTix.Models
                         ATT.Add(new Attribute("SmplInt", dsa.SamplingInterval));
                         ATT.Add(new Attribute("Timestamp", dsa.Timestamp.ToLocalTime().ToString(Program._dateFormatInfo)));
                         ATT.Add(new Attribute("Width", dsa.Width));
-                        // Unlike GPSFixStatus, this Substring has no length guard and throws if
-                        // the enum name is shorter than 19 characters.
-                        ATT.Add(new Attribute("WorkStatus", dsa.WorkStatus.ToString().Substring(19)));
+                        // Like GPSFixStatus, a shared prefix is dropped only when the enum name is
+                        // long enough; shorter names are kept whole.
+                        ATT.Add(new Attribute("WorkStatus", dsa.WorkStatus.ToString().Length > 19 ? dsa.WorkStatus.ToString().Substring(19) : dsa.WorkStatus.ToString()));
 
                         double RAW = -9999;
                         double WET = -9999;
