@@ -44,8 +44,8 @@ namespace GarraTix.Models
             List<Featureset> featuresets = new List<Featureset>();
             try
             {
-                // Any failure while unzipping or reading aborts the whole batch; the catch returns
-                // whatever featuresets were collected before it, possibly none.
+                // Any failure while unzipping or reading aborts the whole batch and is passed on
+                // to the caller.
                 string folder = ZIP.Unzip(zipFile, true, "Fendt");
                 List<string> shps = IO.BrowseFiles(folder, false, "*.shp");
 
@@ -60,6 +60,7 @@ namespace GarraTix.Models
             }
             catch (Exception)
             {
+                throw;
             }
             return featuresets;
         }
