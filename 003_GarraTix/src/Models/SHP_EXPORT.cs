@@ -172,11 +172,11 @@ namespace GarraTix.Models
                 {
                     string path2 = string.Empty;
                     // Trimble uses the prefix alone as the file name. With an empty prefix the
-                    // file is named just ".shp".
+                    // file is named "Multipolygon.shp".
                     if (selectedBrand != Brands.Name.TRIMBLE)
                         path2 = IO.Path.Combine(selectedFolder, finalPath, string.Concat(path, "Multipolygon.shp"));
                     else
-                        path2 = IO.Path.Combine(selectedFolder, finalPath, string.Concat(path, ".shp"));
+                        path2 = IO.Path.Combine(selectedFolder, finalPath, string.Concat(string.IsNullOrEmpty(path) ? "Multipolygon" : path, ".shp"));
 
 
                     exportResult = Writer.SaveAsSHP(featuresetBoundary, path2, EPSG_OUT);
@@ -384,7 +384,7 @@ namespace GarraTix.Models
                             // brand-specific layout above. Continue skips the generic POLYGONS.shp
                             // write, so the same geometry is not saved twice.
                             Field f = featureset.CreateMultiPolygonField();
-                            var result = ExportSHP(f);
+                            exportResult = ExportSHP(f);
                             continue;
                         }
                         break;
