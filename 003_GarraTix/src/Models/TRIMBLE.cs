@@ -628,7 +628,7 @@ namespace GarraTix.Models
             Featureset fs = new Featureset(GeometryType.MultiPolygon);
             fs.EPSG = EPSG_OUT;
             bool foi = false;
-            var task1 = (TASK)item;
+            var task1 = item as TASK ?? new TASK((Trimble.Ag.FarmModel.Task)item);
             var task = task1.TAREFA;
             int d = 0;
             bool FIRST = true;
