@@ -194,12 +194,12 @@ namespace GarraTix
             catch (Exception error)
             {
                 // On an Unauthorized inner error, the stored credential is cleared and the whole
-                // sign-in runs again, blocking until it ends. Other errors are stored and
+                // sign-in runs again, awaited until it ends. Other errors are stored and
                 // rethrown.
                 if (error.InnerException?.Message == "Request failed with status code Unauthorized")
                 {
                     GarraTix.OAuth2.ApiCredentials.Credencial_Limpar();
-                    Connect().ConfigureAwait(false).GetAwaiter().GetResult();
+                    await Connect();
                 }
                 else
                 {
@@ -282,8 +282,8 @@ namespace GarraTix
         /// Uploads each field in a fixed order: boundaries, then guidance lines, then flags.
         /// Boundaries go first because they are the only upload that works for a field not yet on
         /// the platform, and the field's Id is needed for the others. Returns true only when no
-        /// upload failed. An exception is stored in exception and the method returns ret as last
-        /// set.
+        /// upload failed. An exception is stored in exception and the method returns
+        /// false.
         /// </summary>
         internal bool EXPORT(List<Teltano.FieldData.Field> LFields, bool ipts = false, exportFormat format = exportFormat.SHP, EXPORT form = null)
         {
@@ -391,9 +391,13 @@ namespace GarraTix
                                             else { erros.Add(sucesMessage); }
                                         }
                                     }
+                                    else { erros.Add($"[{TALHAO}]: {I18n.TXT("@BOUNDARIES")}"); }
                                     break;
                                 }
                         }
+
+                        File.Delete(strHMSHPFile);
+                        if (Directory.Exists(Bzip_folder)) Teltano.IO.IO.DeleteFolderRecursively2(Bzip_folder);
                     }
 
                     //POST WAYLINES
@@ -429,7 +433,9 @@ namespace GarraTix
                                         foreach (var shp in shpNames)
                                         {
                                             string lineName = System.IO.Path.GetFileNameWithoutExtension(shp);
-                                            var lineFiles = Directory.GetFiles(WLzip_folder, "*" + lineName + ".*");
+                                            var lineFiles = Directory.GetFiles(WLzip_folder, "*" + lineName + ".*")
+                                                .Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), lineName, StringComparison.OrdinalIgnoreCase))
+                                                .ToArray();
                                             var _zipFile = Path.Combine(WLzip_folder, lineName + ".zip");
                                             ZIP.CreateZipFile(_zipFile, lineFiles);
 
@@ -451,9 +457,13 @@ namespace GarraTix
                                             }
                                         }
                                     }
+                                    else { erros.Add($"[{TALHAO}]"); }
                                     break;
                                 }
                         }
+
+                        File.Delete(strHMSHPFile);
+                        if (Directory.Exists(WLzip_folder)) Teltano.IO.IO.DeleteFolderRecursively2(WLzip_folder);
                     }
 
                     //POST FLAGS
@@ -518,9 +528,12 @@ namespace GarraTix
                                             }
                                             Teltano.IO.IO.DeleteFolderRecursively2(flagZip);
                                         }
+                                        else { erros.Add($"[{TALHAO}]: {I18n.TXT("@FLAGS")} - {flag_Item.Key}"); }
                                         break;
                                     }
                             }
+
+                            File.Delete(flagFile);
                         }
                     }
                 }
@@ -552,6 +565,7 @@ namespace GarraTix
             catch (Exception e)
             {
                 this.exception = e;
+                ret = false;
             }
 
             return ret;
