@@ -264,7 +264,7 @@ namespace Tests
             using (var host = Start(valley, "_LAYER PLANTIO", "_PLINE 10,10 90,10 90,90 10,90 CLOSE", "_PLINE 0,50 100,50", "(setq PULAORI 1)", "(setq CAN_EIXOS 20)", "(setq NOM_LAY_PLANTIO \"PLANTIO\")"))
             {
                 var output = host.Run("k513u1463c", "@nrMin=1", "@nrMax=3", "@nrAlta=5", "@nrBaixa=5", "@nrEspaco=20", "@btnExecutar", "ALL", "10", "", "Si");
-                Assert.Contains("Total: 400.00 metros\nProblemas: 200.00 metros(50.00 %)", output);
+                Assert.Contains("Total: 400.00 metros\nProblemas: 400.00 metros(100.00 %)", output);
                 Assert.Equal(new[] { 10.0, 30, 50, 70, 90 }, All<Polyline>(host).Where(p => p.Layer == "PLANTIO").Select(p => p.StartPoint.Y).OrderBy(y => y));
             }
         }

@@ -188,6 +188,7 @@ namespace MELROVAN
 				if (@double.Status == PromptStatus.OK)
 				{
 					activeDocument.SetLispSymbol("CAN_EIXOS", @double.Value);
+					OFFSET = @double.Value;
 					continue;
 				}
 				return;
@@ -367,6 +368,7 @@ namespace MELROVAN
 											{
 												flag2 = false;
 											}
+											item3.Dispose();
 										}
 										offset += OFFSET;
 										num2++;
@@ -507,9 +509,24 @@ namespace MELROVAN
 										point2dCollection3 = new Point2dCollection();
 									}
 								}
+								if (point2dCollection4.Count > 0 && num10 >= MINBAIXA)
+								{
+									ObjectId objectId10 = PARALELISMO.CriaPolilinhaEsp(point2dCollection4, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255), 0.5);
+									polyline4 = (transaction.GetObject(objectId10, OpenMode.ForRead) as Polyline);
+									num7 += polyline4.Length;
+									objectIdCollection2.Add(objectId10);
+								}
+								if (point2dCollection3.Count > 0 && num9 >= MINALTA)
+								{
+									ObjectId objectId11 = PARALELISMO.CriaPolilinhaEsp(point2dCollection3, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0), 0.5);
+									polyline4 = (transaction.GetObject(objectId11, OpenMode.ForRead) as Polyline);
+									num6 += polyline4.Length;
+									objectIdCollection2.Add(objectId11);
+								}
 							}
 							catch
 							{
+								editor.WriteMessage("\nNo se pudo evaluar una línea sobre la superficie.");
 							}
 						}
 					}
@@ -521,6 +538,7 @@ namespace MELROVAN
 					}
 					System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 					transaction.Commit();
+					transaction.Dispose();
 					editor.UpdateScreen();
 					flag = false;
 					if (ESTUDO)
@@ -699,9 +717,9 @@ namespace MELROVAN
 		private void AVADECLIVIDADES_Load(object sender, EventArgs e)
 		{
 			// This runs outside the try. A CAN_EIXOS value beyond nrEspaco's Minimum or Maximum
-			// throws from the Value setter.
+			// is held to the nearest limit.
 			double num = Convert.ToDouble(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.GetLispSymbol("CAN_EIXOS").ToString());
-			nrEspaco.Value = Convert.ToDecimal(num);
+			nrEspaco.Value = Math.Min(nrEspaco.Maximum, Math.Max(nrEspaco.Minimum, Convert.ToDecimal(num)));
 			try
 			{
 				using (StreamReader streamReader = new StreamReader("c:\\teltano\\agrocad\\config\\SLA\\DEFAULT.SLA"))
