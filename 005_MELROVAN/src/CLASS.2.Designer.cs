@@ -26,7 +26,13 @@ namespace MELROVAN
             if (selSet.Status == PromptStatus.OK)
             {
                 // Defina a quantidade de vértices máximos que cada POLYLINE pode ter
-                int maxVerticesPorPolyline = Convert.ToInt32(doc.GetLispSymbol("NRVERT").ToString());
+                object nrVert = doc.GetLispSymbol("NRVERT");
+                if (nrVert == null)
+                {
+                    ed.WriteMessage("\nVariável NRVERT não definida.\n");
+                    return;
+                }
+                int maxVerticesPorPolyline = Convert.ToInt32(nrVert.ToString());
                 SelectionSet ss = selSet.Value;
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
@@ -82,17 +88,17 @@ namespace MELROVAN
                                 List<List<Point2d>> divpontos = new List<List<Point2d>>();
                                 List<Point2d> divpontosaux = new List<Point2d>();
                                 int vertices = 0;
-                                for (int j = 0; j < polylineExistente.NumberOfVertices; j++)
+                                for (int j = 0; j < oriPontos.Count; j++)
                                 {
                                     if (vertices == maxVerticesPorPolyline)
                                     {
                                         vertices = 2;
                                         divpontos.Add(divpontosaux);
-                                        divpontosaux = new List<Point2d> { divpontosaux.Last(), polylineExistente.GetPoint2dAt(j) };
+                                        divpontosaux = new List<Point2d> { divpontosaux.Last(), oriPontos[j] };
                                     }else
                                     {
                                         // Copiando os vértices da Polyline selecionada para uma lista de pontos
-                                        divpontosaux.Add(polylineExistente.GetPoint2dAt(j));
+                                        divpontosaux.Add(oriPontos[j]);
                                         vertices++;
                                     }              
                                 }
@@ -141,8 +147,9 @@ namespace MELROVAN
                         }
                         tr.Commit();
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ed.WriteMessage("\nErro ao dividir polylines: " + ex.Message + "\n");
                         tr.Abort();
                     }
                 }
