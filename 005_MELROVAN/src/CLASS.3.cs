@@ -117,10 +117,10 @@ namespace MELROVAN
                                     // Crossing, not window, selection. Objects that only touch the
                                     // boundary are included, and so is the boundary polyline
                                     // itself.
-                                    result = editor.SelectCrossingPolygon(polypts, filter);
-                                    if (result.Status == PromptStatus.OK)
+                                    PromptSelectionResult crossResult = editor.SelectCrossingPolygon(polypts, filter);
+                                    if (crossResult.Status == PromptStatus.OK)
                                     {
-                                        SelectionSet objSS1 = result.Value;
+                                        SelectionSet objSS1 = crossResult.Value;
                                         for (int j = 0; j < objSS1.Count; j++)
                                         {
                                             ObjectId Id = objSS1.GetObjectIds()[j];
