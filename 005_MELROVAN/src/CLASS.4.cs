@@ -68,6 +68,7 @@ namespace MELROVAN
                             // reflect only the entities found now.
                             LIDX = new List<int>();
                             LGRUPOS = new List<GRUPOS_CLA>();
+                            var corGrupo = new Dictionary<int, Autodesk.AutoCAD.Colors.Color>();
 
                             for (var i = 0; i < ss.Count; i++)
                             {
@@ -116,18 +117,17 @@ namespace MELROVAN
                                                     if (!LIDX.Contains(Convert.ToInt32(typSBC2.Value)))
                                                     {
                                                         LIDX.Add(Convert.ToInt32(typSBC2.Value));
+                                                        gru = new GRUPOS_CLA();
                                                         gru.COD = Convert.ToInt32(typSBC2.Value);
                                                         gru.VERTICES = vertices;
                                                         gru.ENTIDADES = 1;
                                                         
                                                         var cor2 = Convert.ToInt32(typSBC2.Value);
-                                                        if ((cor2 > coresUpdate.Count))
+                                                        if ((cor2 >= coresUpdate.Count))
                                                         {
                                                             // Math.DivRem writes the remainder through the out
-                                                            // argument and then returns the quotient. Both go to
-                                                            // cor2, and the returned quotient is the value it
-                                                            // keeps.
-                                                            cor2 = Math.DivRem(cor2, coresUpdate.Count, out cor2);
+                                                            // argument, and cor2 keeps that remainder.
+                                                            Math.DivRem(cor2, coresUpdate.Count, out cor2);
                                                         }
 
                                                         // This fallback is the ARGB integer 1, which is R 0,
@@ -160,6 +160,7 @@ namespace MELROVAN
                                                         var col = Autodesk.AutoCAD.Colors.Color.FromRgb(
                                                             color.R, color.G, color.B);
                                                         entSBC.Color = col;
+                                                        corGrupo[gru.COD] = col;
                                                     }
                                                     else
                                                     {
@@ -170,11 +171,9 @@ namespace MELROVAN
                                                         LGRUPOS[IDX].VERTICES = LGRUPOS[IDX].VERTICES + vertices;
                                                         LGRUPOS[IDX].ENTIDADES = LGRUPOS[IDX].ENTIDADES + 1;
                                                         
-                                                        // This indexes coresUpdate by the group code itself.
-                                                        // It skips the range step and the fallback used for
-                                                        // a new group.
-                                                        var color = Color.FromArgb(EntityColor.LookUpRgb(Convert.ToByte(coresUpdate[Convert.ToInt32(typSBC2.Value)])));
-                                                        var col = Autodesk.AutoCAD.Colors.Color.FromRgb(color.R, color.G, color.B);
+                                                        // The colour given to this group's first entity is
+                                                        // reused.
+                                                        var col = corGrupo[Convert.ToInt32(typSBC2.Value)];
                                                         entSBC.Color = col;
                                                     }
                                                 }
@@ -185,6 +184,7 @@ namespace MELROVAN
                                     
                                     AddRegAppTableRecord("AGKEXPORT");
                                     rb = entSBC.GetXDataForApplication("AGKEXPORT");
+                                    if (rb != null)
                                     {
                                         var withBlock = rb.GetEnumerator();
                                         while (withBlock.MoveNext())
@@ -214,7 +214,7 @@ namespace MELROVAN
                                             }
                                         }
                                     }
-                                    rb.Dispose();
+                                    rb?.Dispose();
                                 }
                             }
                             
@@ -666,8 +666,9 @@ namespace MELROVAN
 
                             trx.Commit();
                         }
-                        catch
+                        catch (System.Exception ex)
                         {
+                            MessageBox.Show(ex.Message.ToString());
                             trx.Abort();
                         }
                     }
