@@ -116,6 +116,7 @@ namespace MELROVAN {
 
                                             string tipoSecundaria = "";
                                             prcs = pline.GetXDataForApplication("AGKEXPORT");
+                                            if (prcs != null) {
                                             foreach (TypedValue trb in prcs) {
                                                 if ((int)trb.TypeCode == 1000) {
                                                     // AGKEXPORT holds five '#' fields in the order
@@ -151,6 +152,7 @@ namespace MELROVAN {
                                                 }
                                             }
                                             prcs.Dispose();
+                                            }
 
                                             // The default type depends on shape and applies only
                                             // when the stored fifth field is blank: closed gets
@@ -218,7 +220,8 @@ namespace MELROVAN {
 
                                 tm.Commit();
 
-                            } catch {
+                            } catch (System.Exception erro) {
+                                MessageBox.Show(erro.Message.ToString());
                                 tm.Abort();
                             }
                         }
