@@ -393,8 +393,11 @@ namespace MELROVAN
                                                     // The layer is created before it is assigned,
                                                     // because an entity cannot be put on a layer missing
                                                     // from the layer table.
-                                                    PARALELISMO.Cria_Layer(layerx, Color.LightGray);
-                                                    objeto.Layer = layerx;
+                                                    if (layerx.Length > 0)
+                                                    {
+                                                        PARALELISMO.Cria_Layer(layerx, Color.LightGray);
+                                                        objeto.Layer = layerx;
+                                                    }
                                                 }
                                             }
                                             rb.Dispose();
