@@ -68,7 +68,7 @@ namespace MELROVAN
                                 string TIPO = "";
                                 AddRegAppTableRecord("AGKGROUP");
 
-                                ResultBuffer acRb = acVert3d.GetXDataForApplication("AGKGROUP");
+                                ResultBuffer acRb = acVert3d.GetXDataForApplication("AGKGROUP") ?? new ResultBuffer();
 
                                 foreach (TypedValue acxtype in acRb)
                                 {
@@ -99,7 +99,7 @@ namespace MELROVAN
 
                                 TIPO2 = "";
                                 AddRegAppTableRecord("AGKDATA");
-                                acRb = acVert3d.GetXDataForApplication("AGKDATA");
+                                acRb = acVert3d.GetXDataForApplication("AGKDATA") ?? new ResultBuffer();
 
                                 foreach (TypedValue acxtype in acRb)
                                 {
@@ -248,7 +248,7 @@ namespace MELROVAN
                     {
                         // Any exception in this block, for example a missing '#' field or a
                         // non-numeric group, aborts the whole transaction. No entity is then
-                        // recoloured or moved, and no message is shown.
+                        // recoloured or moved, and the error message is shown.
                         try
                         {
                             // These lists run in parallel: index i of CLASSES_ENCONTRADAS matches
@@ -262,7 +262,7 @@ namespace MELROVAN
                             {
                                 ObjectId acEnt = acSSet.GetObjectIds()[i];
 
-                                Autodesk.AutoCAD.DatabaseServices.Entity acVert3d = acTrans.GetObject(acEnt, OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Entity;
+                                Autodesk.AutoCAD.DatabaseServices.Entity acVert3d = acTrans.GetObject(acEnt, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.Entity;
 
                                 // Entities on a collected layer are dropped here, before any xdata
                                 // is read.
@@ -273,6 +273,7 @@ namespace MELROVAN
 
                                 if (acVert3d != null)
                                 {
+                                    acVert3d.UpgradeOpen();
                                     switch (TIPO)
                                     {
                                         case "CFT":
@@ -295,7 +296,7 @@ namespace MELROVAN
                                                         // fields throws.
                                                         string[] _Parametros = acxtype.Value.ToString().Split('#');
                                                         string Classe = _Parametros[0] + " | " + _Parametros[1] + " | " + _Parametros[2];
-                                                        string LayerClasse = _Parametros[0] + " | " + _Parametros[1] + " | " + _Parametros[2];
+                                                        string LayerClasse = _Parametros[0] + " - " + _Parametros[1] + " - " + _Parametros[2];
                                                         // Only when the user answered Yes is the entity
                                                         // moved onto the class layer.
                                                         if (PERGUNTA) { PARALELISMO.Cria_Layer(LayerClasse, System.Drawing.Color.White); acVert3d.Layer = LayerClasse; }
@@ -639,7 +640,7 @@ namespace MELROVAN
 
                             acTrans.Commit();
                         }
-                        catch { acTrans.Abort(); }
+                        catch (System.Exception ex) { acTrans.Abort(); System.Windows.Forms.MessageBox.Show(ex.Message); }
                     }
                 }
                 // The screen is refreshed after the transaction has ended, so the recolouring
