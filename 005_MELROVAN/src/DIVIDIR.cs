@@ -76,6 +76,7 @@ namespace MELROVAN
 		{
 			ATOT = Convert.ToDouble(Application.DocumentManager.MdiActiveDocument.GetLispSymbol("ATOT").ToString());
 			lblAreaTot.Text = (ATOT / 10000).ToString("0.00");
+			nrAreasAlvo.Maximum = Convert.ToDecimal(ATOT / 10000);
 			// Setting Value fires nrAreasAlvo_ValueChanged, which stores AALVO in hectares. The
 			// next line then resets it in square units, so the two lines must stay in this order.
 			// The default of a third matches the default of 3 divisions.
@@ -85,7 +86,6 @@ namespace MELROVAN
 			grpSubdividir.Enabled = true;
 			grpAreaAlvo.Enabled = false;
 			chkDistribuir.Enabled = false;
-			nrAreasAlvo.Maximum = Convert.ToDecimal(ATOT / 10000);
 			lblResultante.Text = (Convert.ToDouble(lblAreaTot.Text) / Convert.ToDouble(nrDivisoes.Value)).ToString("0.00") + " (" + nrDivisoes.Value.ToString("0") + "x)";
 			lblval.Text = (Convert.ToDouble(lblAreaTot.Text) / Convert.ToDouble(nrDivisoes.Value)).ToString("0.00");
 		}
@@ -156,9 +156,18 @@ namespace MELROVAN
 					Point2d PP1 = PARALELISMO.PolarPoints(new Point2d(COORDS1[0].X, COORDS1[0].Y), A1 + Math.PI / 2, 100);
 					Point2d PP2 = PARALELISMO.PolarPoints(new Point2d(COORDS1[0].X, COORDS1[0].Y), A1 - Math.PI / 2, 100);
 
-					// Points 100 units to each side of the base line show which side the first
-					// vertex lies on. The strip is then stepped toward that side, the +90° side
-					// unless flip is -1.
+					foreach (Coordinate C in COORDS2)
+					{
+						Point2d PC = new Point2d(C.X, C.Y);
+						if (Math.Abs(PC.GetDistanceTo(PP2) - PC.GetDistanceTo(PP1)) > Math.Abs(PP0.GetDistanceTo(PP2) - PP0.GetDistanceTo(PP1)))
+						{
+							PP0 = PC;
+						}
+					}
+
+					// Points 100 units to each side of the base line show which side the vertex
+					// farthest off the line lies on. The strip is then stepped toward that side,
+					// the +90° side unless flip is -1.
 					double flip = 1;
 
 					if (PP0.GetDistanceTo(PP2) < PP0.GetDistanceTo(PP1))
@@ -204,13 +213,20 @@ namespace MELROVAN
 							if (NEW != null)
 							{
 								double NEWAREA = NEW.Area;
+								bool passoGrosso = otimiza == false;
 
 								if (NEWAREA > AALVO - (AALVO /  90))
 								{
 									otimiza = true;
 								}
 
-								if (NEWAREA >= AALVO)
+								if (NEWAREA > AALVO && passoGrosso && contador >= 1)
+								{
+									// A whole-unit step passed the target, so the strip backs off
+									// one unit and approaches it again in fine steps.
+									contador -= 1;
+								}
+								else if (NEWAREA >= AALVO)
 								{
 
 									// The intersection can come back as several pieces, so each
@@ -315,7 +331,7 @@ namespace MELROVAN
 				// Whole plots that fit, plus the leftover in hectares. Example: 10 ha with a 3 ha
 				// target shows "3.00 (3x) + 1.00". Leftovers of 0.05 ha or less are not shown
 				// here.
-				int divisoes = Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO));
+				int divisoes = AALVO > 0 ? Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO)) : 0;
 				double diferenca = ATOT / 10000 - AALVO * divisoes;
 				if (diferenca < 0) { diferenca = 0; }
 				if (diferenca > 0.05)
@@ -346,7 +362,7 @@ namespace MELROVAN
 				chkDistribuir.Enabled = true;
 				chkDistribuir.Checked = false;
 				AALVO = Convert.ToDouble(nrAreasAlvo.Value);
-				int divisoes = Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO));
+				int divisoes = AALVO > 0 ? Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO)) : 0;
 				double diferenca = ATOT / 10000 - AALVO * divisoes;
 				if (diferenca < 0) { diferenca = 0; }
 				if (diferenca > 0.05)
@@ -379,7 +395,7 @@ namespace MELROVAN
 		{
 			chkDistribuir.Checked = false;
 			AALVO = Convert.ToDouble(nrAreasAlvo.Value);
-			int divisoes = Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO));
+			int divisoes = AALVO > 0 ? Convert.ToInt32(Math.Truncate(ATOT / 10000 / AALVO)) : 0;
 			double diferenca = ATOT / 10000 - AALVO * divisoes;
 			if (diferenca < 0) { diferenca = 0; }
 			// Unlike the other two handlers, any positive leftover is shown.
