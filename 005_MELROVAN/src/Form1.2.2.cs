@@ -91,7 +91,10 @@ namespace MELROVAN
                         pdo.AllowZero = false;
                         pdo.AllowArbitraryInput = true;
 
-                        double espaco = (double)(acDoc.Editor.GetDouble(pdo).Value);
+                        PromptDoubleResult pdr = acDoc.Editor.GetDouble(pdo);
+                        if (pdr.Status != PromptStatus.OK)
+                            return;
+                        double espaco = pdr.Value;
 
 
                         PromptIntegerOptions pio = new PromptIntegerOptions("\nPassadas: ");
@@ -112,8 +115,10 @@ namespace MELROVAN
 
                             // +1 or -1 from the winding. This makes clockwise and counterclockwise
                             // polylines offset to the same relative side. A zero-area polyline
-                            // gives NaN here.
+                            // gives NaN here and is skipped.
                             double sinal = GetAreaDMD(curv) / Math.Abs(GetAreaDMD(curv));
+                            if (double.IsNaN(sinal))
+                                continue;
 
 
 
