@@ -121,9 +121,9 @@ namespace MELROVAN
                                     catch
                                     {
                                         // The point is not on the line itself, only on its
-                                        // extension. Its nearest point on the extended line
+                                        // extension. Its nearest point on the line itself
                                         // decides the index.
-                                        Point3d point = poly_Cur.GetClosestPointTo(inters[i], true);
+                                        Point3d point = poly_Cur.GetClosestPointTo(inters[i], false);
                                         double parametro = poly_Cur.GetParameterAtPoint(point);
 
 
