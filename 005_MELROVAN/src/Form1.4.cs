@@ -130,7 +130,11 @@ namespace MELROVAN
                             // Spacing between offset rows, in drawing units. The offsets are taken
                             // at 3, 6, 9 and so on, on both sides of the guide.
                             double passos = 3;
-                            for (int z = 0; z < acSSet.Count; z++)
+                            // No offset farther from the guide than every point of the boundary
+                            // can meet it.
+                            Extents3d limites = poly.GeometricExtents;
+                            double alcance = limites.MinPoint.DistanceTo(limites.MaxPoint) + limites.MinPoint.DistanceTo(poly_Cur.StartPoint);
+                            for (int z = 0; z < 1; z++)
                             {
 
                                 double newspa = passos;
@@ -446,6 +450,10 @@ namespace MELROVAN
                                     }
 
                                     // Both sides step out together by the same spacing.
+                                    if (!fim && !fim1 && newspa > alcance)
+                                    {
+                                        fim5 = false;
+                                    }
                                     newspa += passos;
                                 }
 
