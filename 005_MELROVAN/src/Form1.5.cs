@@ -92,7 +92,7 @@ namespace MELROVAN
 
                                     // Monta a estaca em direção ao ponto de origem
                                     ObjectId objId2 = CriaEstaca(PolarPoints(pontotal, Math.PI, -100000), PolarPoints(pontotal, Math.PI, (100000)), Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                                    Polyline poly2 = tr.GetObject(objId2, OpenMode.ForRead) as Polyline;
+                                    Polyline poly2 = tr.GetObject(objId2, OpenMode.ForWrite) as Polyline;
                                     // The line gets the outline's elevation so both lie in the
                                     // same plane for IntersectWith.
                                     poly2.Elevation = position;
@@ -102,7 +102,7 @@ namespace MELROVAN
 
                                     // Monta a estaca em direção oposta ao ponto de origem
                                     ObjectId objId3 = CriaEstaca(pontotal, PolarPoints(pontotal, Math.PI, (100000)), Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                                    Polyline poly3 = tr.GetObject(objId3, OpenMode.ForRead) as Polyline;
+                                    Polyline poly3 = tr.GetObject(objId3, OpenMode.ForWrite) as Polyline;
                                     poly.IntersectWith(poly3, Autodesk.AutoCAD.DatabaseServices.Intersect.OnBothOperands, inters2, IntPtr.Zero, IntPtr.Zero);
                                     poly3.Erase();
 
@@ -112,7 +112,7 @@ namespace MELROVAN
                                     // case the midpoint of the first two crossings on that
                                     // half-line is used. When the count is odd, the midpoint of
                                     // the first two crossings of the full line is used instead.
-                                    if (inters2.Count % 2 == 0)
+                                    if (inters2.Count > 0 && inters2.Count % 2 == 0)
                                     {
                                         newcentroid = new Point3d((inters2[0].X + inters2[1].X)/2, (inters2[0].Y + inters2[1].Y)/2, position);
                                     }
@@ -139,8 +139,9 @@ namespace MELROVAN
                             }
                             tr.Commit();
                         }
-                        catch
+                        catch (System.Exception ex)
                         {
+                            editor.WriteMessage($"\n{ex.Message}");
                             tr.Abort();
                         }
                     }
@@ -171,7 +172,9 @@ namespace MELROVAN
             raiog.AllowZero = false;
             raiog.DefaultValue = 0;
             raiog.AllowArbitraryInput = true;
-            double raio = editor.GetDouble(raiog).Value;
+            PromptDoubleResult raioRes = editor.GetDouble(raiog);
+            if (raioRes.Status != PromptStatus.OK) { return; }
+            double raio = raioRes.Value;
             PromptPointOptions pPtOpts = new PromptPointOptions("");
             pPtOpts.Message = "\nIndique o ponto inicial: ";
             PromptPointResult inicio = editor.GetPoint(pPtOpts);
@@ -251,7 +254,7 @@ namespace MELROVAN
                                 // line and centred on its end vertex, extending raio * 2 to each
                                 // side. With raio 10 it is 40 units long.
                                 ObjectId bal = CriaEstaca(PolarPoints(pontosfinais[pontotam - 1], estacaang + Math.PI / 2, raio * 2), PolarPoints(pontosfinais[pontotam - 1], estacaang - Math.PI / 2, raio * 2), Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                                Polyline balizador = tr.GetObject(bal, OpenMode.ForRead) as Polyline;
+                                Polyline balizador = tr.GetObject(bal, OpenMode.ForWrite) as Polyline;
                                 pontoestaca = new List<Point2d>();
                                 int pantolivre = poly2.NumberOfVertices;
                                 for (int i = 0; i < pantolivre; i++)
@@ -281,7 +284,7 @@ namespace MELROVAN
                                 if (raio > 0)
                                 {
                                     ObjectId bal2 = CriaEstaca(PolarPoints(pontoestaca[pantolivre - 1], estacaang2 + Math.PI / 2, raio * 2), PolarPoints(pontoestaca[pantolivre - 1], estacaang2 - Math.PI / 2, raio * 2), Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                                    Polyline balizador2 = tr.GetObject(bal2, OpenMode.ForRead) as Polyline;
+                                    Polyline balizador2 = tr.GetObject(bal2, OpenMode.ForWrite) as Polyline;
 
                                     bool interseccao = false;
                                     bool interseccao2 = false;
@@ -495,7 +498,10 @@ namespace MELROVAN
         public void manobras_manuais() 
         {
             // The modal dialog blocks the command until it is closed.
-            Application.ShowModalDialog(new MANOBRAS());
+            using (MANOBRAS form = new MANOBRAS())
+            {
+                Application.ShowModalDialog(form);
+            }
         }
         #endregion
 
