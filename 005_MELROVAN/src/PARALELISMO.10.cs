@@ -202,9 +202,9 @@ namespace MELROVAN
       Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument as Document;
       // The three LISP symbols act as filters. An empty value matches anything, and comparison is
       // case-insensitive because both sides are upper-cased.
-      string sCliente = doc.GetLispSymbol("AGK_CLI").ToString().ToUpper();
-      string sFazenda = doc.GetLispSymbol("AGK_FAZ").ToString().ToUpper();
-      string sTalhao = doc.GetLispSymbol("AGK_TAL").ToString().ToUpper();
+      string sCliente = Convert.ToString(doc.GetLispSymbol("AGK_CLI")).ToUpper();
+      string sFazenda = Convert.ToString(doc.GetLispSymbol("AGK_FAZ")).ToUpper();
+      string sTalhao = Convert.ToString(doc.GetLispSymbol("AGK_TAL")).ToUpper();
       // SelectAll scans the whole drawing without prompting, keeping only lightweight polylines
       // that already carry AGKEXPORT extended data.
       SelectionFilter Selfltr = new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Operator, "<AND"), new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"), new TypedValue((int)DxfCode.Operator, "AND>") });
@@ -223,7 +223,7 @@ namespace MELROVAN
             for (int i = 0; i < selSet.Count; i++)
             {
               ObjectId objid = selSet[i].ObjectId;
-              Polyline oPl = tr.GetObject(objid, OpenMode.ForWrite) as Polyline;
+              Polyline oPl = tr.GetObject(objid, OpenMode.ForRead) as Polyline;
               ResultBuffer resb = oPl.GetXDataForApplication("AGKEXPORT");
               if (resb != null)
               {
@@ -277,7 +277,12 @@ namespace MELROVAN
         dist.AllowZero = false;
         dist.AllowArbitraryInput = true;
         dist.DefaultValue = 0.5;
-        double dHeigth = doc.Editor.GetDistance(dist).Value;
+        PromptDoubleResult pdrHeigth = doc.Editor.GetDistance(dist);
+        if (pdrHeigth.Status != PromptStatus.OK)
+        {
+          return;
+        }
+        double dHeigth = pdrHeigth.Value;
         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
         using (Transaction tr = db.TransactionManager.StartTransaction())
         {
