@@ -227,7 +227,7 @@ namespace MELROVAN
 
                                     // The contours are extracted only when the elevation range of
                                     // the surface is larger than one spacing.
-                                    if ((mxElev - mnElev) > Eqv)//apenas se o olume for maior que a capacidade de tração da corrente 1 então extrairá as curvas!
+                                    if (Eqv > 0 && (mxElev - mnElev) > Eqv)//apenas se o olume for maior que a capacidade de tração da corrente 1 então extrairá as curvas!
                                     {
                                         //extrai as curvas.
                                         double elev = mxElev - Eqv;
@@ -290,6 +290,8 @@ namespace MELROVAN
                     //inicia intervalos e cores.
                     PARALELISMO paralelismo = new PARALELISMO();
                     paralelismo.Show();
+                    try
+                    {
                     // TXT_CLASSES and TXT_LCORES are split by position, so entry u of each
                     // describes the same class. TXT_LCORES needs at least as many entries as there
                     // are bounds used in the class search below.
@@ -551,7 +553,11 @@ namespace MELROVAN
                         doc.SetLispSymbol("LMETRA", list_types);
                         doc.SetLispSymbol("DISTOT", comprimentoTotal);
                     }
-                    paralelismo.Close();
+                    }
+                    finally
+                    {
+                        paralelismo.Close();
+                    }
                     //envia para o lisp
                     if (tipo == "POLYLINE")
                     {
