@@ -482,7 +482,7 @@ namespace MELROVAN
                     // Unions the features one by one into fe, starting from the first. A union
                     // that throws is ignored, and fe keeps its earlier value.
                     DotSpatial.Data.FeatureSet vfta = new DotSpatial.Data.FeatureSet(DotSpatial.Topology.FeatureType.Polygon);
-                    DotSpatial.Data.IFeature fe = (DotSpatial.Data.IFeature)vft.Features[0];
+                    DotSpatial.Data.IFeature fe = vft.Features.Count > 0 ? (DotSpatial.Data.IFeature)vft.Features[0] : null;
                     for (int i = 1; i < vft.Features.Count; i++)
                     {
                         try
@@ -493,7 +493,10 @@ namespace MELROVAN
                     }
                     try
                     {
-                        vfta.AddFeature(fe.Buffer(-buff));
+                        if (fe != null)
+                        {
+                            vfta.AddFeature(fe.Buffer(-buff));
+                        }
                     }
                     catch { }
 
@@ -549,6 +552,10 @@ namespace MELROVAN
                         // indexing the empty list throws.
                         idSup = Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.GetSurfaceIds()[0];
                         var superficie = trans.GetObject(idSup, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.TinSurface;
+                        if (superficie == null)
+                        {
+                            throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.WrongObjectType);
+                        }
 
                         for (int n = 0; n < acSSet.Count; n++)
                         {

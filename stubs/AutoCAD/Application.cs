@@ -14,7 +14,7 @@ namespace Autodesk.AutoCAD.Runtime
     {
         OK, NotOpenForWrite, KeyNotFound, NullObjectId, NoActiveTransactions, WasErased, InvalidInput, InvalidIndex,
         DuplicateRecordName, NotInDatabase, AlreadyInDb, UnknownHandle, NullExtents, NotApplicable, RegAppIdNotFound,
-        BadDxfSequence, NotTopTransaction, FileNotFound, InvalidLayer, BadDwgFile,
+        BadDxfSequence, NotTopTransaction, FileNotFound, InvalidLayer, BadDwgFile, WrongObjectType,
     }
 
     public class Exception : System.Exception
