@@ -574,9 +574,9 @@ namespace MELROVAN
 
                             // A point 0.001 in parameter before closept gives the first guide's
                             // local direction there.
-                            double param = poly_.GetParameterAtPoint(new Point3d(closept.X, closept.Y, 0));
+                            double param = poly_.GetParameterAtPoint(poly_.GetClosestPointTo(new Point3d(closept.X, closept.Y, poly_.Elevation), false));
 
-                            Point3d pt1 = poly_.GetPointAtParameter(param - 0.001);
+                            Point3d pt1 = poly_.GetPointAtParameter(Math.Max(param - 0.001, poly_.StartParam));
 
                             double angul = Math.Atan2(closept.Y - pt1.Y, closept.X - pt1.X);
 
@@ -610,9 +610,9 @@ namespace MELROVAN
                                 }
                             }
 
-                            double param2 = poly2_.GetParameterAtPoint(new Point3d(closept2.X, closept2.Y, 0));
+                            double param2 = poly2_.GetParameterAtPoint(poly2_.GetClosestPointTo(new Point3d(closept2.X, closept2.Y, poly2_.Elevation), false));
 
-                            Point3d pt2 = poly2_.GetPointAtParameter(param2 - 0.001);
+                            Point3d pt2 = poly2_.GetPointAtParameter(Math.Max(param2 - 0.001, poly2_.StartParam));
 
                             double angul1 = Math.Atan2(closept2.Y - pt2.Y, closept2.X - pt2.X);
 
