@@ -237,14 +237,15 @@ namespace MELROVAN
                                 vertices.Add(lwp.GetPointAtDist(lwp.Length));
                                 try
                                 {
-                                    // If AddPlineDensa throws, the failure is swallowed and the
-                                    // Erase below is skipped, so the source survives whenever its
-                                    // replacement was not made.
+                                    // If AddPlineDensa throws, the failure is reported as "Erro!"
+                                    // and the Erase below is skipped, so the source survives
+                                    // whenever its replacement was not made.
                                     AddPlineDensa(vertices, LayerPL, 99, ir1, ir2, ir3, irTab, irRec);
                                     if (EXCL == true) lwp.Erase();
                                 }
                                 catch
                                 {
+                                    ed.WriteMessage("Erro!");
 
 
                                 }
@@ -436,7 +437,9 @@ namespace MELROVAN
                     PromptDistanceOptions pDist = new PromptDistanceOptions("\nEspaçamento: ");
                     pDist.AllowNegative = false; pDist.AllowNone = false; pDist.AllowZero = false; pDist.AllowArbitraryInput = true;
                     pDist.DefaultValue = 2;
-                    double ESP = Dwg.Editor.GetDistance(pDist).Value;
+                    PromptDoubleResult pDistRes = Dwg.Editor.GetDistance(pDist);
+                    if (pDistRes.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK) return;
+                    double ESP = pDistRes.Value;
                     PromptStringOptions pStrOpts = new PromptStringOptions("\nExcluir: ");
                     pStrOpts.AllowSpaces = false; PromptResult pStrRes = Dwg.Editor.GetString(pStrOpts); bool EXCL = false; if (pStrRes.StringResult == "6") EXCL = true;
                     for (int i = 0; i < acSSet.Count; i++)
@@ -596,9 +599,8 @@ namespace MELROVAN
         }
 
         /// <summary>
-        /// Returns the absolute difference of two angles in radians. When one angle falls in
-        /// quadrant 1 and the other in quadrant 4, as judged by the signs of sine and cosine, it
-        /// returns 2π minus that difference.
+        /// Returns the absolute difference of two angles in radians. When that difference exceeds
+        /// π, it returns 2π minus that difference.
         /// </summary>
         public static double Desvio_Angular(double ANG1, double ANG2)
         {
@@ -621,7 +623,7 @@ namespace MELROVAN
             if ((sANG2 < 0) && (cANG2 > 0)) QUADRANTE2 = 4;
             // Worked case: for 5.9 (quadrant 4) and 0.2 (quadrant 1), the result is 2π − 5.7 ≈
             // 0.583. For 0.3 and 0.1, both in quadrant 1, it is simply 0.2.
-            if (((QUADRANTE1 == 1) && (QUADRANTE2 == 4)) || ((QUADRANTE1 == 4) && (QUADRANTE2 == 1)))
+            if (Math.Abs(ANG1 - ANG2) > Math.PI)
             {
                 desviositaed = 2 * Math.PI - Math.Abs(ANG1 - ANG2);
             }
@@ -680,9 +682,8 @@ namespace MELROVAN
                             Point3d pt_next = lwp.GetPointAtDist(par0 + step);
                             double ang0 = Math.Atan2((pt_next.Y - pt_teste.Y), (pt_next.X - pt_teste.X));
                             // On the very first try no direction exists, so the first reachable
-                            // candidate only sets ang1 and moves pt_teste without adding a vertex.
-                            // The remaining shorter steps of that pass are measured from this new
-                            // pt_teste.
+                            // candidate sets ang1, becomes a vertex and the new pt_teste, and the
+                            // search for this vertex stops.
                             if (ang1 != -1)
                             {
                                 double desvio = Desvio_Angular(ang1, ang0);
@@ -712,13 +713,18 @@ namespace MELROVAN
                             }
                             else
                             {
+                                vertices.Add(new Point2d(pt_next.X, pt_next.Y));
                                 ang1 = ang0;
                                 pt_teste = pt_next;
+                                ENCONTROU_PONTO = true;
+                                break;
                             }
 
                         }
                         catch { }
                     }
+                    // When no step could be reached at all, the walk ends here.
+                    if (!ENCONTROU_PONTO && best_ang == 999) break;
                     // When no step fell within tolerance, the best fallback is kept instead. Its
                     // step replaces the loop variable, which has by then fallen below espmin.
                     if (!ENCONTROU_PONTO)
