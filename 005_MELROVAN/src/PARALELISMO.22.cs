@@ -196,8 +196,8 @@ namespace MELROVAN
                                                         while (next)
                                                         {
                                                             bool bb = false;
-                                                            int rem;
-                                                            System.Math.DivRem(numentity, PULAORI, out rem);
+                                                            int rem = 1;
+                                                            if (PULAORI != 0) System.Math.DivRem(numentity, PULAORI, out rem);
                                                             if (rem == 0) { bb = true; }
 
                                                             // Offsets are always taken from the original guide p
@@ -253,6 +253,9 @@ namespace MELROVAN
                                                                     next = false;
                                                                 }
                                                             }
+
+                                                            foreach (Autodesk.AutoCAD.DatabaseServices.DBObject obj in olines)
+                                                                obj.Dispose();
 
                                                             // With a spacing of 3, delta on the first side goes
                                                             // 3, 6, 9 and so on.
