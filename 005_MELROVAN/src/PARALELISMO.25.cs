@@ -171,7 +171,13 @@ namespace MELROVAN
                         }
                     }
                 }
+                    if (codigosTal.Count == 0)
+                    {
+                        return;
+                    }
                     var cp = new NpgsqlConnection(PARALELISMO.STRCONEXAO_WELTETRA);
+                    try
+                    {
 
                     cp.Open();
                     // Reads the active fields of this unit that are drawn in the plan: code,
@@ -460,6 +466,11 @@ namespace MELROVAN
                     {
                         Tabela_Dinamica_Weltetra(listaFinal);
                     }
+                    }
+                    finally
+                    {
+                        cp.Dispose();
+                    }
             }
             catch (Autodesk.AutoCAD.Runtime.Exception E)
             {
@@ -542,6 +553,8 @@ namespace MELROVAN
                     }
                 }
                     var cp = new NpgsqlConnection(PARALELISMO.STRCONEXAO_WELTETRA);
+                    try
+                    {
 
                     cp.Open();
                     // Reads every active field of the unit, with no code filter. Only the first
@@ -600,6 +613,11 @@ namespace MELROVAN
                         // Shown only when every active field of the unit has a polyline in the
                         // drawing; no file is written in that case.
                         System.Windows.Forms.MessageBox.Show("Todos os talhões do sistema estão no projeto.");
+                    }
+                    }
+                    finally
+                    {
+                        cp.Dispose();
                     }
 
             }
