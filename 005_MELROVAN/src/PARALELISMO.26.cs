@@ -124,8 +124,9 @@ namespace MELROVAN
 
                     // Conexão
 
-                    NpgsqlConnection _conexao = new NpgsqlConnection(STRCONEXAO_WELTETRA);
-                    // Database errors from Npgsql are not caught by either handler in this method.
+                    using (NpgsqlConnection _conexao = new NpgsqlConnection(STRCONEXAO_WELTETRA))
+                    {
+                    // Database errors from Npgsql are shown by the last handler in this method.
                     _conexao.Open();
 
                     NpgsqlCommand _comando = new NpgsqlCommand("select cn02codpro, sc10km, sc07setor, cn02codemp from sc10t1 where cn02codemp = @unidade and sc10cod = @tal", _conexao);
@@ -333,9 +334,14 @@ namespace MELROVAN
 
                     // Only reached when every query succeeded.
                     _conexao.Close();
+                    }
                 }
             }
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
+            {
+                MessageBox.Show(ex.Message.ToString());
+            }
+            catch (NpgsqlException ex)
             {
                 MessageBox.Show(ex.Message.ToString());
             }
