@@ -122,7 +122,7 @@ namespace MELROVAN
                                             // inside the plot.
                                             var intersectGeom = TALHAO.Intersection(LINE);
 
-                                            if (intersectGeom != null)
+                                            if (intersectGeom != null && intersectGeom.Length > 0)
                                             {
                                                 // A line that leaves and re-enters a plot gives a
                                                 // multi-part intersection, and each part becomes its
@@ -138,7 +138,10 @@ namespace MELROVAN
 
                                                     // The piece is created on the source line's layer,
                                                     // Linha.
-                                                    CriaPlineLayer(PC, Linha, false, LineWeight.LineWeight000);
+                                                    if (PC.Count > 1)
+                                                    {
+                                                        CriaPlineLayer(PC, Linha, false, LineWeight.LineWeight000);
+                                                    }
 
                                                 }
 
