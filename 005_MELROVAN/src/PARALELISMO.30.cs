@@ -38,6 +38,8 @@ namespace MELROVAN
 				// A_ANGMIN is read as degrees; every step below divides a span in degrees by it to
 				// get the number of segments.
 				skipangle = Convert.ToDouble(acDoc.GetLispSymbol("A_ANGMIN"));
+				if (skipangle == 0)
+					return;
 				TypedValue[] filList = new TypedValue[5] { new TypedValue(-4, "<OR"), new TypedValue(0, "ARC"), new TypedValue(0, "CIRCLE"), new TypedValue(0, "LWPOLYLINE"), new TypedValue(-4, "OR>") };
 				SelectionFilter filter = new SelectionFilter(filList);
 
@@ -473,6 +475,7 @@ namespace MELROVAN
 				}
 				catch (System.Exception e)
 				{
+					MessageBox.Show(e.Message);
 					tr.Abort();
 				}
 
@@ -605,7 +608,15 @@ namespace MELROVAN
 			{
 				ViewportTable vTable = tr.GetObject(db.ViewportTableId, OpenMode.ForWrite) as ViewportTable;
 				ViewportTableRecord vCurViewPort = tr.GetObject(doc.Editor.ActiveViewportId, OpenMode.ForWrite) as ViewportTableRecord;
-				ViewportTableRecord vViewPort = tr.GetObject(vTable.ObjectId, OpenMode.ForRead) as ViewportTableRecord;
+				ViewportTableRecord vViewPort = vCurViewPort;
+				foreach (ObjectId vId in vTable)
+				{
+					if (vId != doc.Editor.ActiveViewportId)
+					{
+						vViewPort = tr.GetObject(vId, OpenMode.ForRead) as ViewportTableRecord;
+						break;
+					}
+				}
 
 
 				// Setting CVPORT changes which viewport is active.
