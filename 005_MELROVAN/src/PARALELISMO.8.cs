@@ -53,10 +53,12 @@ namespace MELROVAN
                 StreamReader telaepropriedades = new System.IO.StreamReader(@"c:\teltano\agrocad\data\agkpllism.txt");
                 string conteudo = telaepropriedades.ReadLine();
                 telaepropriedades.Close();
-                // The progress form is shown before the parameters are parsed. It is closed only
-                // after the transaction block has finished normally.
+                // The progress form is shown before the parameters are parsed, and closed once the
+                // transaction block is over, whether or not it finished normally.
                 PARALELISMO f = new PARALELISMO();
                 f.Show();
+                try
+                {
                 string[] parametros = conteudo.Split(';');
                 double extremidadePali = Convert.ToDouble(parametros[0]);
                 double extremidadePalj = Convert.ToDouble(parametros[1]);
@@ -249,7 +251,7 @@ namespace MELROVAN
                                     // polygon missed. Ids already found are not added twice.
                                     PromptSelectionResult acSSPrompts = ed.SelectFence(acPntCol1);
                                     SelectionSet impliedSelection2 = acSSPrompts.Value;
-                                    for (int i = 0; i < impliedSelection2.Count; i++)
+                                    for (int i = 0; impliedSelection2 != null && i < impliedSelection2.Count; i++)
                                     {
                                         handleSecundario = impliedSelection2.GetObjectIds()[i].Handle.ToString();
                                         if (handleSecundario != handlePrincipal)
@@ -398,13 +400,13 @@ namespace MELROVAN
                                                                 
                                                                 Autodesk.AutoCAD.Geometry.Point3d pagina = (Autodesk.AutoCAD.Geometry.Point3d)novaLista[1];
                                                                 handleSecundario = ObjIDAnterior.Handle.ToString();
-                                                                if (!jaAgrupados.Contains(handlePrincipal + handleSecundario) && !jaAgrupados.Contains(handleSecundario + handlePrincipal))
+                                                                if (!jaAgrupados.Contains(handlePrincipal + "|" + handleSecundario) && !jaAgrupados.Contains(handleSecundario + "|" + handlePrincipal))
                                                                 {
                                                                     pl.Add(new Point2d((startPoint.X + pagina.X) / 2, (startPoint.Y + pagina.Y) / 2));
-                                                                    if (!jaAgrup.Contains(handlePrincipal + handleSecundario) && !jaAgrup.Contains(handleSecundario + handlePrincipal))
+                                                                    if (!jaAgrup.Contains(handlePrincipal + "|" + handleSecundario) && !jaAgrup.Contains(handleSecundario + "|" + handlePrincipal))
                                                                     {
-                                                                        jaAgrup.Add(handlePrincipal + handleSecundario);
-                                                                        jaAgrup.Add(handleSecundario + handlePrincipal);
+                                                                        jaAgrup.Add(handlePrincipal + "|" + handleSecundario);
+                                                                        jaAgrup.Add(handleSecundario + "|" + handlePrincipal);
                                                                     }
                                                                 }
 
@@ -496,7 +498,11 @@ namespace MELROVAN
 
                     acTrans.Commit();
                 }
-                f.Close();
+                }
+                finally
+                {
+                    f.Close();
+                }
 
             }
             else
