@@ -627,6 +627,7 @@ namespace MELROVAN
 
                             for (int j = 0; j < GEO.NumGeometries; j++)
                             {
+                                CURVE = new List<Coordinate>();
                                 foreach (Coordinate COO in GEO.GetGeometryN(j).Coordinates)
                                 {
                                     if (!LCURVE.Contains(COO))
@@ -850,8 +851,8 @@ namespace MELROVAN
                 Geometry GEOBUFFER = LCURVE[i].Buffer(SPC, BUFFERPARAMETERS);
                 if (GEOBUFFER != null)
                 {
-                    // The strip is rebuilt as a polygon using all of its coordinates as one shell.
-                    Polygon POL = new Polygon(new LinearRing(GEOBUFFER.Coordinates));
+                    // The strip polygon is kept whole, holes included.
+                    Polygon POL = (Polygon)GEOBUFFER;
                     POLS[i] = POL;
                 }
             }
@@ -978,8 +979,10 @@ namespace MELROVAN
                         if (LBND.Count > 0)
                         {
                             // Fields closer than 2 × 4 merge.
-                            foreach (Geometry GEO in AGK_UNION(LBND, 4))
+                            foreach (Geometry GEOUNION in AGK_UNION(LBND, 4))
+                            for (int k = 0; k < GEOUNION.NumGeometries; k++)
                             {
+                                Geometry GEO = GEOUNION.GetGeometryN(k);
                                 var COORDS = GEO.Coordinates;
                                 Point2dCollection LPTS = new Point2dCollection();
                                 foreach (var COO in COORDS)
@@ -1267,25 +1270,25 @@ namespace MELROVAN
                         ppo.AllowNone = true;
                         PR = doc.Editor.GetPoint(ppo);
                     }
+                }
 
-                    Transaction trans0 = db.TransactionManager.StartTransaction();
-                    using (trans0)
+                Transaction trans0 = db.TransactionManager.StartTransaction();
+                using (trans0)
+                {
+                    try
                     {
-                        try
-                        {
 
-                            // If no preview was ever drawn, RECID is Null; the failure is caught
-                            // and this transaction aborted.
-                            Polyline TempPoly = trans0.GetObject(RECID, OpenMode.ForWrite) as Polyline;
-                            TempPoly.Erase();
+                        // If no preview was ever drawn, RECID is Null; the failure is caught
+                        // and this transaction aborted.
+                        Polyline TempPoly = trans0.GetObject(RECID, OpenMode.ForWrite) as Polyline;
+                        TempPoly.Erase();
 
-                            trans0.Commit();
+                        trans0.Commit();
 
-                        }
-                        catch
-                        {
-                            trans0.Abort();
-                        }
+                    }
+                    catch
+                    {
+                        trans0.Abort();
                     }
                 }
 
@@ -1727,6 +1730,8 @@ namespace MELROVAN
                 }
             }
 
+            if (PONTOS.Count > 1) { lpts.Add(new Point2d(PONTOS.Last().X, PONTOS.Last().Y)); }
+
             PARALELISMO.CriaPlineLayer(lpts, "0");
         }
 
@@ -1968,7 +1973,7 @@ namespace MELROVAN
 
             while (CONT < LENGHT)
             {
-                Coordinate TEMP0 = new Coordinate(0, 0);
+                Coordinate TEMP0 = LCRV.Count > 1 ? LCRV[LCRV.Count - 2] : new Coordinate(0, 0);
                 if (CONT == 0)
                 {
                     double ANG = angpts(LPTS[1], LPTS[0]);
@@ -2160,7 +2165,7 @@ namespace MELROVAN
                 List<Coordinate> RETA1 = LLPTS[i];
                 bool LIG = false;
 
-                for (int j = 0; j < LLPTS.Count; j++)
+                for (int j = i + 1; j < LLPTS.Count; j++)
                 {
                     List<Coordinate> RETA2 = LLPTS[j];
                     if (RETA1 != RETA2) //evitar comparar a mesma reta
@@ -2858,17 +2863,20 @@ namespace MELROVAN
             double[] PTY = new double[32770];
             double[] PTZ = new double[32770];
 
+            int SKIP = 0;
             for (i = 0; i < NPTS; i++)
             {
-                PTX[i] = PTLST[i][0];
-                PTY[i] = PTLST[i][1];
-                PTZ[i] = PTLST[i][2];
+                PTX[i] = PTLST[i + SKIP][0];
+                PTY[i] = PTLST[i + SKIP][1];
+                PTZ[i] = PTLST[i + SKIP][2];
                 for (j = 0; j < i; j++)
                 {
                     if (PTX[i] == PTX[j] && PTY[i] == PTY[j])
                     {
                         i--;
                         NPTS--;
+                        SKIP++;
+                        break;
                     }
                 }
             }
