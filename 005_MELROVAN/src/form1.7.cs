@@ -123,14 +123,14 @@ namespace MELROVAN
                                 {
                                     ptD1 = new Point2d(Globais.points[i - 1].X, Globais.points[i - 1].Y);
                                     ptD2 = new Point2d(Globais.points[i].X, Globais.points[i].Y);
-                                    int ind = 0;
+                                    int ind = valores.Count - 1;
                                     for (int kk = 0; kk < valores.Count; kk++)
                                     {
                                         // The segment takes the class of its start point, which is
                                         // the first limit at or above Z. With limits 10, 20, 30, Z
                                         // = 15 gives index 1 and Z = 10 gives index 0. A Z above
-                                        // every limit leaves ind at 0, so it gets the first
-                                        // colour.
+                                        // every limit keeps ind at the last index, so it gets the
+                                        // top colour.
                                         if (Globais.points[i - 1].Z <= valores[kk])
                                         {
                                             ind = kk;
@@ -211,7 +211,7 @@ namespace MELROVAN
                             {
                                 barraCampos.Value = i;
                                 ptD1 = new Point2d(Globais.points[i].X, Globais.points[i].Y);
-                                int ind = 0;
+                                int ind = valores.Count - 1;
                                 for (int kk = 0; kk < valores.Count; kk++)
                                 {
                                     if (Globais.points[i].Z <= valores[kk])
