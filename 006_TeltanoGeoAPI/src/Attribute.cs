@@ -37,9 +37,8 @@ namespace Teltano.GeoAPI
             }
             else if (type == typeof(long))
             {
-                // This stores an int zero, not a long, so the boxed type differs from the
-                // requested one.
-                this.Value = 0;
+                // This stores a long zero, so the boxed type matches the requested one.
+                this.Value = 0L;
             }
             else if (type == typeof(Double))
             {
