@@ -490,9 +490,9 @@
                                   }
                                   else if (fieldName.StartsWith("Value"))
                                   {
-                                      // When there is no '.', IndexOf returns -1 and the length
-                                      // becomes 2.
-                                      strCharToExtract = ((string)dr[i]).IndexOf(".") + 3;
+                                      // When there is no '.', the whole value is kept.
+                                      int dotIndex = ((string)dr[i]).IndexOf(".");
+                                      strCharToExtract = dotIndex < 0 ? strDataContent.Length : Math.Min(dotIndex + 3, strDataContent.Length);
                                   }
                                   else if (fieldName.StartsWith("Unit"))
                                   {
@@ -949,9 +949,11 @@
                   for (int i = 0; i < geometries.Count; i++)
                   {
                       DotSpatial.Topology.Geometry geoI = geometries[i];
+                      if (geoI == null)
+                          continue;
                       for (int j = 0; j < geometries.Count; j++)
                       {
-                          if (j == i)
+                          if (j == i || geometries[j] == null)
                               continue;
                           DotSpatial.Topology.Geometry geoJ = geometries[j];
                           IIntersectionMatrix intersectionMatrix = geoI.Relate(geoJ);
@@ -967,15 +969,17 @@
                               // when it overlaps several others.
                               if (touches == DimensionType.Surface && !indexIsOutside.Contains(i))
                               {
-                                  // Only the coordinates of the whole geometry are kept as the
-                                  // outer ring. For a feature with holes or several parts, every
-                                  // ring's vertices end up in one sequence. The attribute list is
+                                  // Each part's exterior ring becomes the outer ring of its own
+                                  // polygon; holes are not copied. The attribute list is
                                   // shared with the source feature, not copied.
-                                  polyExternal.Add(new Polygon()
+                                  for (int k = 0; k < geoI.NumGeometries; k++)
                                   {
-                                      Attributes = fs_Teltano.Features[i].Attributes,
-                                      OuterRing = geoI.Coordinates.ToPoint()
-                                  });
+                                      polyExternal.Add(new Polygon()
+                                      {
+                                          Attributes = fs_Teltano.Features[i].Attributes,
+                                          OuterRing = ((Topology.Polygon)geoI.GetGeometryN(k)).ExteriorRing.Coordinates.ToPoint()
+                                      });
+                                  }
                                   indexIsOutside.Add(i);
                               }
                               else if (touches == DimensionType.False && !indexIsInside.Contains(i))
@@ -1034,8 +1038,12 @@
                       if (polyInternal.Count > 0)
                       {
                           List<Ring> innerRings = new List<Ring>();
+                          var extGeometry = extPoly.To_DotSpatial_Geometry();
                           foreach (var pol in polyInternal)
                           {
+                              var intGeometry = pol.To_DotSpatial_Geometry();
+                              if (extGeometry == null || intGeometry == null || !extGeometry.Contains(intGeometry))
+                                  continue;
                               Ring ring = new Ring()
                               {
                                   Points = pol.OuterRing,
@@ -1043,7 +1051,7 @@
                               innerRings.Add(ring);
                           }
                           // The same Ring objects, and the point lists behind them, are shared by
-                          // every external polygon.
+                          // every external polygon that contains them.
                           extPoly.InnerRings = innerRings;
                       }
 
@@ -1306,6 +1314,7 @@
                               Topology.Polygon outerPolygon2 = new Topology.Polygon(outerRing2);
 
                               int nInnerRings2 = polygon_Teltano2.InnerRings.Count;
+                              int partStart = polygons.Count;
 
                               for (int i = 0; i < nInnerRings2; i++)
                               {
@@ -1337,14 +1346,15 @@
                                       outerPolygon2 = polyInter;
                                   }
                               }
-                              // Only the last result is kept and then clipped back to the original
-                              // exterior. This runs for every part, so after the loop the list
-                              // holds a single polygon from the last part only. If a part has no
-                              // intersecting holes, LastOrDefault is null and the call throws,
-                              // which returns null.
-                              polygons = new List<DotSpatial.Topology.Geometry>() { polygons.LastOrDefault() };
-                              var theFinalOne = polygons.FirstOrDefault().Intersection(new Topology.Polygon(outerRing2));
-                              polygons = new List<DotSpatial.Topology.Geometry>() { new Topology.Polygon(theFinalOne.Coordinates) };
+                              // Only the last result of this part is kept and then clipped back to
+                              // the original exterior. A part with no intersecting holes adds
+                              // nothing.
+                              if (polygons.Count > partStart)
+                              {
+                                  var theFinalOne = polygons.LastOrDefault().Intersection(new Topology.Polygon(outerRing2));
+                                  polygons.RemoveRange(partStart, polygons.Count - partStart);
+                                  polygons.Add(new Topology.Polygon(theFinalOne.Coordinates));
+                              }
                           }
                           return polygons;
 
