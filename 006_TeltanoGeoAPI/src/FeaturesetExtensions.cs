@@ -836,14 +836,14 @@ namespace Teltano.GeoAPI
                     }
                     else
                     {
-                        // On a gap the finished line is emitted and the current point is not
-                        // added. A later close point re-seeds the list through the branch above.
+                        // On a gap the finished line is emitted and the current point starts the
+                        // next line, so an isolated point comes out as a one-point line.
                         Line l = new Line()
                         {
                             Points = linepoints
                         };
                         fs2.AddFeature(l);
-                        linepoints = new List<Teltano.FieldData.Point>();
+                        linepoints = new List<Teltano.FieldData.Point>() { pc };
                     }
                 }
                 else
