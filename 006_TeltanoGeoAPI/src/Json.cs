@@ -201,9 +201,9 @@ namespace Teltano.GeoAPI
                     obj.Features = features2;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                throw;
             }
 
             GC.Collect();
@@ -266,9 +266,9 @@ namespace Teltano.GeoAPI
                     obj.Features = features2;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
+                throw;
             }
 
             GC.Collect();
@@ -284,9 +284,9 @@ namespace Teltano.GeoAPI
         /// <param name="jsonFile"></param>
         private void AddJson2Index(string indexFile, string jsonFile)
         {
-            // Appends one full path per line with the system default encoding; the readers below
+            // Appends one full path per line as UTF-8; the readers below
             // read the file with File.ReadAllLines, which treats each line as a path.
-            using (StreamWriter w = new StreamWriter(indexFile, true, Encoding.Default))
+            using (StreamWriter w = new StreamWriter(indexFile, true, new UTF8Encoding(false)))
             {
                 w.WriteLine(jsonFile);
             }
