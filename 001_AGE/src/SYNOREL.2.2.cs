@@ -256,23 +256,26 @@ namespace AGE
                             {
                                 Geometry G1 = poly_tmp.Buffer(SPC * t * STATFURROW);
                                 CURVETMP = G1.Coordinates.ToList();
+                                // Each ring of a buffer is a row of its own, so separate parts are
+                                // not chained into one line.
+                                void ADDRINGS(Geometry GB) { Geometry B = GB.Boundary; for (int n = 0; n < B.NumGeometries; n++) LCURVES.Add(B.GetGeometryN(n).Coordinates.ToList()); }
                                 if (System.Math.Truncate(QTDCROP / 2) * 2 < QTDCROP)
                                 {
-                                    LCURVES.Add(poly_tmp.Buffer((SPC * t - DIS2) * STATFURROW).Coordinates.ToList());
+                                    ADDRINGS(poly_tmp.Buffer((SPC * t - DIS2) * STATFURROW));
                                 }
 
                                 if (STATFURROW > 0 || t > 0)
                                 {
                                     for (int p = 1; p <= System.Math.Truncate(QTDCROP / 2); p++)
                                     {
-                                        LCURVES.Add(poly_tmp.Buffer(SPC * t * STATFURROW + (p * SPCCROP - DIS2)).Coordinates.ToList());
+                                        ADDRINGS(poly_tmp.Buffer(SPC * t * STATFURROW + (p * SPCCROP - DIS2)));
                                     }
                                 }
                                 if (STATFURROW < 0 || t > 0)
                                 {
                                     for (int p = 1; p <= System.Math.Truncate(QTDCROP / 2); p++)
                                     {
-                                        LCURVES.Add(poly_tmp.Buffer(SPC * t * STATFURROW - (p * SPCCROP - DIS2)).Coordinates.ToList());
+                                        ADDRINGS(poly_tmp.Buffer(SPC * t * STATFURROW - (p * SPCCROP - DIS2)));
                                     }
                                 }
                             }
