@@ -527,7 +527,7 @@ namespace AGE
             {
                 // A missing file yields an empty classification. A file holding only the JSON null
                 // leaves _CLA_DATA null.
-                _CLA_DATA = JsonConvert.DeserializeObject<CLASSIFICATION_DATA>(File.ReadAllText(AGE_CLA_FILENAME));
+                _CLA_DATA = JsonConvert.DeserializeObject<CLASSIFICATION_DATA>(File.ReadAllText(AGE_CLA_FILENAME, System.Text.Encoding.Default));
             }
             else
             {
