@@ -124,6 +124,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Surface_ContoursALevelThatRunsThroughThePoints()
+        {
+            // Whole-metre heights: each level meets a row of points, two corners of a triangle at once.
+            for (int x = 0; x <= 100; x += 25)
+                for (int y = 0; y <= 100; y += 25) host.Run("_POINT " + x + "," + y + "," + x / 25);
+            host.Run("GOCRV", "@nrDV=1", "@nrMaxSz=1000", "@btnPontos", "ALL");
+            var levels = All<Polyline>().Where(p => p.Layer == AGE.SYNOREL.LAY_CONTOURS).GroupBy(c => c.Elevation).OrderBy(g => g.Key).ToArray();
+            Assert.Equal(new[] { 0.0, 1, 2, 3, 4 }, levels.Select(g => g.Key));
+            foreach (var level in levels)
+            {
+                var pts = level.SelectMany(c => Enumerable.Range(0, c.NumberOfVertices).Select(c.GetPoint2dAt)).ToArray();
+                Assert.All(pts, p => Assert.Equal(level.Key * 25, p.X, 6));
+                Assert.Equal((0.0, 100.0), (pts.Min(p => p.Y), pts.Max(p => p.Y)));
+            }
+        }
+
+        [Fact]
         public void Surface_ContoursTheWebElevationOfThePickedBox()
         {
             // Terrain rising 10 m per 0.001° of longitude, read by the elevation stand-in at the configured address.
