@@ -167,6 +167,21 @@ namespace Tests
         }
 
         [Fact]
+        public void Furrows_CropLinesBesideTheGuidelinesWithNoCoveredArea()
+        {
+            Run("_LAYER " + Cov, "_LAYER " + G, "_PLINE 50,0 50,100 LAYER=" + G,
+                "k60FUR", "@rbC=true", "@nrLinhas=2", "@nrEspac=3", "@btnCriar", "ALL", "ESC");
+            Assert.Equal(new[] { 48.5, 51.5 }, All<Polyline>().Where(p => p.Layer == AGE.SYNOREL.LAY_CROPLINES).Select(p => Math.Round(p.GetPoint2dAt(0).X, 6)).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void Refuel_AnAreaBeyondTheLongestDistanceStopsAtIt()
+        {
+            Assert.DoesNotContain("[exception]", Run("_PLINE 0,0 1000,0", "GOREF", "@nrLargura=1", "@nrArea=1000", "@btnCriar", "ALL", "0,0"));
+            Assert.Equal(9999999.0, AGE.SYNOREL._refuelRet.CMP);
+        }
+
+        [Fact]
         public void Furrows_HeadlandsAlongTheFieldBorder()
         {
             Run("_LAYER " + F, "_PLINE 0,0 100,0 100,100 0,100 CLOSE LAYER=" + F,
