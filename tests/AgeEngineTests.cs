@@ -141,6 +141,17 @@ namespace Tests
         }
 
         [Fact]
+        public void RefuelPointsGoOnPastAFarCrossingAndFallOnTheEndOfAnExactLength()
+        {
+            var far = SYNOREL.AGE_REFUELPTS(new List<List<Coordinate>> { new List<Coordinate> { new Coordinate(0, 0), new Coordinate(1000, 0) } },
+                new List<List<Coordinate>> { new List<Coordinate> { new Coordinate(550, -10), new Coordinate(550, 10) } }, 300, 50);
+            var exact = SYNOREL.AGE_REFUELPTS(new List<List<Coordinate>> { new List<Coordinate> { new Coordinate(0, 0), new Coordinate(900, 0) } }, new List<List<Coordinate>>(), 300, 50);
+
+            Assert.Equal(new[] { 300.0, 550, 850 }, far.Select(c => Math.Round(c.X, 6)).ToArray());
+            Assert.Equal(new[] { 300.0, 600, 900 }, exact.Select(c => Math.Round(c.X, 6)).ToArray());
+        }
+
+        [Fact]
         public void StretchCutExtendsARowToTheBoundaryAndCutsItThere()
         {
             var row = new List<Coordinate> { new Coordinate(20, 50), new Coordinate(80, 50) };
@@ -201,6 +212,13 @@ namespace Tests
             Assert.Equal(new[] { "100.00", "50.00", "100.00", "50.00" }.OrderBy(x => x), segs.Select(s => s[1]).OrderBy(x => x));
             Assert.StartsWith("-23d", ll[0][3]);   // latitude of 7400000 N in zone 22S
             Assert.StartsWith("-51d", ll[0][4]);
+        }
+
+        [Fact]
+        public void DmsKeepsTheSignOfANegativeAngleUnderOneDegree()
+        {
+            Assert.Equal("-0d 30' 0\"", SYNOREL.AGE_DECIMAL_DMS(-0.5));
+            Assert.Equal("-12d 30' 45\"", SYNOREL.AGE_DECIMAL_DMS(-12.5125));
         }
 
         [Fact]
