@@ -422,7 +422,7 @@ namespace AGE
                                     for (var p = 0; p < acEnt.NumberOfVertices; p++)
                                         coord.Add(new Coordinate(acEnt.GetPoint2dAt(p).X, acEnt.GetPoint2dAt(p).Y));
                                     if (acEnt.Closed) coord.Add(new Coordinate(acEnt.GetPoint2dAt(0).X, acEnt.GetPoint2dAt(0).Y));
-                                    if (coord.Count > 2)
+                                    if (coord.Count > 1)
                                     {
                                         coordenadas2.Add(coord);
                                     }
