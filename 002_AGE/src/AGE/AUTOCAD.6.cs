@@ -192,6 +192,7 @@ namespace AGE
                     DBDictionary dbdictionary =
                         (DBDictionary)transaction.GetObject(database.NamedObjectsDictionaryId,
                             Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
+                    COORDINATES.AE_EPSG_DESCRIPTION = "NOT FOUND";
                     ObjectId oo = dbdictionary.GetAt("SYNOREL");
                     Xrecord xrecord = (Xrecord)transaction.GetObject(oo, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                     // Reset before the loop so that an xrecord with no values still falls back to
