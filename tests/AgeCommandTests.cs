@@ -227,6 +227,21 @@ namespace Tests
         }
 
         [Fact]
+        public void EnclosedAreas_AStraightTwoVertexDividingLineSplitsTheField()
+        {
+            using (var host = Start())
+            {
+                host.Run("_LAYER X", "_PLINE 0,0 100,0 100,100 0,100 CLOSE", "_PLINE 50,-20 50,120", "aeENC", "D", "E");
+                Assert.Equal(2, Entities(host).Count(e => e.Contains(" area=4999.9")));
+            }
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 200,0 200,100 0,100 CLOSE", "_PLINE 100,-10 100,110", "GOAEC", "@nrHTexto=3", "@btnOK", "LAST 2", "LAST");
+                Assert.Equal(2, Entities(host).Count(e => e.EndsWith(" \"" + 1.0.ToString("0.00") + " ha\"")));
+            }
+        }
+
+        [Fact]
         public void PointGrid_AndSamplesByGrid()
         {
             using (var host = Start())

@@ -83,6 +83,13 @@ namespace Tests
         }
 
         [Fact]
+        public void BreakByDistance_LeavesALineThatGivesOnePieceAlone()
+        {
+            host.Run("_PLINE 0,0 30,0", "GOSEG", "@nrDistancia=20", "@btnOK", "ALL");
+            Assert.Equal(30, All<Polyline>().Single().Length, 6);
+        }
+
+        [Fact]
         public void LengthLabels_WriteEachSelectedLineLength()
         {
             host.Run("_PLINE 0,0 25,0", "GOLLB", "@numValor=2", "@btnOK", "ALL", "12,5", "ESC");
