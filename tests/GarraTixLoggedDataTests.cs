@@ -25,6 +25,7 @@ namespace Tests
         readonly Host host;
         readonly string dir;
         readonly ITestOutputHelper log;
+        double? elevation = 700;
 
         public GarraTixLoggedDataTests(ITestOutputHelper log)
         {
@@ -75,7 +76,7 @@ namespace Tests
             op.DeviceElementUses.Add(new DeviceElementUse { Depth = 0, WorkingDatas = { rate } });
             for (int i = 0; i < 3; i++)
             {
-                var r = new SpatialRecord { Geometry = new Point { X = -51.005, Y = -27.095 + i * 0.001, Z = 700 }, Timestamp = new DateTime(2026, 10, 1, 8, 0, i) };
+                var r = new SpatialRecord { Geometry = new Point { X = -51.005, Y = -27.095 + i * 0.001, Z = elevation }, Timestamp = new DateTime(2026, 10, 1, 8, 0, i) };
                 r.SetMeterValue(rate, new NumericRepresentationValue { Value = new NumericValue { Value = 10000 + i * 1000, UnitOfMeasure = new UnitOfMeasure { Code = "seeds1ac-1" } } });
                 op.SpatialRecords.Add(r);
             }
@@ -110,6 +111,16 @@ namespace Tests
             var b = new Product { Description = "KCl" };
             var mix = new MixProduct { Description = "Formulado", ProductComponents = { new ProductComponent { IngredientId = a.Id.ReferenceId }, new ProductComponent { IngredientId = b.Id.ReferenceId } } };
             string card = Card(mix, a, b);
+            Run("k60IMP", "@treeBrands=John Deere", "@btnFolder", "@txtPath=" + card, "@btnOK", "@tree=CLI", "@btnOK", "@Yes");
+            Assert.Equal(3, Drawn().Length);
+        }
+
+        [Fact]
+        public void ImportJohnDeere_LogWithoutElevation_DrawsEveryPoint()
+        {
+            // points logged without elevation are drawn all the same, their Elevation left empty
+            elevation = null;
+            string card = Card(new Product { Description = "Soja" });
             Run("k60IMP", "@treeBrands=John Deere", "@btnFolder", "@txtPath=" + card, "@btnOK", "@tree=CLI", "@btnOK", "@Yes");
             Assert.Equal(3, Drawn().Length);
         }
