@@ -156,6 +156,33 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportVerion_TwiceKeepingTheDrawingsSystem_DrawsBoth()
+        {
+            // the drawing is in UTM 22S, the points lie in 23S: the user keeps the drawing's system (Cancel) and the points
+            // load into it, the second import as the first
+            var import = typeof(AGE.AUTOCAD).Assembly.GetType("GarraTix.IMPORT");
+            var checks = new[] { "_CS_ALLOWED", "_CS_CHECKED" }.Select(n => import.GetField(n, BindingFlags.Static | BindingFlags.NonPublic)).ToArray();
+            object[] kept = checks.Select(f => f.GetValue(null)).ToArray();
+            string code = AGE.COORDINATES.AE_EPSG_CODE, description = AGE.COORDINATES.AE_EPSG_DESCRIPTION;
+            try
+            {
+                foreach (var f in checks) f.SetValue(null, false);
+                AGE.COORDINATES.AE_EPSG_CODE = "31982";
+                AGE.COORDINATES.AE_EPSG_DESCRIPTION = "SIRGAS 2000 / UTM zone 22S";
+                string folder = WorkReg();
+                Run("k60IMP", "@treeBrands=Verion", "@btnFolder", "@txtPath=" + folder, "@btnOK", "@tree=VERION", "@btnOK", "@Cancel", "@OK", "@Yes");
+                Run("k60IMP", "@treeBrands=Verion", "@btnFolder", "@txtPath=" + folder, "@btnOK", "@tree=VERION", "@btnOK", "@Yes");
+                Assert.Equal(4, Drawn("FIELD_POINTS").Length);
+            }
+            finally
+            {
+                for (int i = 0; i < checks.Length; i++) checks[i].SetValue(null, kept[i]);
+                AGE.COORDINATES.AE_EPSG_CODE = code;
+                AGE.COORDINATES.AE_EPSG_DESCRIPTION = description;
+            }
+        }
+
+        [Fact]
         public void ImportWithoutAttributes_DrawsWithoutAskingForData()
         {
             // the question "entities with data?" comes only when the first feature has attributes
