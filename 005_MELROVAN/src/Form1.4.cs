@@ -210,9 +210,9 @@ namespace MELROVAN
                                                 catch
                                                 {
                                                     // The hit lies off the curve, on its extension. Its
-                                                    // nearest point on the extended curve decides where
+                                                    // nearest point on the curve itself decides where
                                                     // the vertex goes.
-                                                    Point3d point = curv.GetClosestPointTo(inters[i], true);
+                                                    Point3d point = curv.GetClosestPointTo(inters[i], false);
                                                     double parametro = curv.GetParameterAtPoint(point);
 
 
@@ -357,8 +357,8 @@ namespace MELROVAN
                                                 catch
                                                 {
                                                     // Off-curve hit: place it by its nearest point on
-                                                    // the extended curve.
-                                                    Point3d point = curv.GetClosestPointTo(inters[i], true);
+                                                    // the curve itself.
+                                                    Point3d point = curv.GetClosestPointTo(inters[i], false);
                                                     double parametro = curv.GetParameterAtPoint(point);
 
 
