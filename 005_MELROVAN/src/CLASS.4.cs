@@ -372,10 +372,10 @@ namespace MELROVAN
                                         // loop below changes only items that carry the data.
                                         sfSRF = new SelectionFilter(valCross);
 
-                                        psr = ed.SelectCrossingPolygon(pLine, sfSRF);
-                                        if (psr.Status == PromptStatus.OK)
+                                        var crossResult = ed.SelectCrossingPolygon(pLine, sfSRF);
+                                        if (crossResult.Status == PromptStatus.OK)
                                         {
-                                            var ssCrossin = psr.Value;
+                                            var ssCrossin = crossResult.Value;
 
                                             for (var x = 0; x < ssCrossin.Count; x++)
                                             {
@@ -400,8 +400,8 @@ namespace MELROVAN
                     }
                 }
 
-                // In boundary mode psr holds the result of the last crossing selection. Its own
-                // ids are then replaced by ObjectIdCrossing.
+                // In boundary mode psr holds the boundary selection. Its own ids are then replaced
+                // by ObjectIdCrossing.
                 if (psr.Status == PromptStatus.OK)
                 {
                     var ss = psr.Value;
@@ -572,10 +572,10 @@ namespace MELROVAN
 
                                         sfSRF = new SelectionFilter(valCross);
 
-                                        psr = ed.SelectCrossingPolygon(pLine, sfSRF);
-                                        if (psr.Status == PromptStatus.OK)
+                                        var crossResult = ed.SelectCrossingPolygon(pLine, sfSRF);
+                                        if (crossResult.Status == PromptStatus.OK)
                                         {
-                                            var ssCrossin = psr.Value;
+                                            var ssCrossin = crossResult.Value;
 
                                             for (var x = 0; x < ssCrossin.Count; x++)
                                             {
