@@ -348,6 +348,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DivideArea_StepsIntoAFieldBelowTheBaseLineAndStopsAtTheTarget()
+        {
+            using (var host = Start())
+            {
+                // the base line is the top edge, through the first vertex; one 1-unit step (300) passes 0.5 ha from 4800
+                host.Run("_PLINE 0,100 0,0 300,0 300,100 CLOSE", "(setq ATOT 30000)", "(setq XP1 0)", "(setq YP1 100)", "(setq XP2 300)", "(setq YP2 100)",
+                         "(setq HND \"C\")", "k61549", "@nrDivisoes=6", "@btnDividir");
+                var areas = Polylines(host).Skip(1).Select(p => p.Area).ToArray();
+                Assert.Equal(6, areas.Length);
+                Assert.All(areas.Take(5), a => Assert.InRange(a, 5000, 5003));
+            }
+        }
+
+        [Fact]
         public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage_WithTheirBreaksAndTabs()
         {
             using (var host = Start())
