@@ -362,6 +362,16 @@ namespace Tests
         }
 
         [Fact]
+        public void SplitByVertexCount_KeepsTheClosingSideOfAClosedOutline()
+        {
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 10,0 10,10 0,10 CLOSE", "(setq NRVERT 3)", "dvpdnt", "ALL");
+                Assert.Equal(new[] { 20.0, 20 }, Polylines(host).Select(p => p.Length).ToArray());
+            }
+        }
+
+        [Fact]
         public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage_WithTheirBreaksAndTabs()
         {
             using (var host = Start())
