@@ -372,6 +372,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ExtendToBoundary_AddsTheBoundaryHitsOffTheLineAtItsEnds()
+        {
+            using (var host = Start())
+            {
+                // the layer takes handle C, which a selection prompt reads as Crossing
+                host.Run("_LAYER L1", "_PLINE 0,0 10,0 10,10 0,10 CLOSE", "_PLINE 5,2 5,8", "beto", "D", "E");
+                var line = Polylines(host)[1];
+                Assert.Equal(new[] { "(5,0)", "(5,2)", "(5,8)", "(5,10)" }, Enumerable.Range(0, line.NumberOfVertices).Select(i => line.GetPoint2dAt(i).ToString()).ToArray());
+            }
+        }
+
+        [Fact]
         public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage_WithTheirBreaksAndTabs()
         {
             using (var host = Start())
