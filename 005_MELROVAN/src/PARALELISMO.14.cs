@@ -637,6 +637,10 @@ namespace MELROVAN
                         Autodesk.AutoCAD.DatabaseServices.ObjectId idSup = default(Autodesk.AutoCAD.DatabaseServices.ObjectId);
                         idSup = Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.GetSurfaceIds()[0];
                         var superficie = trans.GetObject(idSup, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.TinSurface;
+                        if (superficie == null)
+                        {
+                            throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.WrongObjectType);
+                        }
 
                         for (int n = 0; n < acSSet.Count; n++)
                         {
@@ -735,6 +739,10 @@ namespace MELROVAN
                     //Access as current tin surface
                     Autodesk.AutoCAD.DatabaseServices.ObjectId idSup = Autodesk.Civil.ApplicationServices.CivilApplication.ActiveDocument.GetSurfaceIds()[0];
                     var superficie = trans.GetObject(idSup, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.TinSurface;
+                    if (superficie == null)
+                    {
+                        throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.WrongObjectType);
+                    }
                     foreach (Autodesk.Civil.DatabaseServices.TinSurfaceVertex supVert in superficie.Vertices)
                     {
                         //now find the edges connecting to this vertex
