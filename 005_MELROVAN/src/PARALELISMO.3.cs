@@ -190,6 +190,8 @@ namespace MELROVAN
 
                 PARALELISMO parFrm = new PARALELISMO();
                 parFrm.Show();
+                try
+                {
 
                 string[] str2 = str.Split(';');
                 // Field 0, stored in anguloParalelo, is used as the largest gap that still gets
@@ -421,7 +423,11 @@ namespace MELROVAN
                     // progress form is closed afterwards.
                     trx.Commit();
                 }
-                parFrm.Close();
+                }
+                finally
+                {
+                    parFrm.Close();
+                }
             }
             else
             {

@@ -55,9 +55,11 @@ namespace MELROVAN
                 s.Close();
 
                 // The form is shown modelessly and serves only as a progress display. It is closed
-                // once the legend request has been queued.
+                // once the legend request has been queued, or when a step before it fails.
                 PARALELISMO p = new PARALELISMO();
                 p.Show();
+                try
+                {
 
                 string[] dL = dadosLei.Split(';');
                 double Rmax = Convert.ToDouble(dL[0]); //Paralelismo Máximo Admissível  I < L
@@ -297,7 +299,11 @@ namespace MELROVAN
                 // that order, which runs once the command returns. The numbers are formatted by
                 // ToString in the current culture.
                 AcadApp.DocumentManager.MdiActiveDocument.SendStringToExecute("(LEGENDESV " + Rmax.ToString() + " " + Rmin.ToString() + " " + di.ToString() + " " + f.ToString() + " " + fterm.ToString() + " " + femax.ToString() + " " + fem.ToString() + " ) ", false, true, false);
-                p.Close();
+                }
+                finally
+                {
+                    p.Close();
+                }
 
             }
 
