@@ -463,5 +463,41 @@ namespace Tests
                 Assert.Equal(16, dense.NumberOfVertices);
             }
         }
+
+        [Fact]
+        public void GuideRows_BetweenTwoParallelGuidesOfEqualLength()
+        {
+            using (var host = Start())
+            {
+                // The closest pair fell on the guides' first vertices, and the direction was read at parameter -0.001: the command aborted.
+                host.Run("(setq CAN_EIXOS 10)", "(setq NOM_LAY_PLANTIO \"0\")", "_POINT 0,0,0", "_PLINE 0,20 100,20", "_PLINE 0,80 100,80");
+                host.Run("_PLINE 0,0 100,0 100,100 0,100 CLOSE", "k31399", "LAST", "D E");
+                Assert.DoesNotContain(Polylines(host), p => p.Closed);
+                Assert.Contains(Polylines(host), p => p.GetPoint2dAt(0).Y == 50 && p.Length == 100);
+            }
+        }
+
+        [Fact]
+        public void CutLines_KeepALineThatOnlyTouchesAPlot()
+        {
+            using (var host = Start())
+            {
+                // A line meeting the plot at one point was erased and replaced by a one-point polyline.
+                host.Run("_POINT 0,0,0", "_PLINE 10,5 20,5", "_PLINE -5,2 15,2", "_PLINE 0,0 10,0 10,10 0,10 CLOSE", "k791311n", "LAST", "D E");
+                Assert.Equal(new[] { 10.0, 10 }, Polylines(host).Where(p => !p.Closed).Select(p => p.Length).ToArray());
+            }
+        }
+
+        [Fact]
+        public void Contours_KeepThePointsAfterADuplicate()
+        {
+            using (var host = Start())
+            {
+                // A repeated point was re-read on every pass, dropping every point after it from the mesh.
+                host.Run("_POINT 0,0,0.2", "_POINT 10,0,1.7", "_POINT 0,0,9", "_POINT 0,10,2.9", "_POINT 10,10,3.6", "DNY2", "ALL");
+                Assert.Equal(3, Polylines(host).Length);
+                Assert.Contains("0,6.6667 7.5,2.5 10,1.5789", host.Run("_LIST"));
+            }
+        }
     }
 }
