@@ -984,11 +984,14 @@
                               }
                               else if (touches == DimensionType.False && !indexIsInside.Contains(i))
                               {
-                                  polyInternal.Add(new Polygon()
+                                  for (int k = 0; k < geoI.NumGeometries; k++)
                                   {
-                                      Attributes = fs_Teltano.Features[i].Attributes,
-                                      OuterRing = geoI.Coordinates.ToPoint()
-                                  });
+                                      polyInternal.Add(new Polygon()
+                                      {
+                                          Attributes = fs_Teltano.Features[i].Attributes,
+                                          OuterRing = ((Topology.Polygon)geoI.GetGeometryN(k)).ExteriorRing.Coordinates.ToPoint()
+                                      });
+                                  }
                                   indexIsInside.Add(i);
                               }
                           }
