@@ -195,14 +195,18 @@ namespace Teltano.GeoAPI
             foreach (Boundary pl in lBndExt)
             {
                 Polygon PL = new Polygon() { OuterRing = pl.Points };
-                // Every exterior boundary receives the same full set of interior boundaries as
+                // Every exterior boundary receives the interior boundaries that lie inside it as
                 // holes, and the Ring objects share the Boundary point lists rather than copying
                 // them.
                 if (lBndInt.Count > 0)
                 {
                     List<Ring> LRings = new List<Ring>();
+                    var outer = PL.To_NTS_Geometry();
                     foreach (Boundary bnd in lBndInt)
                     {
+                        var inner = new Polygon() { OuterRing = bnd.Points }.To_NTS_Geometry();
+                        if (outer == null || inner == null || !outer.Contains(inner))
+                            continue;
                         Ring R = new Ring() { Points = bnd.Points };
                         LRings.Add(R);
                     }
