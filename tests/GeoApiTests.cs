@@ -92,6 +92,37 @@ namespace Tests
         }
 
         [Fact]
+        public void EachHoleGoesOnlyToTheFieldAroundIt()
+        {
+            // a featureset: two separate fields, each with a hole feature inside it
+            var fs = new Featureset(GeometryType.Polygon);
+            fs.AddFeature(new Polygon { OuterRing = Square(0, 0, 100) });
+            fs.AddFeature(new Polygon { OuterRing = Square(200, 0, 100) });
+            fs.AddFeature(new Polygon { OuterRing = Square(40, 40, 20) });
+            fs.AddFeature(new Polygon { OuterRing = Square(240, 40, 20) });
+            var mp = fs.CreateMultiPolygon();
+            Assert.Equal(2, mp.Polygons.Count);
+            Assert.All(mp.Polygons, p => Assert.Equal(p.OuterRing[0].X + 40, Assert.Single(p.InnerRings).Points[0].X));
+
+            // a field's boundaries: the hole lies inside the first external boundary only
+            var ext = new List<Boundary> { new Boundary { Points = Square(0, 0, 100) }, new Boundary { Points = Square(200, 0, 100) } };
+            var holes = ext.CreateMultiPolygon(new List<Boundary> { new Boundary { Points = Square(40, 40, 20) } }).Polygons;
+            Assert.Equal(new[] { 1, 0 }, holes.Select(p => p.InnerRings.Count));
+        }
+
+        [Fact]
+        public void Points2LineKeepsPointsIsolatedByGaps()
+        {
+            var fs = new Featureset(GeometryType.Point);
+            foreach (double x in new[] { 0, 1, 100, 200, 201, 300 })
+                fs.AddFeature(new Teltano.GeoAPI.Point { point = new Teltano.FieldData.Point(x, 0) });
+
+            var lines = FeaturesetExtensions.Points2Line(fs, 10);
+
+            Assert.Equal(new[] { "0 1", "100", "200 201", "300" }, lines.Features.Select(f => string.Join(" ", ((Line)f).Points.Select(p => p.X))));
+        }
+
+        [Fact]
         public void JsonFilesWrittenThroughTheIndexReadBack()
         {
             string dir = Path.Combine(Path.GetTempPath(), "geoapi-json-" + Guid.NewGuid());
