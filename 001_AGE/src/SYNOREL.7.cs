@@ -352,7 +352,7 @@ namespace AGE
 
 
                     // Steps 0 and 0.5 give two points per segment. The last input point itself is
-                    // never emitted.
+                    // added after the loop.
                     for (double t = 0; t < 1; t += (0.5))
                     {
 
@@ -376,6 +376,7 @@ namespace AGE
                 }
 
             }
+            if (PONTOS.Count > 1) RES.Add(PONTOS[PONTOS.Count - 1]);
             return RES;
         }
 
