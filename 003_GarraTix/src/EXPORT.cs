@@ -165,15 +165,27 @@ namespace GarraTix
         /// Set once Trimble boundaries or guidance lines have been read for the current export.
         /// </summary>
         Boolean _haveReadContents = false;
+        /// <summary>
+        /// The thread's culture before DefaultFormOptions set the invariant one; restored on close.
+        /// </summary>
+        System.Globalization.CultureInfo _previousCulture;
         #endregion
         /// <summary>
         /// Builds and fills the controls. classification false limits the brands to the generic
         /// shapefile.
         /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (_previousCulture != null)
+                System.Threading.Thread.CurrentThread.CurrentCulture = _previousCulture;
+            base.OnFormClosed(e);
+        }
+
         private void DefaultFormOptions(bool classification = true)
         {
             // Invariant culture keeps a decimal point in numbers formatted and parsed on this
-            // thread, whatever the Windows locale.
+            // thread, whatever the Windows locale, until the dialog closes.
+            _previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             InitializeComponent();
             #region ======================== UPDATE ========================
