@@ -25,7 +25,7 @@ namespace GarraTix.Models
             List<Field> Fields = null;
             if (!File.Exists(AGMFILE))
                 return Fields;
-            var json = File.ReadAllText(AGMFILE);
+            var json = File.ReadAllText(AGMFILE, System.Text.Encoding.Default);
             CLASSIFICATION_DATA cdata = null;
             cdata = JsonConvert.DeserializeObject<CLASSIFICATION_DATA>(json);
             if (cdata == null)
