@@ -348,6 +348,42 @@ namespace Tests
         }
 
         [Fact]
+        public void DivideArea_StepsIntoAFieldBelowTheBaseLineAndStopsAtTheTarget()
+        {
+            using (var host = Start())
+            {
+                // the base line is the top edge, through the first vertex; one 1-unit step (300) passes 0.5 ha from 4800
+                host.Run("_PLINE 0,100 0,0 300,0 300,100 CLOSE", "(setq ATOT 30000)", "(setq XP1 0)", "(setq YP1 100)", "(setq XP2 300)", "(setq YP2 100)",
+                         "(setq HND \"C\")", "k61549", "@nrDivisoes=6", "@btnDividir");
+                var areas = Polylines(host).Skip(1).Select(p => p.Area).ToArray();
+                Assert.Equal(6, areas.Length);
+                Assert.All(areas.Take(5), a => Assert.InRange(a, 5000, 5003));
+            }
+        }
+
+        [Fact]
+        public void SplitByVertexCount_KeepsTheClosingSideOfAClosedOutline()
+        {
+            using (var host = Start())
+            {
+                host.Run("_PLINE 0,0 10,0 10,10 0,10 CLOSE", "(setq NRVERT 3)", "dvpdnt", "ALL");
+                Assert.Equal(new[] { 20.0, 20 }, Polylines(host).Select(p => p.Length).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ExtendToBoundary_AddsTheBoundaryHitsOffTheLineAtItsEnds()
+        {
+            using (var host = Start())
+            {
+                // the layer takes handle C, which a selection prompt reads as Crossing
+                host.Run("_LAYER L1", "_PLINE 0,0 10,0 10,10 0,10 CLOSE", "_PLINE 5,2 5,8", "beto", "D", "E");
+                var line = Polylines(host)[1];
+                Assert.Equal(new[] { "(5,0)", "(5,2)", "(5,8)", "(5,10)" }, Enumerable.Range(0, line.NumberOfVertices).Select(i => line.GetPoint2dAt(i).ToString()).ToArray());
+            }
+        }
+
+        [Fact]
         public void LoadLanguage_ReadsTheTranslationsOfTheUserLanguage_WithTheirBreaksAndTabs()
         {
             using (var host = Start())

@@ -138,7 +138,7 @@ namespace AGE
                         }
 
 
-                        LineString LT = new LineString(CURVETMP.ToArray());
+                        Geometry LT = (CLOSED && t > 0) ? poly_tmp.Buffer(SPC * t * STATFURROW).Boundary : new LineString(CURVETMP.ToArray());
                         foreach (List<Coordinate> item in LFIELDS)
                         {
                             LinearRing LR_TMP = new LinearRing(item.ToArray());
@@ -256,23 +256,26 @@ namespace AGE
                             {
                                 Geometry G1 = poly_tmp.Buffer(SPC * t * STATFURROW);
                                 CURVETMP = G1.Coordinates.ToList();
+                                // Each ring of a buffer is a row of its own, so separate parts are
+                                // not chained into one line.
+                                void ADDRINGS(Geometry GB) { Geometry B = GB.Boundary; for (int n = 0; n < B.NumGeometries; n++) LCURVES.Add(B.GetGeometryN(n).Coordinates.ToList()); }
                                 if (System.Math.Truncate(QTDCROP / 2) * 2 < QTDCROP)
                                 {
-                                    LCURVES.Add(poly_tmp.Buffer((SPC * t - DIS2) * STATFURROW).Coordinates.ToList());
+                                    ADDRINGS(poly_tmp.Buffer((SPC * t - DIS2) * STATFURROW));
                                 }
 
                                 if (STATFURROW > 0 || t > 0)
                                 {
                                     for (int p = 1; p <= System.Math.Truncate(QTDCROP / 2); p++)
                                     {
-                                        LCURVES.Add(poly_tmp.Buffer(SPC * t * STATFURROW + (p * SPCCROP - DIS2)).Coordinates.ToList());
+                                        ADDRINGS(poly_tmp.Buffer(SPC * t * STATFURROW + (p * SPCCROP - DIS2)));
                                     }
                                 }
                                 if (STATFURROW < 0 || t > 0)
                                 {
                                     for (int p = 1; p <= System.Math.Truncate(QTDCROP / 2); p++)
                                     {
-                                        LCURVES.Add(poly_tmp.Buffer(SPC * t * STATFURROW - (p * SPCCROP - DIS2)).Coordinates.ToList());
+                                        ADDRINGS(poly_tmp.Buffer(SPC * t * STATFURROW - (p * SPCCROP - DIS2)));
                                     }
                                 }
                             }
@@ -507,7 +510,10 @@ namespace AGE
                                     // points.
                                     double QUANTOS = PERIMETRO / 2 * (INCLINADO / Math.PI);
                                     double QTDPTS = Math.Truncate(QUANTOS / 1.8) + 1;
-                                    double STEP = (ANGFIM - ANGINI) / QTDPTS;
+                                    double SWEEP = ANGFIM - ANGINI;
+                                    while (SWEEP > Math.PI) SWEEP -= 2 * Math.PI;
+                                    while (SWEEP < -Math.PI) SWEEP += 2 * Math.PI;
+                                    double STEP = SWEEP / QTDPTS;
 
                                     for (double i = 0; i <= QTDPTS; i++)
                                     {
