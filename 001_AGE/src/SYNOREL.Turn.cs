@@ -29,15 +29,15 @@ namespace AGE
             // caller sees the added point.
             if (CB[0] != CB.Last()) CB.Add(CB[0]);
 
-            LineString r442 = new LineString(C1.ToArray());
-            LineString r137 = new LineString(C2.ToArray());
+            LineString lineC1 = new LineString(C1.ToArray());
+            LineString lineC2 = new LineString(C2.ToArray());
 
             LineString bufferLine = new LineString(CB.ToArray());
 
-            LinearRing r128 = new LinearRing(CB.ToArray());
-            Polygon r138 = new Polygon(r128);
+            LinearRing ringCB = new LinearRing(CB.ToArray());
+            Polygon polyCB = new Polygon(ringCB);
 
-            Coordinate r247 = C1.Last();
+            Coordinate endC1 = C1.Last();
 
             // ach and ach1 come from C1 and C2 through AE_ESTENDE_CURVA2. The loop's run-out
             // steers towards them.
@@ -48,14 +48,14 @@ namespace AGE
             GeometryFactory geomfactory = new GeometryFactory();
             // DistanceOp returns nearest points in argument order, so cords[0] lies on C2 and
             // cords[1] is C1's end. The same holds for cords2 with C1 and C2's start.
-            DistanceOp dop = new DistanceOp(r137, p_C1_fim);
+            DistanceOp dop = new DistanceOp(lineC2, p_C1_fim);
             Coordinate[] cords = dop.NearestPoints();
             double a1 = dop.Distance();
             double a1c = angpts(cords[0], cords[1]);
 
             Point p_C2_inicio = new Point(C2[0]);
             geomfactory = new GeometryFactory();
-            dop = new DistanceOp(r442, p_C2_inicio);
+            dop = new DistanceOp(lineC1, p_C2_inicio);
             Coordinate[] cords2 = dop.NearestPoints();
             double a2 = dop.Distance();
             double a2c = angpts(cords2[0], cords2[1]);
@@ -109,16 +109,16 @@ namespace AGE
                     x1.AddRange(C2);
                 C2 = x1;
             }
-            r442 = new LineString(C1.ToArray());
-            r137 = new LineString(C2.ToArray());
+            lineC1 = new LineString(C1.ToArray());
+            lineC2 = new LineString(C2.ToArray());
             bool isRect = false;
             try
             {
                 // Both lines are clipped to the field and buffered by RGiro. If the buffers touch,
                 // the lines lie within 2*RGiro inside the field and a loop turn is chosen. A
                 // topology exception leaves isRect false.
-                Geometry codblg1 = r138.Intersection(r442).Buffer(RGiro);
-                Geometry codblg2 = r138.Intersection(r137).Buffer(RGiro);
+                Geometry codblg1 = polyCB.Intersection(lineC1).Buffer(RGiro);
+                Geometry codblg2 = polyCB.Intersection(lineC2).Buffer(RGiro);
                 if (codblg1 != null && codblg2 != null)
                     if (codblg1.Intersects(codblg2)) isRect = true;
             }
@@ -126,8 +126,8 @@ namespace AGE
             C1 = realC2;
             C2 = realC1;
 
-            r442 = new LineString(C1.ToArray());
-            r137 = new LineString(C2.ToArray());
+            lineC1 = new LineString(C1.ToArray());
+            lineC2 = new LineString(C2.ToArray());
 
             bool RetJanela = true;
             if (isRect)
@@ -160,7 +160,7 @@ namespace AGE
 
             // The loop centre must lie on the field outline shrunk by RGiro, which keeps the
             // circle inside the field.
-            Geometry dremainder = r138.Buffer(-RGiro);
+            Geometry dremainder = polyCB.Buffer(-RGiro);
 
             if (isRect)
             {
@@ -181,7 +181,7 @@ namespace AGE
                     Coordinate c2 = PolarPoint(C1[C1.Count - 1], a01 - Math.PI / 2, 50);
                     LineString l1 = new LineString(new List<Coordinate> { c1, c2 }.ToArray());
 
-                    Geometry inter1 = l1.Intersection(r137);
+                    Geometry inter1 = l1.Intersection(lineC2);
                     if (inter1 != null)
                     {
                         if (inter1.NumPoints > 0)
@@ -364,9 +364,9 @@ namespace AGE
                                         // left out of this test. The closing line end is appended
                                         // only if the loop does not cross the field shrunk by
                                         // 2*RGiro.
-                                        LineString zzzz = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
+                                        LineString shapeTail = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
 
-                                        if (!zzzz.Crosses(r138.Buffer(-RGiro * 2))) shape.Add(C1[C1.Count - 1]);
+                                        if (!shapeTail.Crosses(polyCB.Buffer(-RGiro * 2))) shape.Add(C1[C1.Count - 1]);
                                     }
                                 }
                                 else
@@ -437,9 +437,9 @@ namespace AGE
                                                 shape.Add(cpontos[cyt]);
                                             }
                                         }
-                                        LineString zzzz = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
+                                        LineString shapeTail = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
 
-                                        if (!zzzz.Crosses(r138.Buffer(-RGiro * 2))) shape.Add(C1[C1.Count - 1]);
+                                        if (!shapeTail.Crosses(polyCB.Buffer(-RGiro * 2))) shape.Add(C1[C1.Count - 1]);
                                     }
                                 }
                             }
@@ -457,7 +457,7 @@ namespace AGE
                             c2 = PolarPoint(C2[0], a01 - Math.PI / 2, 50);
                             l1 = new LineString(new List<Coordinate> { c1, c2 }.ToArray());
 
-                            inter1 = l1.Intersection(r442);
+                            inter1 = l1.Intersection(lineC1);
                             if (inter1 != null)
                             {
                                 if (inter1.NumPoints > 0)
@@ -597,9 +597,9 @@ namespace AGE
                                                         shape.Add(cpontos[cyt]);
                                                     }
                                                 }
-                                                LineString zzzz = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
+                                                LineString shapeTail = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
 
-                                                if (!zzzz.Crosses(r138.Buffer(-RGiro * 2))) shape.Add(C2[0]);
+                                                if (!shapeTail.Crosses(polyCB.Buffer(-RGiro * 2))) shape.Add(C2[0]);
                                             }
                                         }
                                         else
@@ -670,9 +670,9 @@ namespace AGE
                                                         shape.Add(cpontos[cyt]);
                                                     }
                                                 }
-                                                LineString zzzz = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
+                                                LineString shapeTail = new LineString(shape.GetRange(1, shape.Count - 1).ToArray());
 
-                                                if (!zzzz.Crosses(r138.Buffer(-RGiro * 2))) shape.Add(C2[0]);
+                                                if (!shapeTail.Crosses(polyCB.Buffer(-RGiro * 2))) shape.Add(C2[0]);
                                             }
                                         }
                                     }
@@ -720,17 +720,17 @@ namespace AGE
                     C2 = x1;
                 }
 
-                r442 = new LineString(C1.ToArray());
-                r137 = new LineString(C2.ToArray());
+                lineC1 = new LineString(C1.ToArray());
+                lineC2 = new LineString(C2.ToArray());
 
                 // iptcoord1 is the crossing of C1 with the boundary nearest C1's end, and
                 // iptcoord2 is that nearest C2's start. With no crossing, each stays at (0,0).
                 double mindiscoord1 = double.MaxValue;
                 Coordinate iptcoord1 = new Coordinate(0, 0);
-                if (r442.Intersects(bufferLine))
+                if (lineC1.Intersects(bufferLine))
                 {
                 
-                    Geometry ig1 = r442.Intersection(bufferLine);
+                    Geometry ig1 = lineC1.Intersection(bufferLine);
                     if (ig1 != null)
                     {
                         for (int i = 0; i < ig1.NumGeometries; i++)
@@ -750,9 +750,9 @@ namespace AGE
 
                 double mindiscoord2 = double.MaxValue;
                 Coordinate iptcoord2 = new Coordinate(0, 0);
-                if (r137.Intersects(bufferLine))
+                if (lineC2.Intersects(bufferLine))
                 {
-                    Geometry ig1 = r137.Intersection(bufferLine);
+                    Geometry ig1 = lineC2.Intersection(bufferLine);
                     if (ig1 != null)
                     {
                         for (int i = 0; i < ig1.NumGeometries; i++)
