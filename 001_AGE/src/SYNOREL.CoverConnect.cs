@@ -333,18 +333,18 @@ namespace AGE
                             if (LSTR1.IsWithinDistance(P1, 0.1))
                                 foreach (LineString L1 in LSTR1S)
                                 {
-                                    Geometry INT0231 = P1.Intersection(L1);
-                                    if (INT0231 != null)
+                                    Geometry INTERS = P1.Intersection(L1);
+                                    if (INTERS != null)
                                     {
-                                        for (int K1 = 0; K1 < INT0231.NumGeometries; K1++)
+                                        for (int K1 = 0; K1 < INTERS.NumGeometries; K1++)
                                         {
-                                            List<Coordinate> I0231 = new List<Coordinate>();
+                                            List<Coordinate> PIECE = new List<Coordinate>();
 
-                                            for (int K2 = 0; K2 < INT0231.GetGeometryN(K1).Coordinates.Count(); K2++)
+                                            for (int K2 = 0; K2 < INTERS.GetGeometryN(K1).Coordinates.Count(); K2++)
                                             {
-                                                I0231.Add(INT0231.GetGeometryN(K1).Coordinates[K2]);
+                                                PIECE.Add(INTERS.GetGeometryN(K1).Coordinates[K2]);
                                             }
-                                            LPTSCROP.Add(I0231);
+                                            LPTSCROP.Add(PIECE);
                                         }
                                     }
 
