@@ -15,7 +15,7 @@ namespace AGE
             double L_Total = L.Length;
 
             //Total points for rotation
-            double n = Convert.ToDouble(Math.Truncate(L_Total / SEGLEN));
+            double n = Math.Truncate(L_Total / SEGLEN);
             // Stretch the step so n equal segments cover the whole line, e.g. length 10 with
             // SEGLEN 3 gives n = 3 and step 3.333. A line shorter than SEGLEN gives n = 0, so the
             // loop never runs and an empty list is returned.

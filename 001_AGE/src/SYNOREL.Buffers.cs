@@ -216,10 +216,10 @@ namespace AGE {
                     MIN_Y = COO.Y;
                 }
                 if (COO.X < DIF_X) {
-                    DIF_X = (double)COO.X;
+                    DIF_X = COO.X;
                 }
                 if (COO.Y < MIN_X) {
-                    MIN_X = (double)COO.Y;
+                    MIN_X = COO.Y;
                 }
             }
             double AMP_Y = DIF_Y - DIF_X;

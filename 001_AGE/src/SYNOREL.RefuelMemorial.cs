@@ -21,7 +21,7 @@ namespace AGE
             // rad, 15 steps per half turn, 0.209 rad each, 30 points.
             double ang = 2 * Math.Atan((E / 2) / R);
             //conversión del ángulo a una cantidad de puntos equidistantes
-            double num = System.Convert.ToDouble(Math.Truncate(Math.PI / ang));
+            double num = Math.Truncate(Math.PI / ang);
             //ajuste del ángulo en radianos
             ang = Math.PI / num;
             double ri = 0;

@@ -443,7 +443,7 @@ namespace AGE
             }
             // Number of parts is the ceiling of dist / MAXD. For dist = 25 and MAXD = 10, that is
             // 3 parts of 8.33, which gives 4 points. For dist = 20 there are 2 parts.
-            double NPARTIDAS = Convert.ToDouble(Math.Truncate(dist / MAXD));
+            double NPARTIDAS = Math.Truncate(dist / MAXD);
             if (NPARTIDAS * MAXD < dist) NPARTIDAS++;
             double DISTPARTIDAS = dist / NPARTIDAS;
             double ANG = angpts(P1, P2);

@@ -325,7 +325,7 @@ namespace AGE
                                         // A ray of 1000 units from pptemp, in the last sweep
                                         // direction, is intersected with ach. The distance to that
                                         // hit sets the radius the run-out should reach.
-                                        LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
+                                        LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, 1000) }.ToArray());
                                         Geometry gzrj = zrj.Intersection(ach);
                                         if (gzrj != null && !gzrj.IsEmpty)
                                         {
@@ -410,7 +410,7 @@ namespace AGE
                                             else
                                                 break;
                                         }
-                                        LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
+                                        LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, 1000) }.ToArray());
                                         Geometry gzrj = zrj.Intersection(ach);
                                         if (gzrj != null && !gzrj.IsEmpty)
                                         {
@@ -570,7 +570,7 @@ namespace AGE
                                                     else
                                                         break;
                                                 }
-                                                LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
+                                                LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, 1000) }.ToArray());
                                                 Geometry gzrj = zrj.Intersection(ach1);
                                                 if (gzrj != null && !gzrj.IsEmpty)
                                                 {
@@ -643,7 +643,7 @@ namespace AGE
                                                     else
                                                         break;
                                                 }
-                                                LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, (double)1000) }.ToArray());
+                                                LineString zrj = new LineString(new List<Coordinate> { pptemp, PolarPoint(pptemp, ctemp3, 1000) }.ToArray());
                                                 Geometry gzrj = zrj.Intersection(ach1);
                                                 if (gzrj != null && !gzrj.IsEmpty)
                                                 {

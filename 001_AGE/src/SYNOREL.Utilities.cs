@@ -240,7 +240,7 @@ namespace AGE
                     }
                     if (OK)
                     {
-                        double DIST = Math.Sqrt(Math.Pow((double)wp2.X - (double)wp1.X, 2) + Math.Pow((double)wp2.Y - (double)wp1.Y, 2));
+                        double DIST = Math.Sqrt(Math.Pow(wp2.X - wp1.X, 2) + Math.Pow(wp2.Y - wp1.Y, 2));
                         double ANGULODIST = Math.Atan2(wp2.Y - wp1.Y, wp2.X - wp1.X);
                         double NEWSTEP;
                         if (DIST <= espMin)
@@ -256,7 +256,7 @@ namespace AGE
                             // A segment longer than espMax is cut into ceil(DIST/espMax) equal
                             // pieces. For example, DIST 25 and espMax 10 give 3 pieces of 8.33,
                             // emitting points at 0, 8.33 and 16.67.
-                            double RQTD = Convert.ToDouble(Math.Truncate(DIST / espMax));
+                            double RQTD = Math.Truncate(DIST / espMax);
                             if ((DIST % espMax) > 0)
                                 RQTD += 1;
                             ESPACONORMAL = DIST / RQTD;
