@@ -351,7 +351,7 @@ namespace AGE
                     List<LineString> ListaDeLinhas = new List<LineString>();
                     // The loop works in whole degrees, converted here to radians. For example, i =
                     // 90 gives TETA = π/2.
-                    double TETA = i / 180 * 3.141592653589793;
+                    double TETA = i / 180 * Math.PI;
                     // Each candidate line is 20000 long and centred on the envelope centre. Parts
                     // of the area farther than 10000 from that centre along the line are not
                     // reached.
