@@ -351,7 +351,7 @@ namespace AGE
                     List<LineString> ListaDeLinhas = new List<LineString>();
                     // The loop works in whole degrees, converted here to radians. For example, i =
                     // 90 gives TETA = π/2.
-                    double TETA = i / 180 * 3.141592653589793;
+                    double TETA = i / 180 * Math.PI;
                     // Each candidate line is 20000 long and centred on the envelope centre. Parts
                     // of the area farther than 10000 from that centre along the line are not
                     // reached.
@@ -443,7 +443,7 @@ namespace AGE
             }
             // Number of parts is the ceiling of dist / MAXD. For dist = 25 and MAXD = 10, that is
             // 3 parts of 8.33, which gives 4 points. For dist = 20 there are 2 parts.
-            double NPARTIDAS = Convert.ToDouble(Math.Truncate(dist / MAXD));
+            double NPARTIDAS = Math.Truncate(dist / MAXD);
             if (NPARTIDAS * MAXD < dist) NPARTIDAS++;
             double DISTPARTIDAS = dist / NPARTIDAS;
             double ANG = angpts(P1, P2);
