@@ -72,7 +72,7 @@ namespace AGE
                                 DBObject obj = tr.GetObject(o, OpenMode.ForRead);
                                 // The exact runtime type name is compared, so subclasses do not
                                 // match. LWPOLYLINE selections arrive as Polyline.
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
                                 {
                                     Polyline PL = (obj as Polyline); var layer = PL.Layer.ToUpper(); bool isClosed = PL.Closed;
 
@@ -155,7 +155,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.MText") //Caso a feição seja texto
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.MText") //Caso a feição seja texto
                                 {
                                     MText texto = (obj as MText);
                                     if (texto != null)
@@ -170,7 +170,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.DBText") //Caso a feição seja texto
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.DBText") //Caso a feição seja texto
                                 {
                                     DBText texto = (obj as DBText);
                                     if (texto != null)
@@ -186,7 +186,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.BlockReference") //Caso a feição seja bloco
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.BlockReference") //Caso a feição seja bloco
                                 {
                                     BlockReference br = (obj as BlockReference);
                                     AttributeCollection attCol = br.AttributeCollection; if (attCol.Count > 0)

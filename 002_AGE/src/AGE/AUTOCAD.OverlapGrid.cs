@@ -65,7 +65,7 @@ namespace AGE
                             {
                                 ObjectId objId = aeSS.GetObjectIds()[ids];
 
-                                DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForRead);
+                                DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForRead);
                                 Polyline pline = obj1 as Polyline;
                                 if (pline != null)
                                 {
@@ -155,7 +155,7 @@ namespace AGE
                             {
                                 ObjectId objId = aeSS.GetObjectIds()[ids];
 
-                                DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForRead);
+                                DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForRead);
                                 Polyline pline = obj1 as Polyline;
                                 if (pline != null)
                                 {
@@ -458,7 +458,7 @@ namespace AGE
                                 if (z != 0)
                                 {
                                     ObjectId objId = SS.GetObjectIds()[i];
-                                    DBObject obj1 = (DBObject)tr.GetObject(objId, OpenMode.ForWrite);
+                                    DBObject obj1 = tr.GetObject(objId, OpenMode.ForWrite);
                                     Entity ent = obj1 as Entity;
                                     if (ent != null)
                                         ent.Erase();
@@ -519,7 +519,7 @@ namespace AGE
                         {
                             ObjectId objId = SS.GetObjectIds()[ids];
 
-                            DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForWrite);
+                            DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForWrite);
                             Polyline pline = obj1 as Polyline;
                             if (pline != null)
                             {

@@ -62,7 +62,7 @@ namespace AGE
                             var objTrecho = selSet.GetObjectIds()[id];
                             // Opened for write because the polyline may be erased below; erasures
                             // only take effect when the transaction commits.
-                            var objPrim = (DBObject)tr.GetObject(objTrecho, OpenMode.ForWrite);
+                            var objPrim = tr.GetObject(objTrecho, OpenMode.ForWrite);
                             Polyline polTrecho = objPrim as Polyline;
                             if (polTrecho != null)
                             {
@@ -195,7 +195,7 @@ namespace AGE
                         for (int id = 0; id < selSet.Count; id++)
                         {
                             var objTrecho = selSet.GetObjectIds()[id];
-                            var objPrim = (DBObject)tr.GetObject(objTrecho, OpenMode.ForRead);
+                            var objPrim = tr.GetObject(objTrecho, OpenMode.ForRead);
                             Polyline polTrecho = objPrim as Polyline;
                             if (polTrecho != null)
                             {
@@ -264,7 +264,7 @@ namespace AGE
                         for (int id = 0; id < selSet.Count; id++)
                         {
                             var objTrecho = selSet.GetObjectIds()[id];
-                            var objPrim = (DBObject)tr.GetObject(objTrecho, OpenMode.ForRead);
+                            var objPrim = tr.GetObject(objTrecho, OpenMode.ForRead);
                             Polyline polTrecho = objPrim as Polyline;
                             if (polTrecho != null)
                             {
