@@ -132,7 +132,7 @@ namespace AGE
 
             if (mdiActiveDocument.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString() != "AGKEZ")
             {
-                string oo = "";
+                string projection = "";
                 if (GerarAGM())
                 {
                     MgCoordinateSystemFactory coordinateSystemFactory = null;
@@ -147,16 +147,16 @@ namespace AGE
                     MgCoordinateSystem csTarget = csFactory.Create(graftedMapSRS);
                     MgCoordinate csDefaultSourceCoordinate = null;
                     // The table is read in full on every call, from the same file COORDS_A2G reads.
-                    string[] array = File.ReadAllLines("c:\\teltano\\synorel\\config\\COORDS_TABLE.txt");
-                    foreach (string text in array)
+                    string[] lines = File.ReadAllLines("c:\\teltano\\synorel\\config\\COORDS_TABLE.txt");
+                    foreach (string line in lines)
                     {
-                        string[] array2 = text.Split(new char[] { ';' });
+                        string[] fields = line.Split(new char[] { ';' });
                         // Each line is "name;code". The second field must exist, or the split
                         // result is indexed past its end. If several lines match, the last one
                         // wins.
-                        if (EPSG.ToString() == array2[1].Trim())
+                        if (EPSG.ToString() == fields[1].Trim())
                         {
-                            oo = array2[0].ToUpper().Trim();
+                            projection = fields[0].ToUpper().Trim();
                         }
                     }
 
@@ -164,9 +164,9 @@ namespace AGE
                     ProjectModel activeProject = application.ActiveProject;
                     // The project projection changes only when the EPSG code was found in the
                     // table. Otherwise it is left as it was.
-                    if (oo != "")
+                    if (projection != "")
                     {
-                        activeProject.Projection = oo;
+                        activeProject.Projection = projection;
                     }
                 }
             }
@@ -193,8 +193,8 @@ namespace AGE
                         (DBDictionary)transaction.GetObject(database.NamedObjectsDictionaryId,
                             Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
                     COORDINATES.AE_EPSG_DESCRIPTION = "NOT FOUND";
-                    ObjectId oo = dbdictionary.GetAt("SYNOREL");
-                    Xrecord xrecord = (Xrecord)transaction.GetObject(oo, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
+                    ObjectId xrecordId = dbdictionary.GetAt("SYNOREL");
+                    Xrecord xrecord = (Xrecord)transaction.GetObject(xrecordId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
                     // Reset before the loop so that an xrecord with no values still falls back to
                     // the stored keys.
                     COORDINATES.AE_EPSG_DESCRIPTION = "NOT FOUND";
@@ -251,29 +251,29 @@ namespace AGE
                     // The drawing's projection is switched to match the code only when
                     // CSSYS_UPDATE is set.
                     if (SYNOREL.CSSYS_UPDATE) COORDS_G2A(Convert.ToInt32(COORDINATES.AE_EPSG_CODE));
-                    bool flag2 = false;
+                    bool withData = false;
                     if (grupo == "YES")
                     {
                         // The user is asked only when the first featureset has features and its
                         // first feature has attributes.
-                        bool flag5 = pk.Featuresets?.Count > 0 && pk.Featuresets[0].Features.Count > 0;
-                        if (flag5 && pk.Featuresets[0].Features[0].Attributes?.Count > 0)
+                        bool hasFeatures = pk.Featuresets?.Count > 0 && pk.Featuresets[0].Features.Count > 0;
+                        if (hasFeatures && pk.Featuresets[0].Features[0].Attributes?.Count > 0)
                         {
                             if (MessageBox.Show(I18n.TXT("@GOIMP_string1"), I18n.TXT("@GOIMP_string2"),
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                             {
-                                flag2 = true; // entities with data
+                                withData = true; // entities with data
                             }
                         }
                     }
 
                     // Answering No, declining or not being a map/civil product all draw every
                     // featureset without attributes. The view is zoomed after each one is drawn.
-                    if (flag2)
+                    if (withData)
                     {
                         foreach (Featureset featureset in pk.Featuresets)
                         {
-                            drawFeatureset(featureset, flag2);
+                            drawFeatureset(featureset, withData);
                             editor.ZoomExtents();
                         }
                     }
