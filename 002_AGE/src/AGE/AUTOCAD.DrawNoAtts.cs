@@ -120,7 +120,7 @@ namespace AGE
                         foreach (Teltano.GeoAPI.Line line in fs.Features)
                         {
                             p.andamento.Value += 1;
-                            List<List<double>> jej = new List<List<double>>();
+                            List<List<double>> newpoints = new List<List<double>>();
                             foreach (Teltano.FieldData.Point pt in line.Points)
                             {
                                 List<double> doubles = new List<double>();
@@ -133,15 +133,15 @@ namespace AGE
                                 else
                                     doubles.Add(0);
 
-                                jej.Add(doubles);
+                                newpoints.Add(doubles);
                             }
 
                             // Lines with no points are skipped, so MultiLines can be shorter than
                             // fs.Features; the attribute list is filled only here so it stays
                             // aligned with it.
-                            if (jej.Count > 0)
+                            if (newpoints.Count > 0)
                             {
-                                MultiLines.Add(jej);
+                                MultiLines.Add(newpoints);
                                 MultiLinesATTS.Add(line.Attributes);
                             }
                         }
@@ -181,7 +181,7 @@ namespace AGE
                         foreach (Polygon polygon in fs.Features)
                         {
                             p.andamento.Value += 1;
-                            List<List<double>> jej = new List<List<double>>();
+                            List<List<double>> newpoints = new List<List<double>>();
                             foreach (Teltano.FieldData.Point pt in polygon.OuterRing)
                             {
                                 List<double> doubles = new List<double>();
@@ -194,12 +194,12 @@ namespace AGE
                                 else
                                     doubles.Add(0);
 
-                                jej.Add(doubles);
+                                newpoints.Add(doubles);
                             }
 
-                            if (jej.Count > 0)
+                            if (newpoints.Count > 0)
                             {
-                                MultiPonts.Add(jej);
+                                MultiPonts.Add(newpoints);
                                 MultiPontsATTS.Add(polygon.Attributes);
                             }
 
@@ -278,7 +278,7 @@ namespace AGE
 
                                 foreach (Polygon polygon in multipolygon.Polygons)
                                 {
-                                    List<List<double>> jej = new List<List<double>>();
+                                    List<List<double>> newpoints = new List<List<double>>();
                                     foreach (Teltano.FieldData.Point pt in polygon.OuterRing)
                                     {
                                         List<double> doubles = new List<double>();
@@ -291,14 +291,14 @@ namespace AGE
                                         else
                                             doubles.Add(0);
 
-                                        jej.Add(doubles);
+                                        newpoints.Add(doubles);
                                     }
 
                                     // If the outer ring is empty it is skipped, but the loop below
                                     // still draws that polygon's holes.
-                                    if (jej.Count > 0)
+                                    if (newpoints.Count > 0)
                                     {
-                                        MultiPontsMP.Add(jej);
+                                        MultiPontsMP.Add(newpoints);
                                         // Every ring takes the multipolygon's attributes, not
                                         // those of its member polygon.
                                         MultiPontsMPATTS.Add(multipolygon.Attributes);
@@ -402,16 +402,16 @@ namespace AGE
                         Record myRecord = Record.Create();
                         table.InitRecord(myRecord);
 
-                        int zc = 0;
+                        int fieldIndex = 0;
                         foreach (Teltano.GeoAPI.Attribute a in ATTS)
                         {
-                            Autodesk.Gis.Map.Constants.DataType dataType = myRecord[zc].Type;
+                            Autodesk.Gis.Map.Constants.DataType dataType = myRecord[fieldIndex].Type;
                             // A null Value makes GetType() yield null, so none of the type
                             // branches match and the final else sets a default by field type.
                             if (a.Value?.GetType() == typeof(DBNull))
                             {
                                 // DBNull is stored as an empty string whatever the field type is.
-                                myRecord[zc].Assign("");
+                                myRecord[fieldIndex].Assign("");
                             }
                             else if (a.Value?.GetType() == typeof(string))
                             {
@@ -420,11 +420,11 @@ namespace AGE
                                 // by InitRecord is kept.
                                 if (dataType == Autodesk.Gis.Map.Constants.DataType.Character)
                                 {
-                                    myRecord[zc].Assign(a.Value.ToString());
+                                    myRecord[fieldIndex].Assign(a.Value.ToString());
                                 }
                                 else if (dataType == Autodesk.Gis.Map.Constants.DataType.Integer || dataType == Autodesk.Gis.Map.Constants.DataType.Real)
                                 {
-                                    myRecord[zc].Assign(0);
+                                    myRecord[fieldIndex].Assign(0);
                                 }
                             }
                             else if (a.Value?.GetType() == typeof(double))
@@ -432,7 +432,7 @@ namespace AGE
                                 double v = 0.0;
                                 // If parsing fails, v stays 0.0.
                                 double.TryParse(a.Value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out v);
-                                myRecord[zc].Assign(v);
+                                myRecord[fieldIndex].Assign(v);
                             }
                             else if (a.Value?.GetType() == typeof(int) || a.Value?.GetType() == typeof(long) || a.Value?.GetType() == typeof(Int16) || a.Value?.GetType() == typeof(byte))
                             {
@@ -440,9 +440,9 @@ namespace AGE
                                 // because Convert.ToInt32 would throw OverflowException; for
                                 // example, 3000000000 is stored as "3000000000".
                                 if (a.Value?.GetType() == typeof(long) && (long)a.Value > (long)2147483647)
-                                    myRecord[zc].Assign(a.Value.ToString());
+                                    myRecord[fieldIndex].Assign(a.Value.ToString());
                                 else
-                                    myRecord[zc].Assign(Convert.ToInt32(a.Value));
+                                    myRecord[fieldIndex].Assign(Convert.ToInt32(a.Value));
                             }
                             else if (a.Value?.GetType() == typeof(DateTime))
                             {
@@ -450,7 +450,7 @@ namespace AGE
 
                                 // ToLocalTime treats an Unspecified DateTime as UTC and leaves a
                                 // Local one unchanged, then formats it with the current culture.
-                                myRecord[zc].Assign(Convert.ToDateTime(a.Value).ToLocalTime().ToString());
+                                myRecord[fieldIndex].Assign(Convert.ToDateTime(a.Value).ToLocalTime().ToString());
                             }
                             else
                             {
@@ -458,21 +458,21 @@ namespace AGE
                                 // matching the field type.
                                 if (dataType == Autodesk.Gis.Map.Constants.DataType.Character)
                                 {
-                                    myRecord[zc].Assign("");
+                                    myRecord[fieldIndex].Assign("");
                                 }
                                 else if (dataType == Autodesk.Gis.Map.Constants.DataType.Integer)
                                 {
-                                    myRecord[zc].Assign(0);
+                                    myRecord[fieldIndex].Assign(0);
                                 }
                                 else if (dataType == Autodesk.Gis.Map.Constants.DataType.Real)
                                 {
-                                    myRecord[zc].Assign(0.0);
+                                    myRecord[fieldIndex].Assign(0.0);
                                 }
                             }
 
-                            // zc advances for every attribute, including those left unassigned, so
+                            // fieldIndex advances for every attribute, including those left unassigned, so
                             // the i-th attribute always goes to the i-th field.
-                            zc += 1;
+                            fieldIndex += 1;
                         }
                         table.AddRecord(myRecord, objectID);
 

@@ -242,8 +242,8 @@ namespace AGE
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            PromptPointResult dx = ed.GetPoint(AGK_Translation_Loader.I18n.TXT("@GOFARM_string12"));
-            if (dx.Status == PromptStatus.OK)
+            PromptPointResult ppr = ed.GetPoint(AGK_Translation_Loader.I18n.TXT("@GOFARM_string12"));
+            if (ppr.Status == PromptStatus.OK)
             {
                 Table ogfTb = new Table();
                 ogfTb.TableStyle = db.Tablestyle;
@@ -253,7 +253,7 @@ namespace AGE
                 ogfTb.Color = Color.FromRgb(255, 255, 255);
                 ogfTb.SetColumnWidth(0, 20);
                 ogfTb.SetColumnWidth(1, 10);
-                ogfTb.Position = dx.Value;
+                ogfTb.Position = ppr.Value;
                 ogfTb.SetTextHeight(0, 0, 1);
                 ogfTb.SetAlignment(0, 0, CellAlignment.MiddleCenter);
                 ogfTb.SetTextString(0, 0, AGK_Translation_Loader.I18n.TXT("@SOBREP_string2"));

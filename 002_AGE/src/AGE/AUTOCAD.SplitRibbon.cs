@@ -57,7 +57,7 @@ namespace AGE
 
                 // If reading this LISP symbol throws, it is set to AGKEZ so the comparison below
                 // can read it.
-                string gx = acDoc.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString();
+                acDoc.GetLispSymbol("AGK_PRODUCT_DESCRIPTION").ToString();
             }
             catch
             {
