@@ -265,7 +265,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         acTrans.Abort();
                     }
                 }
@@ -748,7 +748,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         acTrans.Abort();
                     }
                 }

@@ -112,7 +112,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception exx)
                     {
-                        System.Windows.Forms.MessageBox.Show(exx.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(exx.Message);
                         // Aborting discards every erase already made in this run of the command.
                         tr.Abort();
                     }

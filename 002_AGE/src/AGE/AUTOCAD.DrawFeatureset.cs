@@ -392,7 +392,7 @@ namespace AGE
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 progresso.Close();
-                ed.WriteMessage(exc2.Message.ToString() + "\n");
+                ed.WriteMessage(exc2.Message + "\n");
             }
             // Reached after a handled exception, or when GeometryType matches none of the cases.
             return false;

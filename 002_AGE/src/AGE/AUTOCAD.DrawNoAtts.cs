@@ -358,7 +358,7 @@ namespace AGE
                 // and the window closed before false is returned.
                 Cursor.Current = Cursors.Default;
                 p.Close();
-                ed.WriteMessage(ex.Message.ToString() + "\n");
+                ed.WriteMessage(ex.Message + "\n");
             }
             return false;
         }

@@ -120,7 +120,7 @@ namespace AGE
                         // Only AutoCAD runtime exceptions are reported here. Any other exception
                         // leaves the using block, and disposing the uncommitted transaction
                         // discards the new polylines.
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                 }
@@ -271,7 +271,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             tr.Abort();
                         }
                     }
@@ -532,7 +532,7 @@ namespace AGE
             }
             catch (RuntimeAutoCAD.Exception ex)
             {
-                MessageBox.Show("Export Error: "+ex.Message.ToString());
+                MessageBox.Show("Export Error: "+ex.Message);
             }
         }
 

@@ -111,7 +111,7 @@ namespace AGE
                             }
                             catch (ACa.Runtime.Exception acEr)
                             {
-                                System.Windows.Forms.MessageBox.Show(acEr.Message.ToString());
+                                System.Windows.Forms.MessageBox.Show(acEr.Message);
                                 // Abort the operation if an exception occurs
                                 acTrans.Abort();
                             }
@@ -199,7 +199,7 @@ namespace AGE
                     }
                     catch (ACa.Runtime.Exception acEr)
                     {
-                        System.Windows.Forms.MessageBox.Show(acEr.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(acEr.Message);
                         // Abort the operation if an exception occurs
                         acTrans1.Abort();
                     }
@@ -361,7 +361,7 @@ namespace AGE
                             }
                             catch (ACa.Runtime.Exception acEr)
                             {
-                                System.Windows.Forms.MessageBox.Show(acEr.Message.ToString());
+                                System.Windows.Forms.MessageBox.Show(acEr.Message);
                                 // Abort the operation if an exception occurs
                                 acTrans.Abort();
                             }

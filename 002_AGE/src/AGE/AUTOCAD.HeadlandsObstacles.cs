@@ -181,7 +181,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             acTrans.Abort();
                         }
                     }
@@ -396,7 +396,7 @@ namespace AGE
 
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             acTrans.Abort(); 
                         }
                     }
@@ -523,7 +523,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
-                        System.Windows.Forms.MessageBox.Show(e.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(e.Message);
                         acTrans.Abort();
                     }
                 }

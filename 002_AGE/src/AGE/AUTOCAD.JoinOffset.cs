@@ -180,7 +180,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show((ex).Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         t.Abort();
                     }
                 }
@@ -289,7 +289,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show((ex).Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             t.Abort();
                         }
                     }
@@ -526,7 +526,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show((ex).Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         t.Abort();
                     }
                 }

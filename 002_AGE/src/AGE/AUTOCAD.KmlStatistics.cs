@@ -218,7 +218,7 @@ namespace AGE
                             // anything back.
                             tr.Commit();
                         }
-                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); tr.Abort(); }
+                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); tr.Abort(); }
                     }
                     // The KML is written to a fixed path even when the transaction was aborted,
                     // using whatever was collected before the error. The argument order differs
@@ -227,7 +227,7 @@ namespace AGE
                     SYNOREL.AE_WRITE_KMZ(@"c:\teltano\synorel\data\doc.kml", Convert.ToInt32(COORDINATES.AE_EPSG_CODE), LIN_STRING1, LIN_STRING4, LIN_STRING2, LIN_STRING3, LIN_STRING5, LBLS, LIN_STRING6, LSTHISTCOR_FIELD, LSTHISTCOR_SUBTERRACO, LSTHISTCOR_PLANTING, LSTHISTCOR_CROP, LSTHISTCOR_OPTIMIZED, LSTHISTCOR_MATACAO, SIMPLIFICAR);
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); }
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace AGE
                             }
                             tr.Commit();
                         }
-                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); tr.Abort(); }
+                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); tr.Abort(); }
                     }
 
                     //"Contando os comprimentos dos objetos selecionados..."
@@ -350,7 +350,7 @@ namespace AGE
                     }
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); }
         }
         public static void InserirLegendaStats(List<string> TABELA)
         {

@@ -137,7 +137,7 @@ namespace AGE
                             // Only AutoCAD runtime exceptions are shown and aborted here. Any
                             // other exception leaves the using block, and disposing an uncommitted
                             // transaction rolls back its changes.
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             acTrans.Abort();
                         }
                     }
@@ -252,7 +252,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             acTrans.Abort();
                         }
                     }
@@ -553,7 +553,7 @@ namespace AGE
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                                System.Windows.Forms.MessageBox.Show(ex.Message);
                                 acTrans.Abort();
                             }
                         }
@@ -667,7 +667,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             acTrans.Abort();
                         }
                     }

@@ -109,7 +109,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                 }
@@ -359,7 +359,7 @@ namespace AGE
                                 }
                                 catch (Autodesk.AutoCAD.Runtime.Exception ex)
                                 {
-                                    System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                                    System.Windows.Forms.MessageBox.Show(ex.Message);
                                     tr.Abort();
                                 }
                             }
@@ -543,7 +543,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             tr.Abort();
                         }
                     }

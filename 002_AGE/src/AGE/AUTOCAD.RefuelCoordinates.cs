@@ -257,7 +257,7 @@ namespace AGE
                         acTrans.Commit();
                     } catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                         acTrans.Abort();
                     }
                 }

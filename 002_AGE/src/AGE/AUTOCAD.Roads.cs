@@ -199,7 +199,7 @@ namespace AGE
                         }
                         catch (System.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             trans.Abort();
                         }
                     }
@@ -322,7 +322,7 @@ namespace AGE
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         trans.Abort();
                     }
                 }
@@ -414,7 +414,7 @@ namespace AGE
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         trans.Abort();
                     }
                 }
@@ -468,7 +468,7 @@ namespace AGE
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         trans.Abort();
                     }
                 }

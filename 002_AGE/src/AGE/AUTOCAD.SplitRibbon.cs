@@ -216,7 +216,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                            System.Windows.Forms.MessageBox.Show(ex.Message);
                             t.Abort();
                         }
                     }
@@ -648,7 +648,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         t.Abort();
                     }
                 }

@@ -149,7 +149,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                 }
@@ -219,7 +219,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                 }
@@ -286,7 +286,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                 }

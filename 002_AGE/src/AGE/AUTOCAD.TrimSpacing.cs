@@ -78,7 +78,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                         AGEAPTR_trans.Abort();
                     }
                 }
@@ -131,7 +131,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                         AGEAPTR_trans.Abort();
                     }
                 }
@@ -322,7 +322,7 @@ namespace AGE
                                 }
                                 catch (Autodesk.AutoCAD.Runtime.Exception e)
                                 {
-                                    MessageBox.Show(e.Message.ToString());
+                                    MessageBox.Show(e.Message);
                                     // Aborting undoes the erasures made through this transaction,
                                     // so the original lines come back if trimming fails.
                                     trans1.Abort();
@@ -464,7 +464,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception e)
                     {
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                         trans1.Abort();
                     }
                 }
@@ -548,7 +548,7 @@ namespace AGE
                     }
                     catch (System.Exception e)
                     {
-                        MessageBox.Show(e.Message.ToString());
+                        MessageBox.Show(e.Message);
                         trans1.Abort();
                     }
                 }

@@ -164,7 +164,7 @@ namespace AGE
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 acTransLines.Abort();
                             }
                         }
@@ -461,7 +461,7 @@ namespace AGE
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 acTransLines.Abort();
                             }
                         }
@@ -598,7 +598,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         acTransLines.Abort();
                     }
                 }

@@ -216,7 +216,7 @@ new TypedValue((int)DxfCode.Operator, "<AND"),
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
                             // Handle potential errors
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             transaction.Abort();
                         }
                     }
@@ -368,7 +368,7 @@ new TypedValue((int)DxfCode.Operator, "<AND"),
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
                             // Handle potential errors
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             transaction.Abort();
                         }
                     }

@@ -348,7 +348,7 @@ namespace AGE
                                 {
                                     // After an AutoCAD error FIRSTCENTRALLINE can still be null,
                                     // and in that case the null check below ends the command.
-                                    System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                                    System.Windows.Forms.MessageBox.Show(ex.Message);
                                     mytran.Abort();
                                 }
 
@@ -630,7 +630,7 @@ namespace AGE
                                                         }
                                                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                                                         {
-                                                            System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                                                            System.Windows.Forms.MessageBox.Show(ex.Message);
                                                             LINE_TRAN.Abort();
                                                         }
 
