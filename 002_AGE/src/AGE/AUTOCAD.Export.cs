@@ -363,7 +363,7 @@ namespace AGE
                         foreach (string line in File.ReadLines("c:\\teltano\\synorel\\config\\COORDS_TABLE.txt"))
                         {
                             string[] fields = line.Split(';');
-                            if(fields[0].Trim(Convert.ToChar(" ")).ToUpper() == csys.CsCode.ToUpper()) COORDINATES.AE_EPSG_CODE = fields[1].Trim(Convert.ToChar(" ")).ToUpper();
+                            if(fields[0].Trim(' ').ToUpper() == csys.CsCode.ToUpper()) COORDINATES.AE_EPSG_CODE = fields[1].Trim(' ').ToUpper();
                         }
                     }
 
@@ -378,7 +378,7 @@ namespace AGE
                         {
                             string[] fields = line.Split(';');
                             
-                            if (fields[0].Trim(Convert.ToChar(" ")).ToUpper() == COORDINATES.AE_EPSG_CODE.Trim(Convert.ToChar(" ")).ToUpper()) COORDINATES.AE_EPSG_DESCRIPTION = fields[1].Trim(Convert.ToChar(" ")).ToUpper();
+                            if (fields[0].Trim(' ').ToUpper() == COORDINATES.AE_EPSG_CODE.Trim(' ').ToUpper()) COORDINATES.AE_EPSG_DESCRIPTION = fields[1].Trim(' ').ToUpper();
                         }
                     }
                 }

@@ -118,7 +118,7 @@ namespace AGE
                                                             // label at the polygon centroid. The stage is the
                                                             // third '#' field, so each string needs at least two
                                                             // '#'. "a#b#SOJA" gives "SOJA".
-                                                            string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = Convert.ToString(myCode[2]); LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
+                                                            string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = myCode[2]; LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
                                                         }
                                                     }
                                                 }
@@ -146,7 +146,7 @@ namespace AGE
                                                 {
                                                     if (value1.TypeCode == (int)DxfCode.ExtendedDataAsciiString)
                                                     {
-                                                        string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = Convert.ToString(myCode[2]); LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
+                                                        string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = myCode[2]; LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
                                                     }
                                                 }
                                             }
