@@ -72,7 +72,7 @@ namespace AGE
                                 DBObject obj = tr.GetObject(o, OpenMode.ForRead);
                                 // The exact runtime type name is compared, so subclasses do not
                                 // match. LWPOLYLINE selections arrive as Polyline.
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
                                 {
                                     Polyline PL = (obj as Polyline); var layer = PL.Layer.ToUpper(); bool isClosed = PL.Closed;
 
@@ -118,7 +118,7 @@ namespace AGE
                                                             // label at the polygon centroid. The stage is the
                                                             // third '#' field, so each string needs at least two
                                                             // '#'. "a#b#SOJA" gives "SOJA".
-                                                            string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = Convert.ToString(myCode[2]); LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
+                                                            string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = myCode[2]; LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
                                                         }
                                                     }
                                                 }
@@ -146,7 +146,7 @@ namespace AGE
                                                 {
                                                     if (value1.TypeCode == (int)DxfCode.ExtendedDataAsciiString)
                                                     {
-                                                        string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = Convert.ToString(myCode[2]); LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
+                                                        string STAGE = value1.Value.ToString(); string[] myCode = STAGE.Split('#'); string mystage = myCode[2]; LBLS.Add(new List<object>() { CenterPTO, mystage, myHexCode });
                                                     }
                                                 }
                                             }
@@ -155,7 +155,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.MText") //Caso a feição seja texto
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.MText") //Caso a feição seja texto
                                 {
                                     MText texto = (obj as MText);
                                     if (texto != null)
@@ -170,7 +170,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.DBText") //Caso a feição seja texto
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.DBText") //Caso a feição seja texto
                                 {
                                     DBText texto = (obj as DBText);
                                     if (texto != null)
@@ -186,7 +186,7 @@ namespace AGE
                                     }
                                 }
 
-                                if (obj.GetType().ToString().ToString() == "Autodesk.AutoCAD.DatabaseServices.BlockReference") //Caso a feição seja bloco
+                                if (obj.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.BlockReference") //Caso a feição seja bloco
                                 {
                                     BlockReference br = (obj as BlockReference);
                                     AttributeCollection attCol = br.AttributeCollection; if (attCol.Count > 0)
@@ -218,7 +218,7 @@ namespace AGE
                             // anything back.
                             tr.Commit();
                         }
-                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); tr.Abort(); }
+                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); tr.Abort(); }
                     }
                     // The KML is written to a fixed path even when the transaction was aborted,
                     // using whatever was collected before the error. The argument order differs
@@ -227,7 +227,7 @@ namespace AGE
                     SYNOREL.AE_WRITE_KMZ(@"c:\teltano\synorel\data\doc.kml", Convert.ToInt32(COORDINATES.AE_EPSG_CODE), LIN_STRING1, LIN_STRING4, LIN_STRING2, LIN_STRING3, LIN_STRING5, LBLS, LIN_STRING6, LSTHISTCOR_FIELD, LSTHISTCOR_SUBTERRACO, LSTHISTCOR_PLANTING, LSTHISTCOR_CROP, LSTHISTCOR_OPTIMIZED, LSTHISTCOR_MATACAO, SIMPLIFICAR);
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); }
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace AGE
                             }
                             tr.Commit();
                         }
-                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); tr.Abort(); }
+                        catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); tr.Abort(); }
                     }
 
                     //"Contando os comprimentos dos objetos selecionados..."
@@ -350,7 +350,7 @@ namespace AGE
                     }
                 }
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message.ToString()); }
+            catch (Autodesk.AutoCAD.Runtime.Exception ex) { System.Windows.Forms.MessageBox.Show(ex.Message); }
         }
         public static void InserirLegendaStats(List<string> TABELA)
         {

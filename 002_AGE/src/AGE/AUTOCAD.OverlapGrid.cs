@@ -65,7 +65,7 @@ namespace AGE
                             {
                                 ObjectId objId = aeSS.GetObjectIds()[ids];
 
-                                DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForRead);
+                                DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForRead);
                                 Polyline pline = obj1 as Polyline;
                                 if (pline != null)
                                 {
@@ -101,7 +101,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             Trans1.Abort();
                         }
                     }
@@ -155,7 +155,7 @@ namespace AGE
                             {
                                 ObjectId objId = aeSS.GetObjectIds()[ids];
 
-                                DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForRead);
+                                DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForRead);
                                 Polyline pline = obj1 as Polyline;
                                 if (pline != null)
                                 {
@@ -223,7 +223,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             Trans1.Abort();
                         }
                     }
@@ -242,8 +242,8 @@ namespace AGE
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            PromptPointResult dx = ed.GetPoint(AGK_Translation_Loader.I18n.TXT("@GOFARM_string12"));
-            if (dx.Status == PromptStatus.OK)
+            PromptPointResult ppr = ed.GetPoint(AGK_Translation_Loader.I18n.TXT("@GOFARM_string12"));
+            if (ppr.Status == PromptStatus.OK)
             {
                 Table ogfTb = new Table();
                 ogfTb.TableStyle = db.Tablestyle;
@@ -253,7 +253,7 @@ namespace AGE
                 ogfTb.Color = Color.FromRgb(255, 255, 255);
                 ogfTb.SetColumnWidth(0, 20);
                 ogfTb.SetColumnWidth(1, 10);
-                ogfTb.Position = dx.Value;
+                ogfTb.Position = ppr.Value;
                 ogfTb.SetTextHeight(0, 0, 1);
                 ogfTb.SetAlignment(0, 0, CellAlignment.MiddleCenter);
                 ogfTb.SetTextString(0, 0, AGK_Translation_Loader.I18n.TXT("@SOBREP_string2"));
@@ -375,7 +375,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         Trans1.Abort();
                     }
                 }
@@ -458,7 +458,7 @@ namespace AGE
                                 if (z != 0)
                                 {
                                     ObjectId objId = SS.GetObjectIds()[i];
-                                    DBObject obj1 = (DBObject)tr.GetObject(objId, OpenMode.ForWrite);
+                                    DBObject obj1 = tr.GetObject(objId, OpenMode.ForWrite);
                                     Entity ent = obj1 as Entity;
                                     if (ent != null)
                                         ent.Erase();
@@ -468,7 +468,7 @@ namespace AGE
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             tr.Abort();
                         }
                     }
@@ -519,7 +519,7 @@ namespace AGE
                         {
                             ObjectId objId = SS.GetObjectIds()[ids];
 
-                            DBObject obj1 = (DBObject)Trans1.GetObject(objId, OpenMode.ForWrite);
+                            DBObject obj1 = Trans1.GetObject(objId, OpenMode.ForWrite);
                             Polyline pline = obj1 as Polyline;
                             if (pline != null)
                             {
@@ -543,7 +543,7 @@ namespace AGE
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         Trans1.Abort();
                     }
                 }
