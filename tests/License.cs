@@ -7,8 +7,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Test-only access to the state a licence client keeps (PLAN.md, "Licence checks"): the stand-in
-    /// never sets it, so a test begins behind the check by setting it here.
+    /// Test-only access to the state a licence client keeps (logged in or not, features granted): the
+    /// stand-in never sets it, so a test begins behind the check by setting it here.
     /// </summary>
     static class License
     {
