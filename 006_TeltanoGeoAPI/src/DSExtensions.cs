@@ -91,7 +91,7 @@
               {
                   case GeometryType.Point:
                       Point point = new Point();
-                      DotSpatial.Topology.Geometry geo_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                      DotSpatial.Topology.Geometry geo_dotspatial = geometry_DotSpatial;
                       if (double.IsNaN(geo_dotspatial.Coordinates[0].Z))
                       {
                           point.point = new FieldData.Point(geo_dotspatial.Coordinates[0].X, geo_dotspatial.Coordinates[0].Y);
@@ -105,7 +105,7 @@
                   case GeometryType.Line:
                   {
                       Line line = new Line();
-                      DotSpatial.Topology.Geometry geoline_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                      DotSpatial.Topology.Geometry geoline_dotspatial = geometry_DotSpatial;
                       bool withoutZ = double.IsNaN(geoline_dotspatial.Coordinates[0].Z);
                       foreach (Coordinate c in geoline_dotspatial.Coordinates)
                       {
@@ -124,7 +124,7 @@
                   case GeometryType.Polygon:
                       {
                           Polygon polygon = new Polygon();
-                          DotSpatial.Topology.Geometry geopol_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                          DotSpatial.Topology.Geometry geopol_dotspatial = geometry_DotSpatial;
                           bool withoutZ = double.IsNaN(geopol_dotspatial.Coordinates[0].Z);
 
                           // Only the first part is read, so any further parts of a multipart
@@ -163,7 +163,7 @@
                   case GeometryType.MultiPolygon:
                       {
                           MultiPolygon polygon = new MultiPolygon();
-                          DotSpatial.Topology.Geometry geopol_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                          DotSpatial.Topology.Geometry geopol_dotspatial = geometry_DotSpatial;
                           bool withoutZ = double.IsNaN(geopol_dotspatial.Coordinates[0].Z);
 
                           for (int i = 0; i < geopol_dotspatial.NumGeometries; i++)

@@ -819,7 +819,7 @@ namespace Teltano.GeoAPI
             List<Teltano.FieldData.Point> linepoints = new List<Teltano.FieldData.Point>();
             foreach (var item in fs.Features)
             {
-                Teltano.FieldData.Point pc = (Teltano.FieldData.Point)((Point)item).point;
+                Teltano.FieldData.Point pc = ((Point)item).point;
 
                 if (pa != null)
                 {

@@ -385,9 +385,9 @@ namespace Teltano.GeoAPI {
         public static Teltano.FieldData.Point ToTeltanoPoint(this NetTopologySuite.Geometries.CoordinateZ coord) {
             // A missing Z (NaN) is stored as 0.0 here, so the result is always a 3D point, unlike
             // the geometry conversion above.
-            if (Double.IsNaN(((NetTopologySuite.Geometries.Coordinate)coord).Z))
-                return new Teltano.FieldData.Point(((NetTopologySuite.Geometries.Coordinate)coord).X, ((NetTopologySuite.Geometries.Coordinate)coord).Y, 0.0);
-            return new Teltano.FieldData.Point(((NetTopologySuite.Geometries.Coordinate)coord).X, ((NetTopologySuite.Geometries.Coordinate)coord).Y, ((NetTopologySuite.Geometries.Coordinate)coord).Z);
+            if (Double.IsNaN(coord.Z))
+                return new Teltano.FieldData.Point(coord.X, coord.Y, 0.0);
+            return new Teltano.FieldData.Point(coord.X, coord.Y, coord.Z);
         }
         public static List<Teltano.FieldData.Point> ToTeltanoPoint(this List<NetTopologySuite.Geometries.Coordinate> coords) {
             var cList = new List<Teltano.FieldData.Point>();
@@ -705,7 +705,7 @@ namespace Teltano.GeoAPI {
                             var tecTri = triangle.To_Teltano_Geometry();
                             // The attributes collection is assigned by reference, so every
                             // triangle from one feature points to the same collection.
-                            tecTri.Attributes = ((Feature)feature).Attributes;
+                            tecTri.Attributes = feature.Attributes;
                             fsTri.AddFeature(tecTri);
                         }
                     }
@@ -715,7 +715,7 @@ namespace Teltano.GeoAPI {
                         var feature = (Feature)fs.GetFeature(j);
                         foreach (var triangle in TriangulateBoundary(feature.To_NTS_Geometry())) {
                             var tecTri = triangle.To_Teltano_Geometry();
-                            tecTri.Attributes = ((Feature)feature).Attributes;
+                            tecTri.Attributes = feature.Attributes;
                             fsTri.AddFeature(tecTri);
                         }
                     }
