@@ -228,7 +228,7 @@ namespace GarraTix.Models
                             // Index 0 is read unconditionally, so every group must hold at least
                             // one feature.
                             Line firstLine = fs.GetFeature(0);
-                            Teltano.GeoAPI.Attribute nameAttribute = ((Feature)firstLine).GetAttribute("NAME");
+                            Teltano.GeoAPI.Attribute nameAttribute = firstLine.GetAttribute("NAME");
                             if (!string.IsNullOrEmpty(nameAttribute?.Value?.ToString()))
                                 name = nameAttribute.Value.ToString();
                             name = Teltano.IO.IO.RemoveInvalidFilenameChars(name);
@@ -266,7 +266,7 @@ namespace GarraTix.Models
                             // The fourth attribute is taken as the line name, with an empty string
                             // when it or its value is null. Every line must have at least four
                             // attributes.
-                            string nameOutput = ((Feature)line).Attributes[3]?.Value?.ToString() ?? "";
+                            string nameOutput = line.Attributes[3]?.Value?.ToString() ?? "";
                             // outputList is created fresh for this set and shared across all its
                             // lines through ref, so name generation within one set can see the
                             // names already produced.
@@ -313,7 +313,7 @@ namespace GarraTix.Models
 
                         foreach (Line line in featuresetLABLines.Features)
                         {
-                            string nameOutput = ((Feature)line).Attributes[3]?.Value?.ToString() ?? "";
+                            string nameOutput = line.Attributes[3]?.Value?.ToString() ?? "";
                             nameOutput = nameOutput.GenerateSequenceName("LAB", ref outputList);
 
                             string path2 = string.Empty;
