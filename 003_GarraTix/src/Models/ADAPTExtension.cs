@@ -29,11 +29,9 @@ namespace GarraTix.Models
         internal static Farm GetFarm(int id, Catalog _catalog)
         {
             //Busca a fazenda pelo id
-            Farm _FenceFarm = _catalog.Farms.Find(x => x.Id.ReferenceId == id);
-
             // List.Find returns the first match, so duplicate ReferenceIds resolve to the earliest
             // farm in the catalog.
-            return _FenceFarm;
+            return _catalog.Farms.Find(x => x.Id.ReferenceId == id);
 
         }
 
@@ -45,8 +43,7 @@ namespace GarraTix.Models
         internal static Grower GetGrower(int id, Catalog _catalog)
         {
             //Busca o Grower pelo id
-            Grower _Grower = _catalog.Growers.Find(x => x.Id.ReferenceId == id);
-            return _Grower;
+            return _catalog.Growers.Find(x => x.Id.ReferenceId == id);
 
         }
 

@@ -35,12 +35,10 @@ namespace GarraTix.Models
             {
                 case "Point":
                     Teltano.TRIMBLE.AgAPI.Models.Point pt = (Teltano.TRIMBLE.AgAPI.Models.Point)geometry;
-                    TecPoint gp = new TecPoint() { point = pt.Coordinates.ToTcgPoint() };
-                    return gp;
+                    return new TecPoint() { point = pt.Coordinates.ToTcgPoint() };
                 case "LineString":
                     Teltano.TRIMBLE.AgAPI.Models.LineString line = (Teltano.TRIMBLE.AgAPI.Models.LineString)geometry;
-                    TecLine ln = new TecLine() { Points = line.Coordinates.ToTcgPoint() };
-                    return ln;
+                    return new TecLine() { Points = line.Coordinates.ToTcgPoint() };
                 case "Polygon":
                     Teltano.TRIMBLE.AgAPI.Models.Polygon poly = (Teltano.TRIMBLE.AgAPI.Models.Polygon)geometry;
                     List<Point> OuterRing = new List<Point>();
