@@ -36,8 +36,7 @@
           /// <returns></returns>
           public static Coordinate ToCoordinate(this FieldData.Point point)
           {
-              Coordinate coord = new Coordinate(point.X, point.Y, point.Z ?? 0);
-              return coord;
+              return new Coordinate(point.X, point.Y, point.Z ?? 0);
           }
 
           /// <summary>
@@ -561,8 +560,7 @@
 
               try
               {
-                  var feature_Teltano = ((DotSpatial.Topology.Geometry)feature_DotSpatial.BasicGeometry).To_Teltano_MultiGeometry();
-                  return feature_Teltano;
+                  return ((DotSpatial.Topology.Geometry)feature_DotSpatial.BasicGeometry).To_Teltano_MultiGeometry();
               }
               catch (Exception)
               {
@@ -748,8 +746,7 @@
                                   coordinateList.Add(new Coordinate(c1.X, c1.Y, (double)c1.Z));
                               }
                           }
-                          LineString line = new LineString(coordinateList);
-                          return line;
+                          return new LineString(coordinateList);
 
                       case GeometryType.Polygon:
                           {
@@ -824,8 +821,7 @@
                                       continue;
                                   }
                               }
-                              Topology.Polygon polygon_teste = new Topology.Polygon(outerRing, innerRings.ToArray());
-                              return polygon_teste;
+                              return new Topology.Polygon(outerRing, innerRings.ToArray());
                           }
 
                       case GeometryType.MultiPolygon:
