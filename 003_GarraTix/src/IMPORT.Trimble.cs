@@ -27,7 +27,7 @@ using Teltano.Utils;
 using Teltano.STARA.Models;
 #endif
 using System.Drawing;
-using AGK_Translation_Loader; // the translations' namespace (the first copy named another product's loader)
+using AGK_Translation_Loader;
 #if GARRATIX_CARDS
 using static Teltano.Topcon.Models.Prescription;
 #endif
