@@ -36,8 +36,7 @@
           /// <returns></returns>
           public static Coordinate ToCoordinate(this FieldData.Point point)
           {
-              Coordinate coord = new Coordinate(point.X, point.Y, point.Z ?? 0);
-              return coord;
+              return new Coordinate(point.X, point.Y, point.Z ?? 0);
           }
 
           /// <summary>
@@ -91,7 +90,7 @@
               {
                   case GeometryType.Point:
                       Point point = new Point();
-                      DotSpatial.Topology.Geometry geo_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                      DotSpatial.Topology.Geometry geo_dotspatial = geometry_DotSpatial;
                       if (double.IsNaN(geo_dotspatial.Coordinates[0].Z))
                       {
                           point.point = new FieldData.Point(geo_dotspatial.Coordinates[0].X, geo_dotspatial.Coordinates[0].Y);
@@ -105,7 +104,7 @@
                   case GeometryType.Line:
                   {
                       Line line = new Line();
-                      DotSpatial.Topology.Geometry geoline_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                      DotSpatial.Topology.Geometry geoline_dotspatial = geometry_DotSpatial;
                       bool withoutZ = double.IsNaN(geoline_dotspatial.Coordinates[0].Z);
                       foreach (Coordinate c in geoline_dotspatial.Coordinates)
                       {
@@ -124,7 +123,7 @@
                   case GeometryType.Polygon:
                       {
                           Polygon polygon = new Polygon();
-                          DotSpatial.Topology.Geometry geopol_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                          DotSpatial.Topology.Geometry geopol_dotspatial = geometry_DotSpatial;
                           bool withoutZ = double.IsNaN(geopol_dotspatial.Coordinates[0].Z);
 
                           // Only the first part is read, so any further parts of a multipart
@@ -163,7 +162,7 @@
                   case GeometryType.MultiPolygon:
                       {
                           MultiPolygon polygon = new MultiPolygon();
-                          DotSpatial.Topology.Geometry geopol_dotspatial = (DotSpatial.Topology.Geometry)geometry_DotSpatial;
+                          DotSpatial.Topology.Geometry geopol_dotspatial = geometry_DotSpatial;
                           bool withoutZ = double.IsNaN(geopol_dotspatial.Coordinates[0].Z);
 
                           for (int i = 0; i < geopol_dotspatial.NumGeometries; i++)
@@ -561,8 +560,7 @@
 
               try
               {
-                  var feature_Teltano = ((DotSpatial.Topology.Geometry)feature_DotSpatial.BasicGeometry).To_Teltano_MultiGeometry();
-                  return feature_Teltano;
+                  return ((DotSpatial.Topology.Geometry)feature_DotSpatial.BasicGeometry).To_Teltano_MultiGeometry();
               }
               catch (Exception)
               {
@@ -748,8 +746,7 @@
                                   coordinateList.Add(new Coordinate(c1.X, c1.Y, (double)c1.Z));
                               }
                           }
-                          LineString line = new LineString(coordinateList);
-                          return line;
+                          return new LineString(coordinateList);
 
                       case GeometryType.Polygon:
                           {
@@ -824,8 +821,7 @@
                                       continue;
                                   }
                               }
-                              Topology.Polygon polygon_teste = new Topology.Polygon(outerRing, innerRings.ToArray());
-                              return polygon_teste;
+                              return new Topology.Polygon(outerRing, innerRings.ToArray());
                           }
 
                       case GeometryType.MultiPolygon:
