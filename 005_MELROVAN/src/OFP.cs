@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace MELROVAN
 {
     /// <summary>
-    /// Opened modelessly by the command behind the access number in PARALELISMO.7; nothing else of it is known.
+    /// Opened modelessly by the command behind the access number in PARALELISMO.AnaliseParalelismo.cs; nothing else of it is known.
     /// </summary>
     public class OFP : Form
     {
