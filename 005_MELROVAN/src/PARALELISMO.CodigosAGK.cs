@@ -107,7 +107,7 @@ namespace MELROVAN
 
                 // Only the first five parts go into AGKEXPORT. Any parts after them are used only
                 // to build the AGKDATA string below.
-                ResultBuffer valuePair = new ResultBuffer(new TypedValue(1001, "AGKEXPORT"), new TypedValue(1000, sP[0] + '#' + sP[1] + '#' + sP[2] + '#' + sP[3] + '#' + sP[4]));
+                ResultBuffer valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, sP[0] + '#' + sP[1] + '#' + sP[2] + '#' + sP[3] + '#' + sP[4]));
 
                 // Write Xdata
                 oPl.XData = valuePair;
@@ -120,22 +120,22 @@ namespace MELROVAN
                   // up as the last part of AGKDATA, which is where LNOM reads the label text.
                   if (sP[6] == "P")
                   {
-                    valuePair = new ResultBuffer(new TypedValue(1001, "AGKDATA"), new TypedValue(1000, "0.00000#S#-501#" + sP[5]));
+                    valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKDATA"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, "0.00000#S#-501#" + sP[5]));
                   }
                   else
                   {
-                    valuePair = new ResultBuffer(new TypedValue(1001, "AGKDATA"), new TypedValue(1000, "0.00000#N#-501#" + sP[5]));
+                    valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKDATA"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, "0.00000#N#-501#" + sP[5]));
                   }
                 }
                 else if (sP[4] == "BEX")
                 {
-                  valuePair = new ResultBuffer(new TypedValue(1001, "AGKDATA"), new TypedValue(1000, "0.0000#S#0#" + sP[5]));
+                  valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKDATA"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, "0.0000#S#0#" + sP[5]));
                 }
                 else
                 {
                   // Values other than BIN and BEX produce a three-part string instead of four, but
                   // the sixth AGKID part is still last.
-                  valuePair = new ResultBuffer(new TypedValue(1001, "AGKDATA"), new TypedValue(1000, "0.00000#1527#" + sP[5]));
+                  valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKDATA"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, "0.00000#1527#" + sP[5]));
                 }
 
                 // Write Xdata
@@ -502,7 +502,7 @@ namespace MELROVAN
                         }
                         // The string is rewritten even when nothing matched, in which case the
                         // codes keep their stored case.
-                        ResultBuffer valuePair = new ResultBuffer(new TypedValue(1001, "AGKEXPORT"), new TypedValue(1000, sCliente + '#' + sFazenda + '#' + sTalhao + '#' + sTipo + '#' + sRaio));
+                        ResultBuffer valuePair = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKEXPORT"), new TypedValue((int)DxfCode.ExtendedDataAsciiString, sCliente + '#' + sFazenda + '#' + sTalhao + '#' + sTipo + '#' + sRaio));
                         //Write XData
                         oPl.XData = valuePair;
                         valuePair.Dispose();

@@ -435,7 +435,7 @@ namespace MELROVAN
             DotSpatial.Data.FeatureSet vft = new DotSpatial.Data.FeatureSet(DotSpatial.Topology.FeatureType.Polygon);
             double buff = 20;
             Autodesk.AutoCAD.DatabaseServices.TypedValue[] acTypValAr = new Autodesk.AutoCAD.DatabaseServices.TypedValue[1];
-            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue(0, "LWPOLYLINE"), 0);
+            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LWPOLYLINE"), 0);
             Autodesk.AutoCAD.EditorInput.SelectionFilter acSelFtr = new Autodesk.AutoCAD.EditorInput.SelectionFilter(acTypValAr);
 
             acSSPrompt = edit.GetSelection(acSelFtr);
@@ -534,7 +534,7 @@ namespace MELROVAN
             Autodesk.AutoCAD.DatabaseServices.Database dbase = docm.Database;
 
             Autodesk.AutoCAD.DatabaseServices.TypedValue[] acTypValAr = new Autodesk.AutoCAD.DatabaseServices.TypedValue[1];
-            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue(0, "LWPOLYLINE"), 0);
+            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LWPOLYLINE"), 0);
             Autodesk.AutoCAD.EditorInput.SelectionFilter acSelFtr = new Autodesk.AutoCAD.EditorInput.SelectionFilter(acTypValAr);
 
             Autodesk.AutoCAD.EditorInput.PromptSelectionResult result = edit.GetSelection(acSelFtr);
@@ -621,7 +621,7 @@ namespace MELROVAN
             Autodesk.AutoCAD.DatabaseServices.Database dbase = docm.Database;
 
             Autodesk.AutoCAD.DatabaseServices.TypedValue[] acTypValAr = new Autodesk.AutoCAD.DatabaseServices.TypedValue[1];
-            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue(0, "LWPOLYLINE"), 0);
+            acTypValAr.SetValue(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start, "LWPOLYLINE"), 0);
             Autodesk.AutoCAD.EditorInput.SelectionFilter acSelFtr = new Autodesk.AutoCAD.EditorInput.SelectionFilter(acTypValAr);
 
             Autodesk.AutoCAD.EditorInput.PromptSelectionResult result = edit.GetSelection(acSelFtr);

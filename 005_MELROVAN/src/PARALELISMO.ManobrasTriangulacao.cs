@@ -52,7 +52,7 @@ namespace MELROVAN
             TypedValue[] acTypValAr = new TypedValue[1];
             // Group code 0 filters by entity type, so only lightweight polylines can be selected
             // and the Polyline cast below is expected to succeed.
-            acTypValAr.SetValue(new TypedValue(0, "LWPOLYLINE"), 0);
+            acTypValAr.SetValue(new TypedValue((int)DxfCode.Start, "LWPOLYLINE"), 0);
 
             Autodesk.AutoCAD.EditorInput.SelectionFilter acSelFtr = new Autodesk.AutoCAD.EditorInput.SelectionFilter(acTypValAr);
 
@@ -532,7 +532,7 @@ namespace MELROVAN
             Editor ed = doc.Editor;
 
             // start with all of the points
-            SelectionFilter filter = new SelectionFilter(new TypedValue[] { new TypedValue(0, "POINT"), });
+            SelectionFilter filter = new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "POINT"), });
             PromptSelectionOptions opts = new PromptSelectionOptions();
             opts.MessageForAdding = "Select Points:";
             opts.AllowDuplicates = false;
@@ -832,7 +832,7 @@ namespace MELROVAN
 
 
             // start with all of the points
-            SelectionFilter filter = new SelectionFilter(new TypedValue[] { new TypedValue(0, "POINT"), });
+            SelectionFilter filter = new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.Start, "POINT"), });
             PromptSelectionOptions opts = new PromptSelectionOptions();
             opts.MessageForAdding = "Select Points:";
             opts.AllowDuplicates = false;

@@ -50,7 +50,7 @@ namespace MELROVAN
             // The handle string is the visited key. An outline already in LHAND returns at once,
             // which stops the recursion from looping between outlines that touch each other.
             string cconta = OID.Handle.ToString();
-            TypedValue[] filList = new TypedValue[1] { new TypedValue(0, "LWPOLYLINE") };
+            TypedValue[] filList = new TypedValue[1] { new TypedValue((int)DxfCode.Start, "LWPOLYLINE") };
             SelectionFilter filter = new SelectionFilter(filList);
 
             if (LHAND.Contains(cconta)) { return collectedIds; };
@@ -453,8 +453,8 @@ namespace MELROVAN
                                         if (plc != null)
                                         {
                                             ResultBuffer rb0 = new ResultBuffer(
-                                              new TypedValue(1001, "AGKTRACKS"),
-                                              new TypedValue(1000, "TRACKS"));
+                                              new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKTRACKS"),
+                                              new TypedValue((int)DxfCode.ExtendedDataAsciiString, "TRACKS"));
                                             // Each XData assignment replaces only the application
                                             // named in the buffer, so the AGKDATA write below
                                             // keeps the AGKTRACKS entry.
@@ -462,8 +462,8 @@ namespace MELROVAN
                                             rb0.Dispose();
 
                                             rb0 = new ResultBuffer(
-                                              new TypedValue(1001, "AGKDATA"),
-                                              new TypedValue(1000, "0#S#-501#TRACKS"));
+                                              new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKDATA"),
+                                              new TypedValue((int)DxfCode.ExtendedDataAsciiString, "0#S#-501#TRACKS"));
                                             plc.XData = rb0;
                                             rb0.Dispose();
                                         }
@@ -559,8 +559,8 @@ namespace MELROVAN
                                 try
                                 {
                                     ResultBuffer rb0 = new ResultBuffer(
-                                        new TypedValue(1001, "AGKFXR"),
-                                        new TypedValue(1040, Convert.ToDouble(val)));
+                                        new TypedValue((int)DxfCode.ExtendedDataRegAppName, "AGKFXR"),
+                                        new TypedValue((int)DxfCode.ExtendedDataReal, Convert.ToDouble(val)));
 
                                     pl.XData = rb0;
                                     rb0.Dispose();
@@ -647,7 +647,7 @@ namespace MELROVAN
 
             try
             {
-                TypedValue[] filList = new TypedValue[1] { new TypedValue(0, "POINT") };
+                TypedValue[] filList = new TypedValue[1] { new TypedValue((int)DxfCode.Start, "POINT") };
                 SelectionFilter filter = new SelectionFilter(filList);
 
                 //Pede para o usuário clicar na tela para que o objeto seja selecionado
