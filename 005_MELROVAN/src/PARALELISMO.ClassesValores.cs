@@ -209,7 +209,7 @@ namespace MELROVAN
                                     // because AddBoundaries appends it. RemoveAt with this index
                                     // therefore removes exactly the boundary added for this
                                     // polyline.
-                                    int IndexPol = (int)acDRSurf.BoundariesDefinition.Count;
+                                    int IndexPol = acDRSurf.BoundariesDefinition.Count;
                                     // The polyline is added as a data clip boundary, with 100.0 as
                                     // the mid-ordinate distance and true as the last argument. The
                                     // slope and elevations below are read while only this

@@ -100,7 +100,7 @@ namespace MELROVAN
                         {
                             try
                             {
-                                int NumVertex = (int)Poline.NumberOfVertices;
+                                int NumVertex = Poline.NumberOfVertices;
                                 Point2d P1, P2;
                                 switch (NumVertex)
                                 {
@@ -351,7 +351,7 @@ namespace MELROVAN
                         {
                             try
                             {
-                                int NumVertex1 = (int)Poly.NumberOfVertices;
+                                int NumVertex1 = Poly.NumberOfVertices;
 
                                 //Converter PONTOS em TEXTOS
                                 for (int j = 0; j < NumVertex1; j++)

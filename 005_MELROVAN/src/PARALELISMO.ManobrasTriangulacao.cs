@@ -802,7 +802,7 @@ namespace MELROVAN
                     FaceRecord acFaceRecord = new FaceRecord((short)(p1Index[i]+1),
                                                              (short)(p2Index[i]+1), 
                                                              (short)(p3Index[i]+1), 
-                                                             (short)(0));
+                                                             0);
                     acPolyFaceMesh.AppendFaceRecord(acFaceRecord);
                     tr.AddNewlyCreatedDBObject(acFaceRecord, true);
                 }

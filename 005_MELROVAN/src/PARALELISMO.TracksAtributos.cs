@@ -703,7 +703,7 @@ namespace MELROVAN
                                                                 pt_vals.Add(new List<double>() { (double)fieldValue.Int32Value, p3d.X, p3d.Y, p3d.Z });
                                                                 break;
                                                             case DataType.Real:
-                                                                pt_vals.Add(new List<double>() { (double)fieldValue.DoubleValue, p3d.X, p3d.Y, p3d.Z });
+                                                                pt_vals.Add(new List<double>() { fieldValue.DoubleValue, p3d.X, p3d.Y, p3d.Z });
                                                                 break;
                                                             default:
                                                                 // Fields of other types sort as -1, ahead of any
