@@ -1,4 +1,4 @@
--- Tables and columns of the farm database (Weltetra ERP) that k57851r, VCK and k51951r read (PARALELISMO.25.cs, PARALELISMO.26.cs).
+-- Tables and columns of the farm database (Weltetra ERP) that k57851r, VCK and k51951r read (PARALELISMO.TalhoesWeltetra.cs, PARALELISMO.LegendaWeltetra.cs).
 CREATE TABLE sc10t1 (cn02codemp integer, sc10cod integer, sc10areaha numeric, sc10km numeric, sc31codigo text, cn02codpro integer, sc10ativo text, sc07setor integer);
 CREATE TABLE sc10t3 (cn02codemp integer, sc10cod integer, sc23codvar integer, sc10dtplan date, sc10corte integer, sc10safra integer, sc10arepla numeric);
 CREATE TABLE sc23t (sc23codvar integer, sc23desvar text);
