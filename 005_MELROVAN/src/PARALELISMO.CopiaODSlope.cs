@@ -674,8 +674,8 @@ namespace MELROVAN {
 				double SLOPE_FINAL = double.MaxValue;
 
 				//Acha os três pontos de maior curvatura
-				List<Point2d> debug333 = new List<Point2d>() { };
-				List<int> debug444 = new List<int>() { };
+				List<Point2d> PTS_ARESTAS = new List<Point2d>() { };
+				List<int> IDX_ARESTAS = new List<int>() { };
 				for (int i = 0; i < 3; i++) {
 					if (i != prox_i) {
 						// Best deviation on this edge alone, while SLOPE_FINAL tracks the best
@@ -712,11 +712,11 @@ namespace MELROVAN {
 							}
 
 						}
-						// SLOPES, debug333 and debug444 hold one entry per sampled edge: its best
+						// SLOPES, PTS_ARESTAS and IDX_ARESTAS hold one entry per sampled edge: its best
 						// deviation, its best point and its edge index.
 						SLOPES.Add(DIST_FINAL);
-						debug333.Add(PT11);
-						debug444.Add(AT);
+						PTS_ARESTAS.Add(PT11);
+						IDX_ARESTAS.Add(AT);
 						//Se achou PT com curvatura menor que a atual, salva essas info
 						if (DIST_FINAL < SLOPE_FINAL) {
 							SLOPE_FINAL = DIST_FINAL;
@@ -736,14 +736,14 @@ namespace MELROVAN {
 					// The best point of every other edge starts a separate branch into the
 					// triangle chosen from that edge, skipped when that triangle is already in
 					// TRIS; any exception stops the branching for this step.
-					for (int k = 0; k < debug444.Count; k++) {
-						int num = debug444[k];
+					for (int k = 0; k < IDX_ARESTAS.Count; k++) {
+						int num = IDX_ARESTAS[k];
 						if (num != AT ) {
 							TinSurfaceTriangle TRII;
 							if (EDGES[num].Triangle1.Equals(TRI)) {TRII = EDGES[num].Triangle2;} else {TRII = EDGES[num].Triangle1;}
 
 							if (!TRIS.Contains(TRII)) {
-								FluxoSlopeControlada(new Point3d(debug333[k].X, debug333[k].Y, 0), SLOPE_REF, oSurface, TRII);
+								FluxoSlopeControlada(new Point3d(PTS_ARESTAS[k].X, PTS_ARESTAS[k].Y, 0), SLOPE_REF, oSurface, TRII);
 							}
 						}
 					}
