@@ -48,8 +48,8 @@ namespace MELROVAN
                 // lightweight polylines on VINHACA match.
                 TypedValue[] values = new TypedValue[2]
                 {
-          new TypedValue(0, (object) "LWPOLYLINE"),
-          new TypedValue(8, (object) layer)
+          new TypedValue(0, "LWPOLYLINE"),
+          new TypedValue(8, layer)
                 };
                 SelectionFilter filter = new SelectionFilter(values);
                 // SelectAll ignores the user's picks and returns every matching entity in the
@@ -58,8 +58,8 @@ namespace MELROVAN
                 PromptSelectionOptions pso2 = new PromptSelectionOptions();
                 TypedValue[] values2 = new TypedValue[2]
                 {
-          new TypedValue(0, (object) "LWPOLYLINE"),
-          new TypedValue(8, (object) layer)
+          new TypedValue(0, "LWPOLYLINE"),
+          new TypedValue(8, layer)
                 };
                 SelectionFilter filter2 = new SelectionFilter(values2);
                 PromptSelectionResult acSSPrompt2 = ed.SelectAll(filter2);

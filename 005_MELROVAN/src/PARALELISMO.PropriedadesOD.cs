@@ -140,7 +140,7 @@ namespace MELROVAN
       Table table = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables["AGKPROPS"];
       // Closed outlines on this layer take their code from a block inside them instead of a
       // running number. The comparison is made in upper case on both sides.
-      string fieldLayer = ((object) mdiActiveDocument.GetLispSymbol("NOM_LAY_TALHOES")).ToString().ToUpper();
+      string fieldLayer = mdiActiveDocument.GetLispSymbol("NOM_LAY_TALHOES").ToString().ToUpper();
       bool done = false;
       // done is set only when the entity selection is not OK. A caught AutoCAD exception aborts
       // the pass and the loop then prompts again.
@@ -167,7 +167,7 @@ namespace MELROVAN
                         // returns only entities that already carry AGKPROPS data.
                         SelectionFilter propsFilter = new SelectionFilter(new TypedValue[1]
             {
-              new TypedValue(1001, (object) "AGKPROPS")
+              new TypedValue(1001, "AGKPROPS")
             });
             PromptSelectionResult selectionResult = editor.SelectAll(propsFilter);
             // maxCode ends as the largest 1040 real found across all tagged entities, or 0 when
@@ -181,10 +181,10 @@ namespace MELROVAN
               {
                 ObjectId objectId = selectionSet.GetObjectIds()[index];
                 Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
-                if (!(entity == (DBObject) null))
+                if (!(entity == null))
                 {
                   ResultBuffer xdataForApplication = entity.GetXDataForApplication("AGKPROPS");
-                  if (xdataForApplication != (ResultBuffer) null)
+                  if (xdataForApplication != null)
                   {
                     foreach (TypedValue typedValue in xdataForApplication.AsArray())
                     {
@@ -192,7 +192,7 @@ namespace MELROVAN
                       {
                         if (typedValue.TypeCode == 1040)
                         {
-                          code = Convert.ToDouble((object) typedValue.Value);
+                          code = Convert.ToDouble(typedValue.Value);
                           if (code > maxCode)
                             maxCode = code;
                         }
@@ -221,12 +221,12 @@ namespace MELROVAN
             // The filter accepts entities of type POINT or LWPOLYLINE. The outer and-group wraps
             // the single or-group.
             TypedValue[] filterlist = new TypedValue[6];
-            filterlist.SetValue((object) new TypedValue(-4, (object) "<and"), 0);
-            filterlist.SetValue((object) new TypedValue(-4, (object) "<or"), 1);
-            filterlist.SetValue((object) new TypedValue(0, (object) "POINT"), 2);
-            filterlist.SetValue((object) new TypedValue(0, (object) "LWPOLYLINE"), 3);
-            filterlist.SetValue((object) new TypedValue(-4, (object) "or>"), 4);
-            filterlist.SetValue((object) new TypedValue(-4, (object) "and>"), 5);
+            filterlist.SetValue(new TypedValue(-4, "<and"), 0);
+            filterlist.SetValue(new TypedValue(-4, "<or"), 1);
+            filterlist.SetValue(new TypedValue(0, "POINT"), 2);
+            filterlist.SetValue(new TypedValue(0, "LWPOLYLINE"), 3);
+            filterlist.SetValue(new TypedValue(-4, "or>"), 4);
+            filterlist.SetValue(new TypedValue(-4, "and>"), 5);
             SelectionFilter entityFilter = new SelectionFilter(filterlist);
             PARALELISMO.acSSPrompt = editor.GetSelection(entityFilter);
             if (PARALELISMO.acSSPrompt.Status == PromptStatus.OK)
@@ -238,10 +238,10 @@ namespace MELROVAN
                 DBObject dbObject = transaction.GetObject(objectId, OpenMode.ForWrite);
                 // The exact runtime type name is compared, so only the lightweight Polyline class
                 // takes this branch. Every other selected object is tried as a DBPoint.
-                if (((object) dbObject).GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
+                if (dbObject.GetType().ToString() == "Autodesk.AutoCAD.DatabaseServices.Polyline")
                 {
                   Polyline polyline = dbObject as Polyline;
-                  if (polyline != (DisposableWrapper) null)
+                  if (polyline != null)
                   {
                     System.Collections.Generic.List<object> values = new System.Collections.Generic.List<object>();
                     string codeText = nextCode.ToString();
@@ -252,7 +252,7 @@ namespace MELROVAN
                       // Group code 2 filters by block name, so only AREA_DE_TALHAO inserts are
                       // considered.
                       TypedValue[] filterlist1 = new TypedValue[1];
-                      filterlist1.SetValue((object) new TypedValue(2, (object) "AREA_DE_TALHAO"), 0);
+                      filterlist1.SetValue(new TypedValue(2, "AREA_DE_TALHAO"), 0);
                       SelectionFilter blockFilter = new SelectionFilter(filterlist1);
                       // Vertices are flattened to Z 0 and duplicates are dropped before they form
                       // the crossing polygon.
@@ -279,7 +279,7 @@ namespace MELROVAN
                           if (attributes.Count > 0)
                           {
                             ObjectId attributeId = attributes[0];
-                            codeText = ((DBText) (AttributeReference) transaction.GetObject(attributeId, OpenMode.ForRead)).TextString;
+                            codeText = ((AttributeReference) transaction.GetObject(attributeId, OpenMode.ForRead)).TextString;
                           }
                         }
                       }
@@ -290,15 +290,15 @@ namespace MELROVAN
                       // incremented. For outlines that already have one, the existing value is
                       // kept, truncated and formatted with no decimals, so 7.0 becomes "7".
                       ResultBuffer propsData = polyline.GetXDataForApplication("AGKPROPS");
-                      if (propsData == (ResultBuffer) null)
+                      if (propsData == null)
                       {
                         ResultBuffer resultBuffer = new ResultBuffer(new TypedValue[2]
                         {
-                          new TypedValue(1001, (object) "AGKPROPS"),
-                          new TypedValue(1040, (object) Convert.ToDouble(nextCode))
+                          new TypedValue(1001, "AGKPROPS"),
+                          new TypedValue(1040, Convert.ToDouble(nextCode))
                         });
-                        ((DBObject) polyline).XData = resultBuffer;
-                        ((DisposableWrapper) resultBuffer).Dispose();
+                        polyline.XData = resultBuffer;
+                        resultBuffer.Dispose();
                         codeText = nextCode.ToString();
                         ++nextCode;
                       }
@@ -310,7 +310,7 @@ namespace MELROVAN
                           try
                           {
                             if (typedValue.TypeCode == 1040)
-                              codeText = Math.Truncate(Convert.ToDouble((object) typedValue.Value)).ToString("0");
+                              codeText = Math.Truncate(Convert.ToDouble(typedValue.Value)).ToString("0");
                           }
                           catch
                           {
@@ -320,23 +320,23 @@ namespace MELROVAN
                     }
                     // Values from here on must follow the AGKPROPS field order, since AtachaTabOD
                     // assigns them by index.
-                    values.Add((object) codeText);
+                    values.Add(codeText);
                     // Open polylines get area 0. Closed ones are divided by 10000, so an area of
                     // 25000 square drawing units is stored as 2.5.
                     double area = 0.0;
                     if (polyline.Closed)
                       area = polyline.Area / 10000.0;
-                    values.Add((object) area);
+                    values.Add(area);
                     double length = polyline.Length;
-                    values.Add((object) length);
+                    values.Add(length);
                     // Added as a double. AtachaTabOD converts it with Convert.ToInt32 for the
                     // INTEGER field.
-                    double numberOfVertices = (double) polyline.NumberOfVertices;
-                    values.Add((object) numberOfVertices);
+                    double numberOfVertices = polyline.NumberOfVertices;
+                    values.Add(numberOfVertices);
                     double elevation = polyline.Elevation;
-                    values.Add((object) elevation);
+                    values.Add(elevation);
                     string layer = polyline.Layer;
-                    values.Add((object) layer);
+                    values.Add(layer);
                     string client = "";
                     string farm = "";
                     string field = "";
@@ -347,15 +347,15 @@ namespace MELROVAN
                     // leave the fields empty, and a later matching string overwrites an earlier
                     // one.
                     ResultBuffer exportData = polyline.GetXDataForApplication("AGKEXPORT");
-                    if (exportData != (ResultBuffer) null)
+                    if (exportData != null)
                     {
                       foreach (TypedValue typedValue in exportData.AsArray())
                       {
                         if (typedValue.TypeCode == 1000)
                         {
                           // Parts beyond the fifth are ignored.
-                          string[] source = ((object) typedValue.Value).ToString().ToUpper().Split('#');
-                          if (((IEnumerable<string>) source).Count<string>() >= 5)
+                          string[] source = typedValue.Value.ToString().ToUpper().Split('#');
+                          if (source.Count() >= 5)
                           {
                             client = source[0];
                             farm = source[1];
@@ -366,16 +366,16 @@ namespace MELROVAN
                         }
                       }
                     }
-                    values.Add((object) client);
-                    values.Add((object) farm);
-                    values.Add((object) field);
-                    values.Add((object) group);
-                    values.Add((object) type);
+                    values.Add(client);
+                    values.Add(farm);
+                    values.Add(field);
+                    values.Add(group);
+                    values.Add(type);
                     string name = "";
                     // The name is the last '#'-separated part of an AGKDATA string. For example,
                     // "X#Y#Z" gives "Z". A later 1000 entry overrides an earlier one.
                     ResultBuffer nameData = polyline.GetXDataForApplication("AGKDATA");
-                    if (nameData != (ResultBuffer) null)
+                    if (nameData != null)
                     {
                       foreach (TypedValue typedValue in nameData.AsArray())
                       {
@@ -383,17 +383,17 @@ namespace MELROVAN
                         {
                           // Splitting always yields at least one element, so a string with no '#'
                           // becomes the whole name.
-                          string[] source = ((object) typedValue.Value).ToString().ToUpper().Split('#');
-                          if (((IEnumerable<string>) source).Count<string>() > 0)
-                            name = ((IEnumerable<string>) source).Last<string>();
+                          string[] source = typedValue.Value.ToString().ToUpper().Split('#');
+                          if (source.Count() > 0)
+                            name = source.Last();
                         }
                       }
                     }
-                    values.Add((object) name);
+                    values.Add(name);
                     // Replaces any existing record on the polyline with this value list.
                     PARALELISMO.AtachaTabOD(table, values, polyline.Id);
                     // Cyan marks the outline as processed in this pass.
-                    polyline.Color = Color.FromRgb((byte) 0, byte.MaxValue, byte.MaxValue);
+                    polyline.Color = Color.FromRgb(0, byte.MaxValue, byte.MaxValue);
                   }
                 }
                 else
@@ -401,21 +401,21 @@ namespace MELROVAN
                   // Points follow the same coding rules as open polylines: reuse a stored AGKPROPS
                   // code, or assign nextCode and advance it.
                   DBPoint dbPoint = dbObject as DBPoint;
-                  if (dbPoint != (DisposableWrapper) null)
+                  if (dbPoint != null)
                   {
                     System.Collections.Generic.List<object> pointValues = new System.Collections.Generic.List<object>();
                     string pointCode = nextCode.ToString();
                     ResultBuffer xdataForApplication = dbPoint.GetXDataForApplication("AGKPROPS");
                     // Writing XData with only this buffer sets the AGKPROPS entry on the point.
-                    if (xdataForApplication == (ResultBuffer) null)
+                    if (xdataForApplication == null)
                     {
                       ResultBuffer resultBuffer = new ResultBuffer(new TypedValue[2]
                       {
-                        new TypedValue(1001, (object) "AGKPROPS"),
-                        new TypedValue(1040, (object) Convert.ToDouble(nextCode))
+                        new TypedValue(1001, "AGKPROPS"),
+                        new TypedValue(1040, Convert.ToDouble(nextCode))
                       });
-                      ((DBObject) dbPoint).XData = resultBuffer;
-                      ((DisposableWrapper) resultBuffer).Dispose();
+                      dbPoint.XData = resultBuffer;
+                      resultBuffer.Dispose();
                       pointCode = nextCode.ToString();
                       ++nextCode;
                     }
@@ -426,26 +426,26 @@ namespace MELROVAN
                         try
                         {
                           if (typedValue.TypeCode == 1040)
-                            pointCode = Math.Truncate(Convert.ToDouble((object) typedValue.Value)).ToString("0");
+                            pointCode = Math.Truncate(Convert.ToDouble(typedValue.Value)).ToString("0");
                         }
                         catch
                         {
                         }
                       }
                     }
-                    pointValues.Add((object) pointCode);
+                    pointValues.Add(pointCode);
                     // Fixed geometry for a point: area 0, length 0, one vertex, and its Z as the
                     // elevation.
                     double pointArea = 0.0;
-                    pointValues.Add((object) pointArea);
+                    pointValues.Add(pointArea);
                     double pointLength = 0.0;
-                    pointValues.Add((object) pointLength);
+                    pointValues.Add(pointLength);
                     double pointVertices = 1.0;
-                    pointValues.Add((object) pointVertices);
+                    pointValues.Add(pointVertices);
                     double z = dbPoint.Position.Z;
-                    pointValues.Add((object) z);
-                    string pointLayer = ((Entity) dbPoint).Layer;
-                    pointValues.Add((object) pointLayer);
+                    pointValues.Add(z);
+                    string pointLayer = dbPoint.Layer;
+                    pointValues.Add(pointLayer);
                     string pointClient = "";
                     string pointFarm = "";
                     string pointField = "";
@@ -453,14 +453,14 @@ namespace MELROVAN
                     string pointType = "";
                     string pointName = "";
                     ResultBuffer pointExportData = dbPoint.GetXDataForApplication("AGKEXPORT");
-                    if (pointExportData != (ResultBuffer) null)
+                    if (pointExportData != null)
                     {
                       foreach (TypedValue typedValue in pointExportData.AsArray())
                       {
                         if (typedValue.TypeCode == 1000)
                         {
-                          string[] source = ((object) typedValue.Value).ToString().ToUpper().Split('#');
-                          if (((IEnumerable<string>) source).Count<string>() >= 5)
+                          string[] source = typedValue.Value.ToString().ToUpper().Split('#');
+                          if (source.Count() >= 5)
                           {
                             pointClient = source[0];
                             pointFarm = source[1];
@@ -471,27 +471,27 @@ namespace MELROVAN
                         }
                       }
                     }
-                    pointValues.Add((object) pointClient);
-                    pointValues.Add((object) pointFarm);
-                    pointValues.Add((object) pointField);
-                    pointValues.Add((object) pointGroup);
-                    pointValues.Add((object) pointType);
+                    pointValues.Add(pointClient);
+                    pointValues.Add(pointFarm);
+                    pointValues.Add(pointField);
+                    pointValues.Add(pointGroup);
+                    pointValues.Add(pointType);
                     ResultBuffer pointNameData = dbPoint.GetXDataForApplication("AGKDATA");
-                    if (pointNameData != (ResultBuffer) null)
+                    if (pointNameData != null)
                     {
                       foreach (TypedValue typedValue in pointNameData.AsArray())
                       {
                         if (typedValue.TypeCode == 1000)
                         {
-                          string[] source = ((object) typedValue.Value).ToString().ToUpper().Split('#');
-                          if (((IEnumerable<string>) source).Count<string>() > 0)
-                            pointName = ((IEnumerable<string>) source).Last<string>();
+                          string[] source = typedValue.Value.ToString().ToUpper().Split('#');
+                          if (source.Count() > 0)
+                            pointName = source.Last();
                         }
                       }
                     }
-                    pointValues.Add((object) pointName);
+                    pointValues.Add(pointName);
                     PARALELISMO.AtachaTabOD(table, pointValues, dbPoint.Id);
-                    ((Entity) dbPoint).Color = Color.FromRgb((byte) 0, byte.MaxValue, byte.MaxValue);
+                    dbPoint.Color = Color.FromRgb(0, byte.MaxValue, byte.MaxValue);
                   }
                 }
               }
@@ -619,7 +619,7 @@ namespace MELROVAN
       if (activeDocument.GetSurfaceIds().Count > 0)
       {
         TypedValue[] filterlist = new TypedValue[1];
-        filterlist.SetValue((object) new TypedValue(0, (object) "LWPOLYLINE"), 0);
+        filterlist.SetValue(new TypedValue(0, "LWPOLYLINE"), 0);
         SelectionFilter selectionFilter = new SelectionFilter(filterlist);
         PARALELISMO.acSSPrompt = editor.GetSelection();
         if (PARALELISMO.acSSPrompt.Status == PromptStatus.OK)
@@ -642,7 +642,7 @@ namespace MELROVAN
                 options.MessageForAdding = AGK_Translation_Loader.I18n.TXT("@SLOPES_string4");
                 options.SingleOnly = true;
                 TypedValue[] filterlist1 = new TypedValue[1];
-                filterlist1.SetValue((object) new TypedValue(0, (object) "TINSURFACE"), 0);
+                filterlist1.SetValue(new TypedValue(0, "TINSURFACE"), 0);
                 SelectionFilter filter = new SelectionFilter(filterlist1);
                 PARALELISMO.acSSPrompt = editor.GetSelection(options, filter);
                 if (PARALELISMO.acSSPrompt.Status == PromptStatus.OK)
@@ -654,8 +654,8 @@ namespace MELROVAN
               // factor.
               double exaggeration = 1.0;
               Autodesk.Civil.DatabaseServices.TinSurface tinSurface = transaction.GetObject(surfaceId, OpenMode.ForWrite) as Autodesk.Civil.DatabaseServices.TinSurface;
-              Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle surfaceStyle = (Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle) ((Autodesk.Aec.DatabaseServices.Entity) tinSurface).StyleId.GetObject(OpenMode.ForRead);
-              if (surfaceStyle != (DisposableWrapper) null)
+              Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle surfaceStyle = (Autodesk.Civil.DatabaseServices.Styles.SurfaceStyle) tinSurface.StyleId.GetObject(OpenMode.ForRead);
+              if (surfaceStyle != null)
                 exaggeration = ((Autodesk.Civil.DatabaseServices.Styles.SurfaceBaseStyle)surfaceStyle.TriangleStyle).ExaggerateElevationBy;
               for (int index1 = 0; index1 < selectionSet.Count; ++index1)
               {
@@ -664,7 +664,7 @@ namespace MELROVAN
                 {
                   // Polylines that cannot be sampled raise an exception, which aborts the whole
                   // transaction, including lines already created in it.
-                  Point3dCollection points = tinSurface.SampleElevations(((DBObject) polyline).ObjectId);
+                  Point3dCollection points = tinSurface.SampleElevations(polyline.ObjectId);
                   // Only Z is scaled. For example, a sampled height of 100 with an exaggeration of
                   // 2 is drawn at 200.
                   for (int index2 = 0; index2 < points.Count; ++index2)

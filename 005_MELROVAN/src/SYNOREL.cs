@@ -494,7 +494,7 @@ namespace MELROVAN
             {
                 TypedValue[] typedValues = new TypedValue[1]
                 {
-                    new TypedValue(0, (object) "LWPOLYLINE")
+                    new TypedValue(0, "LWPOLYLINE")
                 };
 
                 new SelectionFilter(typedValues);
