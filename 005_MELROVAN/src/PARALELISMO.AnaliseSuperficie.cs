@@ -501,7 +501,7 @@ namespace MELROVAN
                             // The radius makes the disk's area one twentieth of the group's area.
                             // Example: AreaTotal 6283.19 gives 6283.19 / 20 / π = 100, so the
                             // radius is 10.
-                            double raio = Math.Sqrt(AreaTotal / 20.0 / 3.141592653589793);
+                            double raio = Math.Sqrt(AreaTotal / 20.0 / Math.PI);
                             DesenhaPoca(centro, raio, cor);
                             // Each helper opens and commits its own transaction, so the disk and
                             // the hatches are committed independently of each other.
