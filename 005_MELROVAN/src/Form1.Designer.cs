@@ -6,7 +6,7 @@ namespace MELROVAN
     {
         /// <summary>
         /// The designer part of the thematic-map dialog: the controls Form1.cs declares, laid out in groups,
-        /// and the handlers of Form1.8.cs, form1.7.cs and Form1.12.cs. Captions are set by the constructor.
+        /// and the handlers of Form1.Eventos.cs, Form1.MapaTematico.cs and Form1.Faixas.cs. Captions are set by the constructor.
         /// </summary>
         private void InitializeComponent()
         {
