@@ -97,7 +97,7 @@ namespace MELROVAN {
                                                 // row are rewritten. If several values match, the
                                                 // last one wins, and a value that is not an integer
                                                 // throws and aborts the whole transaction.
-                                                if ((int)trb.TypeCode == 1000) {
+                                                if (trb.TypeCode == 1000) {
                                                     if (LIDX1.Contains(Convert.ToInt32(trb.Value))) {
                                                         idx = Convert.ToInt32(trb.Value);
                                                     }
@@ -118,7 +118,7 @@ namespace MELROVAN {
                                             prcs = pline.GetXDataForApplication("AGKEXPORT");
                                             if (prcs != null) {
                                             foreach (TypedValue trb in prcs) {
-                                                if ((int)trb.TypeCode == 1000) {
+                                                if (trb.TypeCode == 1000) {
                                                     // AGKEXPORT holds five '#' fields in the order
                                                     // cbCLI, cbFAZ, cbTAL, cbGLE, tipoSecundaria. A
                                                     // stored value with fewer than five fields throws,
@@ -221,7 +221,7 @@ namespace MELROVAN {
                                 tm.Commit();
 
                             } catch (System.Exception erro) {
-                                MessageBox.Show(erro.Message.ToString());
+                                MessageBox.Show(erro.Message);
                                 tm.Abort();
                             }
                         }
@@ -474,7 +474,7 @@ namespace MELROVAN {
 
                                             ResultBuffer rbs2 = pline.GetXDataForApplication("AGKDATA");
                                             foreach (TypedValue trb in rbs2) {
-                                                if ((int)trb.TypeCode == 1000) {
+                                                if (trb.TypeCode == 1000) {
                                                     string[] splitvalue = trb.Value.ToString().Split('#');
                                                     // The last '#' field is overwritten with the name.
                                                     // Example: "0#0#0#LIMITE EXTERNO" with the name
@@ -502,7 +502,7 @@ namespace MELROVAN {
                                     tm.Commit();
 
                                 } catch (Autodesk.AutoCAD.Runtime.Exception erro) {
-                                    MessageBox.Show(erro.Message.ToString());
+                                    MessageBox.Show(erro.Message);
                                     tm.Abort();
                                 }
 

@@ -133,7 +133,7 @@ namespace MELROVAN
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception exx)
                         {
-                            MessageBox.Show(exx.Message.ToString());
+                            MessageBox.Show(exx.Message);
                             ts.Abort();
                         }
                         finally
@@ -326,7 +326,7 @@ namespace MELROVAN
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        MessageBox.Show(ex.Message.ToString());
+                        MessageBox.Show(ex.Message);
                         tr.Abort();
                     }
                     finally
@@ -454,7 +454,7 @@ namespace MELROVAN
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             tr.Abort();
                         }
                     }

@@ -253,10 +253,10 @@ namespace MELROVAN
                 // The colour is written as "R,G,B", the same format monta_lvlegenda and
                 // Inserir_Legenda_Tema parse.
                 DADOS.Add(lvLeg.Items[i].SubItems[0].BackColor.R.ToString("0") + "," + lvLeg.Items[i].SubItems[0].BackColor.G.ToString("0") + "," + lvLeg.Items[i].SubItems[0].BackColor.B.ToString("0"));
-                DADOS.Add(lvLeg.Items[i].SubItems[1].Text.ToString());
-                DADOS.Add(lvLeg.Items[i].SubItems[2].Text.ToString());
-                DADOS.Add(lvLeg.Items[i].SubItems[3].Text.ToString());
-                DADOS.Add(lvLeg.Items[i].SubItems[4].Text.ToString());
+                DADOS.Add(lvLeg.Items[i].SubItems[1].Text);
+                DADOS.Add(lvLeg.Items[i].SubItems[2].Text);
+                DADOS.Add(lvLeg.Items[i].SubItems[3].Text);
+                DADOS.Add(lvLeg.Items[i].SubItems[4].Text);
                 ITENSLEG.Add(DADOS);
             }
 
@@ -411,7 +411,7 @@ namespace MELROVAN
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 tr.Abort();
                                 return;
                             }

@@ -122,7 +122,7 @@ namespace MELROVAN
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
 
-                        System.Windows.Forms.MessageBox.Show(ex.Message.ToString());
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         // Only AutoCAD runtime exceptions are shown and rolled back here.
                         acTrans.Abort();
                     }

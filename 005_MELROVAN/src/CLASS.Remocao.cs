@@ -222,7 +222,7 @@ namespace MELROVAN
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             trx.Abort();
                         }
                     }
@@ -393,7 +393,7 @@ namespace MELROVAN
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 trx.Abort();
                             }
                         }
@@ -590,7 +590,7 @@ namespace MELROVAN
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 trx.Abort();
                             }
                         }
@@ -668,7 +668,7 @@ namespace MELROVAN
                         }
                         catch (System.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             trx.Abort();
                         }
                     }

@@ -163,7 +163,7 @@ namespace MELROVAN
                         }
                         catch (Autodesk.AutoCAD.Runtime.Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                             myT.Abort();
                         }
     				}
@@ -344,7 +344,7 @@ namespace MELROVAN
                             }
                             catch (Autodesk.AutoCAD.Runtime.Exception ex)
                             {
-                                MessageBox.Show(ex.Message.ToString());
+                                MessageBox.Show(ex.Message);
                                 myT.Abort();
                             }
                         }

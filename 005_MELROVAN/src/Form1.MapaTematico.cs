@@ -39,7 +39,7 @@ namespace MELROVAN
                         if (Globais.METODO == 2)
                         {
                             barraCampos.Minimum = 0;
-                            barraCampos.Maximum = (int)DESE.Count;
+                            barraCampos.Maximum = DESE.Count;
                             using (StreamWriter sw = new StreamWriter("c:\\teltano\\agrocad\\data\\legmaptema.txt", false, Encoding.Default)) {
                                 for (int i = 0; i < lv.Items.Count; i++)
                                 {
@@ -161,7 +161,7 @@ namespace MELROVAN
                         if (Globais.METODO == 2)
                         {
                             barraCampos.Minimum = 0;
-                            barraCampos.Maximum = (int)DESEDISCRETO.Count;
+                            barraCampos.Maximum = DESEDISCRETO.Count;
                             using (StreamWriter sw = new StreamWriter("c:\\teltano\\agrocad\\data\\legmaptema.txt", false, Encoding.Default))
                             {
                                 for (int i = 0; i < lv.Items.Count; i++)
