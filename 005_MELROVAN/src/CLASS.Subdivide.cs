@@ -179,17 +179,17 @@ namespace MELROVAN
             // below is shown.
             if (bQTD || bTAM || bVER)
             {
-                System.Collections.Generic.List<int> prepetec = new System.Collections.Generic.List<int>();
-                System.Collections.Generic.List<Autodesk.AutoCAD.Colors.Color> prepeclo = new System.Collections.Generic.List<Autodesk.AutoCAD.Colors.Color>();
+                System.Collections.Generic.List<int> freeGroups = new System.Collections.Generic.List<int>();
+                System.Collections.Generic.List<Autodesk.AutoCAD.Colors.Color> freeColors = new System.Collections.Generic.List<Autodesk.AutoCAD.Colors.Color>();
                 // The list must hold at least 550 rows. Rows whose fourth column is blank are the
                 // free groups, and their index and background colour are taken in list order.
                 for (int k = 0; k < 550; k++)
                 {
                     if (lvGrupos.Items[k].SubItems[3].Text.Trim() == "")
                     {
-                        prepetec.Add(k);
+                        freeGroups.Add(k);
                         Color mycol = lvGrupos.Items[k].SubItems[0].BackColor;
-                        prepeclo.Add(Autodesk.AutoCAD.Colors.Color.FromRgb(mycol.R, mycol.G, mycol.B));
+                        freeColors.Add(Autodesk.AutoCAD.Colors.Color.FromRgb(mycol.R, mycol.G, mycol.B));
                     }
                 }
                 using (Acad.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
@@ -330,10 +330,10 @@ namespace MELROVAN
                                         {
                                             AddRegAppTableRecord("AGKGROUP");
                                             // Parts take free rows in order. There must be no more
-                                            // parts than free rows, or prepetec is indexed past
+                                            // parts than free rows, or freeGroups is indexed past
                                             // its end.
-                                            AcadDB.ResultBuffer myRB = new AcadDB.ResultBuffer(new AcadDB.TypedValue(1001, "AGKGROUP"), new AcadDB.TypedValue(1000, prepetec[idx_parte].ToString()));
-                                            it_myItemEELM.XData = myRB; it_myItemEELM.Color = prepeclo[idx_parte];
+                                            AcadDB.ResultBuffer myRB = new AcadDB.ResultBuffer(new AcadDB.TypedValue(1001, "AGKGROUP"), new AcadDB.TypedValue(1000, freeGroups[idx_parte].ToString()));
+                                            it_myItemEELM.XData = myRB; it_myItemEELM.Color = freeColors[idx_parte];
                                             myRB.Dispose();
                                         }
                                     }
