@@ -1,1682 +1,248 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.Linq;
-using System.Net;
 using System.Windows.Forms;
-using DotSpatial.Data;
-using DotSpatial.Topology;
-using Npgsql;
-using System.IO.Compression;
-using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.EditorInput;
-using System.Drawing.Text;
 
-namespace MELROVAN {
-    public partial class Form1 : System.Windows.Forms.Form {
-
-
-
-
-        public void manobras_arame(int TIPO, double RG, double ESPT) {
-            // RAIO DE GIRO  (metros)
-
-            // ESPAÇAMENTO DOS PONTOS  (metros)
-
-
-            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-            Editor ed = doc.Editor;
-            Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
-
-            List<List<Point3d>> lst = new List<List<Point3d>>();
-
-
-
-
-            ObjectIdCollection ids = new ObjectIdCollection();
-
-            PromptSelectionOptions pso = new PromptSelectionOptions();
-            pso.PrepareOptionalDetails = true;
-            pso.SinglePickInSpace = true;
-            pso.SingleOnly = true;
-
-
-            Boolean c1 = false;
-            Boolean c2 = false;
-
-
-
-
-            Boolean c3 = false;
-            
-       
-
-            TypedValue[] t1 = { new TypedValue(0, "LWPOLYLINE") };
-
-            SelectionFilter f1 = new SelectionFilter(t1);
-
-
-            Point2d ins = new Point2d();
-
-
-
-
-
-
-
-
-            while (!c1) {
-                pso.MessageForAdding = "Selecione a primeira curva: ";
-                var res1 = ed.GetSelection(pso, f1);
-
-                if (res1.Status == PromptStatus.OK) {
-                    c1 = true;
-                    SelectionSet acSSPrompt = res1.Value;
-
-                    PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
-                        PickPointDescriptor ppd = ppso.PickPoint;
-                        ids.Add(acSSPrompt[0].ObjectId);
-                        ed.WriteMessage(ppd.PointOnLine.ToString());
-                        ins = new Point2d(ppd.PointOnLine.X, ppd.PointOnLine.Y);
-                    }
-
-                }
-                else {
-                    return;
-                }
-            }
-           
- 
-
-            while (!c2) {
-                pso.MessageForAdding = "Selecione a segunda curva: ";
-                var res2 = ed.GetSelection(pso, f1);
-
-                if (res2.Status == PromptStatus.OK) {
-                    c2 = true;
-                    SelectionSet acSSPrompt = res2.Value;
-
-                    PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
-                        PickPointDescriptor ppd = ppso.PickPoint;
-                        ids.Add(acSSPrompt[0].ObjectId);
-                        ed.WriteMessage(ppd.PointOnLine.ToString());
-                    }
-
-                }
-                else {
-                    return;
-                }
-            }
-
-     
-
-            while (!c3) {
-                pso.MessageForAdding = "Selecione a bordadura: ";
-                var res3 = ed.GetSelection(pso, f1);
-
-                if (res3.Status == PromptStatus.OK) {
-                    c3 = true;
-                    SelectionSet acSSPrompt = res3.Value;
-
-                    PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
-                        PickPointDescriptor ppd = ppso.PickPoint;
-                        ids.Add(acSSPrompt[0].ObjectId);
-                        ed.WriteMessage(ppd.PointOnLine.ToString());
-                    }
-
-                }
-                else {
-                    return;
-                }
-            }
-
-
-
-
-
-
-
-            PromptSelectionOptions pso2 = new PromptSelectionOptions();
-            pso2.SingleOnly = false;
-            pso2.SinglePickInSpace = true;
-
-
-
-
-
-
-            if (ids.Count == 3) {
-
-
-
-                List<Point2d> idos = new List<Point2d>();
-
-
-                Transaction tr = db.TransactionManager.StartTransaction();
-
-
-
-
-
-                using (tr) {
-
-
-
-                    try {
-
-                        ObjectId first_env = ids[0];
-                        Polyline poly1 = tr.GetObject(first_env, OpenMode.ForWrite) as Polyline;
-
-                        if (poly1.GetPoint2dAt(0).GetDistanceTo(ins) < poly1.GetPoint2dAt(poly1.NumberOfVertices - 1).GetDistanceTo(ins)) {
-                            poly1.ReverseCurve();
-                        }
-
-
-
-
-                        int p1_size = poly1.NumberOfVertices;
-                        Point2dCollection env_pts = new Point2dCollection();
-
-                        for (int i = 0; i < p1_size; i++) {
-                            env_pts.Add(poly1.GetPoint2dAt(i));
-                        }
-                        ObjectId second_env = ids[1];
-                        Polyline poly2 = tr.GetObject(second_env, OpenMode.ForWrite) as Polyline;
-                        if (poly2.GetPoint2dAt(0).GetDistanceTo(ins) > poly2.GetPoint2dAt(poly2.NumberOfVertices - 1).GetDistanceTo(ins)) {
-                            poly2.ReverseCurve();
-                        }
-                        int p2_size = poly2.NumberOfVertices;
-                        Point2dCollection env2_pts = new Point2dCollection();
-
-                        for (int i = 0; i < p2_size; i++) {
-                            env2_pts.Add(poly2.GetPoint2dAt(i));
-                        }
-
-
-                        ObjectId border = ids[2];
-                        Polyline pbord = tr.GetObject(border, OpenMode.ForWrite) as Polyline;
-
-                        int pb_size = pbord.NumberOfVertices;
-                        Point2dCollection border_pts = new Point2dCollection();
-                        for (int i = 0; i < pb_size; i++) {
-                            border_pts.Add(pbord.GetPoint2dAt(i));
-                        }
-
-
-                        idos.Add(new Point2d(poly1.EndPoint.X, poly1.EndPoint.Y));
-
-
-                        Point3dCollection intersec = new Point3dCollection();
-
-                        poly1.IntersectWith(pbord, Intersect.ExtendBoth, intersec, IntPtr.Zero, IntPtr.Zero);
-
-
-                        double m1 = double.MaxValue;
-                        Point2d p_int1 = new Point2d();
-                        foreach (Point3d p in intersec) {
-                            double d1 = Math.Sqrt(Math.Pow(p.X - poly1.EndPoint.X, 2) + Math.Pow(p.Y - poly1.EndPoint.Y, 2));
-                            if (d1 < m1) {
-                                m1 = d1;
-                                p_int1 = new Point2d(p.X, p.Y);
-                            }
-                        }
-
-                        idos.Add(p_int1);
-
-
-                        Point3dCollection intersec1 = new Point3dCollection();
-
-                        // considerando que p1 está antes de p2
-                        poly2.IntersectWith(pbord, Intersect.ExtendBoth, intersec1, IntPtr.Zero, IntPtr.Zero);
-
-                        double m2 = double.MaxValue;
-                        Point2d p_int2 = new Point2d();
-                        foreach (Point3d p in intersec1) {
-                            double d1 = Math.Sqrt(Math.Pow(p.X - poly2.StartPoint.X, 2) + Math.Pow(p.Y - poly2.StartPoint.Y, 2));
-                            if (d1 < m2) {
-                                m2 = d1;
-                                p_int2 = new Point2d(p.X, p.Y);
-                            }
-                        }
-
-                        idos.Add(p_int2);
-
-                        idos.Add(new Point2d(poly2.StartPoint.X, poly2.StartPoint.Y));
-
-
-
-
-
-
-                        double ang_env_1 = angpts(idos[0], idos[1]);
-
-                        double ang_int = find_angle(idos[0], idos[2], idos[1]);
-
-
-
-
-
-                        double ang_env_2 = angpts(idos[3], idos[2]);
-                        double ang_int2 = find_angle(idos[1], idos[3], idos[2]);
-
-                        // determinação do meio para se traçar a mediatriz
-
-                        double ang_med = angpts(idos[1], idos[2]);
-
-
-                        double dist_pontos = Math.Abs(idos[1].GetDistanceTo(idos[2]) * Math.Sin(ang_int));
-                        double sen = (dist_pontos) / (idos[1].GetDistanceTo(idos[2]));
-
-
-                        if (TIPO == 0 || TIPO == 1) {
-                            if (RG * 2 < dist_pontos) {
-                                TIPO = 4;
-                            }
-
-                        }
-
-
-
-                        if (TIPO == 2 && sen > 0.75) {
-                            TIPO = 1;
-                        }
-
-
-
-
-
-                        if (TIPO == 4) {
-
-
-
-
-
-
-
-
-
-                            double esp = 0;
-
-                            List<Point3d> lst1 = new List<Point3d>();
-
-                            ObjectId line1_id = CriaEstaca(PolarPoints(idos[0], ang_env_1, 1000), PolarPoints(idos[0], ang_env_1, -1000), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline line1 = tr.GetObject(line1_id, OpenMode.ForWrite) as Polyline;
-
-                            ObjectId line2_id = CriaEstaca(PolarPoints(idos[3], ang_env_2, 1000), PolarPoints(idos[3], ang_env_2, -1000), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline line2 = tr.GetObject(line2_id, OpenMode.ForWrite) as Polyline;
-
-
-                            ObjectId line3_id = CriaEstaca(PolarPoints(idos[1], ang_med, 1000), PolarPoints(idos[1], ang_med, -1000), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline line3 = tr.GetObject(line3_id, OpenMode.ForWrite) as Polyline;
-
-
-                            Point2d start1 = PolarPoints(idos[1], ang_med + Math.PI / 2, RG);
-                            Point2d end1 = PolarPoints(idos[2], ang_med + Math.PI / 2, RG);
-                            Point2d ponto1 = start1;
-                            Point2d ponto2 = end1;
-
-                            Point2d  start2 = PolarPoints(idos[1], ang_med - Math.PI / 2, RG);
-                            Point2d end2 = PolarPoints(idos[2], ang_med - Math.PI / 2, RG);
-
-                            if (start1.GetDistanceTo(idos[0]) > start2.GetDistanceTo(idos[0])) {
-                                ponto1 = start2;
-                                ponto2 = end2;
-                            }
-
-
-
-
-                            ObjectId miline_id = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-                            Polyline miline = tr.GetObject(miline_id, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-
-
-
-
-                            //////// envoltória 1 
-
-                            start1 = PolarPoints(idos[0], ang_env_1 + Math.PI / 2, RG);
-                            end1 = PolarPoints(idos[1], ang_env_1 + Math.PI / 2, RG);
-                            ponto1 = start1;
-                            ponto2 = end1;
-                            start2 = PolarPoints(idos[0], ang_env_1 - Math.PI / 2, RG);
-                            end2 = PolarPoints(idos[1], ang_env_1 - Math.PI / 2, RG);
-
-                            if (start1.GetDistanceTo(idos[2]) > start2.GetDistanceTo(idos[2])) {
-                                ponto1 = start2;
-                                ponto2 = end2;
-                            }
-
-
-
-
-                            ObjectId env1_id = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-
-                            Polyline env1 = tr.GetObject(env1_id, OpenMode.ForWrite) as Polyline;
-
-
-                            start1 = PolarPoints(idos[2], ang_env_1 + Math.PI / 2, RG);
-                            end1 = PolarPoints(idos[3], ang_env_1 + Math.PI / 2, RG);
-                            ponto1 = start1;
-                            ponto2 = end1;
-                            start2 = PolarPoints(idos[2], ang_env_1 - Math.PI / 2, RG);
-                            end2 = PolarPoints(idos[3], ang_env_1 - Math.PI / 2, RG);
-
-                            if (start1.GetDistanceTo(idos[0]) > start2.GetDistanceTo(idos[0])) {
-                                ponto1 = start2;
-                                ponto2 = end2;
-                            }
-
-
-
-
-                            ObjectId env2_id = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 0, 255));
-                            Polyline env2 = tr.GetObject(env2_id, OpenMode.ForWrite) as Polyline;
-
-
-
-
-                            Point3dCollection pts0 = new Point3dCollection();
-
-                            miline.IntersectWith(env1, Intersect.ExtendBoth, pts0, IntPtr.Zero, IntPtr.Zero);
-                            Point3d p0 = pts0[0];
-
-                            Point3dCollection pts1 = new Point3dCollection();
-
-                            miline.IntersectWith(env2, Intersect.ExtendBoth, pts1, IntPtr.Zero, IntPtr.Zero);
-                            Point3d p3 = pts1[0];
-
-
-
-
-
-
-
-                            Point3d pa = line1.GetClosestPointTo(p0, true);
-                            Point3d pb = line3.GetClosestPointTo(p0, true);
-                            Point3d pc = line3.GetClosestPointTo(p3, true);
-                            Point3d pd = line2.GetClosestPointTo(p3, true);
-
-
-
-
-
-
-
-
-
-
-                            Autodesk.AutoCAD.DatabaseServices.BlockTable bt = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                            Autodesk.AutoCAD.DatabaseServices.BlockTableRecord btr_ms = (Autodesk.AutoCAD.DatabaseServices.BlockTableRecord)tr.GetObject(bt[Autodesk.AutoCAD.DatabaseServices.BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
-
-
-                            double cross = (pa.X - p0.X) * (pb.Y - p0.Y) - (pa.Y - p0.Y) * (pb.X - p0.X);
-
-
-
-
-                            Arc arc1 = new Arc();
-
-                            if (cross > 0) {
-
-                                arc1 = new Arc(new Point3d(p0.X, p0.Y, 0), RG, angpts(new Point2d(p0.X, p0.Y), new Point2d(pa.X, pa.Y)), angpts(new Point2d(p0.X, p0.Y), new Point2d(pb.X, pb.Y)));
-
-                            }
-
-                            else {
-
-                                arc1 = new Arc(new Point3d(p0.X, p0.Y, 0), RG, angpts(new Point2d(p0.X, p0.Y), new Point2d(pb.X, pb.Y)), angpts(new Point2d(p0.X, p0.Y), new Point2d(pa.X, pa.Y)));
-
-                            }
-
-
-
-                            btr_ms.AppendEntity(arc1);
-                            tr.AddNewlyCreatedDBObject(arc1, true);
-
-
-
-                            lst1 = new List<Point3d>();
-
-                            esp = arc1.Length / Convert.ToDouble(Math.Truncate(arc1.Length / ESPT));
-
-                            for (double i = 0; i <= arc1.Length; i += esp) {
-                                lst1.Add(arc1.GetPointAtDist(i));
-                            }
-
-                            lst.Add(lst1);
-
-
-
-
-                            cross = (pc.X - p3.X) * (pd.Y - p3.Y) - (pc.Y - p3.Y) * (pd.X - p3.X);
-
-
-
-                            Arc arc2 = new Arc();
-
-
-
-                            if (cross > 0) {
-
-                                arc2 = new Arc(new Point3d(p3.X, p3.Y, 0), RG, angpts(new Point2d(p3.X, p3.Y), new Point2d(pc.X, pc.Y)), angpts(new Point2d(p3.X, p3.Y), new Point2d(pd.X, pd.Y)));
-
-                            }
-
-                            else {
-
-                                arc2 = new Arc(new Point3d(p3.X, p3.Y, 0), RG, angpts(new Point2d(p3.X, p3.Y), new Point2d(pd.X, pd.Y)), angpts(new Point2d(p3.X, p3.Y), new Point2d(pc.X, pc.Y)));
-
-                            }
-
-
-
-                            btr_ms.AppendEntity(arc2);
-                            tr.AddNewlyCreatedDBObject(arc2, true);
-
-
-                            lst1 = new List<Point3d>();
-                            esp = arc2.Length / Convert.ToDouble(Math.Truncate(arc2.Length / ESPT));
-
-                            for (double i = 0; i <= arc2.Length; i += esp) {
-                                lst1.Add(arc2.GetPointAtDist(i));
-                            }
-
-                            lst.Add(lst1);
-
-
-
-
-
-
-
-
-
-
-                            // criação dos segmentos de reta
-                            ObjectId l1 = CriaEstaca(idos[0], new Point2d(pa.X, pa.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-                            start1 = idos[0];
-                            end1 = new Point2d(pa.X, pa.Y);
-
-                            esp = start1.GetDistanceTo(end1) / Convert.ToDouble(Math.Truncate(start1.GetDistanceTo(end1) / ESPT));
-                            lst1 = new List<Point3d>();
-
-                            for (double i = 0; i <= start1.GetDistanceTo(end1); i += esp) {
-                                Point2d pt = PolarPoints(start1, angpts(start1, end1), i);
-                                lst1.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst1);
-
-
-
-
-
-
-                            ObjectId l2 = CriaEstaca(new Point2d(pb.X, pb.Y), new Point2d(pc.X, pc.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-                            start1 = new Point2d(pb.X, pb.Y);
-                            end1 = new Point2d(pc.X, pc.Y);
-
-                            esp = start1.GetDistanceTo(end1) / Convert.ToDouble(Math.Truncate(start1.GetDistanceTo(end1) / ESPT));
-                            lst1 = new List<Point3d>();
-
-                            for (double i = 0; i <= start1.GetDistanceTo(end1); i += esp) {
-                                Point2d pt = PolarPoints(start1, angpts(start1, end1), i);
-                                lst1.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst1);
-
-
-
-
-                            ObjectId l3 = CriaEstaca(new Point2d(pd.X, pd.Y), idos[3], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-                            start1 = new Point2d(pd.X, pd.Y);
-                            end1 = idos[3];
-                            esp = start1.GetDistanceTo(end1) / Convert.ToDouble(Math.Truncate(start1.GetDistanceTo(end1) / ESPT));
-                            lst1 = new List<Point3d>();
-
-                            for (double i = 0; i <= start1.GetDistanceTo(end1); i += esp) {
-                                Point2d pt = PolarPoints(start1, angpts(start1, end1), i);
-                                lst1.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst1);
-
-
-
-
-
-
-
-
-
-
-                            desenha_manobra(lst, idos[0]);
-
-                            line1.Erase();
-                            line2.Erase();
-                            line3.Erase();
-                            miline.Erase();
-                            env1.Erase();
-                            env2.Erase();
-
-
-
-
-
-
-
-                        }
-
-
-
-
-
-                        if (TIPO == 1) {
-                            List<Point3d> lst3 = new List<Point3d>();
-                            double esp = 0;
-
-
-                            double max_ang;
-                            Point2d inter = new Point2d();
-
-                            if (ang_int2 > ang_int) {
-                                max_ang = ang_int2;
-                                inter = idos[2];
-                            }
-                            else {
-                                max_ang = ang_int;
-                                inter = idos[1];
-                            }
-
-
-
-
-
-
-                            double d2 = RG / Math.Cos((Math.PI - max_ang) / 2) * Math.Sin((Math.PI - max_ang) / 2);
-
-
-                            double ddd1 = RG * 2;
-                            double dim = dist_pontos;
-                            double d1 = Math.Sqrt(Math.Pow(ddd1, 2) - Math.Pow(dim, 2));
-
-
-                            Point2d interm = PolarPoints(inter, ang_env_1 + Math.PI, d2);
-
-                            Point2d sta = PolarPoints(interm, ang_env_1 + Math.PI / 2, 3);
-                            Point2d end = PolarPoints(interm, ang_env_1 - Math.PI / 2, 3);
-
-
-
-
-
-
-                            ObjectId linha1 = CriaEstaca(sta, end, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-                            ObjectId linha2 = new ObjectId();
-
-                            if (ang_int2 > ang_int) {
-                                linha2 = CriaEstaca(idos[0], idos[1], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-
-
-                            }
-
-                            else {
-                                linha2 = CriaEstaca(idos[2], idos[3], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-
-
-                            }
-
-
-
-
-
-                            Point3dCollection pts1 = new Point3dCollection();
-
-                            Polyline obj1 = tr.GetObject(linha1, OpenMode.ForWrite) as Polyline;
-                            Polyline obj2 = tr.GetObject(linha2, OpenMode.ForWrite) as Polyline;
-                            obj1.IntersectWith(obj2, Intersect.ExtendBoth, pts1, IntPtr.Zero, IntPtr.Zero);
-
-                            obj1.Erase();
-                            obj2.Erase();
-
-                            Point2d ponto_central = PolarPoints(interm, angpts(interm, new Point2d(pts1[0].X, pts1[0].Y)), RG);
-                            Point2d pc = PolarPoints(PolarPoints(interm, angpts(interm, new Point2d(pts1[0].X, pts1[0].Y)), dist_pontos / 2), ang_env_1 + Math.PI, d1);
-                            Point2d ponto_centrob = PolarPoints(pc, angpts(interm, new Point2d(pts1[0].X, pts1[0].Y)), RG + dist_pontos / 2);
-                            Point2d pcf = PolarPoints(pc, angpts(interm, new Point2d(pts1[0].X, pts1[0].Y)), dist_pontos / 2);
-
-
-
-
-
-
-                            BlockTable bt1 = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                            BlockTableRecord btr_ms1 = (BlockTableRecord)tr.GetObject(bt1[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-
-                            Point2d int2 = PolarPoints(ponto_centrob, angpts(ponto_centrob, ponto_central), RG);
-                            Point2d int1 = interm;
-
-
-
-                            double test10 = (int2.X - ponto_central.X) * (int1.Y - ponto_central.Y) - (int2.Y - ponto_central.Y) * (int1.X - ponto_central.X);
-
-
-
-                            Arc arc1 = new Arc();
-
-                            if (test10 < 0) {
-
-                                arc1 = new Arc(new Point3d(ponto_central.X, ponto_central.Y, 0), RG, angpts(ponto_central, int2), angpts(ponto_central, int1));
-
-
-
-                            }
-
-                            else {
-
-                                arc1 = new Arc(new Point3d(ponto_central.X, ponto_central.Y, 0), RG, angpts(ponto_central, int1), angpts(ponto_central, int2));
-
-
-
-                            }
-
-
-
-                            lst3 = new List<Point3d>();
-
-                            esp = arc1.Length / Convert.ToDouble(Math.Truncate(arc1.Length / ESPT));
-
-                            for (double i = 0; i <= arc1.Length; i += esp) {
-                                lst3.Add(arc1.GetPointAtDist(i));
-
-                            }
-
-
-                            lst.Add(lst3);
-
-
-
-
-
-
-
-                            btr_ms1.AppendEntity(arc1);
-                            tr.AddNewlyCreatedDBObject(arc1, true);
-
-
-
-
-
-
-
-                            if (Math.Abs(RG - (dist_pontos / 2)) > 0.1) {
-
-
-
-
-                                int2 = PolarPoints(ponto_centrob, angpts(ponto_centrob, ponto_central), RG);
-                                int1 = pcf;
-
-
-
-
-
-                                test10 = (int2.X - ponto_centrob.X) * (int1.Y - ponto_centrob.Y) - (int2.Y - ponto_centrob.Y) * (int1.X - ponto_centrob.X);
-
-
-
-                                Arc arc2 = new Arc();
-
-                                if (test10 >= 0) {
-
-                                    arc2 = new Arc(new Point3d(ponto_centrob.X, ponto_centrob.Y, 0), RG, angpts(ponto_centrob, int2), angpts(ponto_centrob, int1));
-
-
-
-                                }
-
-                                else {
-
-                                    arc2 = new Arc(new Point3d(ponto_centrob.X, ponto_centrob.Y, 0), RG, angpts(ponto_centrob, int1), angpts(ponto_centrob, int2));
-
-                                }
-
-
-
-
-
-
-
-                                btr_ms1.AppendEntity(arc2);
-                                tr.AddNewlyCreatedDBObject(arc2, true);
-
-
-                                lst3 = new List<Point3d>();
-
-                                esp = arc2.Length / Convert.ToDouble(Math.Truncate(arc2.Length / ESPT));
-
-                                for (double i = 0; i <= arc2.Length; i += esp) {
-                                    lst3.Add(arc2.GetPointAtDist(i));
-                                }
-
-
-
-                                lst.Add(lst3);
-
-
-
-
-
-
-
-
-
-                            }
-
-
-
-                            if (ang_int2 > ang_int) {
-                                CriaEstaca(idos[3], interm, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-                                lst3 = new List<Point3d>();
-
-                                esp = idos[3].GetDistanceTo(interm) / Convert.ToDouble(Math.Truncate(idos[3].GetDistanceTo(interm) / ESPT));
-
-                                for (double k = 0; k <= idos[3].GetDistanceTo(interm); k += esp) {
-                                    Point2d pt = PolarPoints(idos[3], angpts(idos[3], interm), k);
-
-                                    lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                                }
-
-
-                                lst.Add(lst3);
-
-
-
-
-
-
-
-
-                                CriaEstaca(pcf, idos[0], Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-
-                                lst3 = new List<Point3d>();
-
-                                esp = pcf.GetDistanceTo(idos[0]) / Convert.ToDouble(Math.Truncate(pcf.GetDistanceTo(idos[0]) / ESPT));
-
-                                for (double k = 0; k <= pcf.GetDistanceTo(idos[0]); k += esp) {
-                                    Point2d pt = PolarPoints(pcf, angpts(pcf, idos[0]), k);
-
-                                    lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                                }
-
-
-                                lst.Add(lst3);
-
-
-
-
-
-
-
-
-                            }
-                            else {
-                                CriaEstaca(idos[0], interm, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-                                lst3 = new List<Point3d>();
-
-                                esp = idos[0].GetDistanceTo(interm) / Convert.ToDouble(Math.Truncate(idos[0].GetDistanceTo(interm) / ESPT));
-
-                                for (double k = 0; k <= idos[0].GetDistanceTo(interm); k += esp) {
-                                    Point2d pt = PolarPoints(idos[0], angpts(idos[0], interm), k);
-
-                                    lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                                }
-
-
-                                lst.Add(lst3);
-
-
-
-                                CriaEstaca(pcf, idos[3], Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-
-                                lst3 = new List<Point3d>();
-
-                                esp = pcf.GetDistanceTo(idos[3]) / Convert.ToDouble(Math.Truncate(pcf.GetDistanceTo(idos[3]) / ESPT));
-
-                                for (double k = 0; k <= pcf.GetDistanceTo(idos[3]); k += esp) {
-                                    Point2d pt = PolarPoints(pcf, angpts(pcf, idos[3]), k);
-
-                                    lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                                }
-
-
-                                lst.Add(lst3);
-
-
-
-
-
-
-
-                            }
-
-
-                            desenha_manobra(lst, idos[0]);
-
-
-                        }
-
-                        if (TIPO == 0) {
-
-
-
-                            List<Point3d> lst3 = new List<Point3d>();
-                            Point2d pm = new Point2d((idos[1].X + idos[2].X) / 2, (idos[1].Y + idos[2].Y) / 2);
-                            Point2d cd = PolarPoints(pm, ang_env_1 + Math.PI, 1000);
-                            ObjectId mediatriz = CriaEstaca(pm, cd, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-                            Polyline media = tr.GetObject(mediatriz, OpenMode.ForWrite) as Polyline;
-
-                            double ang_est1 = angpts(idos[1], idos[2]);
-
-
-
-
-
-
-                            Point2d start = PolarPoints(idos[1], ang_est1 + Math.PI / 2, RG);
-                            Point2d end = PolarPoints(idos[1], ang_est1 - Math.PI / 2, RG);
-
-                            // começo e fim da primeira curva pro estático
-
-
-                            Point2d start2 = start;
-
-                            if (start.GetDistanceTo(idos[0]) > end.GetDistanceTo(idos[0])) {
-                                start2 = end;
-                            }
-
-                            Point2d start3 = PolarPoints(start2, ang_est1, 100);
-                            ObjectId miline = CriaEstaca(start2, start3, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                            Polyline line = tr.GetObject(miline, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-
-
-
-
-                            Point3dCollection pts01 = new Point3dCollection();
-
-
-                            media.IntersectWith(line, Intersect.ExtendBoth, pts01, IntPtr.Zero, IntPtr.Zero);
-
-                            // raio do círculo maior
-
-
-
-
-
-                            double ddd1 = RG * 2;
-                            double dim = dist_pontos / 2 + RG;
-                            double d1 = Math.Sqrt(Math.Pow(ddd1, 2) - Math.Pow(dim, 2));
-
-
-
-
-
-
-                            if (pts01.Count > 0) {
-                                Point2d ppt1 = PolarPoints(new Point2d(pts01[0].X, pts01[0].Y), ang_env_1 + Math.PI, d1);
-
-
-
-                                Point2d poin1 = new Point2d(pts01[0].X, pts01[0].Y);
-
-
-
-                                Point2d pc2 = PolarPoints(ppt1, ang_env_1 + Math.PI / 2, dist_pontos / 2 + RG);
-                                Point2d pc1 = PolarPoints(ppt1, ang_env_1 - Math.PI / 2, dist_pontos / 2 + RG);
-
-
-
-                                ObjectId perpend = CriaEstaca(pc2, pc1, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-                                Polyline line2 = tr.GetObject(perpend, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-
-
-
-
-
-
-                                ObjectId possib1 = CriaEstaca(idos[0], idos[1], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                                Polyline possiveis = tr.GetObject(possib1, OpenMode.ForWrite) as Polyline;
-
-
-                                ObjectId possib2 = CriaEstaca(idos[3], idos[2], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                                Polyline possiveis2 = tr.GetObject(possib2, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-                                double esp = 0;
-
-
-                                Point3dCollection pts1 = new Point3dCollection();
-
-                                line2.IntersectWith(possiveis, Intersect.ExtendBoth, pts1, IntPtr.Zero, IntPtr.Zero);
-
-
-                                Point2d pp1 = new Point2d();
-
-
-
-                                if (pts1.Count > 0) {
-                                    pp1 = new Point2d(pts1[0].X, pts1[0].Y);
-
-                                    ObjectId env1 = CriaEstaca(idos[0], pp1, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                                    Polyline envolt = tr.GetObject(env1, OpenMode.ForWrite) as Polyline;
-
-                                    esp = envolt.Length / Convert.ToDouble(Math.Truncate(envolt.Length / ESPT));
-                                    lst3 = new List<Point3d>();
-                                    for (double i = 0; i <= envolt.Length; i += esp) {
-                                        lst3.Add(envolt.GetPointAtDist(i));
-                                    }
-
-
-
-
-
-                                    lst.Add(lst3);
-                                }
-
-                                ObjectId possib1s = new ObjectId();
-
-                                Point3dCollection pts2 = new Point3dCollection();
-
-                                line2.IntersectWith(possiveis2, Intersect.ExtendBoth, pts2, IntPtr.Zero, IntPtr.Zero);
-
-                                Point2d pp2 = new Point2d();
-
-                                if (pts2.Count > 0) {
-                                    pp2 = new Point2d(pts2[0].X, pts2[0].Y);
-                                    possib1s = CriaEstaca(idos[3], pp2, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                                    Polyline envolt = tr.GetObject(possib1s, OpenMode.ForWrite) as Polyline;
-
-                                    esp = envolt.Length / Convert.ToDouble(Math.Truncate(envolt.Length / ESPT));
-                                    lst3 = new List<Point3d>();
-                                    for (double i = 0; i <= envolt.Length; i += esp) {
-                                        lst3.Add(envolt.GetPointAtDist(i));
-                                    }
-
-
-
-                                    lst.Add(lst3);
-
-
-
-
-
-
-                                }
-
-
-
-
-
-
-
-                                double ang1 = angpts(pc2, poin1);
-                                double ang2 = angpts(pc1, poin1);
-
-                                Point2d ponto_curva1 = PolarPoints(pc2, ang1, RG);
-                                Point2d ponto_curva2 = PolarPoints(pc1, ang2, RG);
-
-
-
-
-                                Point2d p1 = new Point2d();
-                                Point2d p2 = new Point2d();
-                                Point2d p3 = new Point2d();
-                                Point2d p4 = new Point2d();
-
-
-
-
-
-                                if (ponto_curva1.GetDistanceTo(idos[0]) < ponto_curva2.GetDistanceTo(idos[0])) {
-                                    p1 = pc2;
-                                    p2 = pc1;
-                                    p3 = ponto_curva1;
-                                    p4 = ponto_curva2;
-                                }
-                                else {
-                                    p1 = pc1;
-                                    p2 = pc2;
-                                    p3 = ponto_curva2;
-                                    p4 = ponto_curva1;
-
-                                }
-
-
-
-
-
-
-
-                                Autodesk.AutoCAD.DatabaseServices.BlockTable bt = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                                Autodesk.AutoCAD.DatabaseServices.BlockTableRecord btr_ms = (Autodesk.AutoCAD.DatabaseServices.BlockTableRecord)tr.GetObject(bt[Autodesk.AutoCAD.DatabaseServices.BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
-
-
-
-
-
-                                double test10 = (p3.X - poin1.X) * (p4.Y - poin1.Y) - (p3.Y - poin1.Y) * (p4.X - poin1.X);
-
-
-
-                                Arc arc1 = new Arc();
-                                if (test10 < 0) {
-
-                                    arc1 = new Arc(new Point3d(poin1.X, poin1.Y, 0), RG, angpts(poin1, p3), angpts(poin1, p4));
-
-                                }
-
-                                else {
-
-                                    arc1 = new Arc(new Point3d(poin1.X, poin1.Y, 0), RG, angpts(poin1, p4), angpts(poin1, p3));
-
-                                }
-
-
-
-
-
-                                lst3 = new List<Point3d>();
-
-                                esp = arc1.Length / Convert.ToDouble(Math.Truncate(arc1.Length / ESPT));
-
-                                for (double i = 0; i <= arc1.Length; i += esp) {
-                                    lst3.Add(arc1.GetPointAtDist(i));
-                                }
-
-                                lst.Add(lst3);
-
-
-
-
-                                btr_ms.AppendEntity(arc1);
-                                tr.AddNewlyCreatedDBObject(arc1, true);
-
-
-
-
-
-
-
-                                // segunda curva
-
-                                if (Math.Abs(RG - (dist_pontos / 2)) > 0.1) {
-
-
-
-                                    double test11 = (pp1.X - p1.X) * (p3.Y - p1.Y) - (pp1.Y - p1.Y) * (p3.X - p1.X);
-
-
-
-                                    Arc arc4 = new Arc();
-
-                                    if (test11 >= 0) {
-                                        arc4 = new Arc(new Point3d(p1.X, p1.Y, 0), RG, angpts(p1, pp1), angpts(p1, p3));
-
-                                    }
-
-                                    else {
-
-                                        arc4 = new Arc(new Point3d(p1.X, p1.Y, 0), RG, angpts(p1, p3), angpts(p1, pp1));
-
-                                    }
-
-
-
-                                    btr_ms.AppendEntity(arc4);
-                                    tr.AddNewlyCreatedDBObject(arc4, true);
-
-
-
-                                    lst3 = new List<Point3d>();
-
-                                    esp = arc4.Length / Convert.ToDouble(Math.Truncate(arc4.Length / ESPT));
-
-                                    for (double i = 0; i <= arc4.Length; i += esp) {
-                                        lst3.Add(arc4.GetPointAtDist(i));
-                                    }
-
-                                    lst.Add(lst3);
-
-
-
-
-
-
-
-
-
-                                    double test13 = (pp2.X - p2.X) * (p4.Y - p2.Y) - (pp2.Y - p2.Y) * (p4.X - p2.X);
-
-
-
-                                    Arc arc5 = new Arc();
-
-                                    if (test13 >= 0) {
-
-                                        arc5 = new Arc(new Point3d(p2.X, p2.Y, 0), RG, angpts(p2, pp2), angpts(p2, p4));
-                                    }
-
-                                    else {
-
-                                        arc5 = new Arc(new Point3d(p2.X, p2.Y, 0), RG, angpts(p2, p4), angpts(p2, pp2));
-
-                                    }
-
-                                    btr_ms.AppendEntity(arc5);
-                                    tr.AddNewlyCreatedDBObject(arc5, true);
-
-                                    lst3 = new List<Point3d>();
-
-                                    esp = arc5.Length / Convert.ToDouble(Math.Truncate(arc5.Length / ESPT));
-
-                                    for (double i = 0; i <= arc5.Length; i += esp) {
-                                        lst3.Add(arc5.GetPointAtDist(i));
-
-                                    }
-
-                                    lst.Add(lst3);
-                                }
-
-
-                                desenha_manobra(lst, idos[0]);
-
-                                media.Erase();
-                                line.Erase();
-                                line2.Erase();
-                                possiveis.Erase();
-                                possiveis2.Erase();
-                            }
-                        }
-
-
-                        if (TIPO == 2) {
-
-
-
-
-
-                            List<Point3d> lst3 = new List<Point3d>();
-                            double esp = 0;
-
-
-                            if (ang_int2 > ang_int) {
-                                idos.Reverse();
-                            }
-
-
-                            ObjectId envoltp1_id = CriaEstaca(idos[0], idos[1], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline envoltp1 = tr.GetObject(envoltp1_id, OpenMode.ForWrite) as Polyline;
-
-                            ObjectId envoltp3_id = CriaEstaca(idos[2], idos[3], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline envoltp3 = tr.GetObject(envoltp3_id, OpenMode.ForWrite) as Polyline;
-
-                            ObjectId back3_id = CriaEstaca(idos[1], idos[2], Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-                            Polyline back3 = tr.GetObject(back3_id, OpenMode.ForWrite) as Polyline;
-
-                            Point2d start_env1 = PolarPoints(idos[0], ang_env_1 + Math.PI / 2, RG);
-                            Point2d end_env1 = PolarPoints(idos[1], ang_env_1 + Math.PI / 2, RG);
-
-
-                            Point2d ponto1 = start_env1;
-                            Point2d ponto2 = end_env1;
-
-                            Point2d start2_env1 = PolarPoints(idos[0], ang_env_1 - Math.PI / 2, RG);
-                            Point2d end2_env1 = PolarPoints(idos[1], ang_env_1 - Math.PI / 2, RG);
-                            if (ponto1.GetDistanceTo(idos[3]) > start2_env1.GetDistanceTo(idos[3])) {
-
-                                ponto1 = start2_env1;
-                                ponto2 = end2_env1;
-                            }
-
-
-                            ObjectId miline = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 0, 0));
-                            Polyline line = tr.GetObject(miline, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-                            start_env1 = PolarPoints(idos[1], ang_med + Math.PI / 2, RG);
-                            end_env1 = PolarPoints(idos[2], ang_med + Math.PI / 2, RG);
-
-
-                            ponto1 = start_env1;
-                            ponto2 = end_env1;
-
-                            start2_env1 = PolarPoints(idos[1], ang_med - Math.PI / 2, RG);
-                            end2_env1 = PolarPoints(idos[2], ang_med - Math.PI / 2, RG);
-                            if (ponto1.GetDistanceTo(idos[0]) > start2_env1.GetDistanceTo(idos[0])) {
-
-                                ponto1 = start2_env1;
-                                ponto2 = end2_env1;
-                            }
-
-
-                            ObjectId miline2 = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-                            Polyline line2 = tr.GetObject(miline2, OpenMode.ForWrite) as Polyline;
-
-
-
-
-                            Point3dCollection pts = new Point3dCollection();
-
-
-
-                            line.IntersectWith(line2, Intersect.ExtendBoth, pts, IntPtr.Zero, IntPtr.Zero);
-
-
-                            Point3d pt1 = pts[0];
-
-
-
-
-                            Point3d p1 = envoltp1.GetClosestPointTo(pt1, true);
-
-                            Point3d p2 = back3.GetClosestPointTo(pt1, true);
-
-
-
-
-
-                            Point2d tgp2 = idos[2];
-
-
-                            start_env1 = PolarPoints(new Point2d(tgp2.X, tgp2.Y), ang_med + Math.PI / 2, RG * 2);
-                            end_env1 = PolarPoints(new Point2d(tgp2.X, tgp2.Y), ang_med - Math.PI / 2, RG * 2);
-
-                            Point2d pt1s = start_env1;
-                            if (start_env1.GetDistanceTo(idos[0]) > end_env1.GetDistanceTo(idos[0])) {
-                                pt1s = end_env1;
-                            }
-
-
-
-                            Point2d ptm = new Point2d((tgp2.X + pt1s.X) / 2, (tgp2.Y + pt1s.Y) / 2);
-
-
-
-                            start_env1 = PolarPoints(pt1s, ang_med, 1000);
-                            end_env1 = PolarPoints(pt1s, ang_med, -1000);
-
-
-                            ObjectId medmid = CriaEstaca(start_env1, end_env1, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 255));
-
-                            Polyline mid1 = tr.GetObject(medmid, OpenMode.ForWrite) as Polyline;
-
-
-
-
-
-
-
-                            start2_env1 = PolarPoints(start_env1, ang_med + Math.PI / 2, RG);
-                            end2_env1 = PolarPoints(end_env1, ang_med + Math.PI / 2, RG);
-
-                            ponto1 = start2_env1;
-                            ponto2 = end2_env1;
-
-                            start_env1 = PolarPoints(start_env1, ang_med - Math.PI / 2, RG);
-                            end_env1 = PolarPoints(end_env1, ang_med - Math.PI / 2, RG);
-
-                            if (ponto1.GetDistanceTo(idos[0]) > start_env1.GetDistanceTo(idos[0])) {
-                                ponto1 = start_env1;
-                                ponto2 = end_env1;
-                            }
-
-
-                            ObjectId mid11 = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 0));
-
-
-                            Polyline mid111 = tr.GetObject(mid11, OpenMode.ForWrite) as Polyline;
-
-
-
-                            start_env1 = PolarPoints(idos[2], ang_env_1 + Math.PI / 2, RG);
-                            end_env1 = PolarPoints(idos[3], ang_env_1 + Math.PI / 2, RG);
-
-                            ponto1 = start_env1;
-                            ponto2 = end_env1;
-
-                            start2_env1 = PolarPoints(idos[2], ang_env_1 - Math.PI / 2, RG);
-                            end2_env1 = PolarPoints(idos[3], ang_env_1 - Math.PI / 2, RG);
-
-                            if (ponto1.GetDistanceTo(idos[0]) < start2_env1.GetDistanceTo(idos[0])) {
-                                ponto1 = start2_env1;
-                                ponto2 = end2_env1;
-                            }
-
-
-
-                            ObjectId mid2 = CriaEstaca(ponto1, ponto2, Autodesk.AutoCAD.Colors.Color.FromRgb(0, 255, 0));
-
-
-                            Polyline mid22 = tr.GetObject(mid2, OpenMode.ForWrite) as Polyline;
-
-
-
-                            Point3dCollection pts_1 = new Point3dCollection();
-
-
-
-                            mid111.IntersectWith(mid22, Intersect.ExtendBoth, pts_1, IntPtr.Zero, IntPtr.Zero);
-
-
-                            Point3d pt_1 = pts_1[0];
-
-
-
-
-
-
-
-                            Point3d p1s = mid1.GetClosestPointTo(pt_1, true);
-
-                            Point3d p2s = envoltp3.GetClosestPointTo(pt_1, true);
-
-
-
-
-
-
-                            Autodesk.AutoCAD.DatabaseServices.BlockTable bt = (Autodesk.AutoCAD.DatabaseServices.BlockTable)tr.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                            Autodesk.AutoCAD.DatabaseServices.BlockTableRecord btr_ms = (Autodesk.AutoCAD.DatabaseServices.BlockTableRecord)tr.GetObject(bt[Autodesk.AutoCAD.DatabaseServices.BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
-
-
-
-
-                            double cross = (p1.X - pt1.X) * (p2.Y - pt1.Y) - (p1.Y - pt1.Y) * (p2.X - pt1.X);
-
-
-
-                            Arc arc1 = new Arc();
-
-                            if (cross > 0) {
-
-                                arc1 = new Arc(new Point3d(pt1.X, pt1.Y, 0), RG, angpts(new Point2d(pt1.X, pt1.Y), new Point2d(p1.X, p1.Y)), angpts(new Point2d(pt1.X, pt1.Y), new Point2d(p2.X, p2.Y)));
-
-                            }
-
-                            else {
-
-                                arc1 = new Arc(new Point3d(pt1.X, pt1.Y, 0), RG, angpts(new Point2d(pt1.X, pt1.Y), new Point2d(p2.X, p2.Y)), angpts(new Point2d(pt1.X, pt1.Y), new Point2d(p1.X, p1.Y)));
-
-
-
-                            }
-
-
-
-                            btr_ms.AppendEntity(arc1);
-                            tr.AddNewlyCreatedDBObject(arc1, true);
-
-                            lst3 = new List<Point3d>();
-                            esp = arc1.Length / Convert.ToDouble(Math.Truncate(arc1.Length / ESPT));
-
-                            for (double i = 0; i <= arc1.Length; i += esp) {
-                                lst3.Add(arc1.GetPointAtDist(i));
-                            }
-
-
-
-                            lst.Add(lst3);
-
-
-
-
-                            double test1 = (tgp2.X - ptm.X) * (pt1s.Y - ptm.Y) - (tgp2.Y - ptm.Y) * (pt1s.X - ptm.X);
-                            MessageBox.Show(test1.ToString());
-
-                            Arc arc6 = new Arc();
-
-                            if (test1 < 0) {
-
-                                arc6 = new Arc(new Point3d(ptm.X, ptm.Y, 0), RG, angpts(new Point2d(ptm.X, ptm.Y), new Point2d(tgp2.X, tgp2.Y)), angpts(new Point2d(ptm.X, ptm.Y), new Point2d(pt1s.X, pt1s.Y)));
-
-
-
-                            }
-
-                            else {
-
-                                arc6 = new Arc(new Point3d(ptm.X, ptm.Y, 0), RG, angpts(new Point2d(ptm.X, ptm.Y), new Point2d(pt1s.X, pt1s.Y)), angpts(new Point2d(ptm.X, ptm.Y), new Point2d(tgp2.X, tgp2.Y)));
-
-
-
-                            }
-                            btr_ms.AppendEntity(arc6);
-                            tr.AddNewlyCreatedDBObject(arc6, true);
-
-                            lst3 = new List<Point3d>();
-                            esp = arc6.Length / Convert.ToDouble(Math.Truncate(arc6.Length / ESPT));
-
-                            for (double i = 0; i <= arc6.Length; i += esp) {
-                                lst3.Add(arc6.GetPointAtDist(i));
-                            }
-
-
-
-
-
-                            lst.Add(lst3);
-
-
-
-
-                            // segunda curva
-
-
-
-
-                            double test2 = (p1s.X - pt_1.X) * (p2s.Y - pt_1.Y) - (p1s.Y - pt_1.Y) * (p2s.X - pt_1.X);
-
-
-
-                            Arc arc2 = new Arc();
-
-                            if (test2 > 0) {
-
-                                arc2 = new Arc(new Point3d(pt_1.X, pt_1.Y, 0), RG, angpts(new Point2d(pt_1.X, pt_1.Y), new Point2d(p1s.X, p1s.Y)), angpts(new Point2d(pt_1.X, pt_1.Y), new Point2d(p2s.X, p2s.Y)));
-
-
-
-                            }
-
-                            else {
-
-                                arc2 = new Arc(new Point3d(pt_1.X, pt_1.Y, 0), RG, angpts(new Point2d(pt_1.X, pt_1.Y), new Point2d(p2s.X, p2s.Y)), angpts(new Point2d(pt_1.X, pt_1.Y), new Point2d(p1s.X, p1s.Y)));
-
-
-
-                            }
-
-
-
-
-                            btr_ms.AppendEntity(arc2);
-                            tr.AddNewlyCreatedDBObject(arc2, true);
-
-                            lst3 = new List<Point3d>();
-                            esp = arc2.Length / Convert.ToDouble(Math.Truncate(arc2.Length / ESPT));
-
-                            for (double i = 0; i <= arc2.Length; i += esp) {
-                                lst3.Add(arc2.GetPointAtDist(i));
-                            }
-
-                            lst.Add(lst3);
-
-
-
-
-                            CriaEstaca(idos[0], new Point2d(p1.X, p1.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-
-                            start_env1 = idos[0];
-                            end_env1 = new Point2d(p1.X, p1.Y);
-
-                            esp = start_env1.GetDistanceTo(end_env1) / Convert.ToDouble(Math.Truncate(start_env1.GetDistanceTo(end_env1) / ESPT));
-                            lst3 = new List<Point3d>();
-
-                            for (double i = 0; i <= start_env1.GetDistanceTo(end_env1); i += esp) {
-                                Point2d pt = PolarPoints(start_env1, angpts(start_env1, end_env1), i);
-                                lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst3);
-
-
-
-                            CriaEstaca(new Point2d(p2.X, p2.Y), new Point2d(tgp2.X, tgp2.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-
-
-                            start_env1 = new Point2d(p2.X, p2.Y);
-                            end_env1 = new Point2d(tgp2.X, tgp2.Y);
-
-                            esp = start_env1.GetDistanceTo(end_env1) / Convert.ToDouble(Math.Truncate(start_env1.GetDistanceTo(end_env1) / ESPT));
-                            lst3 = new List<Point3d>();
-
-
-                            for (double i = 0; i <= start_env1.GetDistanceTo(end_env1); i += esp) {
-                                Point2d pt = PolarPoints(start_env1, angpts(start_env1, end_env1), i);
-                                lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst3);
-
-
-
-
-                            CriaEstaca(new Point2d(pt1s.X, pt1s.Y), new Point2d(p1s.X, p1s.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-
-
-                            start_env1 = new Point2d(pt1s.X, pt1s.Y);
-                            end_env1 = new Point2d(p1s.X, p1s.Y);
-
-                            esp = start_env1.GetDistanceTo(end_env1) / Convert.ToDouble(Math.Truncate(start_env1.GetDistanceTo(end_env1) / ESPT));
-                            lst3 = new List<Point3d>();
-
-
-                            for (double i = 0; i <= start_env1.GetDistanceTo(end_env1); i += esp) {
-                                Point2d pt = PolarPoints(start_env1, angpts(start_env1, end_env1), i);
-                                lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst3);
-
-
-
-
-
-
-                            CriaEstaca(idos[3], new Point2d(p2s.X, p2s.Y), Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255));
-
-
-
-                            start_env1 = idos[3];
-                            end_env1 = new Point2d(p2s.X, p2s.Y);
-
-                            esp = start_env1.GetDistanceTo(end_env1) / Convert.ToDouble(Math.Truncate(start_env1.GetDistanceTo(end_env1) / ESPT));
-                            lst3 = new List<Point3d>();
-
-
-                            for (double i = 0; i <= start_env1.GetDistanceTo(end_env1); i += esp) {
-                                Point2d pt = PolarPoints(start_env1, angpts(start_env1, end_env1), i);
-                                lst3.Add(new Point3d(pt.X, pt.Y, 0));
-                            }
-
-                            lst.Add(lst3);
-
-
-                            desenha_manobra(lst, idos[0]);
-
-
-
-
-                            line2.Erase();
-
-                            line.Erase();
-
-                            mid111.Erase();
-
-                            mid22.Erase();
-
-                            mid1.Erase();
-
-                            back3.Erase();
-
-                            envoltp3.Erase();
-
-                            envoltp1.Erase();
-
-                        }
-
-
-
-
-                        tr.Commit();
-
-                    }
-
-
-                    catch {
-                        tr.Abort();
-                        return;
-                    }
-
-
-
-
-
-
-                }
-            }
+namespace MELROVAN
+{
+    public partial class Form1 : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// The designer part of the thematic-map dialog: the controls Form1.cs declares, laid out in groups,
+        /// and the handlers of Form1.Eventos.cs, Form1.MapaTematico.cs and Form1.Faixas.cs. Captions are set by the constructor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.groupBox3 = new System.Windows.Forms.GroupBox();
+            this.nomeArq = new System.Windows.Forms.TextBox();
+            this.btnEscolheArq = new System.Windows.Forms.Button();
+            this.btnCarregar = new System.Windows.Forms.Button();
+            this.lblGeometria = new System.Windows.Forms.Label();
+            this.groupBox5 = new System.Windows.Forms.GroupBox();
+            this.label6 = new System.Windows.Forms.Label();
+            this.passoLei = new System.Windows.Forms.NumericUpDown();
+            this.label8 = new System.Windows.Forms.Label();
+            this.txtArestaMax = new System.Windows.Forms.NumericUpDown();
+            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.lcampos = new System.Windows.Forms.ListBox();
+            this.label1 = new System.Windows.Forms.Label();
+            this.txtMin = new System.Windows.Forms.TextBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.txtMax = new System.Windows.Forms.TextBox();
+            this.label3 = new System.Windows.Forms.Label();
+            this.txtMed = new System.Windows.Forms.TextBox();
+            this.label4 = new System.Windows.Forms.Label();
+            this.txtQtd = new System.Windows.Forms.TextBox();
+            this.btnStats = new System.Windows.Forms.Button();
+            this.barraCampos = new System.Windows.Forms.ProgressBar();
+            this.label11 = new System.Windows.Forms.Label();
+            this.campoData = new System.Windows.Forms.ComboBox();
+            this.groupBox7 = new System.Windows.Forms.GroupBox();
+            this.label12 = new System.Windows.Forms.Label();
+            this.dataDE = new System.Windows.Forms.DateTimePicker();
+            this.label17 = new System.Windows.Forms.Label();
+            this.dataATE = new System.Windows.Forms.DateTimePicker();
+            this.chkFiltroTemp = new System.Windows.Forms.CheckBox();
+            this.btnFiltraDatas = new System.Windows.Forms.Button();
+            this.groupBox2 = new System.Windows.Forms.GroupBox();
+            this.label5 = new System.Windows.Forms.Label();
+            this.numQuebras = new System.Windows.Forms.NumericUpDown();
+            this.txtFaixas = new System.Windows.Forms.TextBox();
+            this.btnIC = new System.Windows.Forms.Button();
+            this.btnQN = new System.Windows.Forms.Button();
+            this.btnDV = new System.Windows.Forms.Button();
+            this.btnFC = new System.Windows.Forms.Button();
+            this.btnDis = new System.Windows.Forms.Button();
+            this.label9 = new System.Windows.Forms.Label();
+            this.OUT_MIN = new System.Windows.Forms.TextBox();
+            this.label10 = new System.Windows.Forms.Label();
+            this.OUT_MAX = new System.Windows.Forms.TextBox();
+            this.label13 = new System.Windows.Forms.Label();
+            this.vAlvo = new System.Windows.Forms.TextBox();
+            this.label14 = new System.Windows.Forms.Label();
+            this.tolMais = new System.Windows.Forms.NumericUpDown();
+            this.label15 = new System.Windows.Forms.Label();
+            this.tolMenos = new System.Windows.Forms.NumericUpDown();
+            this.label16 = new System.Windows.Forms.Label();
+            this.groupBox4 = new System.Windows.Forms.GroupBox();
+            this.paletas = new System.Windows.Forms.ComboBox();
+            this.chkInverter = new System.Windows.Forms.CheckBox();
+            this.chkAjustar = new System.Windows.Forms.CheckBox();
+            this.lv = new System.Windows.Forms.ListView();
+            this.groupBox6 = new System.Windows.Forms.GroupBox();
+            this.rbDireto = new System.Windows.Forms.RadioButton();
+            this.rbConectado = new System.Windows.Forms.RadioButton();
+            this.rbInterpolado = new System.Windows.Forms.RadioButton();
+            this.panel1 = new System.Windows.Forms.Panel();
+            this.txtMessage = new System.Windows.Forms.Label();
+            this.btnGMT = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
+            this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
+            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
+            this.toolTip2 = new System.Windows.Forms.ToolTip(this.components);
+            this.toolTip3 = new System.Windows.Forms.ToolTip(this.components);
+            this.SuspendLayout();
+            this.groupBox3.Name = "groupBox3"; this.groupBox3.Location = new System.Drawing.Point(8, 8); this.groupBox3.Size = new System.Drawing.Size(420, 80);
+            this.Controls.Add(this.groupBox3);
+            this.nomeArq.Name = "nomeArq"; this.nomeArq.Location = new System.Drawing.Point(8, 20); this.nomeArq.Size = new System.Drawing.Size(300, 20);
+            this.groupBox3.Controls.Add(this.nomeArq);
+            this.btnEscolheArq.Name = "btnEscolheArq"; this.btnEscolheArq.Location = new System.Drawing.Point(312, 18); this.btnEscolheArq.Size = new System.Drawing.Size(30, 23); this.btnEscolheArq.Text = "...";
+            this.groupBox3.Controls.Add(this.btnEscolheArq);
+            this.btnCarregar.Name = "btnCarregar"; this.btnCarregar.Location = new System.Drawing.Point(346, 18); this.btnCarregar.Size = new System.Drawing.Size(66, 23);
+            this.groupBox3.Controls.Add(this.btnCarregar);
+            this.lblGeometria.Name = "lblGeometria"; this.lblGeometria.Location = new System.Drawing.Point(8, 50); this.lblGeometria.Size = new System.Drawing.Size(200, 20);
+            this.groupBox3.Controls.Add(this.lblGeometria);
+            this.groupBox5.Name = "groupBox5"; this.groupBox5.Location = new System.Drawing.Point(8, 92); this.groupBox5.Size = new System.Drawing.Size(420, 50);
+            this.Controls.Add(this.groupBox5);
+            this.label6.Name = "label6"; this.label6.Location = new System.Drawing.Point(8, 20); this.label6.Size = new System.Drawing.Size(90, 20);
+            this.groupBox5.Controls.Add(this.label6);
+            this.passoLei.Name = "passoLei"; this.passoLei.Location = new System.Drawing.Point(100, 18); this.passoLei.Size = new System.Drawing.Size(60, 20); this.passoLei.Maximum = 100000; this.passoLei.Value = 1;
+            this.groupBox5.Controls.Add(this.passoLei);
+            this.label8.Name = "label8"; this.label8.Location = new System.Drawing.Point(200, 20); this.label8.Size = new System.Drawing.Size(90, 20);
+            this.groupBox5.Controls.Add(this.label8);
+            this.txtArestaMax.Name = "txtArestaMax"; this.txtArestaMax.Location = new System.Drawing.Point(300, 18); this.txtArestaMax.Size = new System.Drawing.Size(80, 20); this.txtArestaMax.Maximum = 100000; this.txtArestaMax.DecimalPlaces = 2; this.txtArestaMax.Value = 40;
+            this.groupBox5.Controls.Add(this.txtArestaMax);
+            this.groupBox1.Name = "groupBox1"; this.groupBox1.Location = new System.Drawing.Point(8, 146); this.groupBox1.Size = new System.Drawing.Size(420, 190);
+            this.Controls.Add(this.groupBox1);
+            this.lcampos.Name = "lcampos"; this.lcampos.Location = new System.Drawing.Point(8, 18); this.lcampos.Size = new System.Drawing.Size(150, 160);
+            this.groupBox1.Controls.Add(this.lcampos);
+            this.label1.Name = "label1"; this.label1.Location = new System.Drawing.Point(166, 20); this.label1.Size = new System.Drawing.Size(60, 20);
+            this.groupBox1.Controls.Add(this.label1);
+            this.txtMin.Name = "txtMin"; this.txtMin.Location = new System.Drawing.Point(230, 18); this.txtMin.Size = new System.Drawing.Size(80, 20);
+            this.groupBox1.Controls.Add(this.txtMin);
+            this.label2.Name = "label2"; this.label2.Location = new System.Drawing.Point(166, 44); this.label2.Size = new System.Drawing.Size(60, 20);
+            this.groupBox1.Controls.Add(this.label2);
+            this.txtMax.Name = "txtMax"; this.txtMax.Location = new System.Drawing.Point(230, 42); this.txtMax.Size = new System.Drawing.Size(80, 20);
+            this.groupBox1.Controls.Add(this.txtMax);
+            this.label3.Name = "label3"; this.label3.Location = new System.Drawing.Point(166, 68); this.label3.Size = new System.Drawing.Size(60, 20);
+            this.groupBox1.Controls.Add(this.label3);
+            this.txtMed.Name = "txtMed"; this.txtMed.Location = new System.Drawing.Point(230, 66); this.txtMed.Size = new System.Drawing.Size(80, 20);
+            this.groupBox1.Controls.Add(this.txtMed);
+            this.label4.Name = "label4"; this.label4.Location = new System.Drawing.Point(166, 92); this.label4.Size = new System.Drawing.Size(60, 20);
+            this.groupBox1.Controls.Add(this.label4);
+            this.txtQtd.Name = "txtQtd"; this.txtQtd.Location = new System.Drawing.Point(230, 90); this.txtQtd.Size = new System.Drawing.Size(80, 20);
+            this.groupBox1.Controls.Add(this.txtQtd);
+            this.btnStats.Name = "btnStats"; this.btnStats.Location = new System.Drawing.Point(320, 18); this.btnStats.Size = new System.Drawing.Size(90, 23); this.btnStats.Text = "Σ";
+            this.groupBox1.Controls.Add(this.btnStats);
+            this.barraCampos.Name = "barraCampos"; this.barraCampos.Location = new System.Drawing.Point(166, 120); this.barraCampos.Size = new System.Drawing.Size(244, 16);
+            this.groupBox1.Controls.Add(this.barraCampos);
+            this.label11.Name = "label11"; this.label11.Location = new System.Drawing.Point(166, 142); this.label11.Size = new System.Drawing.Size(60, 20);
+            this.groupBox1.Controls.Add(this.label11);
+            this.campoData.Name = "campoData"; this.campoData.Location = new System.Drawing.Point(230, 140); this.campoData.Size = new System.Drawing.Size(180, 21);
+            this.groupBox1.Controls.Add(this.campoData);
+            this.groupBox7.Name = "groupBox7"; this.groupBox7.Location = new System.Drawing.Point(8, 340); this.groupBox7.Size = new System.Drawing.Size(420, 80);
+            this.Controls.Add(this.groupBox7);
+            this.label12.Name = "label12"; this.label12.Location = new System.Drawing.Point(8, 20); this.label12.Size = new System.Drawing.Size(40, 20);
+            this.groupBox7.Controls.Add(this.label12);
+            this.dataDE.Name = "dataDE"; this.dataDE.Location = new System.Drawing.Point(50, 18); this.dataDE.Size = new System.Drawing.Size(120, 20); this.dataDE.Format = DateTimePickerFormat.Short;
+            this.groupBox7.Controls.Add(this.dataDE);
+            this.label17.Name = "label17"; this.label17.Location = new System.Drawing.Point(176, 20); this.label17.Size = new System.Drawing.Size(40, 20);
+            this.groupBox7.Controls.Add(this.label17);
+            this.dataATE.Name = "dataATE"; this.dataATE.Location = new System.Drawing.Point(218, 18); this.dataATE.Size = new System.Drawing.Size(120, 20); this.dataATE.Format = DateTimePickerFormat.Short;
+            this.groupBox7.Controls.Add(this.dataATE);
+            this.chkFiltroTemp.Name = "chkFiltroTemp"; this.chkFiltroTemp.Location = new System.Drawing.Point(8, 46); this.chkFiltroTemp.Size = new System.Drawing.Size(160, 20);
+            this.groupBox7.Controls.Add(this.chkFiltroTemp);
+            this.btnFiltraDatas.Name = "btnFiltraDatas"; this.btnFiltraDatas.Location = new System.Drawing.Point(218, 44); this.btnFiltraDatas.Size = new System.Drawing.Size(120, 23);
+            this.groupBox7.Controls.Add(this.btnFiltraDatas);
+            this.groupBox2.Name = "groupBox2"; this.groupBox2.Location = new System.Drawing.Point(436, 8); this.groupBox2.Size = new System.Drawing.Size(420, 170);
+            this.Controls.Add(this.groupBox2);
+            this.label5.Name = "label5"; this.label5.Location = new System.Drawing.Point(8, 20); this.label5.Size = new System.Drawing.Size(90, 20);
+            this.groupBox2.Controls.Add(this.label5);
+            this.numQuebras.Name = "numQuebras"; this.numQuebras.Location = new System.Drawing.Point(100, 18); this.numQuebras.Size = new System.Drawing.Size(60, 20); this.numQuebras.Minimum = 0; this.numQuebras.Maximum = 256; this.numQuebras.Value = 5;
+            this.groupBox2.Controls.Add(this.numQuebras);
+            this.txtFaixas.Name = "txtFaixas"; this.txtFaixas.Location = new System.Drawing.Point(170, 18); this.txtFaixas.Size = new System.Drawing.Size(240, 20);
+            this.groupBox2.Controls.Add(this.txtFaixas);
+            this.btnIC.Name = "btnIC"; this.btnIC.Location = new System.Drawing.Point(8, 46); this.btnIC.Size = new System.Drawing.Size(76, 23);
+            this.groupBox2.Controls.Add(this.btnIC);
+            this.btnQN.Name = "btnQN"; this.btnQN.Location = new System.Drawing.Point(88, 46); this.btnQN.Size = new System.Drawing.Size(76, 23);
+            this.groupBox2.Controls.Add(this.btnQN);
+            this.btnDV.Name = "btnDV"; this.btnDV.Location = new System.Drawing.Point(168, 46); this.btnDV.Size = new System.Drawing.Size(76, 23);
+            this.groupBox2.Controls.Add(this.btnDV);
+            this.btnFC.Name = "btnFC"; this.btnFC.Location = new System.Drawing.Point(248, 46); this.btnFC.Size = new System.Drawing.Size(76, 23);
+            this.groupBox2.Controls.Add(this.btnFC);
+            this.btnDis.Name = "btnDis"; this.btnDis.Location = new System.Drawing.Point(328, 46); this.btnDis.Size = new System.Drawing.Size(76, 23);
+            this.groupBox2.Controls.Add(this.btnDis);
+            this.label9.Name = "label9"; this.label9.Location = new System.Drawing.Point(8, 80); this.label9.Size = new System.Drawing.Size(60, 20);
+            this.groupBox2.Controls.Add(this.label9);
+            this.OUT_MIN.Name = "OUT_MIN"; this.OUT_MIN.Location = new System.Drawing.Point(70, 78); this.OUT_MIN.Size = new System.Drawing.Size(80, 20);
+            this.groupBox2.Controls.Add(this.OUT_MIN);
+            this.label10.Name = "label10"; this.label10.Location = new System.Drawing.Point(160, 80); this.label10.Size = new System.Drawing.Size(60, 20);
+            this.groupBox2.Controls.Add(this.label10);
+            this.OUT_MAX.Name = "OUT_MAX"; this.OUT_MAX.Location = new System.Drawing.Point(222, 78); this.OUT_MAX.Size = new System.Drawing.Size(80, 20);
+            this.groupBox2.Controls.Add(this.OUT_MAX);
+            this.label13.Name = "label13"; this.label13.Location = new System.Drawing.Point(8, 108); this.label13.Size = new System.Drawing.Size(60, 20); this.label13.Text = "vAlvo";
+            this.groupBox2.Controls.Add(this.label13);
+            this.vAlvo.Name = "vAlvo"; this.vAlvo.Location = new System.Drawing.Point(70, 106); this.vAlvo.Size = new System.Drawing.Size(80, 20);
+            this.groupBox2.Controls.Add(this.vAlvo);
+            this.label14.Name = "label14"; this.label14.Location = new System.Drawing.Point(160, 108); this.label14.Size = new System.Drawing.Size(60, 20); this.label14.Text = "+%";
+            this.groupBox2.Controls.Add(this.label14);
+            this.tolMais.Name = "tolMais"; this.tolMais.Location = new System.Drawing.Point(222, 106); this.tolMais.Size = new System.Drawing.Size(60, 20);
+            this.groupBox2.Controls.Add(this.tolMais);
+            this.label15.Name = "label15"; this.label15.Location = new System.Drawing.Point(290, 108); this.label15.Size = new System.Drawing.Size(30, 20); this.label15.Text = "-%";
+            this.groupBox2.Controls.Add(this.label15);
+            this.tolMenos.Name = "tolMenos"; this.tolMenos.Location = new System.Drawing.Point(322, 106); this.tolMenos.Size = new System.Drawing.Size(60, 20);
+            this.groupBox2.Controls.Add(this.tolMenos);
+            this.label16.Name = "label16"; this.label16.Location = new System.Drawing.Point(8, 136); this.label16.Size = new System.Drawing.Size(400, 20);
+            this.groupBox2.Controls.Add(this.label16);
+            this.groupBox4.Name = "groupBox4"; this.groupBox4.Location = new System.Drawing.Point(436, 182); this.groupBox4.Size = new System.Drawing.Size(420, 238);
+            this.Controls.Add(this.groupBox4);
+            this.paletas.Name = "paletas"; this.paletas.Location = new System.Drawing.Point(8, 18); this.paletas.Size = new System.Drawing.Size(200, 21); this.paletas.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.groupBox4.Controls.Add(this.paletas);
+            this.chkInverter.Name = "chkInverter"; this.chkInverter.Location = new System.Drawing.Point(216, 18); this.chkInverter.Size = new System.Drawing.Size(90, 20);
+            this.groupBox4.Controls.Add(this.chkInverter);
+            this.chkAjustar.Name = "chkAjustar"; this.chkAjustar.Location = new System.Drawing.Point(310, 18); this.chkAjustar.Size = new System.Drawing.Size(100, 20);
+            this.groupBox4.Controls.Add(this.chkAjustar);
+            this.lv.Name = "lv"; this.lv.Location = new System.Drawing.Point(8, 44); this.lv.Size = new System.Drawing.Size(402, 186); this.lv.View = View.Details; this.lv.FullRowSelect = true;
+            this.groupBox4.Controls.Add(this.lv);
+            this.groupBox6.Name = "groupBox6"; this.groupBox6.Location = new System.Drawing.Point(8, 424); this.groupBox6.Size = new System.Drawing.Size(420, 50);
+            this.Controls.Add(this.groupBox6);
+            this.rbDireto.Name = "rbDireto"; this.rbDireto.Location = new System.Drawing.Point(8, 20); this.rbDireto.Size = new System.Drawing.Size(120, 20); this.rbDireto.Checked = true;
+            this.groupBox6.Controls.Add(this.rbDireto);
+            this.rbConectado.Name = "rbConectado"; this.rbConectado.Location = new System.Drawing.Point(140, 20); this.rbConectado.Size = new System.Drawing.Size(120, 20);
+            this.groupBox6.Controls.Add(this.rbConectado);
+            this.rbInterpolado.Name = "rbInterpolado"; this.rbInterpolado.Location = new System.Drawing.Point(272, 20); this.rbInterpolado.Size = new System.Drawing.Size(120, 20);
+            this.groupBox6.Controls.Add(this.rbInterpolado);
+            this.panel1.Name = "panel1"; this.panel1.Location = new System.Drawing.Point(436, 424); this.panel1.Size = new System.Drawing.Size(420, 50);
+            this.Controls.Add(this.panel1);
+            this.txtMessage.Name = "txtMessage"; this.txtMessage.Location = new System.Drawing.Point(8, 6); this.txtMessage.Size = new System.Drawing.Size(200, 20);
+            this.panel1.Controls.Add(this.txtMessage);
+            this.btnGMT.Name = "btnGMT"; this.btnGMT.Location = new System.Drawing.Point(216, 14); this.btnGMT.Size = new System.Drawing.Size(110, 23);
+            this.panel1.Controls.Add(this.btnGMT);
+            this.button2.Name = "button2"; this.button2.Location = new System.Drawing.Point(330, 14); this.button2.Size = new System.Drawing.Size(80, 23);
+            this.panel1.Controls.Add(this.button2);
+            this.openFileDialog1.Filter = "Shapefile (*.shp)|*.shp";
+            this.Load += new System.EventHandler(this.Form1_Load);
+            this.btnEscolheArq.Click += new System.EventHandler(this.btnEscolheArq_Click);
+            this.btnCarregar.Click += new System.EventHandler(this.btnCarregar_Click);
+            this.passoLei.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
+            this.txtArestaMax.ValueChanged += new System.EventHandler(this.txtArestaMax_ValueChanged);
+            this.lcampos.SelectedIndexChanged += new System.EventHandler(this.lcampos_SelectedIndexChanged);
+            this.btnStats.Click += new System.EventHandler(this.btnStats_Click);
+            this.campoData.SelectedIndexChanged += new System.EventHandler(this.campoData_SelectedIndexChanged);
+            this.chkFiltroTemp.CheckedChanged += new System.EventHandler(this.chkFiltroTemp_CheckedChanged);
+            this.btnFiltraDatas.Click += new System.EventHandler(this.btnFiltraDatas_Click);
+            this.numQuebras.ValueChanged += new System.EventHandler(this.numQuebras_ValueChanged);
+            this.txtFaixas.TextChanged += new System.EventHandler(this.txtFaixas_TextChanged);
+            this.txtMin.TextChanged += new System.EventHandler(this.txtMin_TextChanged);
+            this.btnIC.Click += new System.EventHandler(this.btnIC_Click);
+            this.btnQN.Click += new System.EventHandler(this.btnQN_Click);
+            this.btnDV.Click += new System.EventHandler(this.btnDesvio_Click);
+            this.btnFC.Click += new System.EventHandler(this.button5_Click);
+            this.btnDis.Click += new System.EventHandler(this.btnDis_Click);
+            this.label10.Click += new System.EventHandler(this.label10_Click);
+            this.label1.Click += new System.EventHandler(this.label1_Click_1);
+            this.paletas.SelectedIndexChanged += new System.EventHandler(this.paletas_SelectedIndexChanged);
+            this.lv.DoubleClick += new System.EventHandler(this.lv_DoubleClick);
+            this.lv.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.lv_MouseDoubleClick);
+            this.rbDireto.CheckedChanged += new System.EventHandler(this.rbDireto_CheckedChanged);
+            this.rbConectado.CheckedChanged += new System.EventHandler(this.rbConectado_CheckedChanged);
+            this.rbInterpolado.CheckedChanged += new System.EventHandler(this.rbInterpolado_CheckedChanged);
+            this.txtMessage.Click += new System.EventHandler(this.txtMessage_Click);
+            this.barraCampos.Click += new System.EventHandler(this.barraCampos_Click);
+            this.btnGMT.Click += new System.EventHandler(this.button1_Click);
+            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.ClientSize = new System.Drawing.Size(864, 482);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.Name = "Form1";
+            this.ResumeLayout(false);
         }
     }
-
-
-
-
-
-
-
-
-
 }
