@@ -4,8 +4,8 @@
 # Builds what is out of date, prepares run/ (see stubs/AutoCAD/prepare-run.sh), runs under xvfb-run when there is no DISPLAY.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
-declare -A proj=([AGE]=002_AGE/AGE.csproj [MELROVAN]=005_MELROVAN/MELROVAN.csproj)
-declare -A dll=([AGE]=002_AGE/bin/Debug/net48/AGE.dll [MELROVAN]=005_MELROVAN/bin/Debug/net48/MELROVAN.dll)
+declare -A proj=([AGE]=AGE/AGE.csproj [MELROVAN]=MELROVAN/MELROVAN.csproj)
+declare -A dll=([AGE]=AGE/bin/Debug/net48/AGE.dll [MELROVAN]=MELROVAN/bin/Debug/net48/MELROVAN.dll)
 plugins=(); script=
 for a in "$@"; do
     u=${a^^}
@@ -22,7 +22,7 @@ acad=$root/stubs/AutoCAD/bin/Debug/net48/acad.exe
 if stale "$acad" "$root/stubs/AutoCAD"; then dotnet build "$root/stubs/AutoCAD/AutoCAD.csproj" -nologo -v q >&2; fi
 args=()
 for p in "${plugins[@]}"; do
-    dirs=("$root/$(dirname "${proj[$p]}")" "$root/001_AGE" "$root/003_GarraTix" "$root/004_TeltanoShapefile" "$root/006_TeltanoGeoAPI" "$root/Teltano" "$root/stubs")
+    dirs=("$root/$(dirname "${proj[$p]}")" "$root/AGE" "$root/GarraTix" "$root/Teltano.Shapefile" "$root/Teltano.GeoAPI" "$root/Teltano" "$root/stubs")
     existing=(); for d in "${dirs[@]}"; do [ -d "$d" ] && existing+=("$d"); done
     if stale "$root/${dll[$p]}" "${existing[@]}"; then dotnet build "$root/${proj[$p]}" -nologo -v q >&2; fi
     args+=(--plugin "$root/${dll[$p]}")

@@ -1,6 +1,6 @@
 #!/bin/bash
 # Starts a throwaway PostgreSQL cluster on loopback for the farm-database commands (k57851r, VCK, k51951r):
-# host, port, user and password from teltano/agrocad/config/weltetra_conexao.txt; database weltetra with 005_MELROVAN/db/schema.sql.
+# host, port, user and password from teltano/agrocad/config/weltetra_conexao.txt; database weltetra with MELROVAN/db/schema.sql.
 # Usage: tests/pg-start.sh [DATA_DIR]   (default /tmp/weltetra-pg; as root the server runs as user postgres). Stop: pg_ctl -D DATA_DIR stop
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
@@ -19,6 +19,6 @@ fi
 psql_() { as_pg "$bin/psql" -h "$data" -p "$port" -U postgres -v ON_ERROR_STOP=1 -qAt "$@"; }
 if [ -z "$(psql_ -d postgres -c "select 1 from pg_database where datname = 'weltetra'")" ]; then
     psql_ -d postgres -c "create role $user login password '$pass'" -c "create database weltetra owner $user"
-    psql_ -d weltetra -U "$user" -f - < "$root/005_MELROVAN/db/schema.sql"
+    psql_ -d weltetra -U "$user" -f - < "$root/MELROVAN/db/schema.sql"
 fi
 echo "PostgreSQL on $host:$port, database weltetra ($data)"
