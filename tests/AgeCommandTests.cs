@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>AGE commands (002) run from a script in the AutoCAD stand-in, on a drawing made with the host input.</summary>
+    /// <summary>AGE commands run from a script in the AutoCAD stand-in, on a drawing made with the host input.</summary>
     public class AgeCommandTests
     {
         static Host Start()

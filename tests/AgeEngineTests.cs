@@ -12,9 +12,9 @@ using Xunit;
 
 namespace Tests
 {
-    using SYNOREL = AGE.SYNOREL;   // 002's namespace SYNOREL (its Properties) stands beside the engine class
+    using SYNOREL = AGE.SYNOREL;   // the commands' namespace SYNOREL (its Properties) stands beside the engine class
 
-    /// <summary>The AGE engine's geometry jobs (001), as 002's commands call them.</summary>
+    /// <summary>The AGE engine's geometry jobs, as the commands call them.</summary>
     public class AgeFieldDesignTests
     {
         static List<Coordinate> Ring(params double[] xy)

@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 namespace Tests
 {
     /// <summary>
-    /// GarraTix (003) machine cards: k60EXP writes the drawing's fields to a card folder (ISOXML through the ADAPT plugin, the other
+    /// GarraTix machine cards: k60EXP writes the drawing's fields to a card folder (ISOXML through the ADAPT plugin, the other
     /// brands through their stand-ins), k60IMP reads it back through the card's tree and draws it; behind the login and feature checks.
     /// </summary>
     public class GarraTixCardTests : IDisposable

@@ -11,7 +11,7 @@ using Xunit.Abstractions;
 namespace Tests
 {
     /// <summary>
-    /// GarraTix (003): the John Deere Operations Center upload and the CNH .cn1 card read back through CNH.cs (the CNHVoyager2 stand-in);
+    /// GarraTix: the John Deere Operations Center upload and the CNH .cn1 card read back through CNH.cs (the CNHVoyager2 stand-in);
     /// behind the login and feature checks.
     /// </summary>
     public class GarraTixCardsRestTests : IDisposable

@@ -15,7 +15,7 @@ using Xunit.Abstractions;
 namespace Tests
 {
     /// <summary>
-    /// GarraTix (003) clouds: Trimble Ag through IMPORT and EXPORT against its stand-in (its own process, on loopback),
+    /// GarraTix clouds: Trimble Ag through IMPORT and EXPORT against its stand-in (its own process, on loopback),
     /// and John Deere Operations Center through the OpsCenter stand-in; behind the login and feature checks.
     /// </summary>
     public class GarraTixCloudTests : IDisposable

@@ -17,7 +17,7 @@ using Point = AgGateway.ADAPT.ApplicationDataModel.Shapes.Point;
 namespace Tests
 {
     /// <summary>
-    /// GarraTix (003) logged data: a John Deere card holding a logged operation is read by k60IMP through the ADAPT card plugin and
+    /// GarraTix logged data: a John Deere card holding a logged operation is read by k60IMP through the ADAPT card plugin and
     /// the operation is drawn as points carrying the meter values; behind the login and feature checks.
     /// </summary>
     public class GarraTixLoggedDataTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 namespace Tests
 {
     /// <summary>
-    /// GarraTix (003): k60EXP writes the drawing's classified fields to brand folders through the EXPORT dialog, k60IMP reads
+    /// GarraTix: k60EXP writes the drawing's classified fields to brand folders through the EXPORT dialog, k60IMP reads
     /// them back through the IMPORT dialog and draws them; run behind the login and feature checks.
     /// </summary>
     public class GarraTixTests : IDisposable
@@ -26,7 +26,7 @@ namespace Tests
             root = Drives.Use(dir);
             License.Login();
             License.Grant("INTERFACES", "SHP-IMP", "SHP-EXP", "GEOAPI");
-            // 003's own cached check (Licensing.authorized), as a granted ValidateFeature would leave it
+            // GarraTix's own cached check (Licensing.authorized), as a granted ValidateFeature would leave it
             typeof(AGE.AUTOCAD).Assembly.GetType("GarraTix.Licensing").GetProperty("authorized", BindingFlags.Static | BindingFlags.NonPublic)
                 .SetValue(null, true);
             foreach (var type in new[] { typeof(Teltano.GeoAPI.Featureset).Assembly.GetType("Teltano.GeoAPI.Licensing"),
