@@ -30,6 +30,17 @@ namespace AGE
     public partial class AUTOCAD
     {
         /// <summary>
+        /// The prefix plus the temp file name without extension, upper-cased and with its first
+        /// three characters dropped. The empty file Path.GetTempFileName creates is deleted at once.
+        /// </summary>
+        private static string NewODTableName(string prefix)
+        {
+            string tmp = Path.GetTempFileName();
+            System.IO.File.Delete(tmp);
+            return prefix + Path.GetFileNameWithoutExtension(tmp).ToUpper().Substring(3);
+        }
+
+        /// <summary>
         /// Draws every feature of the set into the active drawing, on one layer per geometry type,
         /// optionally attaching each feature's attributes as object data. Returns true once a
         /// Point, Line, Polygon or MultiPolygon set has been drawn. Returns false after an AutoCAD
@@ -62,14 +73,9 @@ namespace AGE
                             // on. The other branches have no such guard.
                             try
                             {
-                                // The table name is the prefix plus the temp file name without
-                                // extension, upper-cased and with its first three characters
-                                // dropped. This gives a fresh name on each import, so an existing
-                                // object data table is never reused. Path.GetTempFileName also
-                                // creates an empty file in the temp folder, which is deleted at once.
-                                string tmpPT = Path.GetTempFileName();
-                                System.IO.File.Delete(tmpPT);
-                                string name = "AGK-PTO-" + Path.GetFileNameWithoutExtension(tmpPT).ToUpper().Substring(3);
+                                // A fresh name on each import, so an existing object data table is
+                                // never reused.
+                                string name = NewODTableName("AGK-PTO-");
                                 // The table's fields come from the first feature's attributes, so
                                 // every feature in the set is expected to share that layout.
                                 Point po1 = fs.Features[0];
@@ -147,9 +153,7 @@ namespace AGE
                         Table odtableL = null;
                         if (ADDATTS)
                         {
-                            string tmpL = Path.GetTempFileName();
-                            System.IO.File.Delete(tmpL);
-                            string nameL = "AGK-LIN-" + Path.GetFileNameWithoutExtension(tmpL).ToUpper().Substring(3);
+                            string nameL = NewODTableName("AGK-LIN-");
                             Line aline1 = fs.Features[0];
                             CriaODTable(aline1.Attributes, nameL);
                             Tables odtablesL = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
@@ -214,9 +218,7 @@ namespace AGE
                         Table odtableP = null;
                         if (ADDATTS)
                         {
-                            string tmpP = Path.GetTempFileName();
-                            System.IO.File.Delete(tmpP);
-                            string nameP = "AGK-POL-" + Path.GetFileNameWithoutExtension(tmpP).ToUpper().Substring(3);
+                            string nameP = NewODTableName("AGK-POL-");
                             Polygon apoly1 = fs.Features[0];
                             CriaODTable(apoly1.Attributes, nameP);
                             Tables odtablesP = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
@@ -304,9 +306,7 @@ namespace AGE
                         Table odtableMP = null;
                         if (ADDATTS)
                         {
-                            string tmpMP = Path.GetTempFileName();
-                            System.IO.File.Delete(tmpMP);
-                            string nameMP = "AGK-MPO-" + Path.GetFileNameWithoutExtension(tmpMP).ToUpper().Substring(3);
+                            string nameMP = NewODTableName("AGK-MPO-");
                             MultiPolygon apoly1MP = fs.Features[0];
                             CriaODTable(apoly1MP.Attributes, nameMP);
                             Tables odtablesMP = Autodesk.Gis.Map.HostMapApplicationServices.Application.ActiveProject.ODTables;
