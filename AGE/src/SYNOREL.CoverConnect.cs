@@ -549,7 +549,6 @@ namespace AGE
                             Usadas.Add(i);
                             Usadas.Add(myRES[0]);
                             LLPTS2.Remove(LLPTS[myRES[0]]);
-                        
 
                             List<Coordinate> LPTS1 = LLPTS[i];
                             List<Coordinate> LPTS2 = LLPTS[myRES[0]];
