@@ -180,7 +180,7 @@ namespace AGE
 
                     kmlfile.Close();
 
-                    TeltanoIO.OpenFileOrFolder( "c:\\teltano\\synorel\\data\\doc.kml","");
+                    TeltanoIO.OpenFileOrFolder( FILE,"");
 
                     // After the file is written, the user is asked whether to keep a copy
                     // elsewhere.
@@ -201,7 +201,7 @@ namespace AGE
                             // File.Copy without an overwrite flag throws if the chosen file
                             // already exists. The outer catch swallows that exception, so no copy
                             // is made in that case.
-                            System.IO.File.Copy("c:\\teltano\\synorel\\data\\doc.kml", dlg.FileName);
+                            System.IO.File.Copy(FILE, dlg.FileName);
                         }
 
                     }

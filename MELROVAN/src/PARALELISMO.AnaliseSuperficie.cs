@@ -432,6 +432,8 @@ namespace MELROVAN
                                                     PolylineVertex3d vertice3d = (PolylineVertex3d)tr.GetObject(vert, OpenMode.ForRead);
                                                     pointsB.Add(new Coordinate(vertice3d.Position.X, vertice3d.Position.Y));
                                                 }
+                                                // The border is closed the same way as the basin outline above.
+                                                pointsB.Add(pointsB[0]);
                                                 DotSpatial.Topology.Polygon poliBorda = new DotSpatial.Topology.Polygon(pointsB.ToArray());
                                                 // ClosestPoint gives the point of the border polygon
                                                 // nearest the collecting point, and the plan
