@@ -230,8 +230,11 @@ namespace Tests
             var none = new List<List<Coordinate>>();
             var noColours = new List<string>();
 
-            Dialogs.Run(() => SYNOREL.AE_WRITE_KMZ(kml, 32722, new List<List<Coordinate>> { Utm22S() }, none, none, none, none, new List<List<object>>(), none,
-                new List<string> { "ff0000ff" }, noColours, noColours, noColours, noColours, noColours, false));
+            Func<string, bool> write = file => SYNOREL.AE_WRITE_KMZ(file, 32722, new List<List<Coordinate>> { Utm22S() }, none, none, none, none, new List<List<object>>(), none,
+                new List<string> { "ff0000ff" }, noColours, noColours, noColours, noColours, noColours, false);
+            Dialogs.Run(() => write(kml));
+            // a folder that does not exist cannot take the file, which was reported as written all the same
+            Assert.False(write(Path.Combine(dir, "missing", "out.kml")));
 
             var spaced = SYNOREL.AE_READ_KML(kml, 32722);
             string text = File.ReadAllText(kml);

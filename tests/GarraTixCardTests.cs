@@ -105,6 +105,13 @@ namespace Tests
             Assert.Single(points);
             Near(points[0].geometry, 500500, 7000500);
             Assert.Contains("AGKID=CLI#FAZ#T1#00#FLG#Pedra", points[0].data);
+
+            // No to merging a card's TASKDATA, then a folder without one: the kept No cleaned a TASKDATA that is not there
+            Directory.CreateDirectory(Path.Combine(dir, "drive_c", "card", "TASKDATA"));
+            Directory.CreateDirectory(Path.Combine(dir, "drive_c", "other"));
+            o = Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Isoxml", "@ckbSelectAll=true", "@btnFolder", "@txtPath=c:\\card\\TASKDATA", "@btnOK", "@No",
+                "@btnFolder", "@txtPath=c:\\other", "@btnOK", "@btnOK", "@OK", "@btnCancel");
+            Assert.Contains("@JD_EXP_EXPORTACAO_OK", o);
         }
 
         [Fact]
@@ -203,6 +210,12 @@ namespace Tests
                 "{\"Latitude\":-27.10,\"Longitude\":-51.01},{\"Latitude\":-27.10,\"Longitude\":-51.00},{\"Latitude\":-27.09,\"Longitude\":-51.00}]]]}]}");
             Run("k60IMP", "@treeBrands=Trimble", "@btnFolder", "@txtPath=" + Path.Combine(dir, "agdata"), "@btnOK", "@tree=@NotDefinedName", "@btnOK", "@Yes");
             Assert.Contains("AGKID=@NotDefinedName#@NotDefinedName#T9#00#BEX#", Assert.Single(Drawn("FIELD_POLYGONS")).data);
+
+            // a field with no boundary and a tramline: the tramline was compared with the missing boundary
+            File.WriteAllText(tmx, "{\"Fields\":[{\"Key\":\"t8\",\"Name\":\"T8\",\"Landmarks\":[{\"Name\":\"TL\",\"Type\":\"Tramline\",\"Geometry\":" +
+                "{\"$type\":\"Trimble.Ag.FarmModel.Spatial.Polygon, Trimble.Ag.FarmModel\",\"$values\":[[{\"Latitude\":-27.10,\"Longitude\":-51.01},{\"Latitude\":-27.10,\"Longitude\":-51.00},{\"Latitude\":-27.09,\"Longitude\":-51.00}]]}}]}]}");
+            string o = Run("k60IMP", "@treeBrands=Trimble", "@btnFolder", "@txtPath=" + Path.Combine(dir, "agdata"), "@btnOK", "@tree=@NotDefinedName", "@btnOK", "@Yes");
+            Assert.DoesNotContain("[exception]", o);
         }
     }
 }

@@ -55,6 +55,9 @@ namespace Tests
             // a 2D multipolygon converts too
             var multi = new MultiPolygon { Polygons = { SquareWithHole(), new Polygon { OuterRing = Square(200, 0, 10) } } };
             Assert.Equal(9600 + 100, multi.To_NTS_Geometry().Area, 6);
+
+            // no features give an empty featureset; the first one's type was read regardless
+            Assert.Empty(new List<NetTopologySuite.Features.Feature>().To_Teltano_Featureset().Features);
         }
 
         [Fact]

@@ -179,6 +179,9 @@ namespace Tests
                     Assert.Equal(new[] { 20.0, 30, 40, 50, 60, 70, 80 }, All<Circle>(host).Select(c => Math.Round(c.Center.X)).OrderBy(x => x));
                     Assert.Equal("(setq LVIRGS nil)", File.ReadAllText(Path.Combine(data, "ltransfer.txt")).Trim());
                 }
+                // with no surface the index of the first one escaped the command's handler
+                using (var host = Start("_PLINE 90,50 10,50", "(setq DV 0.5)", "(setq R 2)"))
+                    Assert.DoesNotContain("[exception]", host.Run("k613845", "LAST"));
             });
         }
 
@@ -216,6 +219,8 @@ namespace Tests
                 var paths = All<Polyline>(host);
                 Assert.True(paths.Length > 1);
                 Assert.InRange(Grade(paths.Single(p => p.StartPoint == new Point3d(50, 50, 0)), 0), -0.51, -0.49);
+                // a start off the surface threw before the transaction's using, and out of the button's handler
+                Assert.DoesNotContain("[exception]", host.Run("SLOPES", "@btnControlado", "500,500"));
             }
         }
 

@@ -484,10 +484,13 @@ namespace Tests
         {
             using (var host = Start())
             {
-                host.Run("_PLINE 0,0 10,0", "_PLINE 0,5 10,5", "_ODTABLE R TAXA", "_OD C R 2.5", "(setq CAMPO \"taxa\")", "k4367x", "ALL");
+                // A real field has no text value, so its rate was lost.
+                host.Run("_PLINE 0,0 10,0", "_PLINE 0,5 10,5", "_PLINE 0,9 10,9", "_ODTABLE R TAXA", "_OD C R 2.5", "_ODTABLE N TAXA:REAL", "_OD D N 3.5",
+                         "(setq CAMPO \"taxa\")", "k4367x", "ALL");
                 var list = host.Run("_LIST");
                 Assert.Contains("xdata AGKFXR: (1040,2.5)", list);
-                Assert.Single(list.Split('\n'), l => l.Contains("AGKFXR"));
+                Assert.Contains("xdata AGKFXR: (1040,3.5)", list);
+                Assert.Equal(2, list.Split('\n').Count(l => l.Contains("AGKFXR")));
             }
         }
 

@@ -71,6 +71,14 @@ namespace Tests
                 Assert.Equal(3.0, Convert.ToDouble(doc.GetLispSymbol("DSV_IN")), 9);
                 Assert.Equal(1.0, Convert.ToDouble(doc.GetLispSymbol("AMO_FA")));
             }
+            using (var host = Start())
+            {
+                // out of reach at 50 only: 60 was counted by the line kept from 40 and again by the fence search
+                host.Run("(setq LAYPRO \"PRO\")", "(setq LAYEXE \"EXE\")", "_PLINE 0,0 100,0 LAYER=PRO THICKNESS=0.1",
+                         "_PLINE -5,0.5 45,0.5 50,8 55,0.5 105,0.5 LAYER=EXE THICKNESS=0.2");
+                host.Run("k46373", "@nrALCANCE_MAX=5", "@nrDESVIO_MAX=1", "@nrPASSO=10", "@btnOK");
+                Assert.Equal((10.0, 1.0), (Convert.ToDouble(host.Document.GetLispSymbol("AMO_AC")), Convert.ToDouble(host.Document.GetLispSymbol("AMO_FA"))));
+            }
         }
 
         [Fact]
@@ -114,6 +122,13 @@ namespace Tests
                 Assert.Equal(new[] { 30.0, 34.0 }, vinhaca.Select(p => Math.Round(p.Length, 9)));
                 Assert.All(vinhaca, p => Assert.Equal(3, p.ColorIndex));
             }
+            using (var host = Start())
+            {
+                // a joint folded back on itself has the |sin| of a straight one, so the hairpin was joined
+                host.Run("(setq NOM_LAY_PLANTIO \"PLANTIO\")", "(setq NOM_LAY_MATACAO \"MATACAO\")", "_PLINE 51,0 41,1 LAYER=PLANTIO", "_PLINE 40,0 50,0 LAYER=PLANTIO");
+                host.Run("K51N4464", "ALL", "@nrMAXDIS=5", "@nrMINANG=150", "@nrMAXLEN=100", "@nrMINLEN=15", "@btnOK");
+                Assert.Equal(2, All<Polyline>(host).Count(p => p.Layer == "VINHACA"));
+            }
         }
 
         [Fact]
@@ -145,6 +160,15 @@ namespace Tests
                 Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0), path.StartPoint);
                 Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(0, 20, 0), path.EndPoint);
                 Assert.Equal(10 + 10 + Math.PI * 5, path.Length, 1);
+            }
+            using (var host = Start())
+            {
+                // TIPO 2 at this steep angle becomes TIPO 1 after the radius check, and 2·RG under the gap gave a root of a negative
+                string row1 = Handle(host.Run("_PLINE 0,0 100,0")), row2 = Handle(host.Run("_PLINE 0,20 100,20")), border = Handle(host.Run("_PLINE -10,-50 -10,50"));
+                host.Run("mam", "@cbTipo=2", "@nrRG=5", "@nrESPT=1", "@btnOK", row1 + "@5,0", row2 + "@5,20", border + "@-10,10");
+                Assert.Equal(10 + 10 + Math.PI * 5, All<Polyline3d>(host).Single().Length, 1);
+                // a window instead of a pick has no pick point to read
+                Assert.DoesNotContain("[exception]", host.Run("mam", "@cbTipo=0", "@nrRG=5", "@nrESPT=1", "@btnOK", "W -1,-1 101,1", row2 + "@5,20", border + "@-10,10"));
             }
         }
 
@@ -228,6 +252,9 @@ namespace Tests
                 host.Run("@nomeArq=" + shp, "@btnCarregar", "@lcampos=PROD", "@passoLei=2", "@campoData=DATA");
                 var ate = (System.Windows.Forms.DateTimePicker)typeof(MELROVAN.Form1).GetField("dataATE", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
                 Assert.Equal(new DateTime(2020, 1, 3), ate.Value);
+                // adjusting to ranges with no number in them divided the palette by zero
+                Assert.DoesNotContain("[exception]", host.Run("@paletas=DEFAULT", "@chkAjustar=true", "@txtFaixas=;", "@btnFC"));
+                MELROVAN.Globais.FATAJU = 1;   // the adjusted colour step stays for the session's next map
             }
         }
     }

@@ -46,6 +46,11 @@ namespace Tests
                 Assert.Equal(new[] { 2.0, 4, 6, 8, 10 }, marks.Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
                 Assert.DoesNotContain(Polylines(host), p => p.Layer == "TEMP");
             }
+            using (var host = Start())
+            {
+                // A single polyline has no second one to read, and the command stopped on the index.
+                Assert.DoesNotContain("[exception]", host.Run("_LAYER TEMP", "_PLINE 0,0 10,0", "agkdesvp", "ALL", "2", "2"));
+            }
         }
 
         [Fact]
@@ -314,7 +319,8 @@ namespace Tests
                 System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "2;10;2\n");
                 using (var host = Start())
                 {
-                    var output = host.Run("_PLINE 0,0 10,0", "_PLINE 0,1 10,1", "agkespmin", "ALL");
+                    // A line across the fence is no neighbour: reading it as a polyline stopped the row with "Erro!".
+                    var output = host.Run("_PLINE 0,0 10,0", "_PLINE 0,1 10,1", "_LINE 5,-3 15,-3", "agkespmin", "ALL");
                     Assert.DoesNotContain("Erro!", output);
                     var marks = Polylines(host).Skip(2).ToArray();
                     Assert.Equal(new[] { 2.0, 4, 6, 8, 10 }, marks.Select(p => p.GetPoint2dAt(0).X).OrderBy(x => x).ToArray());
@@ -418,6 +424,13 @@ namespace Tests
                     // The other row's fence crosses a mark not yet committed, which AutoCAD's editor does not see.
                     var output = host.Run("_LAYER AGROCAD PLL", "_PLINE 0,3 100,6", "_PLINE 0,0 50,0 110,0", "anvetpar", "ALL");
                     Assert.Contains("(LEGENDESV 4 5 10 3 4 3 ", output);
+                }
+                using (var host = Start())
+                {
+                    // A neighbour only beside the last 35 units: extending it as well gave every station a crossing.
+                    host.Run("_LAYER AGROCAD PLL", "_PLINE 0,0 100,0", "_PLINE 65,3 100,3", "anvetpar", "ALL");
+                    var marks = Polylines(host).Where(p => p.Layer == "AGROCAD PLL" && Math.Abs(p.Length - 3) < 1e-9);
+                    Assert.Equal(new[] { 70.0, 80, 90, 100 }, marks.Select(p => Math.Round(p.GetPoint2dAt(0).X, 6)).OrderBy(x => x).ToArray());
                 }
             }
             finally

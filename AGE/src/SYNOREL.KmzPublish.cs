@@ -199,8 +199,8 @@ namespace AGE
                         if (dlg.FileName != "")
                         {
                             // File.Copy without an overwrite flag throws if the chosen file
-                            // already exists. The outer catch swallows that exception, so no copy
-                            // is made in that case.
+                            // already exists. The outer catch then returns false, and no copy is
+                            // made.
                             System.IO.File.Copy(FILE, dlg.FileName);
                         }
 
@@ -209,6 +209,7 @@ namespace AGE
             }
             catch
             {
+                return false;
             }
 
             return true;

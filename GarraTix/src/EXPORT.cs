@@ -2058,11 +2058,12 @@ namespace GarraTix
         /// When the chosen folder is a known device subfolder, its parent becomes the export root.
         /// Example: "E:\Card\GS3_2630" becomes "E:\Card". For TASKDATA and cn1 the user is asked
         /// whether to merge. Answering No sets _mergeISO false, and MergeOrCleanISOFolder then
-        /// deletes the existing TASKDATA files.
+        /// deletes the existing TASKDATA files; any other folder merges.
         /// </summary>
         private String TreatDisplayFolders(String folder)
         {
             String shortFolder = folder;
+            _mergeISO = true;
             if (folder.EndsWith("\\GS3_2630"))
             { // John Deere
                 // Profiles are read from the card folder before the path is shortened.

@@ -294,6 +294,7 @@ namespace GarraTix
                             Point pp = poly[0][0];
 
                             bool _contidoBoundary = false;
+                            if (field.Boundary != null)
                             foreach (Polygon pbnd in field.Boundary)
                             {
                                 Point pb = pbnd[0][0];

@@ -172,7 +172,7 @@ namespace MELROVAN
 
                 // The sort matters only for the count below, since the sorted array is not kept.
                 Array.Sort(arrResult);
-                Globais.FATAJU = Convert.ToInt16(Math.Truncate(Convert.ToDouble(Globais.EstaPaleta.Count() / Convert.ToInt16(arrResult.Count()))));
+                Globais.FATAJU = Convert.ToInt16(Math.Truncate(Convert.ToDouble(Globais.EstaPaleta.Count() / Math.Max(1, arrResult.Count()))));
 
             }
 

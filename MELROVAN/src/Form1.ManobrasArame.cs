@@ -77,7 +77,7 @@ namespace MELROVAN {
                     SelectionSet acSSPrompt = res1.Value;
 
                     PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
+                    if (ppso?.SelectionMethod == SelectionMethod.PickPoint) {
                         PickPointDescriptor ppd = ppso.PickPoint;
                         ids.Add(acSSPrompt[0].ObjectId);
                         ed.WriteMessage(ppd.PointOnLine.ToString());
@@ -101,7 +101,7 @@ namespace MELROVAN {
                     SelectionSet acSSPrompt = res2.Value;
 
                     PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
+                    if (ppso?.SelectionMethod == SelectionMethod.PickPoint) {
                         PickPointDescriptor ppd = ppso.PickPoint;
                         ids.Add(acSSPrompt[0].ObjectId);
                         ed.WriteMessage(ppd.PointOnLine.ToString());
@@ -124,7 +124,7 @@ namespace MELROVAN {
                     SelectionSet acSSPrompt = res3.Value;
 
                     PickPointSelectedObject ppso = acSSPrompt[0] as PickPointSelectedObject;
-                    if (ppso.SelectionMethod == SelectionMethod.PickPoint) {
+                    if (ppso?.SelectionMethod == SelectionMethod.PickPoint) {
                         PickPointDescriptor ppd = ppso.PickPoint;
                         ids.Add(acSSPrompt[0].ObjectId);
                         ed.WriteMessage(ppd.PointOnLine.ToString());
@@ -274,6 +274,10 @@ namespace MELROVAN {
                         double sen = (dist_pontos) / (idos[1].GetDistanceTo(idos[2]));
 
 
+                        if (TIPO == 2 && sen > 0.75) {
+                            TIPO = 1;
+                        }
+
                         if (TIPO == 0 || TIPO == 1) {
                             if (RG * 2 < dist_pontos) {
                                 TIPO = 4;
@@ -283,9 +287,6 @@ namespace MELROVAN {
 
 
 
-                        if (TIPO == 2 && sen > 0.75) {
-                            TIPO = 1;
-                        }
 
 
 

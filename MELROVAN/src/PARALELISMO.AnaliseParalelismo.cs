@@ -198,7 +198,7 @@ namespace MELROVAN
                                                 Point2d pe1 = PolarPoints(pt1, ang2, dInicial);
                                                 // Creates a short green helper segment, 0.2 long and
                                                 // perpendicular to the segment at the station. With
-                                                // ExtendBoth, its intersections act as an unbounded
+                                                // ExtendThis, its intersections act as an unbounded
                                                 // perpendicular through the station.
                                                 ObjectId OidE = CriaEstaca(PolarPoints(pe1, ang2 + (Math.PI / 2), 0.1), PolarPoints(pe1, ang2 - (Math.PI / 2), 0.1), Color.FromRgb(0, 255, 0), "AGROCAD PLL");
 
@@ -208,7 +208,7 @@ namespace MELROVAN
                                                     // IntersectWith adds to the collection, so each neighbour gets its own.
                                                     Point3dCollection p3dc = new Point3dCollection();
                                                     Polyline plF = OidF.GetObject(OpenMode.ForRead) as Polyline;
-                                                    plE.IntersectWith(plF, Intersect.ExtendBoth, p3dc, IntPtr.Zero, IntPtr.Zero);
+                                                    plE.IntersectWith(plF, Intersect.ExtendThis, p3dc, IntPtr.Zero, IntPtr.Zero);
                                                     foreach (Point3d p3d in p3dc)
                                                     {
                                                         // Only crossings farther than distTot and nearer

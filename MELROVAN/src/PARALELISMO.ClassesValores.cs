@@ -531,11 +531,11 @@ namespace MELROVAN
                                 }
                             }
                             // One commit covers all the recoloring. An exception that reaches the
-                            // outer catch aborts the transaction and undoes the colors, although
-                            // the totals are still returned.
+                            // outer catch aborts the transaction and undoes the colors, and no
+                            // totals are returned.
                             trans.Commit();
                         }
-                        catch { trans.Abort(); }
+                        catch { trans.Abort(); throw; }
                     }
                     // Splitting a string always yields at least one entry, so this branch runs
                     // every time the symbols were read.

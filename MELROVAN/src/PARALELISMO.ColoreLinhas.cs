@@ -500,10 +500,6 @@ namespace MELROVAN
             {
 
             }
-            finally
-            {
-                acCurDb.Dispose();
-            }
 
         }
 
@@ -551,10 +547,6 @@ namespace MELROVAN
             catch (Autodesk.AutoCAD.Runtime.Exception ex)
             {
 
-            }
-            finally
-            {
-                db.Dispose();
             }
 
         }

@@ -579,19 +579,16 @@ namespace MELROVAN {
 			double SLOPE_REF = -0.5;
 
 			Transaction acTrans = acDb.TransactionManager.StartTransaction();
-			TinSurface oSurface = acTrans.GetObject(surfaceId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as TinSurface;
-			// The triangle containing the clicked point's plan position becomes the first triangle
-			// of the trace.
-			TinSurfaceTriangle TRI = oSurface.FindTriangleAtXY(PT.X, PT.Y);
-			// TRIS must be reset before tracing because FluxoSlopeControlada uses it, across all
-			// recursive calls, to avoid entering a triangle twice; LLPTS is reset likewise before
-			// the run.
-			TRIS = new List<TinSurfaceTriangle>();
-			
-
-
 			using (acTrans) {
 				try {
+					TinSurface oSurface = acTrans.GetObject(surfaceId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as TinSurface;
+					// The triangle containing the clicked point's plan position becomes the first triangle
+					// of the trace.
+					TinSurfaceTriangle TRI = oSurface.FindTriangleAtXY(PT.X, PT.Y);
+					// TRIS must be reset before tracing because FluxoSlopeControlada uses it, across all
+					// recursive calls, to avoid entering a triangle twice; LLPTS is reset likewise before
+					// the run.
+					TRIS = new List<TinSurfaceTriangle>();
 					LLPTS = new List<Point2dCollection>();
 					Cursor.Current = Cursors.WaitCursor;
 
@@ -603,7 +600,7 @@ namespace MELROVAN {
 
 					Cursor.Current = Cursors.Default;
 					acTrans.Commit();
-				} catch (Autodesk.AutoCAD.Runtime.Exception ex) {
+				} catch (System.Exception ex) {
 					MessageBox.Show(ex.Message.ToString());
 					acTrans.Abort();
 				}

@@ -76,12 +76,12 @@ namespace MELROVAN
                     List<string> polycombinados = new List<string>() { };
                     string ph1 = ""; string ph2 = "";
 
-                    // The selection must hold at least two objects, since this indexing sits
-                    // before the try. The first object is sampled, the first two become the lines
-                    // tested for crossings, and any further objects are ignored.
+                    // The first object is sampled, the first two become the lines tested for
+                    // crossings, and any further objects are ignored. With a single object ph2
+                    // equals ph1, so no line is tested.
                     ObjectId ID_Poly1 = acSSPrompt.Value.GetObjectIds()[0];
                     ph1 = ID_Poly1.Handle.ToString();
-                    ph2 = acSSPrompt.Value.GetObjectIds()[1].Handle.ToString();
+                    ph2 = acSSPrompt.Value.GetObjectIds()[Math.Min(1, acSSPrompt.Value.Count - 1)].Handle.ToString();
 
                     DBObject obg = Trans.GetObject(ID_Poly1, OpenMode.ForRead);
                     Polyline Poline = (obg as Polyline);

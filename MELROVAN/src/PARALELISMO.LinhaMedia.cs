@@ -61,7 +61,6 @@ namespace MELROVAN
             if (psr.Status == PromptStatus.OK)
             {
                 SelectionSet ss = psr.Value;
-                Transaction tr = db.TransactionManager.StartTransaction();
                 PromptDistanceOptions pdo = new PromptDistanceOptions("\nDistância Máxima Entre linhas");
                 pdo.AllowNegative = false;
                 pdo.AllowZero = false;
@@ -75,6 +74,7 @@ namespace MELROVAN
                 {
                     double ALM = resultado.Value;
 
+                    Transaction tr = db.TransactionManager.StartTransaction();
                     using (tr)
                     {
                         try
@@ -260,7 +260,6 @@ namespace MELROVAN
             if (psr.Status == PromptStatus.OK)
             {
                 SelectionSet ss = psr.Value;
-                Transaction tr = db.TransactionManager.StartTransaction();
 
                 //Espaçamento de plantio defalt
                 int step = Convert.ToInt32(doc.GetLispSymbol("STEP").ToString());
@@ -282,6 +281,7 @@ namespace MELROVAN
                     {
                         EXTEND = true;
                     }
+                    Transaction tr = db.TransactionManager.StartTransaction();
                     using (tr)
                     {
                         try

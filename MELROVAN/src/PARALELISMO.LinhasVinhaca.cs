@@ -228,7 +228,8 @@ namespace MELROVAN
         public static List<List<DotSpatial.Topology.Coordinate>> CONNECTA_LINHAS(List<List<DotSpatial.Topology.Coordinate>> LLPTS, double MAXDIS, double MINANG, double MAXLEN)
         {
             // ANGL is π minus MINANG in radians. For example, MINANG of 150° gives π − 2.618 ≈
-            // 0.524. Each joint's |sin| is compared against this value.
+            // 0.524. Each joint's turn away from straight, π minus its angle, is compared against
+            // this value.
             double ANGL = Math.PI - MINANG;
             List<List<DotSpatial.Topology.Coordinate>> out_LLPTS = new List<List<DotSpatial.Topology.Coordinate>>();
             List<List<DotSpatial.Topology.Coordinate>> lpts_conj = new List<List<DotSpatial.Topology.Coordinate>>();
@@ -280,9 +281,9 @@ namespace MELROVAN
                                 // Both ends of the joint must pass the test. The included angle is
                                 // measured at each list's endpoint, between its neighbouring
                                 // vertex and the other list's end. For example, an angle of 170°
-                                // gives |sin| ≈ 0.174, which is below 0.524 and passes. An angle
-                                // of 90° gives 1 and fails.
-                                if (Math.Abs(Math.Sin(included_angle(pt_ot[1], pt_ot[0], pt_at[0]))) < ANGL && Math.Abs(Math.Sin(included_angle(pt_at[1], pt_at[0], pt_ot[0]))) < ANGL)
+                                // turns 0.174, which is below 0.524 and passes. An angle of 90°
+                                // turns 1.571, and a folded-back 10° turns 2.967; both fail.
+                                if (Math.PI - included_angle(pt_ot[1], pt_ot[0], pt_at[0]) < ANGL && Math.PI - included_angle(pt_at[1], pt_at[0], pt_ot[0]) < ANGL)
                                 {
                                     // Start meets start, so pt_ot is reversed in place and pt_at
                                     // is appended. The result runs from pt_ot's old end to pt_at's
@@ -304,7 +305,7 @@ namespace MELROVAN
                             {
                                 // pt_at's start meets pt_ot's end. The test uses pt_ot's last two
                                 // vertices and pt_at's first two.
-                                if (Math.Abs(Math.Sin(included_angle(pt_ot[pt_ot.Count - 2], pt_ot[pt_ot.Count - 1], pt_at[0]))) < ANGL && Math.Abs(Math.Sin(included_angle(pt_at[1], pt_at[0], pt_ot.Last()))) < ANGL)
+                                if (Math.PI - included_angle(pt_ot[pt_ot.Count - 2], pt_ot[pt_ot.Count - 1], pt_at[0]) < ANGL && Math.PI - included_angle(pt_at[1], pt_at[0], pt_ot.Last()) < ANGL)
                                 {
                                     // Here the order already runs through the joint, so pt_at is
                                     // appended to pt_ot without reversing either list.
@@ -321,7 +322,7 @@ namespace MELROVAN
                             {
                                 // pt_at's end meets pt_ot's start. The test uses pt_at's last two
                                 // vertices and pt_ot's first two.
-                                if (Math.Abs(Math.Sin(included_angle(pt_ot[1], pt_ot[0], pt_at.Last()))) < ANGL && Math.Abs(Math.Sin(included_angle(pt_at[pt_at.Count - 2], pt_at.Last(), pt_ot[0]))) < ANGL)
+                                if (Math.PI - included_angle(pt_ot[1], pt_ot[0], pt_at.Last()) < ANGL && Math.PI - included_angle(pt_at[pt_at.Count - 2], pt_at.Last(), pt_ot[0]) < ANGL)
                                 {
                                     // This time pt_at is the list that grows, by appending pt_ot,
                                     // and pt_at is added to the output.
@@ -338,7 +339,7 @@ namespace MELROVAN
                             {
                                 // End meets end, so both tests use the last two vertices of each
                                 // list.
-                                if (Math.Abs(Math.Sin(included_angle(pt_ot[pt_ot.Count - 2], pt_ot.Last(), pt_at.Last()))) < ANGL && Math.Abs(Math.Sin(included_angle(pt_at[pt_at.Count - 2], pt_at.Last(), pt_ot.Last()))) < ANGL)
+                                if (Math.PI - included_angle(pt_ot[pt_ot.Count - 2], pt_ot.Last(), pt_at.Last()) < ANGL && Math.PI - included_angle(pt_at[pt_at.Count - 2], pt_at.Last(), pt_ot.Last()) < ANGL)
                                 {
                                     // pt_ot is reversed so that its old end follows pt_at's end
                                     // directly.

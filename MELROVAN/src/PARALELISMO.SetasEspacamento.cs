@@ -338,6 +338,7 @@ namespace MELROVAN
                                                 foreach (ObjectId oid in lstOID)
                                                 {
                                                     Polyline plOuter = oid.GetObject(OpenMode.ForRead) as Polyline;
+                                                    if (plOuter == null) continue;
                                                     // ExtendThis treats the short stake as an unbounded
                                                     // line, so it meets a neighbour at any distance.
                                                     // Points go into pc2, which is shared across all

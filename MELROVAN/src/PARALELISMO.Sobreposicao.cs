@@ -685,6 +685,7 @@ namespace MELROVAN
                 {
                     // RES_DIF.shp is rewritten only when something matched; otherwise a file from
                     // an earlier run stays as it was.
+                    nResSets = (short)(nResSets + 1);
                     FeatureSetResult.SaveAs("c:\\teltano\\agrocad\\data\\RES_DIF.shp", true);
                 }
 

@@ -610,9 +610,11 @@ namespace MELROVAN
 
                         if (fieldString.ToUpper() == field.ToUpper())
                         {
-                            // StrValue is read whatever the field's type; the caller converts it
-                            // to a number.
+                            // Integer and real fields are formatted in the current culture, which
+                            // the caller's conversion to a number also uses.
                             RA = fieldValue.StrValue;
+                            if (fieldValue.Type == GIS.Constants.DataType.Integer) { RA = fieldValue.Int32Value.ToString(); }
+                            if (fieldValue.Type == GIS.Constants.DataType.Real) { RA = fieldValue.DoubleValue.ToString(); }
                         }
 
                     }

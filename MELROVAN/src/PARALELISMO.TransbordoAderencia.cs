@@ -419,6 +419,7 @@ namespace MELROVAN
                                         POL_ESTACA.IntersectWith(REJEITO, Intersect.OnBothOperands, IPONTOS, IntPtr.Zero, IntPtr.Zero);
                                         if (IPONTOS.Count > 0)
                                         {
+                                            REJEICAO = true;
                                             DIST_ESTACA = ATU.DistanceTo(IPONTOS[0]);
                                             if (DIST_ESTACA <= DESVIO_MAX)
                                             {
@@ -656,7 +657,7 @@ namespace MELROVAN
                         }
                         Tr.Commit();
                     }
-                    catch (Autodesk.AutoCAD.Runtime.Exception e)
+                    catch (System.Exception e)
                     {
                         System.Windows.Forms.MessageBox.Show(e.Message.ToString());
                         Tr.Abort();

@@ -159,8 +159,8 @@ namespace Teltano.GeoAPI {
             if (fsl == null)
                 return null;
             // The featureset's geometry type comes from the first feature only. An empty list
-            // throws here.
-            var featureset = new Featureset(GetGeoType(fsl[0].Geometry.OgcGeometryType));
+            // gives an empty featureset of unspecified type.
+            var featureset = new Featureset(fsl.Count > 0 ? GetGeoType(fsl[0].Geometry.OgcGeometryType) : GeometryType.Unspecified);
             foreach (var singlefsl in fsl) {
                 // A feature that throws is skipped. A feature that converts to null is still
                 // passed to AddFeature.
