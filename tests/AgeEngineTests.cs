@@ -238,6 +238,8 @@ namespace Tests
 
             var spaced = SYNOREL.AE_READ_KML(kml, 32722);
             string text = File.ReadAllText(kml);
+            // the field's outline colour went to the fill style alone, so its line took the default
+            Assert.Matches(@"<LineStyle>\s*<color> ff0000ff </color>", text);
             int a = text.IndexOf("<coordinates>") + "<coordinates>".Length, b = text.IndexOf("</coordinates>");
             string lined = Path.Combine(dir, "lined.kml");
             File.WriteAllText(lined, text.Substring(0, a) + "\n" + string.Join("\n", text.Substring(a, b - a).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)) + "\n" + text.Substring(b));

@@ -112,6 +112,13 @@ namespace Tests
             o = Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Isoxml", "@ckbSelectAll=true", "@btnFolder", "@txtPath=c:\\card\\TASKDATA", "@btnOK", "@No",
                 "@btnFolder", "@txtPath=c:\\other", "@btnOK", "@btnOK", "@OK", "@btnCancel");
             Assert.Contains("@JD_EXP_EXPORTACAO_OK", o);
+
+            // a card folder named in lower case was not found in its own path
+            Directory.CreateDirectory(Path.Combine(dir, "drive_c", "card", "taskdata"));
+            o = Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Isoxml", "@ckbSelectAll=true", "@btnFolder", "@txtPath=c:\\card\\taskdata", "@btnOK", "@Yes",
+                "@btnOK", "@OK", "@btnCancel");
+            Assert.DoesNotContain("[exception]", o);
+            Assert.Contains("@JD_EXP_EXPORTACAO_OK", o);
         }
 
         [Fact]

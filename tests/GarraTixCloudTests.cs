@@ -104,6 +104,13 @@ namespace Tests
             string o = Run("k60IMP", "@treeBrands=Trimble (TAS)", "@tree=+T1", "@tree=(@Trimble_obj_Boundary)", "@tree=(AB) AB1", "@btnOK", "@Yes", "_LIST");
             Assert.Matches(@"LWPOLYLINE layer=FIELD_POLYGONS .*vertices=5 .*\n.*\n.*AGKID=CLI#FAZ#T1#00#BEX#Limite", o);
             Assert.Matches(@"LWPOLYLINE layer=FIELD_LINES .*vertices=2 .*\n.*\n.*AGKID=CLI#FAZ#T1#00#LAB#AB1", o);
+
+            // a sample reading whose key the operation's sensors do not list ended the operation's import
+            Write("cropzones", "[{Id:'z1',FieldId:'t1',Name:'Safra'}]");
+            Write("fieldoperations", "[{Id:'o1',Name:'Plantio',CropZoneId:'z1',OperationType:'Planting',Sensors:[{Key:'speed',Unit:'meters per second'}]," +
+                "Samples:[{CreatedAt:'2026-01-02T00:00:00Z',Geometry:{Type:'Polygon',Coordinates:[[[-51,-27],[-50.999,-27],[-50.999,-26.999],[-51,-27]]]},SensorValues:[{Key:'speed',Value:2.5},{Key:'rate',Value:3}]}]}]");
+            o = Run("k60IMP", "@treeBrands=Trimble (TAS)", "@tree=+T1", "@tree=T1", "@btnOK", "@Yes", "_LIST");
+            Assert.Matches(@"NAME=Plantio, .*speed=9, rate=3", o);
         }
 
         /// <summary>A drawing with field T1 of CLI / FAZ classified the legacy way: a boundary and an AB line.</summary>

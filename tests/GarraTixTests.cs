@@ -113,12 +113,20 @@ namespace Tests
         {
             // "MyAgData" ends like a Trimble AgData folder but is none: the export goes into it, not into its parent;
             // a path over 100 characters is reached through a mapped drive letter
+            foreach (var (y, name) in new[] { (7000300, "A"), (7000400, "B") })
+            {
+                string drawn = Run("_PLINE 500100," + y + " 500900," + y);
+                GarraTixDrawing.Classify(host, drawn, "CLI#FAZ#T1#" + name + "#ADA");
+                Run("_XDATA " + drawn.Trim().Split('\n').Last().Trim() + " AGKGROUP 1000,1");
+            }
             Farm();
             string outDir = Path.Combine(dir, new string('x', 90), "MyAgData");
             Directory.CreateDirectory(outDir);
             Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Shapefile @Generic", "@ckbSelectAll=true", "@btnFolder", "@txtPath=" + outDir, "@btnOK",
                 "@btnOK", "@OK", "@btnCancel");
             Assert.True(File.Exists(Path.Combine(outDir, "CLI#FAZ#T1#Boundary.shp")));
+            // two names in one adaptive group: each name's node held the whole group, so both curves went out twice
+            Assert.Equal(2, DotSpatial.Data.FeatureSet.Open(Path.Combine(outDir, "CLI#FAZ#T1#LineFeature.shp")).Features.Count);
         }
 
         [Fact]

@@ -58,6 +58,11 @@ namespace Tests
 
             // no features give an empty featureset; the first one's type was read regardless
             Assert.Empty(new List<NetTopologySuite.Features.Feature>().To_Teltano_Featureset().Features);
+
+            // a null attribute value turned the whole feature into null
+            var table = new NetTopologySuite.Features.AttributesTable();
+            table.Add("NAME", null);
+            Assert.Null(new NetTopologySuite.Features.Feature(nts, table).To_Teltano_Feature().GetAttribute("NAME").Value);
         }
 
         [Fact]

@@ -188,6 +188,8 @@ namespace Tests
                 string data = Path.Combine(root, "agrocad", "data");
                 Shp(Path.Combine(data, "in.shp"), false, Box(0, 0, 10, 10), Box(2, 2, 4, 4), Box(3, 3, 5, 5),
                     new double[] { 8, 1, 12, 1, 12, 9, 8, 9, 8, 7, 11, 7, 11, 3, 8, 3 });
+                // A cancelled prompt handed no path to the shapefile reader, which threw.
+                using (var host = Start()) Assert.DoesNotContain("[exception]", host.Run("k051", "ESC"));
                 using (var host = Start()) host.Run("k051", Path.Combine(data, "in.shp"));
                 Assert.Equal(new[] { 3, 128, 9, 100, 100.0 }, File.ReadAllLines(Path.Combine(data, "ltransfer.txt")).Select(double.Parse).ToArray());
                 Assert.Single(DotSpatial.Data.FeatureSet.Open(Path.Combine(data, "RES_COI.shp")).Features);
@@ -264,6 +266,10 @@ namespace Tests
                 host.Run("_BLOCK COTA ID Z", "_INSERT COTA 10,20 ID=1 Z=12,5", "k3156", "ALL", "1", "1", "N");
                 Assert.Equal(12.5, Entities(host).OfType<BlockReference>().Single().Position.Z);
                 Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(10, 20, 12.5), Entities(host).OfType<DBPoint>().Single().Position);
+                // A field number that is not a number escaped the command unreported.
+                var output = host.Run("k3156", "ALL", "Z", "1", "N");
+                Assert.Contains("Exception: ", output);
+                Assert.DoesNotContain("[exception]", output);
             }
         }
 
@@ -288,6 +294,9 @@ namespace Tests
                 var blocks = Entities(host).OfType<BlockReference>().ToArray();
                 Assert.Equal(new[] { 3.0, 1 }, blocks.Select(b => b.ScaleFactors.X).ToArray());
                 Assert.Contains("attribute COD=\"7\"", host.Run("_LIST"));
+                // A left-justified attribute one unit below the insertion point was left where it stood.
+                using (var tr = host.Database.TransactionManager.StartTransaction())
+                    Assert.Equal(new Autodesk.AutoCAD.Geometry.Point3d(50, 47, 0), ((AttributeReference)tr.GetObject(blocks[0].AttributeCollection[0], OpenMode.ForRead)).Position);
             }
         }
 
@@ -640,6 +649,13 @@ namespace Tests
                 host.Run("_BLOCK AREA_DE_TALHAO COD", "_PLINE 0,0 100,0 100,100 70,100 70,30 30,30 30,100 0,100 CLOSE", "_INSERT AREA_DE_TALHAO 15,15 COD=T1",
                          "_PLINE -10,20 110,20", "_PLINE -10,60 110,60", "(setq LRG 2)", "k5034r14r6", "E", "LAST 2", "500,500");
                 Assert.Contains("| T1 | 2 | 160.06 | 2.00 | 0.0320 | 80.03 | 0.0160 |", host.Run("_LIST"));
+            }
+            using (var host = Start())
+            {
+                // A code that names two outlines put its row in the table twice.
+                host.Run("_BLOCK AREA_DE_TALHAO COD", "_PLINE 0,0 100,0 100,100 0,100 CLOSE", "_INSERT AREA_DE_TALHAO 15,15 COD=T1", "_PLINE 200,0 300,0 300,100 200,100 CLOSE",
+                         "_INSERT AREA_DE_TALHAO 215,15 COD=T1", "_PLINE -10,20 110,20", "_PLINE -10,60 110,60", "(setq LRG 2)", "k5034r14r6", "W -5,-5 320,120", "LAST 2", "500,500");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(host.Run("_LIST"), @"\| T1 \|"));
             }
         }
 

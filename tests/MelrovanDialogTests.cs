@@ -93,6 +93,8 @@ namespace Tests
                          "k349340", "@cbOperacao=restore_elevations", "@txtArquivo=" + from, "@btnOK",
                          "k349340", "@cbOperacao=save_elevations", "@txtArquivo=" + to, "@btnOK");
                 Assert.Equal(ranges.Replace("\n", Environment.NewLine), File.ReadAllText(to));
+                // A file that cannot be written was given up without a word.
+                Assert.Contains("[MessageBox]", host.Run("k349340", "@cbOperacao=save_elevations", "@txtArquivo=" + Path.Combine(dir, "missing", "saved.elv"), "@btnOK"));
             }
         }
 

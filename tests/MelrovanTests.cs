@@ -184,6 +184,15 @@ namespace Tests
                 Assert.Equal(("MANOBRAS", 4, 20.0), (joined.Layer, joined.NumberOfVertices, joined.Length));
                 Assert.Single(Entities(host).OfType<Line>());
             }
+            using (var host = Start())
+            {
+                // A cancelled distance was taken as 0, and every polyline was still moved to the layer alone.
+                host.Run("_LAYER MANOBRAS", "(setq NOM_LAY_MANOBRAS \"MANOBRAS\")", "_PLINE 0,0 10,0", "_PLINE 10.5,0 20,0", "_PLINE 20.5,0 30,0", "lpo", "ALL", "10", "ESC");
+                Assert.All(Polylines(host), p => Assert.Equal("0", p.Layer));
+                // The middle one, joined as the first one's partner, was joined to the last one as well.
+                host.Run("lpo", "ALL", "10", "2");
+                Assert.Equal(new[] { 9.5, 20 }, Polylines(host).Select(p => p.Length).OrderBy(l => l));
+            }
         }
 
         [Fact]
@@ -290,6 +299,13 @@ namespace Tests
                 Assert.Equal(("TRACKS", true), (track.Layer, track.Closed));
                 Assert.InRange(track.Area, 52, 40 + Math.PI * 4);
                 Assert.Contains("(1000,0#S#-501#TRACKS)", host.Run("_LIST"));
+            }
+            using (var host = Start())
+            {
+                // A closed polyline's closing side was left out, so the track had no inner corner at 1,1.
+                host.Run("_LAYER TRACKS", "(setq RSEG 2)", "_PLINE 0,0 10,0 10,10 0,10 CLOSE", "k7r4c0", "ALL");
+                var track = Polylines(host).Single();
+                Assert.Contains(Enumerable.Range(0, track.NumberOfVertices).Select(track.GetPoint2dAt), p => Math.Abs(p.X - 1) < 1e-6 && Math.Abs(p.Y - 1) < 1e-6);
             }
         }
 
@@ -427,11 +443,22 @@ namespace Tests
                 }
                 using (var host = Start())
                 {
-                    // A neighbour only beside the last 35 units: extending it as well gave every station a crossing.
-                    host.Run("_LAYER AGROCAD PLL", "_PLINE 0,0 100,0", "_PLINE 65,3 100,3", "anvetpar", "ALL");
+                    // A neighbour only beside 30 units mid-row: extending it as well gave every station a crossing.
+                    // A two-vertex row's fence stood at its end, not its midpoint, so only the short one found the pair.
+                    host.Run("_LAYER AGROCAD PLL", "_PLINE 0,0 100,0", "_PLINE 45,3 75,3", "anvetpar", "ALL");
                     var marks = Polylines(host).Where(p => p.Layer == "AGROCAD PLL" && Math.Abs(p.Length - 3) < 1e-9);
-                    Assert.Equal(new[] { 70.0, 80, 90, 100 }, marks.Select(p => Math.Round(p.GetPoint2dAt(0).X, 6)).OrderBy(x => x).ToArray());
+                    Assert.Equal(new[] { 50.0, 60, 70 }, marks.Select(p => Math.Round(p.GetPoint2dAt(0).X, 6)).OrderBy(x => x).ToArray());
                 }
+                // Under a decimal comma the legend's numbers reached LISP as "4,5".
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
+                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "agrocad", "data", "agkpllism.txt"), "4,5;5;10;8;0,5\n");
+                try
+                {
+                    using (var host = Start())
+                        Assert.Contains("(LEGENDESV 4.5 5 10 0 10 10 90 )", host.Run("_LAYER AGROCAD PLL", "_PLINE 0,3 100,3", "_PLINE 0,0 100,0", "_PLINE 0,9 100,9", "anvetpar", "ALL"));
+                }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             }
             finally
             {

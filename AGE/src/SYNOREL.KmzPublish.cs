@@ -295,6 +295,7 @@ namespace AGE
             kmlfile.WriteLine("<name> " + NAME + " </name>");
             kmlfile.WriteLine("<Style>");
             kmlfile.WriteLine("<LineStyle>");
+            kmlfile.WriteLine("<color> " + COLORLINE + " </color>");
             kmlfile.WriteLine("<width> " + WIDTH.ToString("0") + " </width>");
             kmlfile.WriteLine("</LineStyle>");
             kmlfile.WriteLine("<PolyStyle>");

@@ -922,7 +922,7 @@ namespace GarraTix
                             // When a group has more than one distinct name, the entry with the
                             // default curve label is hidden. For example, a group with "A" and the
                             // default label shows only "A". The compare ignores case.
-                            if ((LCurvesUnique.Count > 1) & (adapt.Name.ToUpperInvariant() == AGK_Translation_Loader.I18n.TXT("@JD_EXP_CURVA").ToUpperInvariant()))
+                            if ((LCurvesUnique.Count > 1) && (adapt.Name?.ToUpperInvariant() == AGK_Translation_Loader.I18n.TXT("@JD_EXP_CURVA").ToUpperInvariant()))
                                 continue;
 
                             String name = !String.IsNullOrEmpty(adapt.Name)
@@ -1401,7 +1401,7 @@ namespace GarraTix
                             List<Field> LNewFieldsByFarm = item.ToList();
                             String farmFolder = Path.Combine(_mappedFolder, IO.RemoveInvalidFilenameChars(item.Key));
                             _ok = CNH_EXPORT.ExportCN1(secret, farmFolder, ckbSegmenta.Checked,
-                                distancia: 15, LNewFieldsByFarm);
+                                distancia: 15, LNewFieldsByFarm, _productType);
                             if (farmFolder.EndsWith("cn1", StringComparison.InvariantCultureIgnoreCase))
                                 farmFolder = farmFolder.Substring(0, farmFolder.LastIndexOf("\\"));
                             MergeOrCleanISOFolder(farmFolder);
@@ -1980,8 +1980,9 @@ namespace GarraTix
                             field.FieldName = LField3[2];
                         }
                         // Each level-2 Tag holds the whole group list built in PopulateTree, not
-                        // only the curves that carry the node's name.
-                        field.Adaptives.AddRange((List<AdaptiveCurve>)node.Tag);
+                        // only the curves that carry the node's name, so a group checked under
+                        // two names adds its curves once.
+                        field.Adaptives.AddRange(((List<AdaptiveCurve>)node.Tag).Where(x => !field.Adaptives.Contains(x)));
                         break;
                 }
             }
@@ -2087,7 +2088,7 @@ namespace GarraTix
                     _mergeISO = false;
                 else
                     _mergeISO = true;
-                shortFolder = folder.Substring(0, folder.LastIndexOf("\\TASKDATA"));
+                shortFolder = folder.Substring(0, folder.LastIndexOf("\\TASKDATA", StringComparison.InvariantCultureIgnoreCase));
             }
             else if (folder.EndsWith("cn1", StringComparison.InvariantCultureIgnoreCase))
             { // CNH

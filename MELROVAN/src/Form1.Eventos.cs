@@ -486,8 +486,8 @@ namespace MELROVAN
             int itemIndex = info.Item.Index;
             int subItemIndex = info.Item.SubItems.IndexOf(info.SubItem);
 
-            // Determine what item was double-clicked.
-            string selectedText = info.Item.SubItems[subItemIndex].Text;
+            // Determine what item was double-clicked; none beyond the last column.
+            string selectedText = info.SubItem?.Text;
 
             // Sub-item 3 holds the range colour. Only its background is changed, and other columns
             // ignore the double-click.

@@ -139,13 +139,12 @@ namespace MELROVAN
                                             p2 = pl.GetPoint2dAt((n / 2) + 1);
                                             break;
                                     }
-                                    // The fence is centred on vertex n/2, runs perpendicular to
-                                    // that direction, and reaches Rtermin to each side, so Rtermin
-                                    // 8 gives a 16-unit fence. For n=2 the centre is the end
-                                    // vertex, not the midpoint.
+                                    // The fence is centred on p1 (vertex n/2, or the midpoint
+                                    // for n=2), runs perpendicular to that direction, and reaches
+                                    // Rtermin to each side, so Rtermin 8 gives a 16-unit fence.
                                     double ang = Math.Atan2(p1.Y - p2.Y, p1.X - p2.X);
-                                    Point2d meioE = PolarPoints(pl.GetPoint2dAt(n / 2), ang + (Math.PI / 2), Rtermin);
-                                    Point2d meioD = PolarPoints(pl.GetPoint2dAt(n / 2), ang - (Math.PI / 2), Rtermin);
+                                    Point2d meioE = PolarPoints(p1, ang + (Math.PI / 2), Rtermin);
+                                    Point2d meioD = PolarPoints(p1, ang - (Math.PI / 2), Rtermin);
 
                                     p3dCol = new Point3dCollection();
                                     p3dCol.Add(new Point3d(meioE.X, meioE.Y, 0));
@@ -296,9 +295,10 @@ namespace MELROVAN
                 }
 
                 // Queues a LISP call to LEGENDESV with Rmax, Rmin, di, f, fterm, femax and fem, in
-                // that order, which runs once the command returns. The numbers are formatted by
-                // ToString in the current culture.
-                AcadApp.DocumentManager.MdiActiveDocument.SendStringToExecute("(LEGENDESV " + Rmax.ToString() + " " + Rmin.ToString() + " " + di.ToString() + " " + f.ToString() + " " + fterm.ToString() + " " + femax.ToString() + " " + fem.ToString() + " ) ", false, true, false);
+                // that order, which runs once the command returns. The numbers are formatted in
+                // the invariant culture, so LISP reads a decimal point and not a list separator.
+                System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+                AcadApp.DocumentManager.MdiActiveDocument.SendStringToExecute("(LEGENDESV " + Rmax.ToString(inv) + " " + Rmin.ToString(inv) + " " + di.ToString(inv) + " " + f.ToString(inv) + " " + fterm.ToString(inv) + " " + femax.ToString(inv) + " " + fem.ToString(inv) + " ) ", false, true, false);
                 }
                 finally
                 {

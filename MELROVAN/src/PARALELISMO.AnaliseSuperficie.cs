@@ -42,7 +42,7 @@ namespace MELROVAN
                     {
                         ObjectId suf = cDoc.GetSurfaceIds()[0];
                         // The as cast yields null for a surface that is not a TIN surface; the
-                        // next line then throws, and the catch aborts without telling the user.
+                        // next line then throws, and the catch shows the message and aborts.
                         TinSurface SUPERF = TR.GetObject(suf, OpenMode.ForRead) as TinSurface;
                         SurfaceAnalysisSlopeData[] SLOPE = SUPERF.Analysis.GetSlopeData();
                         // An empty range array means no slope analysis has been set up, so no file
@@ -74,8 +74,9 @@ namespace MELROVAN
                         // transaction.
                         TR.Commit();
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
+                        _ = MessageBox.Show(ex.Message);
                         TR.Abort();
                     }
                 }
@@ -123,7 +124,7 @@ namespace MELROVAN
                         }
                         TR.Commit();
                     }
-                    catch { TR.Abort(); }
+                    catch (System.Exception ex) { _ = MessageBox.Show(ex.Message); TR.Abort(); }
                 }
             }
             else

@@ -306,16 +306,18 @@ namespace MELROVAN
                                             // The text height grows by the same factor as the
                                             // block.
                                             obj.Height = obj.Height * fatorescala;
-                                            // The attribute's vertical distance from the insertion
-                                            // point is stretched by the factor; for example, block
-                                            // Y 100, attribute Y 103 and factor 2 give 106.
-                                            // Position is read before the alignment point is set
-                                            // below.
-                                            var newY = objeto.Position.Y + (obj.Position.Y - objeto.Position.Y) * fatorescala;
-                                            // The attribute's alignment point is placed at the
-                                            // block's X and at Z 0, whatever its horizontal offset
-                                            // from the block was.
-                                            obj.AlignmentPoint = new Point3d(objeto.Position.X, newY, 0);
+                                            // The attribute's distance from the insertion point is
+                                            // stretched by the factor on both axes; for example,
+                                            // block at (100, 100), attribute at (101, 103) and
+                                            // factor 2 give (102, 106), at Z 0. Left-justified text
+                                            // is placed by its position, other justifications by
+                                            // their alignment point.
+                                            bool esquerda = obj.HorizontalMode == TextHorizontalMode.TextLeft && obj.VerticalMode == TextVerticalMode.TextBase;
+                                            Point3d atual = esquerda ? obj.Position : obj.AlignmentPoint;
+                                            var newX = objeto.Position.X + (atual.X - objeto.Position.X) * fatorescala;
+                                            var newY = objeto.Position.Y + (atual.Y - objeto.Position.Y) * fatorescala;
+                                            if (esquerda) obj.Position = new Point3d(newX, newY, 0);
+                                            else obj.AlignmentPoint = new Point3d(newX, newY, 0);
                                         }
                                     }
                                 }

@@ -298,8 +298,9 @@ namespace MELROVAN
                                     foreach(TAB_SOMA tab in TSM)
                                     {
                                         // Codes are matched case-insensitively by upper-casing
-                                        // both.
-                                        if(tab.COD.ToUpper() == talhao.ToUpper())
+                                        // both. A code that names several plots, or differs only
+                                        // by case, still adds each entry once.
+                                        if(tab.COD.ToUpper() == talhao.ToUpper() && !LISTAORDENADA.Contains(tab))
                                         {
                                             LISTAORDENADA.Add(tab);
                                         }

@@ -67,6 +67,7 @@ namespace MELROVAN
             pStrOpts.AllowSpaces = false;
 
             PromptResult pStrRes = acDoc.Editor.GetString(pStrOpts);
+            if (pStrRes.Status != PromptStatus.OK) return;
             string nrAcesso = pStrRes.StringResult;
 
             Cursor.Current = Cursors.WaitCursor;

@@ -425,6 +425,9 @@ namespace MELROVAN
                                     Point3d pol = pl.GetPoint3dAt(r);
                                     lc.Add(new Coordinate(pol.X, pol.Y));
                                 }
+                                // A closed polyline repeats its first vertex, so the closing
+                                // segment is buffered too.
+                                if (pl.Closed && lc.Count > 1) lc.Add(lc[0]);
                                 if (lc.Count > 1)
                                 {
                                     // Buffering by half of RSEG gives a total width of RSEG. A

@@ -757,10 +757,11 @@ namespace MELROVAN
                             System.Windows.Forms.MessageBox.Show("É preciso configurar o mapa temático antes de salvar");
                         acTrans.Commit();
                     }
-                    catch
+                    catch (System.Exception ex)
                     {
-                        // Any exception, including a failure to open FILE, ends here silently
-                        // without any message.
+                        // Any exception, including a failure to open FILE, ends here with its
+                        // message.
+                        System.Windows.Forms.MessageBox.Show(ex.Message);
                         acTrans.Abort();
                     }
                 }

@@ -241,7 +241,7 @@ namespace MELROVAN {
 					AttributeCollection attCol = br.AttributeCollection;
 					// SEL is used as a zero-based index into the block's attributes; "0" picks the
 					// first one. Text that is not a number throws outside the per-block try, and
-					// the outer catch handles only AutoCAD exceptions.
+					// the outer catch reports it; nothing is applied.
 					AttributeReference attRef = (AttributeReference)tran.GetObject(attCol[Convert.ToInt16(SEL)], OpenMode.ForRead);
 
 					// Per-block guard: a failed parse or point creation is swallowed and the loop
@@ -274,9 +274,8 @@ namespace MELROVAN {
 					btr.Dispose();
 				}
 				tran.Commit();
-			} catch (Autodesk.AutoCAD.Runtime.Exception ex) {
-				// Only AutoCAD runtime exceptions are reported here; other exception types pass on
-				// to the caller after the finally block runs.
+			} catch (System.Exception ex) {
+				// Any exception is reported here, and the transaction is disposed uncommitted.
 				ed.WriteMessage("Exception: " + ex.Message);
 			} finally {
 				tran.Dispose();
@@ -411,7 +410,9 @@ namespace MELROVAN {
 						// The answer is read in degrees and turned into a lower bound in radians:
 						// an entry of 10 gives π − 10π/180, about 2.967 rad (170°), which both end
 						// angles of a pair must reach.
-						double Grau = doc.Editor.GetDistance(ang).Value;
+						PromptDoubleResult resGrau = doc.Editor.GetDistance(ang);
+						if (resGrau.Status != PromptStatus.OK) return;
+						double Grau = resGrau.Value;
 						//transformação em rad
 						Grau = Math.PI - (Grau / 180) * Math.PI;
 
@@ -423,7 +424,9 @@ namespace MELROVAN {
 
 						// Ends must be strictly closer than this value; a gap equal to it does not
 						// join.
-						double distmax = doc.Editor.GetDistance(Dist).Value;
+						PromptDoubleResult resDist = doc.Editor.GetDistance(Dist);
+						if (resDist.Status != PromptStatus.OK) return;
+						double distmax = resDist.Value;
 
 						// Ids already copied, alone or as part of a joined pair; the inner loop
 						// skips them as partners, and the single-copy branch skips them too.
@@ -614,8 +617,9 @@ namespace MELROVAN {
 								}
 								// If the gap equalled more than one of a, b, c1 and d, only the
 								// first matching case in that order was tested; its angles failing
-								// ruled the partner out without trying the other ends.
-								if (juntar_novo) {
+								// ruled the partner out without trying the other ends. A polyline
+								// already copied as an earlier one's partner is not joined again.
+								if (juntar_novo && !retirar.Contains(acObjId)) {
 
 									// Start to start: this polyline is reversed so that its start
 									// comes last and meets the partner's start, and the partner

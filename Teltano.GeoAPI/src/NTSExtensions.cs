@@ -135,9 +135,8 @@ namespace Teltano.GeoAPI {
                 object[] fieldsValues = feature_NTS.Attributes.GetValues();
                 for (int i = 0; i < fieldNames.Length; i++) {
                     // Values of type DBNull, which is how missing values read from tables appear,
-                    // take a separate branch from real values. A null value in the table throws on
-                    // GetType, and the catch then returns null for the whole feature.
-                    if (fieldsValues[i].GetType() != typeof(System.DBNull)) {
+                    // take a separate branch from real values. A null value is kept as null.
+                    if (!(fieldsValues[i] is System.DBNull)) {
                         featureTec.Attributes.Add(new Attribute(fieldNames[i], fieldsValues[i]));
                     } else {
                         featureTec.Attributes.Add(new Attribute(fieldNames[i], fieldsValues[i].GetType()));

@@ -97,9 +97,9 @@ namespace Teltano.Shapefile
 
                         NewfeatureSet.CopyTableSchema(featureSet);
 
-                        // Only shapes that have a matching attribute row are rebuilt. For example,
-                        // 120 shapes and 100 rows give TOT = 100, and the last 20 shapes are
-                        // dropped.
+                        // TOT is the number of shapes that have a matching attribute row. For
+                        // example, 120 shapes and 100 rows give TOT = 100. Polygons and points
+                        // rebuild every shape; those beyond the rows get empty attributes.
                         int TOT = 0;
                         if (featureSet.ShapeIndices.Count > featureSet.DataTable.Rows.Count)
                         {
@@ -114,7 +114,7 @@ namespace Teltano.Shapefile
                             //Polygons
                             case FeatureType.Polygon:
                                 {
-                                    for (int i = 0; i < TOT; i++)
+                                    for (int i = 0; i < featureSet.ShapeIndices.Count; i++)
                                     {
                                         ShapeRange shape = featureSet.ShapeIndices[i];
                                         List<Polygon> polys = new List<Polygon>();
@@ -237,7 +237,7 @@ namespace Teltano.Shapefile
                                 }
                             case FeatureType.Point:
                                 {
-                                    for (int i = 0; i < TOT; i++)
+                                    for (int i = 0; i < featureSet.ShapeIndices.Count; i++)
                                     {
                                         ShapeRange shape = featureSet.ShapeIndices[i];
 

@@ -424,6 +424,8 @@ namespace Autodesk.AutoCAD.EditorInput
         string Ask(string prompt)
         {
             string p = (prompt ?? "").TrimStart('\n');
+            // Under a modal dialog the user cannot reach the drawing unless the dialog started a user interaction.
+            if (interactions == 0 && Session.Current.Dialogs.ModalShown) { Session.Current.Write("\n" + p + "*Cancel* (a modal dialog covers the drawing)"); return null; }
             string line = Session.Current.ReadAnswer(p);
             if (line == null) { Session.Current.Write("\n" + p + "*Cancel*"); return null; }
             Session.Current.Write("\n" + p + line);

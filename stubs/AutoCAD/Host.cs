@@ -396,6 +396,8 @@ namespace Autodesk.AutoCAD.Host
         internal void ShowModeless(Form f) { f.Show(); Application.DoEvents(); }
 
         static bool IsMessageBox(Form f) => f.GetType().Name.Contains("MessageBox");
+        /// <summary>A modal dialog other than a message box is up and covers the drawing.</summary>
+        internal bool ModalShown => TopForm() is Form f && f.Modal && !IsMessageBox(f);
         static string Name(Form f) => IsMessageBox(f) ? "MessageBox" : f.GetType().Name;
 
         internal Form TopForm()

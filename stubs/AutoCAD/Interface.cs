@@ -1,4 +1,4 @@
-// Stands in for AutoCAD's user-interface services the plug-ins call: Internal.Utils, the UI data bindings (Windows.Data), layer filters (LayerManager) and the point monitor.
+// Stands in for AutoCAD's user-interface services the plug-ins call: Internal.Utils, the UI data bindings (Windows.Data), layer filters (LayerManager), the point monitor and the user interaction of modal dialogs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,6 +133,10 @@ namespace Autodesk.AutoCAD.EditorInput
 {
     public sealed partial class Editor
     {
+        internal int interactions;
+        /// <summary>Lets a modal dialog's handler prompt in the drawing until the interaction is disposed.</summary>
+        public EditorUserInteraction StartUserInteraction(System.Windows.Forms.Control modalForm) => new EditorUserInteraction(this);
+
         /// <summary>Raised when the cursor rests on a point (the host's _HOVER x,y).</summary>
         public event PointMonitorEventHandler PointMonitor;
 
@@ -143,5 +147,12 @@ namespace Autodesk.AutoCAD.EditorInput
             PointMonitor?.Invoke(this, e);
             return string.Join("", e.toolTips);
         }
+    }
+
+    public sealed class EditorUserInteraction : IDisposable
+    {
+        Editor ed;
+        internal EditorUserInteraction(Editor e) { ed = e; ed.interactions++; }
+        public void Dispose() { if (ed != null) ed.interactions--; ed = null; }
     }
 }

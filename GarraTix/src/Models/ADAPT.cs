@@ -317,13 +317,16 @@ namespace GarraTix.Models
                 }
 
 
-                // Any exception inside the point loop ends reading for this operation data set.
-                // Points already collected are kept, and only one invalid point is counted.
+                // A point that throws is counted as invalid and reading goes on with the next
+                // one. A failure of the records' reader itself ends this operation data set;
+                // points already collected are kept, and one invalid point is counted.
                 try
                 {
                     foreach (SpatialRecord spatialRecord in operationData.GetSpatialRecords())
                     {
 
+                        try
+                        {
                         bool isLayercontrolOn = false;
 
                         //skip point to calc%
@@ -655,6 +658,11 @@ namespace GarraTix.Models
                             {
                                 all_points.Add(val);
                             }
+                        }
+                        }
+                        catch (Exception)
+                        {
+                            _qtPtsInvalidos++;
                         }
 
                     }

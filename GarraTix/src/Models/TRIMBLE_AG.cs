@@ -289,7 +289,7 @@ namespace GarraTix.Models
                     if (Ext.Count > 0)
                     {
                         hasExternal = true;
-                        HeadExt = cField.Headlands?.Where(x => x.Type == Teltano.FieldData.Boundary.BoundaryType.External).ToList();
+                        HeadExt = cField.Headlands?.Where(x => x.Type == Teltano.FieldData.Boundary.BoundaryType.External).ToList() ?? new List<Headland>();
                         if (HeadExt.Count > 0)
                             hasExternalHeadlands = true;
                     }
@@ -297,7 +297,7 @@ namespace GarraTix.Models
                     if (Int.Count > 0)
                     {
                         hasInternal = true;
-                        HeadInt = cField.Headlands?.Where(x => x.Type == Teltano.FieldData.Boundary.BoundaryType.Internal).ToList();
+                        HeadInt = cField.Headlands?.Where(x => x.Type == Teltano.FieldData.Boundary.BoundaryType.Internal).ToList() ?? new List<Headland>();
                         if (HeadInt.Count > 0)
                             hasInternalHeadlands = true;
                     }
@@ -1260,9 +1260,10 @@ namespace GarraTix.Models
             var sequential_data = new List<Attribute>();
             foreach (SensorValue sensor in LSensorValues)
             {
-                // The unit comes from the operation's sensor definitions with the same key. The
-                // unit conversions below replace both value and unit in the sample object itself.
-                sensor.Unit = atts?.Find(x => x.Key == sensor.Key).Unit;
+                // The unit comes from the operation's sensor definitions with the same key, and is
+                // null for a key they lack. The unit conversions below replace both value and unit
+                // in the sample object itself.
+                sensor.Unit = atts?.Find(x => x.Key == sensor.Key)?.Unit;
                 if (sensor.Key == null)
                     continue;
                 else if (sensor.Unit == "meters per second")

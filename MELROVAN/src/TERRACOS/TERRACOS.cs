@@ -127,9 +127,10 @@ namespace TERRACOS
 		{//Calcula energia vertical e energia horizontal de acordo com os parâmetros de simulação.
 			// Commas are replaced and InvariantCulture is used, so both "1,25" and "1.25" parse.
 			// Cells 7, 2 and 4 are the factor columns of the erosion, land-use and tillage grids.
-			// A selected row must exist in each grid.
+			// A selected row must exist in each grid. A slope that is empty or not a number leaves
+			// the results as they were.
 			double Kt = Double.Parse(dgvErosao.Rows[dgvErosao.SelectedRows[0].Index].Cells[7].Value.ToString().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
-			double D = Double.Parse(txtD.Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
+			if (!Double.TryParse(txtD.Text.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double D)) return;
 			double U = Double.Parse(dgvUso.Rows[dgvUso.SelectedRows[0].Index].Cells[2].Value.ToString().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 			double M = Double.Parse(dgvPreparo.Rows[dgvPreparo.SelectedRows[0].Index].Cells[4].Value.ToString().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
 			EV = Calcula_EV(Kt, D, U, M);
@@ -408,7 +409,10 @@ namespace TERRACOS
         new TypedValue(-4, "OR>")
         };
 			SelectionFilter sf = new SelectionFilter(filter);
-			PromptSelectionResult selRes = ed.GetSelection(sf);
+			// The modal dialog steps aside while the outlines are picked.
+			PromptSelectionResult selRes;
+			using (ed.StartUserInteraction(this))
+				selRes = ed.GetSelection(sf);
 			if (selRes.Status == PromptStatus.OK)
 			{
 				SelectionSet sselections = selRes.Value;
@@ -506,7 +510,10 @@ namespace TERRACOS
 			LENXU.Add(Descoberto);
 			LENXU.Add(Cobertura_Morta);
 
-			corta_extrai_terracos(LENXU, false);
+			// The dialog is still shown until this handler returns, so it steps aside for the
+			// outline selection in corta_extrai_terracos.
+			using (AcadApp.DocumentManager.MdiActiveDocument.Editor.StartUserInteraction(this))
+				corta_extrai_terracos(LENXU, false);
 
 		}
 		/// <summary>
@@ -717,10 +724,9 @@ namespace TERRACOS
 
 										IFeature terracos;
 										// UNIDADES holds one polygon per outline reached, in
-										// processing order. Index i lines up with the selection
-										// index only while every earlier entity got as far as
-										// AddFeature.
-										terracos = ((IList<IFeature>)UNIDADES.Features)[i];
+										// processing order, so this outline's polygon is the last
+										// one added, even after an earlier outline failed.
+										terracos = ((IList<IFeature>)UNIDADES.Features)[UNIDADES.Features.Count - 1];
 										for (int k = 0; k < TERRACOS.Features.Count; k++)
 										{
 											// Each contour is buffered to a 0.01-unit strip
@@ -831,7 +837,10 @@ namespace TERRACOS
 										}
 									}
 								}
-								catch { }
+								catch (System.Exception ex)
+								{
+									ed.WriteMessage("\n" + ex.Message);
+								}
 							}
 
 						}
