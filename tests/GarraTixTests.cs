@@ -123,8 +123,9 @@ namespace Tests
             string outDir = Path.Combine(dir, new string('x', 90), "MyAgData");
             Directory.CreateDirectory(outDir);
             Run("k60EXP", "@Yes", "@ckbMulti=true", "@treeBrands=Shapefile @Generic", "@ckbSelectAll=true", "@btnFolder", "@txtPath=" + outDir, "@btnOK",
-                "@btnOK", "@OK", "@btnCancel");
-            Assert.True(File.Exists(Path.Combine(outDir, "CLI#FAZ#T1#Boundary.shp")));
+                "@cbCoords=31982;SIRGAS 2000 / UTM zone 22S", "@btnOK", "@OK", "@btnCancel");
+            // written in the coordinate system picked in the dialog, not in WGS 84
+            Assert.Equal(500000, DotSpatial.Data.FeatureSet.Open(Path.Combine(outDir, "CLI#FAZ#T1#Boundary.shp")).Features[0].Coordinates.Min(c => c.X), 0);
             // two names in one adaptive group: each name's node held the whole group, so both curves went out twice
             Assert.Equal(2, DotSpatial.Data.FeatureSet.Open(Path.Combine(outDir, "CLI#FAZ#T1#LineFeature.shp")).Features.Count);
         }

@@ -64,7 +64,8 @@ namespace GarraTix
         private static String _lastFolder = "";
         private String _mappedFolder = "";
         /// <summary>
-        /// 4326 is WGS 84. The shapefile exporters receive EPSG_WGS84 and EPSG_DEST.
+        /// 4326 is WGS 84. The shapefile exporters receive EPSG_WGS84 and EPSG_DEST; the SHP brand
+        /// writes in the system picked in cbCoords instead, when one is picked.
         /// </summary>
         private Int32 EPSG_DEST = 4326;
         private Int32 EPSG_PROJ = 4326;
@@ -1658,6 +1659,7 @@ namespace GarraTix
 
                 #region SHP
                 case Brands.Name.SHP:
+                    Int32 epsgShp = cbCoords.SelectedItem != null ? Convert.ToInt32(cbCoords.SelectedItem.ToString().Split(';')[0]) : EPSG_DEST;
                     double? rate12 = null;
                     if (ckbRate.Enabled && ckbRate.Checked)
                         rate12 = Convert.ToDouble(nudRate.Value);
@@ -1668,7 +1670,7 @@ namespace GarraTix
                         SHP_EXPORT genericoExp = new SHP_EXPORT(
                             _mappedFolder,
                             EPSG_WGS84,
-                            EPSG_DEST,
+                            epsgShp,
                             _selectedBrand,
                             ckbSplitFolder.Checked,
                             ckbSplitGroups.Checked,
@@ -1690,7 +1692,7 @@ namespace GarraTix
                             SHP_EXPORT genericoExp = new SHP_EXPORT(
                             _mappedFolder,
                             EPSG_WGS84,
-                            EPSG_DEST,
+                            epsgShp,
                             _selectedBrand,
                             false,
                             false,
